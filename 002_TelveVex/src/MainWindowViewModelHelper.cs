@@ -1,0 +1,9 @@
+namespace TelveVex
+{
+    public class MainWindowViewModelHelper
+    {
+        public MainWindowViewModelHelper()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ImageManagerApp.Services;
+
+/// <summary>
+/// Kind of record a stored document belongs to.
+/// </summary>
+public enum DocumentType
+{
+    Party,
+
+    Transaction
+}

@@ -1,0 +1,10 @@
+namespace CommonLib
+{
+    /// <summary>
+    /// Holds only a name.
+    /// </summary>
+    public class NewClass
+    {
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GSTRAPI.GSTR1.Models
+{
+    /// <summary>
+    /// No members, so it serializes as an empty object.
+    /// </summary>
+    public class Gstr1
+    {
+    }
+}
