@@ -8,7 +8,6 @@ using System;
 using CommonLib;
 using Common;
 using EntityLayer.TableEntity;
-using NetworkActions;
 
 namespace BusinessLayer
 {

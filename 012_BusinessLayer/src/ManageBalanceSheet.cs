@@ -2,7 +2,6 @@ using Common;
 using DataLayer;
 using EntityLayer;
 using EntityLayer.TableEntity;
-using NetworkActions;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;

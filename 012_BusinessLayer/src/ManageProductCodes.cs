@@ -2,11 +2,8 @@ using DataLayer;
 using PagingControlProject;
 using System.Reflection;
 using CommonLib;
-using ConfigurationUtility;
 using BusinessLayer.Interface;
-using LookupData;
 using EntityLayer.TableEntity;
-using LogLibrary.FileLogger;
 
 
 namespace BusinessLayer

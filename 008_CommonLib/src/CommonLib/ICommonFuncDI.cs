@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Threading.Tasks;
-using DataLib.Model;
 
 using QRCoder;
 namespace CommonLib

@@ -1,4 +1,3 @@
-using GSTRAPI.Common.EWayBill;
 using GSTRAPI.Interface;
 using GSTRAPI.Models;
 using log4net;

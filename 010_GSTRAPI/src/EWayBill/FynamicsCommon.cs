@@ -1,4 +1,3 @@
-using GSTRAPI.Common.EWayBill;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Net.Http;

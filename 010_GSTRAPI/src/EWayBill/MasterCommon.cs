@@ -1,4 +1,3 @@
-using GSTRAPI.Common;
 using System;
 using System.Net;
 using System.Net.Http;

@@ -1,7 +1,6 @@
 using Common;
 using EntityLayer;
 using GSTRAPI.GSTR3B.Models;
-using IOLibrary;
 using Microsoft.VisualBasic;
 using Newtonsoft.Json;
 using System.Collections.Generic;

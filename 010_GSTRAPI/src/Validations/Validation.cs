@@ -1,4 +1,3 @@
-using BusinessLayer.Validations;
 using EntityLayer;
 
 namespace GSTRAPI.Validations

@@ -1,4 +1,3 @@
-using BusinessLayer.Validations;
 
 namespace GSTRAPI.Validations
 {

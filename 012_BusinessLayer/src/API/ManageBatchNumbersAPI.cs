@@ -1,7 +1,6 @@
 using BusinessLayer.Interface;
 using BusinessLayer.Services;
 using CommonLib;
-using EntityLayer.API;
 using EntityLayer.TableEntity;
 using System.Net.Http.Json;
 

@@ -2,7 +2,6 @@ using BusinessLayer.Interface;
 using BusinessLayer.Services;
 using CommonLib;
 using EntityLayer.TableEntity;
-using EntityLayer.Transactions;
 using log4net;
 using System;
 using System.Collections.Generic;

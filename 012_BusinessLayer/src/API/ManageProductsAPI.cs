@@ -14,10 +14,8 @@ using System.Net.Http;
 
 using Common;
 using CommonLib;
-using DataLayer.DbContext;
 using UnitOfWorkDemo.Core.Models.Common;
 using Microsoft.Extensions.DependencyInjection;
-using EntityLayer.CommonEntity;
 using Microsoft.Extensions.Caching.Memory;
 using UnitOfWorkDemo.Core.Models.ProductCategory;
 using UnitOfWorkDemo.Core.Models.ProductSubCategory;

@@ -1,6 +1,5 @@
 using EntityLayer;
 using System.Collections.Generic;
-using Aldavel.Attributes;
 using EntityLayer.TableEntity;
 using CommonLib;
 using EntityLayer.ListEntity;

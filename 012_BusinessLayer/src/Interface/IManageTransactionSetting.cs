@@ -1,5 +1,4 @@
 using CommonLib;
-using Core.Common;
 using EntityLayer.TableEntity;
 using PagingControlProject;
 using UnitOfWorkDemo.Core.Models;

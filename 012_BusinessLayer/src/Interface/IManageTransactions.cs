@@ -5,7 +5,6 @@ using EntityLayer;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Aldavel.Attributes;
 
 namespace BusinessLayer.Interface
 {

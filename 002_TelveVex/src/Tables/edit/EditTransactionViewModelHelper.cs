@@ -1,5 +1,4 @@
 using CommonLib;
-using TelveVex.Tables.edit.Interfaces;
 
 namespace TelveVex.Tables.edit
 {

@@ -17,35 +17,21 @@ namespace Aldavel.ViewModel
     using DataLayer;
     using ExtractPDFTextLib;
     using GSTRAPI;
-    using GSTRAPI.Model;
-    using GSTRAPI.Service;
     using GenerateHtml;
     using Html2Pdf;
     using ImageManagerApp.Services;
     using log4net;
     using Microsoft.Extensions.DependencyInjection;
     using Model;
-    using Prism.Events;
     using Red_Inventory_Management.Model;
     using Red_Inventory_Management.Notifications;
     using Red_Inventory_Management.ViewModel;
-    using SearchPopupLib;
-    using UnitOfWorkDemo.Core.Models.ProductsModels;
     using UnitOfWorkDemo.Core.Models.SaleSetting;
     using Utility;
     using ViewModel.Lists;
     using ViewModel.Tables.Search;
-    using ViewModel.Tables.Search.PickingList;
-    using ViewModelBase;
-    using ViewModelLib.Common;
-    using ViewModelLib.Events;
-    using ViewModelLib.Interfaces;
-    using ViewModelLib.ViewModel.Entities;
-    using ViewModelLib.ViewModel.Entities.Document;
-    using ViewModelLib.ViewModel.Services;
     using Views.DocumentViewer;
     using Views.Tables.Edit;
-    using ViewsLib.Common;
 
     /// <summary>
     /// View model for the payment-in / payment-out screen. It links a payment to a reference

@@ -11,7 +11,6 @@ using System.Linq;
 using System.Windows.Input;
 using WindowsInput;
 using WindowsInput.Native;
-using static Aldavel.Commands.RelayCommand;
 
 namespace Red_Inventory_Management.Model
 {

@@ -12,7 +12,6 @@ using System.Windows.Input;
 using DataLayer;
 using Aldavel.Model;
 using Aldavel.ViewModel;
-using Red_Inventory_Management.DS;
 using Aldavel.ViewModel.Tables.Edit;
 using Aldavel.Utility;
 using Red_Inventory_Management.Notifications;

@@ -1,8 +1,6 @@
 using CommonLib;
-using Contracts;
 using CommunityToolkit.Mvvm.ComponentModel;
 using PagingControlProject.Custom_Control;
-using Red_InventoryManagement.Model;
 using System;
 using System.Linq;
 using System.Threading;
@@ -10,7 +8,6 @@ using System.Threading.Channels;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using static Red_InventoryManagement.Model.SearchModel;
 
 namespace Red_Inventory_Management.Model
 {

@@ -1,4 +1,3 @@
-using Red_InventoryManagement.Model;
 using System;
 using System.Linq;
 using System.Threading;

@@ -2,12 +2,8 @@ using BusinessLayer;
 using CommonLib;
 using EntityLayer;
 using Microsoft.Extensions.DependencyInjection;
-using Red_Inventory_Management.AppCode.Utility;
-using Red_Inventory_Management.Enums;
-using Red_Inventory_Management.Message;
 using Red_Inventory_Management.Model;
 using Red_Inventory_Management.Notifications;
-using Red_Inventory_Management.Popups.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -18,12 +14,7 @@ using System.Windows;
 using Aldavel.Service;
 using Aldavel.ViewModel.Tables.Edit;
 using Aldavel.Model;
-using Aldavel.ViewModel.Commands;
-using Aldavel.ViewModel.Tables.Add;
-using Aldavel.Message;
 using Aldavel.Utility;
-using Aldavel.ViewModel.Popups;
-using Aldavel.Popups.ViewModel;
 
 namespace Red_Inventory_Management.ViewModel
 {

@@ -5,17 +5,12 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.Native;
 using EntityLayer;
 using log4net;
-using Red_Inventory_Management.EInvoice;
-using Red_Inventory_Management.Interface;
-using Red_Inventory_Management.Main.AppControl.WPFMessageBox;
-using Red_Inventory_Management.Main.AppControlRightPanel;
 using Red_Inventory_Management.Model;
 using Red_Inventory_Management.Notifications;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Red_Inventory_Management.CopyPaste;
 using System.Threading.Tasks;
 using System.Windows;
 using Aldavel.Model;
@@ -24,7 +19,6 @@ using Aldavel.ViewModel.Tables.Edit;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using System.Windows.Forms.VisualStyles;
-using GST.GSTR3B;
 
 namespace Red_Inventory_Management.ViewModel
 {

@@ -7,35 +7,21 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Red_Inventory_Management.ComplexStructure;
-using Red_Inventory_Management.ExportExcel;
-using Red_Inventory_Management.ExportPDF;
-using Red_Inventory_Management.ExportXML;
-using Red_Inventory_Management.ExportRCM;
-using Red_Inventory_Management.ExportTCS;
 using Red_Inventory_Management.Model;
 using Red_Inventory_Management.Notifications;
-using Red_Inventory_Management.View;
 using Red_Inventory_Management.Views;
 using EntityLayer;
 using Common = EntityLayer.Common;
 using DevExpress.Mvvm.Native;
 using GSTRAPI;
 using GSTRAPI.GSTIN;
-using GSTRAPI.GSTR2B;
-using ExportJson;
-using Red_Inventory_Management.ComplexStructure.GSTR2B;
 using CommonLib;
 using System.Diagnostics;
 using System.Windows.Forms;
 using Aldavel.Service;
 using EntityLayer.ListEntity;
-using EntityLayer.EntityWCFModel;
 using Aldavel.ViewModel;
-using Red_Inventory_Management.Interface;
 using Aldavel.ViewModel.Tables.Edit;
-using Aldavel.ViewModel.Tables.VMClasses;
-using static CommonLib.CommonFunc;
 
 namespace Red_Inventory_Management.ViewModel
 {

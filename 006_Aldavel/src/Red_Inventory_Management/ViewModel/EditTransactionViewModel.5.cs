@@ -11,7 +11,6 @@ using QRCoder;
 using Red_Inventory_Management.Model;
 using Red_Inventory_Management.Notifications;
 using Red_Inventory_Management.Views;
-using Red_Inventory_Management.Views.TableViews.Edit;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -41,8 +40,6 @@ using Aldavel.ViewModel;
 using Aldavel.ViewModel.Tables.Edit;
 using Aldavel.ViewModel.Tables.Search;
 using Aldavel.Views.Tables.Edit;
-using static CommonLib.CommonEnums;
-using static Red_Inventory_Management.Common.CommonInfo;
 using static Aldavel.ViewModel.Tables.Edit.EditTransactionBaseViewModel;
 
 namespace Red_Inventory_Management.ViewModel

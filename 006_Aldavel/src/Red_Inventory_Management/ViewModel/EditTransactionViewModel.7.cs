@@ -19,7 +19,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Win32;
 using Red_Inventory_Management.Views;
 using Aldavel.Service;
-using Aldavel.Service.GspApi;
 using Aldavel.ViewModel.Tables.Edit;
 using Aldavel.ViewModel;
 using Common = Red_Inventory_Management.Common;

@@ -1,5 +1,4 @@
 using BusinessLayer.Interface;
-using BusinessLayer.Interface.SyncBackOffice;
 using CommonLib;
 using DataLayer;
 using EntityLayer;
@@ -7,9 +6,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Xaml.Behaviors;
 using Red_Inventory_Management.Model;
 using Red_Inventory_Management.Notifications;
-using Red_Inventory_Management.Services;
 using Red_Inventory_Management.Views;
-using Red_Inventory_Management.Windows;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -19,9 +16,7 @@ using System.Xml;
 using UnitOfWorkDemo.Core;
 using UnitOfWorkDemo.Core.Models;
 using UnitOfWorkDemo.Core.Models.SaleSetting;
-using UnitOfWorkDemo.Core.Repository.ItemRepo;
 using Aldavel.ViewModel;
-using Aldavel.ViewModel.Sale;
 using Aldavel.ViewModel.Tables.Edit;
 using static Red_Inventory_Management.Model.BindableTransactionBodyListEntity;
 

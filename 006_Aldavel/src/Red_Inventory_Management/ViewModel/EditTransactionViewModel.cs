@@ -1,14 +1,10 @@
 using CommonLib;
-using DataAccess;
 using EntityLayer;
 using GSTRAPI;
 using GSTRAPI.Interface;
 using Newtonsoft.Json;
-using Red_Inventory_Management.BarcodeSoftware;
-using Red_Inventory_Management.CommonMethods;
 using Red_Inventory_Management.Model;
 using Red_Inventory_Management.Notifications;
-using Red_Inventory_Management.ODCR;
 using BusinessLayer.Interface;
 using BusinessLayer;
 using Red_Inventory_Management.Views;
@@ -23,13 +19,11 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Xml;
-using Aldavel.Extensions;
 using Aldavel.Model;
 using Aldavel.ViewModel.CommonControls;
 using res = Red_Inventory_Management.Properties.Resources;
 using UnitOfWorkDemo.Core.Models.Transaction;
 using Microsoft.Extensions.Caching.Memory;
-using UnitOfWorkDemo.Core.Models.Messages;
 using Aldavel.ViewModel;
 using Aldavel.ViewModel.Tables.Edit;
 

@@ -23,7 +23,6 @@ using System.Diagnostics;
 using Microsoft.Extensions.DependencyInjection;
 using GSTRAPI;
 using UnitOfWorkDemo.Core.Models.Ledger;
-using UnitOfWorkDemo.Repository;
 
 namespace Red_Inventory_Management.ViewModel;
 

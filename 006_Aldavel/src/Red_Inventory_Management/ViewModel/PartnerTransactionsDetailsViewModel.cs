@@ -4,14 +4,12 @@ using CommonLib;
 using Dapper;
 using DataLayer;
 using EntityLayer;
-using EntityLayer.Location;
 using Html2Pdf;
 using Microsoft.Extensions.DependencyInjection;
 using PagingControlProject;
 using Red_Inventory_Management.Model;
 using Red_Inventory_Management.Notifications;
 using Red_Inventory_Management.Views;
-using Red_Inventory_Management.Views.People.Lists;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,9 +24,6 @@ using System.Xml;
 using Aldavel.Model.ViewModelBase;
 using Aldavel.Service;
 using Aldavel.ViewModel.Lists;
-using Aldavel.ViewModel.ListView;
-using Aldavel.ViewModel.Sales.Setting;
-using static Aldavel.ViewModel.ListView.ListHeadResult;
 
 namespace Red_Inventory_Management.ViewModel
 {

@@ -1,9 +1,6 @@
 using BusinessLayer;
 using BusinessLayer.Interface;
 using CommonLib;
-using CommonLib.BaseClass;
-using CommonLib.Interface;
-using CommonLib.IService;
 using DataLayer;
 using EntityLayer;
 using GSTRAPI;

@@ -15,7 +15,6 @@ using ExcelReader;
 using System.Data;
 using EntityLayer;
 using EntityLayer.ListEntity;
-using EntityLayer.Auth;
 using Microsoft.Win32;
 using System.Numerics;
 using System.Xml;

@@ -17,7 +17,6 @@ using UnitOfWorkDemo.Core.Models.SaleSetting;
 using Aldavel.Model;
 using Aldavel.Service;
 using Aldavel.ViewModel;
-using static Aldavel.Common.LogCommon;
 using Point = System.Drawing.Point;
 
 namespace Red_Inventory_Management.ViewModel

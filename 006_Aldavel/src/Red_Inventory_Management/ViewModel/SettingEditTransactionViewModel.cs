@@ -6,10 +6,8 @@ using log4net;
 using log4net.Core;
 using Newtonsoft.Json;
 using Red_Inventory_Management;
-using Red_Inventory_Management.Controls.Setting;
 using Red_Inventory_Management.Model;
 using Red_Inventory_Management.Notifications;
-using Red_Inventory_Management.Service;
 using UnitOfWorkDemo.Core.Models.SaleSetting;
 using System;
 using System.Collections.Generic;
@@ -26,7 +24,6 @@ using Common = Red_Inventory_Management.Common;
 using Aldavel.Model;
 using Aldavel.ViewModel;
 using System.Windows.Input;
-using static Red_Inventory_Management.Common.CommonInfo;
 using BusinessLayer.Interface;
 
 namespace Red_Inventory_Management.ViewModel

@@ -16,12 +16,10 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 using System.Xml;
-using Aldavel.Model.Common;
 using Aldavel.Model.ViewModelBase;
 using Aldavel.Service;
 using Aldavel.ViewModel;
 using Aldavel.ViewModel.Lists;
-using Aldavel.ViewModel.SelectControl;
 using Path = System.IO.Path;
 
 namespace Red_Inventory_Management.ViewModel

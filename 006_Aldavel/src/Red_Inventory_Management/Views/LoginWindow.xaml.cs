@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Aldavel.ViewModel.Interfaces;
-using static Common.CommonInfo;
 
 namespace Red_Inventory_Management.Views
 {

@@ -1,4 +1,3 @@
-using AutocompleteUserControlMVVM.Base;
 using BusinessLayer.Model;
 using EntityLayer;
 

@@ -1,11 +1,9 @@
 using BusinessLayer.Interface;
 
 using CommonLib;
-using CommonLib.NetworkCommon;
 
 using EntityLayer;
 
-using GenerateHtml;
 
 using GSTRAPI;
 using GSTRAPI.Interface;
@@ -27,7 +25,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 
-using Aldavel.EntityMapping;
 
 using QuaraLix;
 

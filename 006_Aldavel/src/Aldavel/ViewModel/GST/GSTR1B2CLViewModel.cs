@@ -1,8 +1,6 @@
 using BusinessLayer.Interface;
 using CommonLib;
-using CommonLib.NetworkCommon;
 using EntityLayer;
-using GenerateHtml;
 
 using GSTRAPI;
 using GSTRAPI.Interface;
@@ -22,7 +20,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using Aldavel.EntityMapping;
 
 using QuaraLix;
 

@@ -4,10 +4,6 @@ using PagingControlProject.Custom_Control;
 using Red_Inventory_Management.Model;
 using System.Net.NetworkInformation;
 using System.Windows;
-using Aldavel.GSTR;
-using Aldavel.GSTR.GSTR2A;
-using Aldavel.GSTR.GSTR2A.ITCReconciliation;
-using Aldavel.GSTR.GSTR2B;
 using Aldavel.Model;
 
 namespace Aldavel.ViewModel.GST

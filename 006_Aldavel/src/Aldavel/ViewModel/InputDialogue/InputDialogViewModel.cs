@@ -9,8 +9,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Aldavel.Model;
-using TelveVex.Masters;
-using static Aldavel.Common.Helper.CommonAldavel;
 
 namespace Aldavel.ViewModel.InputDialogue
 {

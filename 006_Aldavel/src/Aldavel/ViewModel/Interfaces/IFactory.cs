@@ -1,12 +1,10 @@
 using DataLayer.GSTR1B2BData;
 using EntityLayer;
 using GSTRAPI.Models;
-using GSTRAPI.ViewModel;
 using Red_Inventory_Management.ViewModel;
 using UnitOfWorkDemo.Infrastructure.Repositories;
 using Aldavel.Model.ViewModelBase;
 using CommonLib;
-using static EntityLayer.FieldValidationEntity;
 
 namespace Aldavel.ViewModel.Interfaces
 {

@@ -1,7 +1,6 @@
 using CommonLib;
 using PagingControlProject;
 using PagingControlProject.Custom_Control;
-using BillPayments.RetailModel;
 using BusinessLayer.Interface;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;

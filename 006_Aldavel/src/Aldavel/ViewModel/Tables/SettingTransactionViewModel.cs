@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CommonLib;
 using BusinessLayer;
 using EntityLayer;
-using Red_Inventory_Management.Helpers;
 using Red_Inventory_Management.Model;
 using System.Xml;
 using Aldavel.Model;

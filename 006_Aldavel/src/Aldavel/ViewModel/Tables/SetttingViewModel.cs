@@ -2,7 +2,6 @@ using System.Reflection;
 using log4net;
 using System.Collections.Generic;
 using CommonLib;
-using Red_Inventory_Management.Helpers;
 using Red_Inventory_Management.Model;
 using System.Xml;
 using Aldavel.Model;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Aldavel.ViewModel.Main.Panels;
 
 namespace Aldavel.Views.Menu
 {

@@ -15,7 +15,6 @@ using log4net;
 using Newtonsoft.Json;
 using Red_Inventory_Management.Model;
 using Red_Inventory_Management.Notifications;
-using LattitudeLongitude;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

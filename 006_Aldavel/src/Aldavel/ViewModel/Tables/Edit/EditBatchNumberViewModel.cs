@@ -1,11 +1,9 @@
 using Common;
 using CommunityToolkit.Mvvm.Input;
-using ExceptionHandler;
 using EntityLayer;
 using EntityLayer.TableEntity;
 using Red_Inventory_Management.Model;
 using Red_Inventory_Management.Notifications;
-using Red_Inventory_Management.View.Pages.AddToNotes;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

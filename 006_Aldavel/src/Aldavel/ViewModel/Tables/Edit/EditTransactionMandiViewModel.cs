@@ -4,7 +4,6 @@ using CommonLib;
 using DevExpress.Mvvm.Native;
 using EntityLayer;
 using EntityLayer.ListEntity;
-using GenerateHtml;
 using GSTRAPI;
 using log4net;
 using Microsoft.Extensions.DependencyInjection;
@@ -27,7 +26,6 @@ using Aldavel.Model;
 using Aldavel.Model.ViewModelBase;
 using Aldavel.Views.Tables.Edit;
 using Aldavel.ViewModel.Tables.Search;
-using static Aldavel.Model.ViewModelBase.BarcodeGridRow;
 
 namespace Aldavel.ViewModel.Tables.Edit
 {

@@ -14,7 +14,6 @@ using System.Windows.Input;
 using WhatsappSender;
 using Aldavel.Model;
 using Aldavel.Service;
-using Interface;
 using CommonInfo = Common.CommonInfo;
 
 namespace Aldavel.ViewModel.Tables.Edit;

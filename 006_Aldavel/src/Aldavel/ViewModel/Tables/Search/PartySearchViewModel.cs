@@ -17,7 +17,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using Aldavel.Model;
-using static Common.CommonInfo;
 
 namespace Aldavel.ViewModel.Tables.Search
 {

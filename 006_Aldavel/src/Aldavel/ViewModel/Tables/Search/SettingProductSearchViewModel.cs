@@ -1,5 +1,4 @@
 using CommonLib;
-using ExceptionHandler;
 using Red_Inventory_Management.Model;
 using System.Collections.Generic;
 using System.Xml;

@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using Autofac.Features.ResolveAnything;
 using Autofac;
 using Aldavel.ViewModel.Tables;
-using Aldavel.ModelView;
 
 namespace Aldavel.Views.Tables.Help
 {
