@@ -46,7 +46,7 @@ public class GSTR1OfflieJsonService : IGstrJson
     /// </summary>
     public ItemDetail GetItemDetail(TransactionBodyListEntity bodyItem,
        string partnerStateCode,
-       TransactionType transactionType = TransactionType.SALE)
+       TransactionType transactionType = TransactionType.Sale)
     {
         var IsTaxIncludedInPrice = GetIsTaxIncludedInPrice(bodyItem, transactionType);
         var IAMT = GetIAMT(bodyItem.Body.Price, bodyItem.Body.Discount, bodyItem.Body.DiscountType,
@@ -81,7 +81,7 @@ public class GSTR1OfflieJsonService : IGstrJson
         {
             return false;
         }
-        if (transactionType == TransactionType.SALE || transactionType == TransactionType.CREDIT_NOTE)
+        if (transactionType == TransactionType.Sale || transactionType == TransactionType.CreditNote)
         {
             return bodyItem.Product.IsTaxIncludedInSellPrice;
         }
@@ -133,7 +133,7 @@ public class GSTR1OfflieJsonService : IGstrJson
         // TotalPrice is under 250000, intrastate ones at any amount. With no partner, the head's
         // own state code decides.
         var transactionHeads = list.Where(x => x.Head.IsCancelledInvoice.GetValueOrDefault() == false)
-            .Where(x => x.Head.TransactionType == TransactionType.SALE
+            .Where(x => x.Head.TransactionType == TransactionType.Sale
             && string.IsNullOrEmpty(x.Partner?.GSTNumber) == true
                     && string.IsNullOrEmpty(x.Head.GSTNumber)
                     && x.Head.MarkForGST
@@ -340,7 +340,7 @@ public class GSTR1OfflieJsonService : IGstrJson
     }
 
 
-    public IEnumerable<B2BInvoiceOfflineJson> GetB2BInvoices(List<TransactionHeadListEntity> lst, TransactionType transactionType = TransactionType.SALE)
+    public IEnumerable<B2BInvoiceOfflineJson> GetB2BInvoices(List<TransactionHeadListEntity> lst, TransactionType transactionType = TransactionType.Sale)
     {
         var lstSale = lst.Where(x => x.Head.IsCancelledInvoice.GetValueOrDefault() == false)
             .Where(x => x.Head.TransactionType == transactionType && x.Head.MarkForGST &&
@@ -381,14 +381,14 @@ public class GSTR1OfflieJsonService : IGstrJson
         // B2B summary: uncancelled registered sales. The B2C summary below is built from the same
         // list without the cancellation filter.
         var transactionHeadListEntities = lst.Where(x => x.Head.IsCancelledInvoice.GetValueOrDefault() == false)
-            .Where(x => x.Head.TransactionType == TransactionType.SALE && x.Head.MarkForGST &&
+            .Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST &&
                 (!string.IsNullOrEmpty(x.Partner?.GSTNumber) || (x.Partner == null && !string.IsNullOrEmpty(x.Head.GSTNumber)))).ToList();
         var data = this.GetHSNDataPartial(transactionHeadListEntities);
 
         hsnRoot.hsn_b2b = data.ToArray();
 
         var transactionHeadListEntitiesB2C = lst
-            .Where(x => x.Head.TransactionType == TransactionType.SALE && x.Head.MarkForGST &&
+            .Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST &&
                 (string.IsNullOrEmpty(x.Partner?.GSTNumber) || (x.Partner == null && string.IsNullOrEmpty(x.Head.GSTNumber)))).ToList();
 
         data = this.GetHSNDataPartial(transactionHeadListEntitiesB2C);
@@ -534,9 +534,9 @@ public class GSTR1OfflieJsonService : IGstrJson
     /// </summary>
     public Models.doc_issue GetDocuIssue(List<TransactionHeadListEntity> lst)
     {
-        var headList = lst.Where(x => x.Head.TransactionType == TransactionType.SALE && x.Head.MarkForGST).ToList();
+        var headList = lst.Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST).ToList();
         var settingDetail = _manageTransactionSetting.GetTransactionSetting(CommonInfo.SelectedCompanyId,
-            TransactionType.SALE);
+            TransactionType.Sale);
         if (settingDetail != null)
         {
             // The prefix and postfix are placed on CommonInfo before the receipt numbers are
@@ -546,7 +546,7 @@ public class GSTR1OfflieJsonService : IGstrJson
         }
         else
         {
-            CommonInfo.INVOICE_PREFIX = CommonFunc.GetPrefix(TransactionType.SALE);
+            CommonInfo.INVOICE_PREFIX = CommonFunc.GetPrefix(TransactionType.Sale);
             CommonInfo.INVOICE_POSTFIX = CommonFunc.GetInvoicePostfix();
         }
         var receiptNumbers = headList.Select(x => x.Head.ReceiptNumber).ToList();
@@ -619,8 +619,8 @@ public class GSTR1OfflieJsonService : IGstrJson
     {
         _notsequence = 1;
         lst = lst.Where(x => x.Head.IsCancelledInvoice.GetValueOrDefault() == false).ToList();
-        var CDNDetails = this.GetListFor(TransactionType.DEBIT_NOTE, lst);
-        var CRNDetails = this.GetListFor(TransactionType.CREDIT_NOTE, lst);
+        var CDNDetails = this.GetListFor(TransactionType.DebitNote, lst);
+        var CRNDetails = this.GetListFor(TransactionType.CreditNote, lst);
         var cdnsList = new List<CDNR>();
         cdnsList.AddRange(CDNDetails);
         cdnsList.AddRange(CRNDetails);
@@ -635,8 +635,8 @@ public class GSTR1OfflieJsonService : IGstrJson
     {
         _notsequence = 1;
         lst = lst.Where(x => x.Head.IsCancelledInvoice.GetValueOrDefault() == false).ToList();
-        var CDNDetails = this.GetCDNURListFor(TransactionType.DEBIT_NOTE, lst);
-        var CRNDetails = this.GetCDNURListFor(TransactionType.CREDIT_NOTE, lst);
+        var CDNDetails = this.GetCDNURListFor(TransactionType.DebitNote, lst);
+        var CRNDetails = this.GetCDNURListFor(TransactionType.CreditNote, lst);
         var cdnsList = new List<CDNUR>();
         cdnsList.AddRange(CDNDetails);
         cdnsList.AddRange(CRNDetails);
@@ -706,7 +706,7 @@ public class GSTR1OfflieJsonService : IGstrJson
     {
         var note = new NoteOfflineJson();
         // Any type other than debit note is written as a credit note "C".
-        note.ntty = itemHead.Head.TransactionType == TransactionType.DEBIT_NOTE ? "D" : "C";
+        note.ntty = itemHead.Head.TransactionType == TransactionType.DebitNote ? "D" : "C";
         note.nt_num = _notsequence++.ToString();
         note.nt_dt = itemHead.Head.Date.ToString(Constant.DATE_FORMAT);
         note.val = Math.Round(itemHead.Head.TotalPrice, 2);
@@ -724,7 +724,7 @@ public class GSTR1OfflieJsonService : IGstrJson
     {
 
         var cdnur = new CDNUR();
-        cdnur.ntty = item.FirstOrDefault().Head.TransactionType == TransactionType.DEBIT_NOTE ? "D" : "C";
+        cdnur.ntty = item.FirstOrDefault().Head.TransactionType == TransactionType.DebitNote ? "D" : "C";
         cdnur.nt_num = _notsequence++.ToString();
         cdnur.nt_dt = item.FirstOrDefault().Head.Date.ToString(Constant.DATE_FORMAT);
         cdnur.val = Math.Round(item.Sum(x => x.Head.TotalPrice));
@@ -755,7 +755,7 @@ public class GSTR1OfflieJsonService : IGstrJson
     {
         list.ForEach(x => x.Head.StateCode = this.GetStateCode(x));
         var b2CLGrouped = list.Where(x => x.Head.IsCancelledInvoice.GetValueOrDefault() == false)
-            .Where(x => x.Head.TransactionType == TransactionType.SALE
+            .Where(x => x.Head.TransactionType == TransactionType.Sale
             && x.Head.MarkForGST
             && x.Head.StateCode != CommonInfo.StoreStateCode
             && string.IsNullOrEmpty(x.Partner?.GSTNumber)
@@ -831,7 +831,7 @@ public class GSTR1OfflieJsonService : IGstrJson
         // the store state.
         listB2B.ForEach(x => x.Head.StateCode = this.GetStateCode(x));
 
-        var listB2C = lst.Where(x => x.Head.TransactionType == TransactionType.SALE &&
+        var listB2C = lst.Where(x => x.Head.TransactionType == TransactionType.Sale &&
             string.IsNullOrEmpty(x.Partner?.GSTNumber) && string.IsNullOrEmpty(x.Head.GSTNumber)
                 && x.Head.MarkForGST && ((x.Partner?.StateCode != CommonInfo.StoreStateCode ||
                 (x.Partner == null && x.Head.StateCode != CommonInfo.StoreStateCode)) && x.Head.TotalPrice < 250000

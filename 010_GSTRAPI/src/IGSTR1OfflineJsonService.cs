@@ -17,7 +17,7 @@ namespace GSTRAPI
         /// </summary>
         IEnumerable<B2CSInvoiceForOfflineJSON> GetB2CSInvoicesForOfflineJson(List<TransactionHeadListEntity> list);
         IEnumerable<B2CLInvoiceOfflineJson> GetB2CLInvoices(List<TransactionHeadListEntity> list);
-        IEnumerable<B2BInvoiceOfflineJson> GetB2BInvoices(List<TransactionHeadListEntity> list, TransactionType transactionType = TransactionType.Sales);
+        IEnumerable<B2BInvoiceOfflineJson> GetB2BInvoices(List<TransactionHeadListEntity> list, TransactionType transactionType = TransactionType.Sale);
         List<NilSupply> GetNilSupplies();
         NilInvoice GetNilInvoice(string supplyType);
         IEnumerable<CDNR> GetCDNR(List<TransactionHeadListEntity> lst);

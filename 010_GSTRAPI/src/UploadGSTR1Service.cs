@@ -226,7 +226,7 @@ namespace GSTRAPI
         {
             // Only sales marked for GST are taken. A null GSTIN passes this test, so the next line
             // filters again with IsNullOrEmpty.
-            var list = lst.Where(x => x.Head.TransactionType == TransactionType.SALE && x.Head.MarkForGST && x.Partner.GSTNumber != "").ToList();
+            var list = lst.Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST && x.Partner.GSTNumber != "").ToList();
             // Invoices are grouped per partner so each registered buyer appears once with all of
             // its invoices.
             var list2 = list.Where(p => !string.IsNullOrEmpty(p.Partner.GSTNumber)).GroupBy(p => p.Head.PartnerId);
@@ -251,7 +251,7 @@ namespace GSTRAPI
 
         public IEnumerable<HSNData> GetHSNData(List<TransactionHeadListEntity> lst)
         {
-            var list = lst.Where(x => x.Head.TransactionType == TransactionType.SALE && x.Head.MarkForGST && x.Partner.GSTNumber != "").ToList();
+            var list = lst.Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST && x.Partner.GSTNumber != "").ToList();
 
             // ListBody is called once per head here, and GetItemDetail runs again for each summed
             // field below.
@@ -287,7 +287,7 @@ namespace GSTRAPI
         {
             // Large unregistered sales are out-of-state invoices without a GSTIN whose total is
             // over 250000.
-            var headIdS = list.Where(x => x.Head.TransactionType == TransactionType.SALE && x.Head.MarkForGST && x.Partner.StateCode != CommonInfo.StoreStateCode && string.IsNullOrEmpty(x.Partner.GSTNumber) && x.Head.TotalPrice > 250000).ToList();
+            var headIdS = list.Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST && x.Partner.StateCode != CommonInfo.StoreStateCode && string.IsNullOrEmpty(x.Partner.GSTNumber) && x.Head.TotalPrice > 250000).ToList();
 
             var b2CLInvoice = headIdS.GroupBy(p => p.Partner.StateCode);
             var b2CLInvoices = new List<B2CLInvoice>();

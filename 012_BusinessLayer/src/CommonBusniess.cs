@@ -152,8 +152,8 @@ namespace BusinessLayer
             {
                 switch (transactionType)
                 {
-                    case TransactionType.Sales:
-                    case TransactionType.SalesOrder:
+                    case TransactionType.Sale:
+                    case TransactionType.SaleOrder:
                         return item.Product.IsTaxIncludedInSellPrice;
                     default:
                         return item.Product.IsTaxIncludedInCostPrice;

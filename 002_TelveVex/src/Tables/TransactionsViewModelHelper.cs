@@ -71,7 +71,7 @@ namespace TelveVex.Tables
             bool success = true;
             string error = "";
             string result = "";
-            if (transactionType == CommonLib.TransactionType.SAL)
+            if (transactionType == CommonLib.TransactionType.Sale)
             {
                 if (_allReports || _jsonReport)
                 {           
@@ -122,7 +122,7 @@ namespace TelveVex.Tables
                 
             }
 
-            else if (transactionType == CommonLib.TransactionType.EXP)
+            else if (transactionType == CommonLib.TransactionType.Expense)
             {
                 if (_allReports || _excelReport)
                 {

@@ -49,7 +49,11 @@ namespace CommonLib {
         [Description("PerformaInvoice")]
         PerformaInvoice = 17,
         [Description("Income")]
-        Income = 18
+        Income = 18,
+        [Description("Sale Order")]
+        SaleOrder = 19,
+        [Description("Salary")]
+        Salary = 20
     };
 
     public enum PaymentType {

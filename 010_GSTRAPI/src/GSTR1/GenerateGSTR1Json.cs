@@ -101,7 +101,7 @@ namespace GSTRAPI.GSTR1
                     saveGSTR1.version = "GST.3.2.3";
                     saveGSTR1.hash = "hash";
 
-                    List<B2BInvoiceOfflineJson> b2bInvoiceOfflineJsons = _GSTR1OfflineJsonService.GetB2BInvoices(lst, TransactionType.GSTR1).ToList();
+                    List<B2BInvoiceOfflineJson> b2bInvoiceOfflineJsons = _GSTR1OfflineJsonService.GetB2BInvoices(lst, TransactionType.Sale).ToList();
                     // Empty sections are left null so the serializer's NullValueHandling.Ignore
                     // drops them from the file.
                     if (b2bInvoiceOfflineJsons.Count > 0)
@@ -166,7 +166,7 @@ namespace GSTRAPI.GSTR1
                         {
                             // For non-monthly filers the list is reloaded to cover the whole
                             // quarter, so HSN and document data span three months.
-                            lst = await _manageTransactions.ListHead<DateTime>(0, int.MaxValue, GetSortData(month, year), TransactionType.GSTR1);
+                            lst = await _manageTransactions.ListHead<DateTime>(0, int.MaxValue, GetSortData(month, year), TransactionType.Sale);
                         }
                         saveGSTR1.hsn = _GSTR1OfflineJsonService.GetHSNData(lst);
                         // Errors raised while building HSN data are merged into this run's

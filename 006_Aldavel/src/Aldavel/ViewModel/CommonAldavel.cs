@@ -55,9 +55,9 @@ namespace Aldavel.ViewModel
         {
             if (transactionType == TransactionType.Purchase ||
                 transactionType == TransactionType.PurchaseReturn ||
-                transactionType == TransactionType.PurchaseVoucher ||
+                transactionType == TransactionType.Purchase ||
                 transactionType == TransactionType.DebitNote ||
-                transactionType == TransactionType.Order)
+                transactionType == TransactionType.PurchaseOrder)
             {
                 return true;
             }

@@ -637,7 +637,7 @@ namespace Aldavel.ViewModel
             }
             log.Debug("New " + ItemName + " button");
             var foundItem = new InvoiceListEntity();
-            var invoiceTypes = SelRefReceiptType == "Sale" ? TransactionType.SaleInvoice : TransactionType.PurchaseInvoice;
+            var invoiceTypes = SelRefReceiptType == "Sale" ? TransactionType.Sale : TransactionType.Purchase;
 
             // SelectedPartner must be non-null here. Unlike OpenInvoiceList, this path never
             // checks for it, so a null partner throws.
@@ -719,7 +719,7 @@ namespace Aldavel.ViewModel
                 }
                 log.Debug("New " + ItemName + " button");
                 var foundItem = new InvoiceListEntity();
-                var invoiceTypes = SelRefReceiptType == "Sale" ? TransactionType.SaleInvoice : TransactionType.PurchaseInvoice;
+                var invoiceTypes = SelRefReceiptType == "Sale" ? TransactionType.Sale : TransactionType.Purchase;
 
                 InvoiceSearchViewModel vm = ActivatorUtilities.CreateInstance<InvoiceSearchViewModel>(_serviceProvider, SelectedPartner.Id, SelRefReceiptType, SelAccountType == AccountType.GST.ToString());
 
@@ -1713,7 +1713,7 @@ namespace Aldavel.ViewModel
             else if (SelRefReceiptType == "Sale")
                 return TransactionType.Purchase;
             else if (SelRefReceiptType == "Expense")
-                return TransactionType.ExpensePayment;
+                return TransactionType.Income;
             else if (SelRefReceiptType == "Income")
                 return TransactionType.Expense;
 
@@ -1729,7 +1729,7 @@ namespace Aldavel.ViewModel
         {
             log.Debug("New " + ItemName + " button");
             Item.Head.Id = null;
-            Item.Head.TransactionType = TransactionType.AdvancePayment;
+            Item.Head.TransactionType = TransactionType.Payment;
             Item.Head.TransactionStatus = TransactionStatus.Unpaid;
             Item.Head.Date = DateTime.Now;
             Item.Head.InvoiceDate = DateTime.Now;
@@ -1759,7 +1759,7 @@ namespace Aldavel.ViewModel
 
         private void GetPartyPaymentTransactionViewObject(out EditItemModel<TransactionHeadListEntity> ETVM, TransactionHeadListEntity Item, out EditPartyPaymentTransactionViewModel editPartyPaymentTransactionViewModel)
         {
-            var transactionTypr = TransactionType.AdvancePayment;
+            var transactionTypr = TransactionType.Payment;
             editPartyPaymentTransactionViewModel = ActivatorUtilities.CreateInstance<EditPartyPaymentTransactionViewModel>(_serviceProvider, Item, true, ItemName, transactionTypr);
             ETVM = editPartyPaymentTransactionViewModel;
             ETVM.WindowState = WindowState.Normal;
@@ -1940,7 +1940,7 @@ namespace Aldavel.ViewModel
         private decimal GetAdvancePaymentDiscount()
         {
             TransactionType _referenceTransactionType = Item.Head.ReferenceTransactionType == TransactionType.Sale ?
-                TransactionType.AdvancePaymentSaleDiscount : TransactionType.AdvancePaymentPurchaseDiscount;
+                TransactionType.AdvancePaymentInDiscount : TransactionType.AdvancePaymentOutDiscount;
 
             var discountAdvancePaymentTransaction = _manageTransactions.ListHeadByTypeAndRef(_referenceTransactionType, Item.Head.ReceiptNumber);
             if (discountAdvancePaymentTransaction != null)
@@ -1975,9 +1975,9 @@ namespace Aldavel.ViewModel
             // method.
             transactionHeadListEntity.Head.MarkForGST = Item.Head.AccountType == AccountType.GST;
             transactionHeadListEntity.Head.ReferenceReceiptNumber = Item.Head.ReceiptNumber;
-            transactionHeadListEntity.Head.ReferenceTransactionType = TransactionType.AdvancePayment;
+            transactionHeadListEntity.Head.ReferenceTransactionType = TransactionType.Payment;
             transactionHeadListEntity.Head.TransactionType = Item.Head.ReferenceTransactionType == TransactionType.Sale ?
-                TransactionType.AdvancePaymentSaleDiscount : TransactionType.AdvancePaymentPurchaseDiscount;
+                TransactionType.AdvancePaymentInDiscount : TransactionType.AdvancePaymentOutDiscount;
             transactionHeadListEntity.Head.PaymentType = (PaymentType)Enum.Parse(typeof(PaymentType), SelectedPaymentType);
             transactionHeadListEntity.Head.Description = "Advance Payment Discount";
 

@@ -585,7 +585,7 @@ namespace Aldavel.ViewModel
                 }
                 else
                 {
-                    if (TransactionType == TransactionType.Sales)
+                    if (TransactionType == TransactionType.Sale)
                     {
                         ls.Add(new Product
                         {
@@ -793,7 +793,7 @@ namespace Aldavel.ViewModel
 
             finalBalanceAfterDepositInDecimal = 0;
 
-            if (Item.Head.TransactionType == TransactionType.PayIn || Item.Head.TransactionType == TransactionType.CreditNote)
+            if (Item.Head.TransactionType == TransactionType.SaleReturn || Item.Head.TransactionType == TransactionType.CreditNote)
             {
                 finalBalanceAfterDepositInDecimal = previousBalanceInDecimal.GetValueOrDefault() - currentBalanceInDecimal;
             }
@@ -965,7 +965,7 @@ namespace Aldavel.ViewModel
                 UnitOfManufacture = Item.Head.UnitofManufacture.ToString(),
                 PartB = Item.Head.ValidUpto.GetValueOrDefault() == default(DateTime) ? "" : "yes",
                 FromToText = Item.Head.TransactionType == TransactionType.Purchase
-                || Item.Head.TransactionType == TransactionType.PayIn
+                || Item.Head.TransactionType == TransactionType.SaleReturn
                 || Item.Head.TransactionType == TransactionType.CreditNote ? "To" : "From",
                 WorkOrderNumber = _commonFuncDI.ReplaceInvalidCharForXml(Item.Head.WorkOrderNumber),
                 QRCodeGoogleReviewImagePath = imagePathGoogleReview,
@@ -1193,7 +1193,7 @@ namespace Aldavel.ViewModel
             {
                 return CommonProperties.Quotation;
             }
-            else if (Item.Head.TransactionType == TransactionType.Purchase || Item.Head.TransactionType == TransactionType.Sales)
+            else if (Item.Head.TransactionType == TransactionType.Purchase || Item.Head.TransactionType == TransactionType.Sale)
             {
                 if (Item.Head.MarkForGST)
                 {
@@ -1205,9 +1205,9 @@ namespace Aldavel.ViewModel
                 }
             }
             else if (Item.Head.TransactionType == TransactionType.SaleOrder || Item.Head.TransactionType == TransactionType.CreditNote
-                                || Item.Head.TransactionType == TransactionType.DebitNote || Item.Head.TransactionType == TransactionType.PayIn
-                                || Item.Head.TransactionType == TransactionType.PayOut || Item.Head.TransactionType == TransactionType.DeliveryIn
-                                || Item.Head.TransactionType == TransactionType.DeliveryOut)
+                                || Item.Head.TransactionType == TransactionType.DebitNote || Item.Head.TransactionType == TransactionType.SaleReturn
+                                || Item.Head.TransactionType == TransactionType.PurchaseReturn || Item.Head.TransactionType == TransactionType.DeliveryChallan
+                                || Item.Head.TransactionType == TransactionType.PerformaInvoice)
             {
                 return CommonFunc.GetEnumDescription(Item.Head.TransactionType);
             }

@@ -34,7 +34,7 @@ namespace Aldavel.ViewModel
             String transactionNodeName;
 
             //for Sales
-            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.Sales, false);
+            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.Sale, false);
             SetTransactionEditForMedical(xmlPath, xdDoc, transactionNodeName);
 
             //for Purchase
@@ -42,7 +42,7 @@ namespace Aldavel.ViewModel
             SetTransactionEditForMedical(xmlPath, xdDoc, transactionNodeName);
 
             //for SalesReturn
-            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.SalesReturn, false);
+            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.SaleReturn, false);
             SetTransactionEditForMedical(xmlPath, xdDoc, transactionNodeName);
 
             //for PurchaseReturn
@@ -50,23 +50,23 @@ namespace Aldavel.ViewModel
             SetTransactionEditForMedical(xmlPath, xdDoc, transactionNodeName);
 
             //for Orders
-            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.Order, false);
+            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.PurchaseOrder, false);
             SetTransactionEditForMedical(xmlPath, xdDoc, transactionNodeName);
 
             //for Challan
-            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.Challan, false);
+            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.DeliveryChallan, false);
             SetTransactionEditForMedical(xmlPath, xdDoc, transactionNodeName);
 
             //for DebitChallan
-            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.DebitChallan, false);
+            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.DebitNote, false);
             SetTransactionEditForMedical(xmlPath, xdDoc, transactionNodeName);
 
             //for Challan
-            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.Challan, false);
+            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.DeliveryChallan, false);
             SetTransactionEditForMedical(xmlPath, xdDoc, transactionNodeName);
 
             //for CreditChallan
-            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.CreditChallan, false);
+            transactionNodeName = _commonFuncDI.GetNodeName(TransactionType.CreditNote, false);
             SetTransactionEditForMedical(xmlPath, xdDoc, transactionNodeName);
 
             // These steps run after the last write to disk and this method saves nothing after
@@ -75,14 +75,14 @@ namespace Aldavel.ViewModel
             SetPartyPaymentOutEditForMedical(xdDoc);
             // Estimate, ConversionOut, ConversionIn and Order go through IsTotalPriceRequired and
             // get ShowTotalPrice false; CreditChallan gets false too.
-            SetTransactionsForOther(xdDoc, TransactionType.Sales);
+            SetTransactionsForOther(xdDoc, TransactionType.Sale);
             SetTransactionsForOther(xdDoc, TransactionType.Purchase);
-            SetTransactionsForOther(xdDoc, TransactionType.Estimate);
-            SetTransactionsForOther(xdDoc, TransactionType.ConversionOut);
-            SetTransactionsForOther(xdDoc, TransactionType.ConversionIn);
-            SetTransactionsForOther(xdDoc, TransactionType.DebitChallan);
-            SetTransactionsForOther(xdDoc, TransactionType.Order);
-            SetTransactionsForOther(xdDoc, TransactionType.CreditChallan);
+            SetTransactionsForOther(xdDoc, TransactionType.Quotation);
+            SetTransactionsForOther(xdDoc, TransactionType.BillOfMaterial);
+            SetTransactionsForOther(xdDoc, TransactionType.WorkOrderEntry);
+            SetTransactionsForOther(xdDoc, TransactionType.DebitNote);
+            SetTransactionsForOther(xdDoc, TransactionType.PurchaseOrder);
+            SetTransactionsForOther(xdDoc, TransactionType.CreditNote);
         }
 
         /// <summary>
@@ -111,12 +111,12 @@ namespace Aldavel.ViewModel
         /// </summary>
         private bool IsTotalPriceRequired(TransactionType transactionType)
         {
-            if (transactionType == TransactionType.Sales ||
-               transactionType == TransactionType.Conversion ||
+            if (transactionType == TransactionType.Sale ||
+               transactionType == TransactionType.PurchaseReturn ||
                transactionType == TransactionType.Purchase ||
-               transactionType == TransactionType.Challan ||
-               transactionType == TransactionType.DebitChallan ||
-               transactionType == TransactionType.SalesReturn)
+               transactionType == TransactionType.DeliveryChallan ||
+               transactionType == TransactionType.DebitNote ||
+               transactionType == TransactionType.SaleReturn)
             {
                 return true;
             }
@@ -172,7 +172,7 @@ namespace Aldavel.ViewModel
 
             // The Sales and Purchase template settings are both stored on each transaction
             // element, whatever type that element is for.
-            string printtemplateName = _commonFuncDI.GetTemplateFolderName(TransactionType.Sales);
+            string printtemplateName = _commonFuncDI.GetTemplateFolderName(TransactionType.Sale);
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, printtemplateName, "Medical-2", "value");
 
             printtemplateName = _commonFuncDI.GetTemplateFolderName(TransactionType.Purchase);
@@ -211,7 +211,7 @@ namespace Aldavel.ViewModel
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowFree", true.ToString());
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowMRP", true.ToString());
 
-            string printtemplateName = _commonFuncDI.GetTemplateFolderName(TransactionType.Sales);
+            string printtemplateName = _commonFuncDI.GetTemplateFolderName(TransactionType.Sale);
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, printtemplateName, "Medical", "value");
 
             printtemplateName = _commonFuncDI.GetTemplateFolderName(TransactionType.Purchase);
@@ -226,7 +226,7 @@ namespace Aldavel.ViewModel
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowPaymentType", InvoiceType.Cash.ToString(), "value");
             // ConversionOut hides the party name and shows the component and manufacture fields,
             // overwriting the values set just above.
-            if (transactionType == TransactionType.ConversionOut)
+            if (transactionType == TransactionType.BillOfMaterial)
             {
                 _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowPartyName", false.ToString());
                 _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowComponentsOf", true.ToString());

@@ -63,16 +63,16 @@ namespace Aldavel.ViewModel
             salesTransactionEditNodeName = _commonFuncDI.GetNodeName(TransactionType.PurchaseOrder, false);
             SetTransacionEditForOther(xdDoc, salesTransactionEditNodeName);
 
-            salesTransactionEditNodeName = _commonFuncDI.GetNodeName(TransactionType.QuotationOut, false);
+            salesTransactionEditNodeName = _commonFuncDI.GetNodeName(TransactionType.Quotation, false);
             SetTransacionEditForOther(xdDoc, salesTransactionEditNodeName);
 
-            salesTransactionEditNodeName = _commonFuncDI.GetNodeName(TransactionType.QuotationIn, false);
+            salesTransactionEditNodeName = _commonFuncDI.GetNodeName(TransactionType.PerformaInvoice, false);
             SetTransacionEditForOther(xdDoc, salesTransactionEditNodeName);
 
             salesTransactionEditNodeName = _commonFuncDI.GetNodeName(TransactionType.SaleOrder, false);
             SetTransacionEditForOther(xdDoc, salesTransactionEditNodeName);
 
-            salesTransactionEditNodeName = _commonFuncDI.GetNodeName(TransactionType.GatePass, false);
+            salesTransactionEditNodeName = _commonFuncDI.GetNodeName(TransactionType.PurchaseReturn, false);
             SetTransacionEditForOther(xdDoc, salesTransactionEditNodeName);
 
             // SaleOrder is applied a second time here; the second call writes the same values
@@ -84,20 +84,20 @@ namespace Aldavel.ViewModel
             SetTransacionEditForOther(xdDoc, salesTransactionEditNodeName);
 
             //other invoices
-            SetTransacionEditWithoutRateForOther(xdDoc, TransactionType.StockMove);
-            SetTransacionEditWithoutRateForOther(xdDoc, TransactionType.StockIn);
-            SetTransacionEditWithoutRateForOther(xdDoc, TransactionType.StockOut);
+            SetTransacionEditWithoutRateForOther(xdDoc, TransactionType.WorkOrderEntry);
+            SetTransacionEditWithoutRateForOther(xdDoc, TransactionType.DeliveryChallan);
+            SetTransacionEditWithoutRateForOther(xdDoc, TransactionType.BillOfMaterial);
 
 
             //sales
             SetTransactionsForOther(xdDoc, TransactionType.Sale);
             SetTransactionsForOther(xdDoc, TransactionType.Purchase);
-            SetTransactionsForOther(xdDoc, TransactionType.StockMove);
-            SetTransactionsForOther(xdDoc, TransactionType.StockOut);
+            SetTransactionsForOther(xdDoc, TransactionType.WorkOrderEntry);
+            SetTransactionsForOther(xdDoc, TransactionType.BillOfMaterial);
 
-            SetTransactionsForOther(xdDoc, TransactionType.StockIn);
-            SetTransactionsForOther(xdDoc, TransactionType.GatePass);
-            SetTransactionsForOther(xdDoc, TransactionType.QuotationIn);
+            SetTransactionsForOther(xdDoc, TransactionType.DeliveryChallan);
+            SetTransactionsForOther(xdDoc, TransactionType.PurchaseReturn);
+            SetTransactionsForOther(xdDoc, TransactionType.PerformaInvoice);
             SetTransactionsForOther(xdDoc, TransactionType.DeliveryChallan);
 
             SetPartyPaymentInEditForOther(xdDoc);
@@ -140,7 +140,7 @@ namespace Aldavel.ViewModel
         private bool IsTotalPriceRequired(TransactionType transactionType)
         {
             if (transactionType == TransactionType.Sale || transactionType == TransactionType.SaleReturn || transactionType == TransactionType.Purchase
-                || transactionType == TransactionType.SaleOrder || transactionType == TransactionType.GatePass || transactionType == TransactionType.PurchaseOrder)
+                || transactionType == TransactionType.SaleOrder || transactionType == TransactionType.PurchaseReturn || transactionType == TransactionType.PurchaseOrder)
             {
                 return true;
             }
@@ -338,7 +338,7 @@ namespace Aldavel.ViewModel
             _commonFuncDI.SetAttributeValue(xdDoc, nodeTransactionEdit, "EWayBill", false.ToString());
             // Stock out is the only type that hides the party name and shows the components and
             // unit-of-manufacture fields. All other stock types do the opposite.
-            if (transactionType == TransactionType.StockOut)
+            if (transactionType == TransactionType.BillOfMaterial)
             {
                 _commonFuncDI.SetAttributeValue(xdDoc, nodeTransactionEdit, "ShowPartyName", false.ToString());
                 _commonFuncDI.SetAttributeValue(xdDoc, nodeTransactionEdit, "ShowComponentsOf", true.ToString());

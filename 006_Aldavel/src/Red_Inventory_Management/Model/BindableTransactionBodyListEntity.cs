@@ -1093,10 +1093,10 @@ namespace Red_Inventory_Management.Model
             decimal oldDiscount = 0;
             if (this._transactionType == CommonLib.TransactionType.Sale
                 || this._transactionType == CommonLib.TransactionType.Quotation
-                || this._transactionType == CommonLib.TransactionType.Return
-                || this._transactionType == CommonLib.TransactionType.Order
-                || this._transactionType == CommonLib.TransactionType.OwnershipOUT
-                || this._transactionType == CommonLib.TransactionType.OwnershipIN)
+                || this._transactionType == CommonLib.TransactionType.SaleReturn
+                || this._transactionType == CommonLib.TransactionType.PurchaseOrder
+                || this._transactionType == CommonLib.TransactionType.SaleOrder
+                || this._transactionType == CommonLib.TransactionType.PerformaInvoice)
             {
                 if (Item.Body.Price > 0 && !IsFromCategory)
                 {
@@ -1110,7 +1110,7 @@ namespace Red_Inventory_Management.Model
                     }
                     price = Item.Body.Price;
                 }
-                else if (!_useLastPrice && this._transactionType != CommonLib.TransactionType.Order
+                else if (!_useLastPrice && this._transactionType != CommonLib.TransactionType.PurchaseOrder
                     && this._transactionType != CommonLib.TransactionType.Quotation
                     )
                 {
@@ -1507,10 +1507,10 @@ namespace Red_Inventory_Management.Model
             decimal oldDiscount = 0;
             if (this._transactionType == CommonLib.TransactionType.Sale
                 || this._transactionType == CommonLib.TransactionType.Quotation
-                || this._transactionType == CommonLib.TransactionType.Return
-                || this._transactionType == CommonLib.TransactionType.Order
-                || this._transactionType == CommonLib.TransactionType.OwnershipOUT
-                || this._transactionType == CommonLib.TransactionType.OwnershipIN)
+                || this._transactionType == CommonLib.TransactionType.SaleReturn
+                || this._transactionType == CommonLib.TransactionType.PurchaseOrder
+                || this._transactionType == CommonLib.TransactionType.SaleOrder
+                || this._transactionType == CommonLib.TransactionType.PerformaInvoice)
             {
                 if (Item.Body.Price > 0 && !IsFromCategory)
                 {
@@ -1524,7 +1524,7 @@ namespace Red_Inventory_Management.Model
                     }
                     price = Item.Body.Price;
                 }
-                else if (!_useLastPrice && this._transactionType != CommonLib.TransactionType.Order
+                else if (!_useLastPrice && this._transactionType != CommonLib.TransactionType.PurchaseOrder
                     && this._transactionType != CommonLib.TransactionType.Quotation
                     )
                 {

@@ -548,7 +548,7 @@ namespace Red_Inventory_Management.Model
             var price = 0m;
             string batchNumber = "";
             decimal discount = 0m;
-            if (_transactionType == TransactionType.Sale || _transactionType == TransactionType.OrderFromMe)
+            if (_transactionType == TransactionType.Sale || _transactionType == TransactionType.SaleOrder)
             {
                 if (Item.Body.Price > 0 && !IsFromCategory)
                 {
@@ -1178,7 +1178,7 @@ namespace Red_Inventory_Management.Model
             if (item.Product != null)
             {
                 if (_transactionType == TransactionType.Sale
-                    || _transactionType == TransactionType.OrderFromMe)
+                    || _transactionType == TransactionType.SaleOrder)
                 {
                     return item.Product.IsTaxIncludedInSellPrice;
                 }
@@ -1227,7 +1227,7 @@ namespace Red_Inventory_Management.Model
             if (this.Item.Product != null)
             {
                 if (_transactionType == TransactionType.Sale
-                    || _transactionType == TransactionType.OrderFromMe)
+                    || _transactionType == TransactionType.SaleOrder)
                 {
                     return this.Item.Product.IsTaxIncludedInSellPrice;
                 }

@@ -114,7 +114,7 @@ namespace Red_Inventory_Management.Model
             ScreenName = GetScreenName(transactionType);
 
             // Issue button shows only for ToIssue screens.
-            IsIssueButtonVisible = transactionType == TransactionType.ToIssue;
+            IsIssueButtonVisible = transactionType == TransactionType.WorkOrderEntry;
 
             // The mobile store type hides print, and IsPrintButtonVisibleCheck already returns
             // false for it, so the second test repeats that rule. StateList is filled on both
@@ -143,15 +143,15 @@ namespace Red_Inventory_Management.Model
             if (
                 transactionType == TransactionType.Sale ||
                 transactionType == TransactionType.Purchase ||
-                transactionType == TransactionType.FixedAsset ||
-                transactionType == TransactionType.ProductNonSales ||
+                transactionType == TransactionType.PurchaseOrder ||
+                transactionType == TransactionType.DebitNote ||
                 transactionType == TransactionType.DeliveryChallan ||
-                transactionType == TransactionType.ReceiveBack ||
+                transactionType == TransactionType.CreditNote ||
                 transactionType == TransactionType.SaleReturn ||
                 transactionType == TransactionType.PurchaseReturn ||
                 transactionType == TransactionType.Quotation ||
-                transactionType == TransactionType.ToIssue ||
-                transactionType == TransactionType.LabourCharge)
+                transactionType == TransactionType.WorkOrderEntry ||
+                transactionType == TransactionType.BillOfMaterial)
             {
                 IsSettingButtonVisible = true;
             }
@@ -186,17 +186,17 @@ namespace Red_Inventory_Management.Model
             {
                 return false;
             }
-            if (transactionType == TransactionType.Sale || transactionType == TransactionType.ReceiveBack
+            if (transactionType == TransactionType.Sale || transactionType == TransactionType.CreditNote
                 || transactionType == TransactionType.Payment ||
                 transactionType == TransactionType.Purchase ||
                 transactionType == TransactionType.Quotation ||
                 transactionType == TransactionType.DeliveryChallan ||
                 transactionType == TransactionType.PurchaseReturn ||
                 transactionType == TransactionType.SaleReturn || ItemName.ToString().ToLower() == "barcode" ||
-                transactionType == TransactionType.FixedAsset ||
-                transactionType == TransactionType.ToIssue ||
-                transactionType == TransactionType.LabourCharge ||
-                transactionType == TransactionType.ProductNonSales)
+                transactionType == TransactionType.PurchaseOrder ||
+                transactionType == TransactionType.WorkOrderEntry ||
+                transactionType == TransactionType.BillOfMaterial ||
+                transactionType == TransactionType.DebitNote)
             {
                 return true;
             }
@@ -261,7 +261,7 @@ namespace Red_Inventory_Management.Model
             }
             else if (transactionType == TransactionType.Payment)
                 return "Payment";
-            else if (transactionType == TransactionType.Inventory)
+            else if (transactionType == TransactionType.Transaction)
                 return transactionType.ToString();
             else return "";
         }

@@ -164,7 +164,7 @@ namespace Red_Inventory_Management.Model
 
             IsDateRangeButtonVisible = true;
 
-            if (transactionType == TransactionType.Purchase || transactionType == TransactionType.Sales)
+            if (transactionType == TransactionType.Purchase || transactionType == TransactionType.Sale)
             {
                 ShowItemsSalePurchaseOnly = true;
             } // If the user Clicks on Sale/purchase all polues will be true of all items ccomplete invetory  

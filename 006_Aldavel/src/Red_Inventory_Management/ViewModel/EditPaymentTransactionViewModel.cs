@@ -97,7 +97,7 @@ namespace Red_Inventory_Management.ViewModel
                 if (Item.Head.Id == "0" || string.IsNullOrEmpty(Item.Head.Id))
                 {
                     // Sales and purchase payments use separate receipt number series.
-                    bool nextEntry = Item.Head.ReferenceTransactionType == TransactionType.Sales ? true : false;
+                    bool nextEntry = Item.Head.ReferenceTransactionType == TransactionType.Sale ? true : false;
                     var maxValue = _manageTransactions.MaxPaymentNumber(nextEntry);
                     this.ReceiptNumber = CommonFunc.IncreamentReceiptNumberForPayment(maxValue, nextEntry);
                 }
@@ -612,7 +612,7 @@ namespace Red_Inventory_Management.ViewModel
                 _transactionHeadList = _manageTransactions.ListHead(transactionType);
 
                 RefReceiptNumClc = _transactionHeadList.Select(x => x.Head.ReceiptNumber).ToList();
-                if (transactionType == TransactionType.Sales)
+                if (transactionType == TransactionType.Sale)
                     PartnerText = "Customer Name";
                 else
                     PartnerText = "Dealer Name";
@@ -632,7 +632,7 @@ namespace Red_Inventory_Management.ViewModel
         {
             // Any value other than "Purchase", including "Sale", "Sales" and null, maps to Sales,
             // so both the list text and the enum name work.
-            return SelRefReceiptType == "Purchase" ? TransactionType.Purchase : TransactionType.Sales;
+            return SelRefReceiptType == "Purchase" ? TransactionType.Purchase : TransactionType.Sale;
         }
 
         public ICommand FilterTextChangedCommand

@@ -1944,7 +1944,7 @@ namespace Red_Inventory_Management.ViewModel
         private void OpenPartyList(object obj)
         {
 
-            _transactionTypes = TransactionType.Sales;
+            _transactionTypes = TransactionType.Sale;
             try
             {
                 if (SelectIsSupplier != "Yes")

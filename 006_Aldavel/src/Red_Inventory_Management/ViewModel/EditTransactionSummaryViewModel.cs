@@ -109,7 +109,7 @@ namespace  Red_Inventory_Management.ViewModel
                 ReadVisibility(true);
                 ReadVisibilityForPrint();
                 ReadVisibilityForApplication();
-                if (_transactionTypes == TransactionSummaryType.SALE)
+                if (_transactionTypes == TransactionSummaryType.B2B)
                 {
                     ShowGSTIN = true;
                     ShowReceiptNumber = true;
@@ -319,7 +319,7 @@ namespace  Red_Inventory_Management.ViewModel
             bool isSamePrefix = IsSamePrefix();
             // A receipt number is fetched only in multi-user mode. For sales, it is fetched only
             // when GST and non-GST invoices share a prefix.
-            if ((Item.Head.TransactionType != TransactionSummaryType.SALE || isSamePrefix) && _fileConfig.IsMultiUser == "true")
+            if ((Item.Head.TransactionType != TransactionSummaryType.B2B || isSamePrefix) && _fileConfig.IsMultiUser == "true")
             {
                 ReceiptNumber = await GenerateReceiptNumber();
             }
@@ -1547,7 +1547,7 @@ namespace  Red_Inventory_Management.ViewModel
                 // Sale invoices with separate GST and non-GST prefixes need a new receipt number
                 // when the choice changes. The number is fetched in the background, and
                 // ReceiptNumber is set when it arrives.
-                if (Item.Head.TransactionType == TransactionSummaryType.SALE && !isSamePrefix)
+                if (Item.Head.TransactionType == TransactionSummaryType.B2B && !isSamePrefix)
                 {
                     Task.Run(async () =>
                     {

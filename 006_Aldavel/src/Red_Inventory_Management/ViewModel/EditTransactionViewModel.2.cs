@@ -73,7 +73,7 @@ namespace Red_Inventory_Management.ViewModel
                 PartyType = "Party:";
                 ReceivedText = "Paid";
             }
-            else if (_transactionTypes == TransactionType.Order)
+            else if (_transactionTypes == TransactionType.PurchaseOrder)
             {
                 // Order and Attendence take their title from the enum description rather than a
                 // literal, so renaming the description renames the screen.
@@ -81,7 +81,7 @@ namespace Red_Inventory_Management.ViewModel
                 PartyType = "Party:";
                 ReceivedText = "Paid";
             }
-            else if (_transactionTypes == TransactionType.Attendence)
+            else if (_transactionTypes == TransactionType.Salary)
             {
                 ScreenName = CommonFunc.GetEnumDescription(_transactionTypes);
                 PartyType = "Employee:";
@@ -150,7 +150,7 @@ namespace Red_Inventory_Management.ViewModel
                     if (!String.IsNullOrEmpty(Item.Head.Id))
                     {
                         if (value == SELECT_TEXT && SelectedPartner == null
-                        && _transactionTypes != TransactionType.Transfer
+                        && _transactionTypes != TransactionType.BillOfMaterial
                         && _gstIncluded == "Yes")
                         {
                             NotificationProvider
@@ -517,7 +517,7 @@ namespace Red_Inventory_Management.ViewModel
             // _showMessage is off only while the payment mode is set, so loading doesn't show the
             // messages that a manual change would.
             _showMessage = false;
-            if (_transactionTypes != TransactionType.Transfer)
+            if (_transactionTypes != TransactionType.BillOfMaterial)
             {
                 SelectPaymentMode = Item.Head.InvoiceType.ToString();
             }
@@ -619,7 +619,7 @@ namespace Red_Inventory_Management.ViewModel
             IsReceiptNumberReadOnly = true;
             GSTNumber = GetGSTNumber();
             AdhaarNumber = GetAadhaarNumber();
-            if (_transactionTypes != TransactionType.Transfer)
+            if (_transactionTypes != TransactionType.BillOfMaterial)
             {
                 PartyName = Item.Partner != null ? Item.Partner?.Name : Item.Head.PartyName;
             }

@@ -142,7 +142,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 _receiptNumber = GenerateReceiptForDeliveryChallan();
             }
-            else if (Item.Head.TransactionType == TransactionType.WorkOrder)
+            else if (Item.Head.TransactionType == TransactionType.WorkOrderEntry)
             {
                 _receiptNumber = GenerateReceiptForWorkOrderEntry();
             }
@@ -309,13 +309,13 @@ namespace Red_Inventory_Management.ViewModel
             if (Item.Head.Id == "0" || string.IsNullOrEmpty(Item.Head.Id))
             {
                 string num = _manageTransactions.MaxWorkOrderEntryNumber();
-                _receiptNumber = CommonLib.CommonFunc.IncreamentReceiptNumber(TransactionType.WorkOrder, num);
+                _receiptNumber = CommonLib.CommonFunc.IncreamentReceiptNumber(TransactionType.WorkOrderEntry, num);
             }
             else
             {
                 _receiptNumber = Item.Head.ReceiptNumber;
             }
-            _transactionTypes = CommonLib.TransactionType.WorkOrder;
+            _transactionTypes = CommonLib.TransactionType.WorkOrderEntry;
             return _receiptNumber;
         }
         private string GenerateReceiptForPurchaseOrder()

@@ -691,15 +691,15 @@ namespace Red_Inventory_Management.ViewModel
         public bool IsSaleTemplateApply(TransactionType transactionTypes)
         {
             return (transactionTypes == TransactionType.Sale ||
-                transactionTypes == TransactionType.PaymentIn ||
-                transactionTypes == TransactionType.Invoice ||
-                transactionTypes == TransactionType.RepairSaleInvoice);
+                transactionTypes == TransactionType.SaleReturn ||
+                transactionTypes == TransactionType.Quotation ||
+                transactionTypes == TransactionType.PerformaInvoice);
         }
         public bool IsPurchaseTemplateApply(TransactionType transactionTypes)
         {
             return (transactionTypes == TransactionType.Purchase ||
-                transactionTypes == TransactionType.PlaceOrder ||
-                transactionTypes == TransactionType.PaymentOut ||
+                transactionTypes == TransactionType.PurchaseOrder ||
+                transactionTypes == TransactionType.DebitNote ||
                 transactionTypes == TransactionType.PurchaseReturn);
         }
 

@@ -100,7 +100,7 @@ namespace Red_Inventory_Management.ViewModel
                 // For any type except KACHAINVOICE, a partner that was typed but not picked is
                 // looked up by name. The first match with an id is used, so duplicate names
                 // resolve to whichever comes first.
-                if (_transactionTypes != TransactionType.KACHAINVOICE)
+                if (_transactionTypes != TransactionType.BillOfMaterial)
                 {
                     if (SelectedPartner == null || SelectedPartner.Id == null)
                     {
@@ -218,7 +218,7 @@ namespace Red_Inventory_Management.ViewModel
 
                 if (Item.Partner == null && SelectedPartner == null)
                 {
-                    if (_transactionTypes == TransactionType.SALE || _transactionTypes == TransactionType.PURCHASE)
+                    if (_transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.Purchase)
                     {
                         // State is mandatory only for SALE and PURCHASE with GST shown and no
                         // party, because the tax split below depends on it.
@@ -344,7 +344,7 @@ namespace Red_Inventory_Management.ViewModel
 
                 // Only purchases and sales update products. AddProducts runs only if every line
                 // passes IsAllProductsUpdateValid.
-                if (_transactionTypes == TransactionType.PURCHASE || _transactionTypes == TransactionType.SALE)
+                if (_transactionTypes == TransactionType.Purchase || _transactionTypes == TransactionType.Sale)
                 {
                     var isUpdateValid = true;
                     isUpdateValid = IsAllProductsUpdateValid(list, isUpdateValid);
@@ -354,7 +354,7 @@ namespace Red_Inventory_Management.ViewModel
                         AddProducts(list);
                     }
 
-                    if (_transactionTypes == TransactionType.PURCHASE)
+                    if (_transactionTypes == TransactionType.Purchase)
                     {
                         UpdateAveragePurchaseCost(list);
                         // Cleared so that the average cost is not recalculated again for this
@@ -592,7 +592,7 @@ namespace Red_Inventory_Management.ViewModel
         /// </summary>
         private bool PartyValidation(object param)
         {
-            if (_transactionTypes == TransactionType.KACHAINVOICE || _transactionTypes == TransactionType.KACHAINVOICERETURN)
+            if (_transactionTypes == TransactionType.BillOfMaterial || _transactionTypes == TransactionType.WorkOrderEntry)
             {
                 return true;
             }

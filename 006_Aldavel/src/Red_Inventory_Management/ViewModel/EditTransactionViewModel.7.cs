@@ -418,7 +418,7 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
                 {
                     // For a new product, the with-tax flag goes to the sell price on sales and to
                     // the cost price on purchases.
-                    if (_transactionTypes == TransactionType.Sales)
+                    if (_transactionTypes == TransactionType.Sale)
                     {
                         productListEntity.IsTaxIncludedInSellPrice = _newProductWithTax;
                     }
@@ -446,10 +446,10 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
                 var product = ProductProvider.ConvertToProduct(productListEntity);
                 // Sales never change an existing product. On other bill types, a changed product
                 // is always saved, because the dialog result here is always Yes.
-                if (_transactionTypes != TransactionType.Sales && !record.Product.Equals(product))
+                if (_transactionTypes != TransactionType.Sale && !record.Product.Equals(product))
                 {
                     var dialogResult = MessageBoxResult.Yes;
-                    if (_transactionTypes == TransactionType.Sales)
+                    if (_transactionTypes == TransactionType.Sale)
                     {
                         dialogResult = MessageBoxResult.No;
                     }
@@ -615,9 +615,9 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
             IsTaxIncludedInSellPrice = oldProductEntity.IsTaxIncludedInSellPrice,
             MRP = transactionBodyEntity.MRP, 
             HSNCode = transactionBodyEntity.HSNCode,
-            SellPriceA = (_transactionTypes == TransactionType.Sales || _transactionTypes == TransactionType.ProformaInvoice) && SelectPriceCategory == PriceCategoryEnum.A.ToString() ? transactionBodyEntity.Price : oldProductEntity.SellPriceA,
-            SellPriceB = (_transactionTypes == TransactionType.Sales || _transactionTypes == TransactionType.ProformaInvoice) && SelectPriceCategory == PriceCategoryEnum.B.ToString() ? transactionBodyEntity.Price : oldProductEntity.SellPriceB,
-            SellPriceC = (_transactionTypes == TransactionType.Sales || _transactionTypes == TransactionType.ProformaInvoice) && SelectPriceCategory == PriceCategoryEnum.C.ToString() ? transactionBodyEntity.Price : oldProductEntity.SellPriceC, 
+            SellPriceA = (_transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.PerformaInvoice) && SelectPriceCategory == PriceCategoryEnum.A.ToString() ? transactionBodyEntity.Price : oldProductEntity.SellPriceA,
+            SellPriceB = (_transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.PerformaInvoice) && SelectPriceCategory == PriceCategoryEnum.B.ToString() ? transactionBodyEntity.Price : oldProductEntity.SellPriceB,
+            SellPriceC = (_transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.PerformaInvoice) && SelectPriceCategory == PriceCategoryEnum.C.ToString() ? transactionBodyEntity.Price : oldProductEntity.SellPriceC, 
             Pack = oldProductEntity?.Id != null ? oldProductEntity.Pack : transactionBodyEntity.Pack,
             Unit = oldProductEntity?.Id != null ? oldProductEntity.Unit : transactionBodyEntity.Unit,
             OpeningStock = oldProductEntity?.OpeningStock,
@@ -634,7 +634,7 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
     /// </summary>
     private bool AddNewParty()
     {
-        var partyType = _transactionTypes == TransactionType.Sales || _transactionTypes == TransactionType.ProformaInvoice? "Customer" : "Supplier";
+        var partyType = _transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.PerformaInvoice? "Customer" : "Supplier";
         if (string.IsNullOrEmpty(_partyName))
         {
             // The prompt is shown only once per view model, through `alreadyAsked`.

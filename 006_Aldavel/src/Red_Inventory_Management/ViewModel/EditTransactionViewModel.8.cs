@@ -855,12 +855,12 @@ namespace Red_Inventory_Management.ViewModel
             {
                 if (IsSaleTemplateApply(_transactionTypes))
                 {
-                    templateFolderName = _commonFuncDI.GetTemplateFolderName(TransactionType.TaxInvoiceSale, false);
+                    templateFolderName = _commonFuncDI.GetTemplateFolderName(TransactionType.Sale, false);
                     this._selectedTemplate = _commonFuncDI.ReadeAttrAsStr(node, templateFolderName, "value", societyNamePrint1Template);
                 }
                 else if (IsDeliveryChallanTemplateApply(_transactionTypes))
                 {
-                    templateFolderName = _commonFuncDI.GetTemplateFolderName(TransactionType.ChallansInward, false);
+                    templateFolderName = _commonFuncDI.GetTemplateFolderName(TransactionType.DeliveryChallan, false);
                     this._selectedTemplate = _commonFuncDI.ReadeAttrAsStr(node, templateFolderName, "value", societyNamePrint1Template);
                 }
                 else

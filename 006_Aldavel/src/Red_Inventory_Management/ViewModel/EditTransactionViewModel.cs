@@ -412,7 +412,7 @@ namespace Red_Inventory_Management.ViewModel
                 // state.
                 StateListCustom = StateList;
                 StateListCustom.Insert(0, SELECT_TEXT);
-                ShowRequestedQuantityColumn = _transactionTypes == TransactionType.Proforma;
+                ShowRequestedQuantityColumn = _transactionTypes == TransactionType.PerformaInvoice;
                 ShowColumnForPurchaseonly = _transactionTypes == TransactionType.Purchase ? Visibility.Visible : Visibility.Hidden;
                 ReadVisibility(true);
                 ReadVisibilityForPrint();
@@ -435,7 +435,7 @@ namespace Red_Inventory_Management.ViewModel
                     // Receipt, Proforma and Quotation get no default payment mode, discount type,
                     // price category or state. Every other type starts with Cash, the configured
                     // header discount type, Retail pricing and the state placeholder.
-                    if (_transactionTypes != TransactionType.Receipt && _transactionTypes != TransactionType.Proforma && _transactionTypes != TransactionType.Quotation)
+                    if (_transactionTypes != TransactionType.PurchaseOrder && _transactionTypes != TransactionType.PerformaInvoice && _transactionTypes != TransactionType.Quotation)
                     {
                         SelectPaymentMode = _defaultPaymentType;
                         SelectedHeaderDiscountType = _defaultHeaderDiscountType;
@@ -458,7 +458,7 @@ namespace Red_Inventory_Management.ViewModel
                 // This is a column width: 180 for a medical store and 0 otherwise, which collapses
                 // the column.
                 ShowColumnForMedicalOnly = ShowFiledForMedicalOnly ? 180 : 0;
-                ShowColumnForSaleOnly = _transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.Challan || _transactionTypes == TransactionType.SaleOrder ? Visibility.Visible : Visibility.Hidden;
+                ShowColumnForSaleOnly = _transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.DeliveryChallan || _transactionTypes == TransactionType.SaleOrder ? Visibility.Visible : Visibility.Hidden;
                 ShowFieldForSaleOnly = _transactionTypes == TransactionType.Sale;
                 #region VersionA
                 PriceCategoryList = CommonFunc.GetEnumValues(typeof(PriceCategoryEnum));

@@ -428,7 +428,7 @@ namespace Red_Inventory_Management.ViewModel
         private void GetReceiptNumber(EditExpenseViewModel editTransactionViewModel,
             EditTransactionBaseViewModel editTransactionBaseViewModel)
         {
-            if (_transactionType == TransactionType.Expenses)
+            if (_transactionType == TransactionType.Expense)
             {
                 GetReceiptNumberForExpense(editTransactionViewModel);
             }
@@ -450,7 +450,7 @@ namespace Red_Inventory_Management.ViewModel
                 currentReceiptNumberForExpense = editTransactionViewModel.ReceiptNumber;
             else
             {
-                editTransactionViewModel.ReceiptNumber = CommonFunc.IncreamentReceiptNumber(TransactionType.Expenses,
+                editTransactionViewModel.ReceiptNumber = CommonFunc.IncreamentReceiptNumber(TransactionType.Expense,
                     currentReceiptNumberForExpense);
                 currentReceiptNumberForExpense = editTransactionViewModel.ReceiptNumber;
             }
@@ -644,7 +644,7 @@ namespace Red_Inventory_Management.ViewModel
         {
             return new SortData("Date", ListSortDirection.Descending, _searchText)
             {
-                TransactionType = TransactionType.Expenses,
+                TransactionType = TransactionType.Expense,
                 FromDate = _fromDate,
                 ToDate = _toDate,
                 TransactionStatus = _selTransactionStatus != null

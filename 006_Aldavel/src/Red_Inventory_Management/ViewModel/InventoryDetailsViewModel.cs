@@ -289,17 +289,17 @@ public class InventoryDetailsViewModel : ListModel<TransactionHeadListEntity>
     /// </summary>
     private static bool IsGridMode(TransactionHeadListEntity Item)
     {
-        return Item.Head.TransactionType == TransactionType.Sales
+        return Item.Head.TransactionType == TransactionType.Sale
             || Item.Head.TransactionType == TransactionType.Purchase
             || Item.Head.TransactionType == TransactionType.CreditNote
             || Item.Head.TransactionType == TransactionType.Payment
-            || Item.Head.TransactionType == TransactionType.PaymentOut
+            || Item.Head.TransactionType == TransactionType.PurchaseReturn
             || Item.Head.TransactionType == TransactionType.DebitNote
-            || Item.Head.TransactionType == TransactionType.Receipt
-            || Item.Head.TransactionType == TransactionType.Voucher
-            || Item.Head.TransactionType == TransactionType.Cashier
-            || Item.Head.TransactionType == TransactionType.Waiter
-            || Item.Head.TransactionType == TransactionType.Loadman;
+            || Item.Head.TransactionType == TransactionType.SaleReturn
+            || Item.Head.TransactionType == TransactionType.Quotation
+            || Item.Head.TransactionType == TransactionType.PurchaseOrder
+            || Item.Head.TransactionType == TransactionType.DeliveryChallan
+            || Item.Head.TransactionType == TransactionType.BillOfMaterial;
     }
 
     /// <summary>

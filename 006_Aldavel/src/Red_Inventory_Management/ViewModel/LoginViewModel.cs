@@ -564,7 +564,7 @@ public class LoginViewModel : BindableBase
             filter.FromDate = new DateTime(1, 1, 1);
             filter.ToDate = default;
             filter.TransactionStatus = TransactionStatus.None;
-            filter.TransactionType = TransactionType.None;
+            filter.TransactionType = TransactionType.Transaction;
             Dictionary<string, decimal> openingBalances = new Dictionary<string, decimal>();
             Dictionary<string, decimal> openingStocks = new Dictionary<string, decimal>();
             GetOpeningBalance(ref startingIndex, batchSize, ref hasMoreData, filter, allTransactions,

@@ -450,7 +450,7 @@ namespace Red_Inventory_Management.ViewModel
 
                 _B2BTransactions = GetTransactionSummaryViewModelObject(TransactionSummaryType.B2B);
                 _incomingTransactions = GetTransactionViewModelObject(TransactionType.Purchase);
-                _outgoingTransactions = GetTransactionViewModelObject(TransactionType.Sales);
+                _outgoingTransactions = GetTransactionViewModelObject(TransactionType.Sale);
                 _eWayBillSearchTransactions = GetTransactionViewModelObject(TransactionType.EWayBill);
                 _saleReturnTransactions = GetTransactionViewModelObject(TransactionType.SaleReturn);
                 _performaInvoiceTransactions = GetTransactionViewModelObject(TransactionType.PerformaInvoice);
@@ -461,7 +461,7 @@ namespace Red_Inventory_Management.ViewModel
                 _purchaseOrderTransactions = GetTransactionViewModelObject(TransactionType.PurchaseOrder);
                 _deliveryChallanTransactions = GetTransactionViewModelObject(TransactionType.DeliveryChallan);
                 _purchaseReturnTransactions = GetTransactionViewModelObject(TransactionType.PurchaseReturn);
-                _quotationTransactions = GetTransactionViewModelObject(TransactionType.Estimate);
+                _quotationTransactions = GetTransactionViewModelObject(TransactionType.Quotation);
                 _expenseTransactions = GetExpenseTransactionViewModelObject(TransactionType.Expense);
                 AddTestItems();
 
@@ -540,7 +540,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 NavigateNew(PURCHASE_SEARCH);
             }
-            else if (transactionType == TransactionType.Sales)
+            else if (transactionType == TransactionType.Sale)
             {
                 NavigateNew(SALE_SEARCH);
             }
@@ -1132,7 +1132,7 @@ namespace Red_Inventory_Management.ViewModel
         private TransactionsViewModel GetTransactionViewModelObject(TransactionType transactionType)
         {
             var transactionsViewModel = ActivatorUtilities.CreateInstance<TransactionsViewModel>(_serviceProvider, new object[] { transactionType });
-            if (transactionType == TransactionType.Sales || transactionType == TransactionType.Purchase || transactionType == TransactionType.Payment || transactionType == TransactionType.Salary)
+            if (transactionType == TransactionType.Sale || transactionType == TransactionType.Purchase || transactionType == TransactionType.Payment || transactionType == TransactionType.Salary)
             {
                 transactionsViewModel.OnSave += TransactionsViewModel_OnSave;
                 transactionsViewModel.OnClose += TransactionsViewModel_OnClose;
@@ -1194,7 +1194,7 @@ namespace Red_Inventory_Management.ViewModel
 
         private void RefreshList(TransactionType transactionType, bool isPamentIn)
         {
-            if (transactionType == TransactionType.Sales)
+            if (transactionType == TransactionType.Sale)
             {
                 NavigateNew(SALE_SEARCH);
             }
@@ -1934,7 +1934,7 @@ namespace Red_Inventory_Management.ViewModel
                 SetProperty(ref _selCompnay, value, nameof(SelCompnay));
                 NavigateNew(HOME);
                 _incomingTransactions = GetTransactionViewModelObject(TransactionType.Purchase);
-                _outgoingTransactions = GetTransactionViewModelObject(TransactionType.Sales);
+                _outgoingTransactions = GetTransactionViewModelObject(TransactionType.Sale);
                 _eWayBillTransactions = GetTransactionViewModelObject(TransactionType.EWayBill);
 
                 if (Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.LabourContractor))
@@ -5019,7 +5019,7 @@ namespace Red_Inventory_Management.ViewModel
                     NewSaleColour = MainWindowViewModel.ActiveColourButton;
                     if (isOpen == false)
                         break;
-                    _outgoingTransactions.NewCodeAsync(TransactionType.Sales);
+                    _outgoingTransactions.NewCodeAsync(TransactionType.Sale);
                     break;
                 case MainWindowViewModel.PARTY_SEARCH://Party Search
                     UiServices.SetBusyState();

@@ -120,17 +120,17 @@ namespace Red_Inventory_Management.ViewModel
         /// </summary>
         private static bool IsGridMode(TransactionHeadListEntity Item)
         {
-            return Item.Head.TransactionType == TransactionType.Sales ||
-                Item.Head.TransactionType == TransactionType.PurchaseChallan ||
+            return Item.Head.TransactionType == TransactionType.Sale ||
+                Item.Head.TransactionType == TransactionType.PurchaseReturn ||
                 Item.Head.TransactionType == TransactionType.Purchase ||
-                Item.Head.TransactionType == TransactionType.SalesChallan ||
+                Item.Head.TransactionType == TransactionType.SaleReturn ||
                 Item.Head.TransactionType == TransactionType.DeliveryChallan ||
-                Item.Head.TransactionType == TransactionType.PrePurchase ||
-                Item.Head.TransactionType == TransactionType.PreSales ||
-                Item.Head.TransactionType == TransactionType.Proforma ||
-                Item.Head.TransactionType == TransactionType.PurchaseMandi ||
-                Item.Head.TransactionType == TransactionType.SalesMandi ||
-                Item.Head.TransactionType == TransactionType.BankCashTransfer;
+                Item.Head.TransactionType == TransactionType.DebitNote ||
+                Item.Head.TransactionType == TransactionType.CreditNote ||
+                Item.Head.TransactionType == TransactionType.PerformaInvoice ||
+                Item.Head.TransactionType == TransactionType.PurchaseOrder ||
+                Item.Head.TransactionType == TransactionType.Quotation ||
+                Item.Head.TransactionType == TransactionType.BillOfMaterial;
         }
 
         public ICommand DetailsCommand
@@ -457,22 +457,22 @@ namespace Red_Inventory_Management.ViewModel
                 // label below and is then dropped at the end.
                 foreach (var item in List)
                 {
-                    if (item.Head.TransactionType == TransactionType.Sales
+                    if (item.Head.TransactionType == TransactionType.Sale
                         || item.Head.TransactionType == TransactionType.Purchase
-                        || item.Head.TransactionType == TransactionType.PurchaseChallan
-                        || item.Head.TransactionType == TransactionType.PreSales
-                        || item.Head.TransactionType == TransactionType.PrePurchase
+                        || item.Head.TransactionType == TransactionType.Expense
+                        || item.Head.TransactionType == TransactionType.CreditNote
+                        || item.Head.TransactionType == TransactionType.DebitNote
                         || item.Head.TransactionType == TransactionType.DeliveryChallan
-                        || item.Head.TransactionType == TransactionType.SalesReturn
+                        || item.Head.TransactionType == TransactionType.SaleReturn
                         || item.Head.TransactionType == TransactionType.PurchaseReturn
-                        || item.Head.TransactionType == TransactionType.PartyAdjustment)
+                        || item.Head.TransactionType == TransactionType.Income)
                     {
                         if (item.Head.InvoiceType == InvoiceType.Invoice)
                         {
                             TotalTransactions += item.ListVariable;
                         }
                     }
-                    else if (item.Head.TransactionType == TransactionType.PartyPayment)
+                    else if (item.Head.TransactionType == TransactionType.Payment)
                     {
                         TotalTransactions += item.Payment ?? 0;
                     }
@@ -535,7 +535,7 @@ namespace Red_Inventory_Management.ViewModel
                     }
                     else
                     {
-                        if (item.Head.TransactionType == TransactionType.PartyAdjustment)
+                        if (item.Head.TransactionType == TransactionType.Income)
                             TotalDebit += Math.Abs(item.ListVariable);
                         else
                             TotalCredit += Math.Abs(item.ListVariable);
@@ -619,13 +619,13 @@ namespace Red_Inventory_Management.ViewModel
             {
                 // PartyAdjustment is counted in GetPartyTransactionDetail but not here, so
                 // adjustments before the date range do not reach the opening row.
-                if (item.Head.TransactionType == TransactionType.Sales
+                if (item.Head.TransactionType == TransactionType.Sale
                     || item.Head.TransactionType == TransactionType.Purchase
-                    || item.Head.TransactionType == TransactionType.PurchaseChallan
-                    || item.Head.TransactionType == TransactionType.PreSales
-                    || item.Head.TransactionType == TransactionType.PrePurchase
+                    || item.Head.TransactionType == TransactionType.Expense
+                    || item.Head.TransactionType == TransactionType.CreditNote
+                    || item.Head.TransactionType == TransactionType.DebitNote
                     || item.Head.TransactionType == TransactionType.DeliveryChallan
-                    || item.Head.TransactionType == TransactionType.SalesReturn
+                    || item.Head.TransactionType == TransactionType.SaleReturn
                     || item.Head.TransactionType == TransactionType.PurchaseReturn)
                 {
                     // Only rows whose InvoiceType is Invoice count toward the totals; other
@@ -635,7 +635,7 @@ namespace Red_Inventory_Management.ViewModel
                         amount += item.ListVariable;
                     }
                 }
-                else if (item.Head.TransactionType == TransactionType.PartyPayment)
+                else if (item.Head.TransactionType == TransactionType.Payment)
                 {
                     amount += item.Payment ?? 0;
                 }
@@ -747,7 +747,7 @@ namespace Red_Inventory_Management.ViewModel
         protected override void OpenSetting(object parameter)
         {
             SettingPartyPrintViewModel SPPVM = ActivatorUtilities.CreateInstance<SettingPartyPrintViewModel>(_serviceProvider,
-                        new object[] { true, "PrintSetting", TransactionType.Print });
+                        new object[] { true, "PrintSetting", TransactionType.Payment });
             SPPVM.WindowState = System.Windows.WindowState.Normal;
             EditItemWindow SView = new EditItemWindow();
             SView.DataContext = SPPVM;
@@ -794,12 +794,12 @@ namespace Red_Inventory_Management.ViewModel
 
             var xmlDoc = new XmlDocument();
             xmlDoc.Load(str);
-            var nodeName = _commonFuncDI.GetNodeName(TransactionType.Print);
+            var nodeName = _commonFuncDI.GetNodeName(TransactionType.Payment);
             var node = xmlDoc.SelectSingleNode("//" + nodeName);
 
             var defaultTemplate = "Sample3";
             string TemplateFolderName = null;
-            TemplateFolderName = _commonFuncDI.GetTemplateFolderName(TransactionType.Print);
+            TemplateFolderName = _commonFuncDI.GetTemplateFolderName(TransactionType.Payment);
 
             // Falls back to the "Sample3" template when the setting file has no value for the
             // print template.
@@ -822,7 +822,7 @@ namespace Red_Inventory_Management.ViewModel
 
             var xmlDoc = new XmlDocument();
             xmlDoc.Load(str);
-            var nodeName = _commonFuncDI.GetNodeName(TransactionType.Sales);
+            var nodeName = _commonFuncDI.GetNodeName(TransactionType.Sale);
             var node = xmlDoc.SelectSingleNode("//" + nodeName);
             WorkOrderNumberText = _commonFuncDI.ReadeAttrAsStr(node, "ShowWorkOrderNumber", "value", "Work Order Number");
             ReferenceText = _commonFuncDI.ReadeAttrAsStr(node, "ShowReferenceNumber", "value", "Reference");
@@ -992,9 +992,9 @@ namespace Red_Inventory_Management.ViewModel
                 }
                 return false;
             }
-            if (item.Head.TransactionType == TransactionType.Sales
-                || item.Head.TransactionType == TransactionType.PrePurchase
-                || (item.Head.TransactionType == TransactionType.PartyPayment && item.Head.ReferenceTransactionType == TransactionType.Purchase)
+            if (item.Head.TransactionType == TransactionType.Sale
+                || item.Head.TransactionType == TransactionType.DebitNote
+                || (item.Head.TransactionType == TransactionType.Payment && item.Head.ReferenceTransactionType == TransactionType.Purchase)
                 || item.Head.TransactionType == TransactionType.DeliveryChallan
                 || item.Head.TransactionType == TransactionType.PurchaseReturn
                 )
@@ -1018,12 +1018,12 @@ namespace Red_Inventory_Management.ViewModel
                 }
                 return false;
             }
-            if ((item.Head.TransactionType == TransactionType.PartyPayment && item.Head.ReferenceTransactionType == TransactionType.Sales)
-                || item.Head.TransactionType == TransactionType.PreSales
+            if ((item.Head.TransactionType == TransactionType.Payment && item.Head.ReferenceTransactionType == TransactionType.Sale)
+                || item.Head.TransactionType == TransactionType.CreditNote
                 || item.Head.TransactionType == TransactionType.Purchase
-                || item.Head.TransactionType == TransactionType.PurchaseChallan
-                || item.Head.TransactionType == TransactionType.SalesReturn
-                || item.Head.TransactionType == TransactionType.PartyAdjustment)
+                || item.Head.TransactionType == TransactionType.Expense
+                || item.Head.TransactionType == TransactionType.SaleReturn
+                || item.Head.TransactionType == TransactionType.Income)
             {
                 return true;
             }
@@ -1035,7 +1035,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 return OPENING_BALANCE;
             }
-            if (transactionType == TransactionType.PartyPayment)
+            if (transactionType == TransactionType.Payment)
             {
                 // Payment vouchers use the raw enum names of both types, e.g. "Sales
                 // PartyPayment".

@@ -795,7 +795,7 @@ namespace Red_Inventory_Management.ViewModel
             List<Product> domainProducts = new List<Product>();
             foreach (var transactionBody in transactionBodyList)
             {
-                if (sortData.TransactionType == TransactionType.Purchase || sortData.TransactionType == TransactionType.Local)
+                if (sortData.TransactionType == TransactionType.Purchase || sortData.TransactionType == TransactionType.Sale)
                 {
                     domainProducts.Add(new Product()
                     {
@@ -823,7 +823,7 @@ namespace Red_Inventory_Management.ViewModel
                         Commission = transactionBody.NetRate == 0 ? transactionBody.Commission : 0m
                     });
                 }
-                if (sortData.TransactionType == TransactionType.Return)
+                if (sortData.TransactionType == TransactionType.SaleReturn)
                 {
                     domainProducts.Add(new Product()
                     {

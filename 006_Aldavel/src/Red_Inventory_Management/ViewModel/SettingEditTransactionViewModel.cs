@@ -405,9 +405,9 @@ namespace Red_Inventory_Management.ViewModel
                 ReadVisibilityForHeader();
 
                 // Only the matching note type shows its prefix box.
-                if (_transactionType == TransactionType.DEBIT_NOTE || _transactionType == TransactionType.CREDIT_NOTE)
+                if (_transactionType == TransactionType.DebitNote || _transactionType == TransactionType.CreditNote)
                 {
-                    if (_transactionType == TransactionType.DEBIT_NOTE)
+                    if (_transactionType == TransactionType.DebitNote)
                     {
                         ShowDebitNote =true;
                     }             
@@ -424,17 +424,17 @@ namespace Red_Inventory_Management.ViewModel
             }
             // PURCHASESHORTAGE is treated as PURCHASE only for the last-price check and the
             // display name. _transactionType keeps the original value for file node names.
-            if (transactionType == TransactionType.PURCHASESHORTAGE)
+            if (transactionType == TransactionType.PurchaseOrder)
             {
-                transactionType = TransactionType.PURCHASE;
+                transactionType = TransactionType.Purchase;
             }
             PaymentMode = CommonFunc.GetEnumValues(typeof(InvoiceType));
             HasMinimizeButton = false;
             switch (transactionType)
             {
-                case TransactionType.PURCHASE:
-                case TransactionType.PURCHASERETURN:
-                case TransactionType.CREDIT_NOTE:
+                case TransactionType.Purchase:
+                case TransactionType.PurchaseReturn:
+                case TransactionType.CreditNote:
                     // The grid read later overwrites ShowLastSoldPrice from the file, so this
                     // type-based value stands only for the header and footer.
                     ShowLastSoldPrice = true;
@@ -1070,12 +1070,12 @@ namespace Red_Inventory_Management.ViewModel
 
             // Each prefix is written only for its own note type. Other transaction types keep
             // whatever the file already holds.
-            if (_transactionType == TransactionType.DEBIT_NOTE)
+            if (_transactionType == TransactionType.DebitNote)
             {
                 _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "DebitNotePrefix", _debitNotePrefix.ToString(), "value");
             }
 
-            if (_transactionType == TransactionType.CREDIT_NOTE)
+            if (_transactionType == TransactionType.CreditNote)
             {
                 _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "CreditNotePrefix", _creditNotePrefix.ToString(), "value");
             }

@@ -185,7 +185,7 @@ namespace Red_Inventory_Management.ViewModel
             // Caption texts are always read from the Bank node, whatever _transactionType is. They
             // are therefore shared across document types, and they are never written by
             // SetVisibility.
-            String nodeName = _commonFuncDI.GetNodeName(TransactionType.Bank);
+            String nodeName = _commonFuncDI.GetNodeName(TransactionType.Payment);
             System.Xml.XmlNode node = doc.SelectSingleNode("//" + nodeName);
 
             WorkOrderNumberText = _commonFuncDI.ReadeAttrAsStr(node, "ShowWorkOrderNumber", "value", "Work Order Number");

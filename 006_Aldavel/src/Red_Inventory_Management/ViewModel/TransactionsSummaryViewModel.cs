@@ -157,7 +157,7 @@ namespace Red_Inventory_Management.ViewModel
             #endregion
             // Setting the status goes through the property setter, which calls RefreshList. For
             // sales, a list refresh therefore runs during construction.
-            if (TransactionType == TransactionSummaryType.Sales)
+            if (TransactionType == TransactionSummaryType.B2B)
             {
                 SelTransactionStatus = TransactionStatus.PENDING.GetEnumDescription();
             }
@@ -826,7 +826,7 @@ namespace Red_Inventory_Management.ViewModel
         {
             // Only sales summaries get an automatic number here, even though the purchase cache is
             // what gets used.
-            if (_transactionType == TransactionSummaryType.Sales && editTransactionViewModel != null)
+            if (_transactionType == TransactionSummaryType.B2B && editTransactionViewModel != null)
             {
                 GetReceiptNumber(editTransactionViewModel);
             }

@@ -519,7 +519,7 @@ namespace Red_Inventory_Management.ViewModel
                 // 180 is the shown width and 0 hides the column, per transaction type.
                 IsShowReferenceReceiptNumber = trnsactionType == TransactionType.Payment ? 180 : 0;
                 HideColumnForPayment = IsTransactionColumnVisible(trnsactionType) ? 0 : 180;
-                ShowCompleteWorkOrderStatus = trnsactionType == TransactionType.WorkOrder ? 180 : 0;
+                ShowCompleteWorkOrderStatus = trnsactionType == TransactionType.WorkOrderEntry ? 180 : 0;
                 ShowBillOfMaterialStatus = trnsactionType == TransactionType.BillOfMaterial ? 180 : 0;
                 TableName = GetTableName(trnsactionType);
                 ShowColumnForPurchase = (trnsactionType == TransactionType.Purchase) ? 180 : 0;
@@ -528,7 +528,7 @@ namespace Red_Inventory_Management.ViewModel
                 ShowConvertToSale = trnsactionType == TransactionType.PurchaseOrder ? true : false;
                 ShowConvertToPurchase = trnsactionType == TransactionType.SaleOrder ? true : false;
                 ShowConvertToDebitNote = trnsactionType == TransactionType.PurchaseReturn ? true : false;
-                ShowCompleteWorkOrder = TransactionType == TransactionType.WorkOrder;
+                ShowCompleteWorkOrder = TransactionType == TransactionType.WorkOrderEntry;
 
                 Initialize();
                 TransDeleteCommand = new RelayCommand(DeleteItem);
@@ -573,7 +573,7 @@ namespace Red_Inventory_Management.ViewModel
 
         private static bool IsTransactionColumnVisible(TransactionType trnsactionType)
         {
-            return trnsactionType == TransactionType.Payment || trnsactionType == TransactionType.DeliveryChallan || trnsactionType == TransactionType.BillOfMaterial || trnsactionType == TransactionType.WorkOrder;
+            return trnsactionType == TransactionType.Payment || trnsactionType == TransactionType.DeliveryChallan || trnsactionType == TransactionType.BillOfMaterial || trnsactionType == TransactionType.WorkOrderEntry;
         }
 
         private string GetTableName(TransactionType trnsactionType)
@@ -690,7 +690,7 @@ namespace Red_Inventory_Management.ViewModel
             bool showItemsSalePurchaseOnly = (trnsactionType == TransactionType.Payment
                 || trnsactionType == TransactionType.Expense
                 || trnsactionType == TransactionType.Quotation
-                || trnsactionType == TransactionType.PurchaseOrder || TransactionType == TransactionType.WorkOrder || TransactionType == TransactionType.DeliveryChallan || TransactionType == TransactionType.WorkOrder || TransactionType == TransactionType.BillOfMaterial) ? false : true;
+                || trnsactionType == TransactionType.PurchaseOrder || TransactionType == TransactionType.WorkOrderEntry || TransactionType == TransactionType.DeliveryChallan || TransactionType == TransactionType.WorkOrderEntry || TransactionType == TransactionType.BillOfMaterial) ? false : true;
 
             ShowItemsSalePurchaseOnly = showItemsSalePurchaseOnly;
         }
@@ -972,7 +972,7 @@ namespace Red_Inventory_Management.ViewModel
         {
             if (head.TransactionType == TransactionType.Payment)
             {
-                var transctionType = head.ReferenceTransactionType == TransactionType.Sale ? TransactionType.AdvancePaymentReceive : TransactionType.AdvancePaymentPay;
+                var transctionType = head.ReferenceTransactionType == TransactionType.Sale ? TransactionType.AdvancePaymentInDiscount : TransactionType.AdvancePaymentOutDiscount;
                 var receiptNumber = "AD_" + head.ReceiptNumber;
                 var listTransaction = _manageTransactions.ListHead(receiptNumber, transctionType);
                 // Assumes a matching advance entry named "AD_" plus the receipt number exists.
@@ -1590,7 +1590,7 @@ namespace Red_Inventory_Management.ViewModel
                                         Item.Head.TransactionType == TransactionType.SaleOrder ||
                                         Item.Head.TransactionType == TransactionType.DeliveryChallan ||
                                         Item.Head.TransactionType == TransactionType.BillOfMaterial ||
-                                        Item.Head.TransactionType == TransactionType.WorkOrder || Item.Head.TransactionType == TransactionType.SaleReturn;
+                                        Item.Head.TransactionType == TransactionType.WorkOrderEntry || Item.Head.TransactionType == TransactionType.SaleReturn;
         }
 
         private void EditItemView(object parameter, TransactionHeadListEntity Item, EditItemModel<TransactionHeadListEntity> ETVM)
@@ -2045,7 +2045,7 @@ namespace Red_Inventory_Management.ViewModel
                         _transactionType == TransactionType.PurchaseReturn ||
                         _transactionType == TransactionType.DeliveryChallan ||
                         _transactionType == TransactionType.BillOfMaterial ||
-                        _transactionType == TransactionType.WorkOrder
+                        _transactionType == TransactionType.WorkOrderEntry
                     )
                 {
                     RefreshList("");
@@ -2368,7 +2368,7 @@ namespace Red_Inventory_Management.ViewModel
                 || TransactionType == TransactionType.SaleOrder
                 || TransactionType == TransactionType.DeliveryChallan
                 || TransactionType == TransactionType.BillOfMaterial
-                || TransactionType == TransactionType.WorkOrder
+                || TransactionType == TransactionType.WorkOrderEntry
                 || TransactionType == TransactionType.DebitNote
                 || TransactionType == TransactionType.CreditNote;
         }

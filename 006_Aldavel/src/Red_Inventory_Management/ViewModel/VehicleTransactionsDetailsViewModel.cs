@@ -278,9 +278,9 @@ namespace Red_Inventory_Management.ViewModel
                 }
                 TotalDebit += Math.Abs(item.Amount ?? 0);
                 TotalCredit += Math.Abs(item.Payment ?? 0);
-                if (item.Head.TransactionType == TransactionType.Sales || item.Head.TransactionType == TransactionType.SaleReturn || item.Head.TransactionType == TransactionType.JobWork || 
-                    item.Head.TransactionType == TransactionType.JobWorkReturn || item.Head.TransactionType == TransactionType.DebitNote || item.Head.TransactionType == TransactionType.CreditNote 
-                    || item.Head.TransactionType == TransactionType.DebitNoteReturn || item.Head.TransactionType == TransactionType.CreditNoteReturn || item.Head.TransactionType == TransactionType.QuickG)
+                if (item.Head.TransactionType == TransactionType.Sale || item.Head.TransactionType == TransactionType.SaleReturn || item.Head.TransactionType == TransactionType.Purchase || 
+                    item.Head.TransactionType == TransactionType.PurchaseReturn || item.Head.TransactionType == TransactionType.DebitNote || item.Head.TransactionType == TransactionType.CreditNote 
+                    || item.Head.TransactionType == TransactionType.DebitNote || item.Head.TransactionType == TransactionType.CreditNote || item.Head.TransactionType == TransactionType.Sale)
                 {
                     if (item.Head.InvoiceType == InvoiceType.GST)
                     {
@@ -310,17 +310,17 @@ namespace Red_Inventory_Management.ViewModel
                 return false;
             }
 
-            return item.Head.TransactionType == TransactionType.Sales ||
-                item.Head.TransactionType == TransactionType.JobWork ||
+            return item.Head.TransactionType == TransactionType.Sale ||
+                item.Head.TransactionType == TransactionType.WorkOrderEntry ||
                 item.Head.TransactionType == TransactionType.SaleReturn ||
-                item.Head.TransactionType == TransactionType.Estimate ||
+                item.Head.TransactionType == TransactionType.Quotation ||
                 item.Head.TransactionType == TransactionType.CreditNote ||
                 item.Head.TransactionType == TransactionType.DebitNote ||
-                item.Head.TransactionType == TransactionType.JobWorkReturn ||
+                item.Head.TransactionType == TransactionType.BillOfMaterial ||
                 item.Head.TransactionType == TransactionType.PurchaseOrder ||
                 item.Head.TransactionType == TransactionType.Purchase ||
                 item.Head.TransactionType == TransactionType.PurchaseReturn ||
-                item.Head.TransactionType == TransactionType.Receipt;
+                item.Head.TransactionType == TransactionType.DeliveryChallan;
         }
 
         private void Details(object parameter)
@@ -456,7 +456,7 @@ namespace Red_Inventory_Management.ViewModel
                     _serviceProvider,
                     true,
                     "PrintSetting",
-                    TransactionType.InternalPartyPayment);
+                    TransactionType.Payment);
                 editViewModel.WindowState = WindowState.Normal;
 
                 var editItemWindow = new EditItemWindow
@@ -676,9 +676,9 @@ namespace Red_Inventory_Management.ViewModel
                 var xmlDoc = new XmlDocument();
                 xmlDoc.Load(filePath);
 
-                var tagName = _commonFuncDI.GetNodeName(TransactionType.InternalPartyPayment, false);
+                var tagName = _commonFuncDI.GetNodeName(TransactionType.Payment, false);
                 var node = xmlDoc.SelectSingleNode("//" + tagName);
-                var attrName = _commonFuncDI.GetTemplateFolderName(TransactionType.InternalPartyPayment, false);
+                var attrName = _commonFuncDI.GetTemplateFolderName(TransactionType.Payment, false);
                 _selectedTemplate = _commonFuncDI.ReadeAttrAsStr(node, attrName, "value", "Sample3");
 
                 ShowReference = _commonFuncDI.ReadAttr(node, "ShowReferenceNumber", "visibility", false);
@@ -711,7 +711,7 @@ namespace Red_Inventory_Management.ViewModel
                 var xmlDoc = new XmlDocument();
                 xmlDoc.Load(filePath);
 
-                var tagName = _commonFuncDI.GetNodeName(TransactionType.Sales, false);
+                var tagName = _commonFuncDI.GetNodeName(TransactionType.Sale, false);
                 var node = xmlDoc.SelectSingleNode("//" + tagName);
                 WorkOrderNumberText = _commonFuncDI.ReadeAttrAsStr(node, "ShowWorkOrderNumber", "value", "Work Order Number");
                 ReferenceText = _commonFuncDI.ReadeAttrAsStr(node, "ShowReferenceNumber", "value", "Reference");

@@ -102,7 +102,7 @@ namespace Aldavel.ViewModel.GST
             Filter = GetSortData();
             // Only the page at _startingIndex of size _numberOfRecords is read, so the party list
             // covers that page and not the whole date range.
-            List = _manageTransactions.ListHead(_startingIndex, _numberOfRecords, Filter, TransactionType.Sales);
+            List = _manageTransactions.ListHead(_startingIndex, _numberOfRecords, Filter, TransactionType.Sale);
             IEnumerable<B2BInvoice> b2bInvoices = _uploadGSTR1Service.GetB2BInvoices(List);
             B2BInvoices =  CommonFunc.ConvertListToObservableCollection<B2BInvoice>(b2bInvoices);
         }
@@ -256,7 +256,7 @@ namespace Aldavel.ViewModel.GST
             try
             {
                 var sortData = GetSortData();
-                return await this._manageTransactions.ListHeadCountAsync(sortData, TransactionType.Sales);
+                return await this._manageTransactions.ListHeadCountAsync(sortData, TransactionType.Sale);
             }
             catch (System.Exception ex)
             {

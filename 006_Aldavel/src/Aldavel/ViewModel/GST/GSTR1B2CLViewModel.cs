@@ -132,7 +132,7 @@ namespace Aldavel.ViewModel.GST
             FromDate = fromDate;
             ToDate = toDate;
             Filter = GetSortData();
-            List = _manageTransactions.ListHead(_startingIndex,_numberOfRecords,Filter,TransactionType.Sales);
+            List = _manageTransactions.ListHead(_startingIndex,_numberOfRecords,Filter,TransactionType.Sale);
             IEnumerable<B2CLInvoice> b2CLInvoice = _upoadGSTR1API.GetB2CLInvoices(List);
             B2CLInvoices = CommonFunc.ConvertListToObservableCollection<B2CLInvoice>(b2CLInvoice);
             // Switches to the top grid last, so the list is ready before it becomes visible.
@@ -376,7 +376,7 @@ namespace Aldavel.ViewModel.GST
             try
             {
                 var sortData = GetSortData();
-                return await this._manageTransactions.ListHeadCountAsync(sortData,TransactionType.Sales);
+                return await this._manageTransactions.ListHeadCountAsync(sortData,TransactionType.Sale);
             }
             catch (System.Exception ex)
             {

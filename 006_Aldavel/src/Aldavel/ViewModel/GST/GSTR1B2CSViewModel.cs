@@ -107,7 +107,7 @@ namespace Aldavel.ViewModel.GST
 
             // Lists only sales heads; the tax service then picks out the invoices that belong in
             // this grid.
-            List = _manageTransactions.ListHead(_startingIndex, _numberOfRecords, Filter, TransactionType.SALES);
+            List = _manageTransactions.ListHead(_startingIndex, _numberOfRecords, Filter, TransactionType.Sale);
             IEnumerable<B2CSInvoice>  b2csInvoiceList = _uploadGstr1Service.GetB2CSInvoices(List);
             B2CSInvoices = CommonFunc.ConvertListToObservableCollection(b2csInvoiceList);
             SetVisibleGrid(GridType.B2CSInvoices);
@@ -178,7 +178,7 @@ namespace Aldavel.ViewModel.GST
             {
                 SortData sortData = GetSortData();
 
-                return await _manageTransactions.ListHeadCountAsync(sortData, TransactionType.SALES);
+                return await _manageTransactions.ListHeadCountAsync(sortData, TransactionType.Sale);
             }
             catch (Exception ex)
             {

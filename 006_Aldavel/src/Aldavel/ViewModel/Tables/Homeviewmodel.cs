@@ -148,7 +148,7 @@ namespace Aldavel.ViewModel.Tables
         {
             if (OnScreenChange != null)
             {
-                OnScreenChange(TransactionType.ExpenseIncome);
+                OnScreenChange(TransactionType.Expense);
             }
         }
 
@@ -242,7 +242,7 @@ namespace Aldavel.ViewModel.Tables
                     
                     CaluclateSum(sortData);
 
-                    sortData.TransactionType = TransactionType.ExpenseIncome;
+                    sortData.TransactionType = TransactionType.Expense;
 
                     // Expense
                     
@@ -285,7 +285,7 @@ namespace Aldavel.ViewModel.Tables
                                 TotalSale = list.Select(x => x.Head.TotalPrice).Sum();
                                 CalculateProfitLoss(TotalPurchase, TotalSale, TotalExpense);
                             }
-                            else if (transactionType == TransactionType.ExpenseIncome)
+                            else if (transactionType == TransactionType.Expense)
                             {
                                 TotalExpense = list.Select(x => x.Head.TotalPrice).Sum();
                                 CalculateProfitLoss(TotalPurchase, TotalSale, TotalExpense);

@@ -852,7 +852,7 @@ namespace Aldavel.ViewModel.Tables
             int cfl = 100;
             // The type is forced to BillOfSupply on every call, so the main sale list never
             // reflects any other TransactionType set beforehand.
-            _transactionType = TransactionType.BillOfSupply;
+            _transactionType = TransactionType.Sale;
             // int.MaxValue asks for every record in the filtered range. This field is shared with
             // GetRecordsBy, so that value stays in place for later paging calls until GetRecordsBy
             // sets it again.
@@ -877,7 +877,7 @@ namespace Aldavel.ViewModel.Tables
 
             // Sales returns are fetched with the same date and status filter, but they feed only
             // TotalCash and TotalUPI; they are not subtracted from Sum or Total.
-            var saleReturn = _manageTransactions.ListHead(_startingIndex, int.MaxValue, Filter, TransactionType.SalesReturn);
+            var saleReturn = _manageTransactions.ListHead(_startingIndex, int.MaxValue, Filter, TransactionType.SaleReturn);
 
             TotalCash = saleReturn.Where(x => x.Head.PaymentType == PaymentType.Cash).Sum(x => x.Head.TotalPrice);
             TotalUPI = saleReturn.Where(x => x.Head.PaymentType == PaymentType.UPI).Sum(x => x.Head.TotalPrice);
@@ -1323,7 +1323,7 @@ namespace Aldavel.ViewModel.Tables
                 FromDate = _sfromDate,
                 ToDate = _stoDate,
                 TransactionStatus = (TransactionStatus)Enum.Parse(typeof(TransactionStatus), _selTransactionStatus?.Replace(" ", "_")),
-                TransactionType = TransactionType.BillOfSupply,
+                TransactionType = TransactionType.Sale,
                 
             };
             return data;

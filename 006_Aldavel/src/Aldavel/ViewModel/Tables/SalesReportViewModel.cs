@@ -1126,7 +1126,7 @@ public class SalesReportViewModel : Red_Inventory_Management.Model.TableModel<Tr
 	{
 		// Sets the backing field directly, so the count query and the head list are always
 		// restricted to sales.
-		_transactionType = TransactionType.SALE;
+		_transactionType = TransactionType.Sale;
 		// The count is fetched asynchronously and the figures are computed in the callback, so
 		// Sum, Cost and Total are not yet updated when this method returns. Callers that copy Sum
 		// or Total straight after the call read the values that were there before. Errors in the
@@ -1294,7 +1294,7 @@ public class SalesReportViewModel : Red_Inventory_Management.Model.TableModel<Tr
 			FromDate = _sfromDate,
 			ToDate = _stoDate,
 			TransactionStatus = (TransactionStatus)Enum.Parse(typeof(TransactionStatus), _selTransactionStatus?.Replace(" ", "_"), ignoreCase: false),
-			TransactionType = TransactionType.SALE
+			TransactionType = TransactionType.Sale
 		};
 	}
 

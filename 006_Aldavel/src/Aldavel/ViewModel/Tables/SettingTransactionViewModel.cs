@@ -146,7 +146,7 @@ namespace Aldavel.ViewModel.Tables
             bool isTotalPriceRequired = CommonAldavel.IsTotalPriceRequired(_transactionType);
             ShowTotalPrice = _commonFuncDI.ReadeAttr(tagNode, "ShowTotalPrice", isTotalPriceRequired);
             // The flag is reused as the receipt-number default, which is true only for sales.
-            isTotalPriceRequired = _transactionType == TransactionType.Sales;
+            isTotalPriceRequired = _transactionType == TransactionType.Sale;
             ShowReceiptNumber = _commonFuncDI.ReadeAttr(tagNode, "ShowReceiptNumber", isTotalPriceRequired);
             var mergeAllInvoicesInGSTReportStr = _commonFuncDI.ReadeAttrAsStr(tagNode, "MergeAllInvoicesInGSTReport");
             // Any value other than a case-insensitive "true" reads as false.

@@ -920,11 +920,11 @@ namespace Aldavel.ViewModel.Tables.Edit
             }
 
             eWayBill = null;
-            if (Item.Head.TransactionType == TransactionType.Sale || Item.Head.TransactionType == TransactionType.DeliveryChallanInward)
+            if (Item.Head.TransactionType == TransactionType.Sale || Item.Head.TransactionType == TransactionType.DeliveryChallan)
             {
                 eWayBill = GetEWayBillModelForSale(partnerItem, distance, shipToParty);
             }
-            else if (Item.Head.TransactionType == TransactionType.Purchase || Item.Head.TransactionType == TransactionType.DeliveryChallanOutward)
+            else if (Item.Head.TransactionType == TransactionType.Purchase || Item.Head.TransactionType == TransactionType.Purchase)
             {
                 eWayBill = GetEWayBillModelForPurchase(partnerItem, distance, shipToParty);
             }

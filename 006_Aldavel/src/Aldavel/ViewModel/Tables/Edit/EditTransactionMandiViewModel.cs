@@ -224,7 +224,7 @@ namespace Aldavel.ViewModel.Tables.Edit
                         AdCESS = item.CESS
                     });
                 }
-                if (TransactionType == TransactionType.Memo)
+                if (TransactionType == TransactionType.Sale)
                 {
                     products.Add(new Product
                     {

@@ -324,7 +324,7 @@ namespace Aldavel.ViewModel.Tables.Search
                 Item = _manageTransactions.ListHead(SelectedItem.ReceiptNumber, _transactionTypeCurrent).FirstOrDefault();
                 // Sales and purchases open the full transaction editor. Payments that reference a
                 // receipt use the payment editor. Any other type uses the party-payment editor.
-                if (Item.Head.TransactionType == TransactionType.Sales ||
+                if (Item.Head.TransactionType == TransactionType.Sale ||
                     Item.Head.TransactionType == TransactionType.Purchase)
                 {
                     ETVM = ActivatorUtilities.CreateInstance<EditTransactionViewModel>(_serviceProvider, Item, false, ItemName, Item.Head.TransactionType);
@@ -521,7 +521,7 @@ namespace Aldavel.ViewModel.Tables.Search
         /// </summary>
         private void IsCustomer(TransactionType transactionType, ref bool isCustomer, ref bool isDealer)
         {
-            if (transactionType == TransactionType.Sales)
+            if (transactionType == TransactionType.Sale)
             {
                 isCustomer = true;
                 return;

@@ -321,12 +321,12 @@ namespace Aldavel.ViewModel.Tables.Search
                 newP_1.Name = _partyName;
                 // The partner role follows the transaction: Buy marks a supplier, Sell marks a
                 // customer, and other types set neither flag.
-                if (_transactionTypes == TransactionType.Buy)
+                if (_transactionTypes == TransactionType.Purchase)
                 {
                     newP_1.Supplier = true;
 
                 }
-                else if (_transactionTypes == TransactionType.Sell)
+                else if (_transactionTypes == TransactionType.Sale)
                 {
                     newP_1.Customer = true;
 
@@ -343,12 +343,12 @@ namespace Aldavel.ViewModel.Tables.Search
                 // Without a typed name the edit dialog opens for a blank partner; the shop state
                 // is not preset on this path.
                 var newP = new PartnerEntity();
-                if (_transactionTypes == TransactionType.Buy)
+                if (_transactionTypes == TransactionType.Purchase)
                 {
                     newP.Supplier = true;
 
                 }
-                else if (_transactionTypes == TransactionType.Sell)
+                else if (_transactionTypes == TransactionType.Sale)
                 {
                     newP.Customer = true;
 
@@ -515,11 +515,11 @@ namespace Aldavel.ViewModel.Tables.Search
             {
                 // Sell and receipt vouchers list customers, Buy lists dealers, and every other
                 // transaction type falls back to customers.
-                if (_transactionTypes == TransactionType.Sell||_transactionTypes==TransactionType.ReceiptVoucher)
+                if (_transactionTypes == TransactionType.Sale||_transactionTypes==TransactionType.Payment)
                 {
                     List = _managePartner.ListCustomers(_searchText, startingIndex, numberOfRecords, sortData);
                 }
-                else if (_transactionTypes == TransactionType.Buy)
+                else if (_transactionTypes == TransactionType.Purchase)
                 {
                     List = _managePartner.ListDealers(_searchText, startingIndex, numberOfRecords, sortData);
                 }

@@ -678,11 +678,11 @@ namespace Aldavel.ViewModel.Tables.Search
                     List<ProductCodeEntity> productCodes = null;
                     // Buy lists codes that are not sold, Sales lists sold ones, and any other type
                     // falls back to unsold.
-                    if (((SortData)sortData).TransactionType == TransactionType.Buy)
+                    if (((SortData)sortData).TransactionType == TransactionType.Purchase)
                     {
                         productCodes = _manageProductCodes.GetUnsoldProductCodeByProductId(productId);
                     }
-                    else if (((SortData)sortData).TransactionType == TransactionType.Sales)
+                    else if (((SortData)sortData).TransactionType == TransactionType.Sale)
                     {
                         productCodes = _manageProductCodes.GetSoldProductCodeByProductId(productId);
                     }
