@@ -334,7 +334,7 @@ namespace Aldavel
                     var rowindex = r2.GetIndex();
 
                     if (CommonLib.CommonFunc.IsImperialScreen() ||
-                        Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Retail))
+                        Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Dynamic))
                     {
                         if (cell.Column.DisplayIndex == 0
                             && !r2.IsFocused && cell.IsFocused && r2.IsSelected == false)
@@ -381,7 +381,7 @@ namespace Aldavel
         private bool IsScreenTypeImperial()
         {
             return Common.CommonInfo.ScreenType == CommonLib.CommonFunc.GetEnumDescription(CommonLib.ScreenTypes.Imperial) &&
-                Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Restaurant);
+                Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Other_Store);
         }
 
         private static void ProcessForDynamic(KeyEventArgs e, UIElement uie, DataGridCell cell, DataGridRow r2)

@@ -118,7 +118,9 @@ namespace Common
             [Description("Mandi")]
             Mandi,
             [Description("Dynamic")]
-            Dynamic
+            Dynamic,
+            [Description("Opticals")]
+            Opticals
         }
         public static string? _storeType = null;
 

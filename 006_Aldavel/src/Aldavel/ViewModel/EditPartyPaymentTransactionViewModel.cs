@@ -144,7 +144,7 @@ namespace Aldavel.ViewModel
 
                     // Kirana stores fix the reference type from the reference transaction and
                     // never show the transaction-type or cheque controls.
-                    if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Kirana))
+                    if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Mandi))
                     {
                         ShowTransactionType = false;
                         ShowChequeInfo = false;
@@ -767,7 +767,7 @@ namespace Aldavel.ViewModel
                     AccountType accountType = (AccountType)Enum.Parse(typeof(AccountType), _selAccountType);
                     GetPartyTotalAmount(SelectedPartner.Id, accountType);
 
-                    if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Kirana))
+                    if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Mandi))
                     {
                         SelectedInvoice = GetNone();
                     }
@@ -2374,7 +2374,7 @@ namespace Aldavel.ViewModel
             // selected.
             SelAccountType = _selAccountTypeFormSetting;
 
-            if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Kirana))
+            if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Mandi))
             {
                 ShowInvoiceNumber = _commonFuncDI.ReadeAttr(nod, "ShowReferenceInvoiceNumber", false);
                 ShowInvoiceNumber = _commonFuncDI.ReadeAttr(nod, "ShowReferenceInvoiceNumber", false);

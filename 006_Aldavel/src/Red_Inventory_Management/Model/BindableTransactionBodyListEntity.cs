@@ -1035,7 +1035,7 @@ namespace Red_Inventory_Management.Model
             }
 
             // Commission is kept only for medical store types.
-            if (Common.CommonInfo.StoreType != CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical))
+            if (Common.CommonInfo.StoreType != CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
             {
                 Item.Body.Commission = 0;
             }

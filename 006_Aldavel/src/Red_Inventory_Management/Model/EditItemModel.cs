@@ -119,7 +119,7 @@ namespace Red_Inventory_Management.Model
             // The mobile store type hides print, and IsPrintButtonVisibleCheck already returns
             // false for it, so the second test repeats that rule. StateList is filled on both
             // branches so state pickers bind regardless of print visibility.
-            if (IsPrintButtonVisibleCheck(transactionType) && CommonInfo.StoreType != CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Mobile))
+            if (IsPrintButtonVisibleCheck(transactionType) && CommonInfo.StoreType != CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Mandi))
             {
                 StateList = CommonFunc.GetAllStates().Keys.OrderBy(x => x).ToList();
                 IsPrintButtonVisible = true;
@@ -157,7 +157,7 @@ namespace Red_Inventory_Management.Model
             }
 
             // Same mobile exclusion as print.
-            if (IsEWayBillButtonVisibleCheck(transactionType) && CommonInfo.StoreType != CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Mobile))
+            if (IsEWayBillButtonVisibleCheck(transactionType) && CommonInfo.StoreType != CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Mandi))
             {
                 IsEWayBillButtonVisible = true;
             }
@@ -182,7 +182,7 @@ namespace Red_Inventory_Management.Model
         /// </summary>
         private bool IsPrintButtonVisibleCheck(TransactionType? transactionType)
         {
-            if (CommonInfo.StoreType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Mobile))
+            if (CommonInfo.StoreType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Mandi))
             {
                 return false;
             }

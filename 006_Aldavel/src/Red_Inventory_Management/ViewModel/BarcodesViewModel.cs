@@ -96,7 +96,7 @@ namespace Red_Inventory_Management.ViewModel
             ProductDeleteCommand = new RelayCommand(DeleteItem);
             // Sets a width of 30 only for medical stores and 0 otherwise. This lets the view
             // collapse the column without a separate visibility flag.
-            ShowColumnForMedicalOnly = CommonInfo.StoreType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Medical) ? 30 : 0;
+            ShowColumnForMedicalOnly = CommonInfo.StoreType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Medical_Store) ? 30 : 0;
             ReadVisibility();
         }
 

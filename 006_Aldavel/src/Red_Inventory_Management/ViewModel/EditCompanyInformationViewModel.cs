@@ -1036,7 +1036,7 @@ namespace Red_Inventory_Management.ViewModel
             }
 
             // setting for dynamic UI
-            if (_selCompanyType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Grocery) && CommonInfo.ScreenType == ScreenTypes.Classic.ToString())
+            if (_selCompanyType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Other_Store) && CommonInfo.ScreenType == ScreenTypes.Classic.ToString())
             {
                 var basicSetting = new Aldavel.ViewModel.OtherSetting();
                 basicSetting.SaveOtherXml(xmlPath, xdDoc, companyId);
@@ -1045,12 +1045,12 @@ namespace Red_Inventory_Management.ViewModel
             {
                 SaveMandiXml(xmlPath, xdDoc, companyId);
             }
-            else if (_selCompanyType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Medical))
+            else if (_selCompanyType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Medical_Store))
             {
                 var medicalSetting = new Aldavel.ViewModel.MedicalSetting(_commonFuncDI);
                 medicalSetting.SaveSetting(xmlPath, xdDoc, companyId);
             }
-            else if (_selCompanyType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Grocery))
+            else if (_selCompanyType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Other_Store))
             {
                 if (CommonInfo.ScreenType == ScreenTypes.Dynamic.ToString())
                 {
@@ -1184,13 +1184,13 @@ namespace Red_Inventory_Management.ViewModel
                 Address = _address,
                 CompanyWebstie = _companyWebsite,
                 EmailAddress = _emailAddress,
-                CompanyType = _selCompanyType == null ? CommonInfo.StoreTypes.Medical : (CommonInfo.StoreTypes)Enum.Parse(typeof(CommonInfo.StoreTypes), _selCompanyType.Replace(" ", "_")),
+                CompanyType = _selCompanyType == null ? CommonInfo.StoreTypes.Medical_Store : (CommonInfo.StoreTypes)Enum.Parse(typeof(CommonInfo.StoreTypes), _selCompanyType.Replace(" ", "_")),
                 Mobile = _mobileNumber,
                 Name = _name,
                 Pincode = _pincode,
                 Id = NewRecord ? null : _companyId,
                 GSTNumber = _gstNumber,
-                GSTType = _selGSTType == null ? CommonInfo.GSTTypes.UnRegisterCompanyOrOwner : (CommonInfo.GSTTypes)Enum.Parse(typeof(CommonInfo.GSTTypes), _selGSTType),
+                GSTType = _selGSTType == null ? CommonInfo.GSTTypes.Regular : (CommonInfo.GSTTypes)Enum.Parse(typeof(CommonInfo.GSTTypes), _selGSTType),
                 GSTUserName = _gstUserName,
                 GSPUserName = _gspUserNameForEWayBill,
                 GSPPassword = _gspPasswordForEWayBill,

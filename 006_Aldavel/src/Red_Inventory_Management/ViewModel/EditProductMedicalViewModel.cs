@@ -196,7 +196,7 @@ namespace Red_Inventory_Management.ViewModel
             try
             {
                 TaxList = CommonFunc.GetEnumValues(typeof(TaxInfo));
-                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.MedicalStore))
+                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
                 {
                     UnitList = CommonFunc.GetEnumValuesForMedical(typeof(Unit));
                 }
@@ -219,7 +219,7 @@ namespace Red_Inventory_Management.ViewModel
                 // slab on Item, as the check below shows.
                 GSTTaxSlabList.Remove(GSTTaxSlabEnum.None.ToString());
                 ProductTypeList = CommonFunc.GetEnumValues(typeof(ProductType));
-                ShowFiledForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.MedicalStore) ? true : false;
+                ShowFiledForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ? true : false;
                 IsProductNameFocused = true;
                 OpeningStockStripText = "Opening Stock:";
                 IsUnitStrip = Visibility.Visible;
@@ -839,7 +839,7 @@ namespace Red_Inventory_Management.ViewModel
             // defaults to on only for store types other than medical and standard, and the file
             // can still override it.
             bool showAveragePricePurchasePrice = false;
-            if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.MedicalStore))
+            if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
             {
                 ShowMFR = true;
                 showAveragePricePurchasePrice = false;
@@ -847,7 +847,7 @@ namespace Red_Inventory_Management.ViewModel
             else
             {
                 ShowMFR = false;
-                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Standard))
+                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Mandi))
                 {
                     showAveragePricePurchasePrice = false;
                 }

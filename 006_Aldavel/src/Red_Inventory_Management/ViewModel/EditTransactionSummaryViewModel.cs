@@ -127,7 +127,7 @@ namespace  Red_Inventory_Management.ViewModel
                     SelectedAuthentication = AuthenticationEnum.GSTIN.ToString();
                 }
 
-                ShowFiledForMedicalOnly = CommonInfo.StoreType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Medical);
+                ShowFiledForMedicalOnly = CommonInfo.StoreType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Medical_Store);
                 // The extra column gets a width of 180 only for medical stores and is hidden
                 // otherwise.
                 ShowColumnForMedicalOnly = ShowFiledForMedicalOnly ? 180 : 0;
@@ -5141,7 +5141,7 @@ namespace  Red_Inventory_Management.ViewModel
             var xpathSelectNode = "//" + name;
             var xnNodeSel = doc.SelectSingleNode(xpathSelectNode);
             var defaultPrintTemplate = "Other-2";
-            if (CommonInfo.StoreType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Medical))
+            if (CommonInfo.StoreType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Medical_Store))
             {
                 defaultPrintTemplate = "Medical-2";
             }

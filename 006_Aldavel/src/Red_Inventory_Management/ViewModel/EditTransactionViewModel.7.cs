@@ -380,8 +380,8 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
 
             // Only grocery and Monarch stores look up the stored product. For every other store,
             // `products` stays null, so each line takes the new-product branch below.
-            if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Grocery) ||
-                Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Monarch))
+            if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ||
+                Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Other_Store))
             {
                 if (record.Product?.Id != null)
                 {

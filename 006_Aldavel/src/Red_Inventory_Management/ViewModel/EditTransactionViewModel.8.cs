@@ -842,7 +842,7 @@ namespace Red_Inventory_Management.ViewModel
             XmlNode node = doc0.SelectSingleNode("//" + nodeName);
             // "Other-2" is the fallback template. Hardware stores use "Medical-2" instead.
             string societyNamePrint1Template = "Other-2";
-            if (CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Hardware))
+            if (CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Medical_Store))
             {
                 societyNamePrint1Template = "Medical-2";
             }

@@ -454,7 +454,7 @@ namespace Red_Inventory_Management.ViewModel
                     _isInternalChange = false;
                 }
                 #endregion
-                ShowFiledForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical);
+                ShowFiledForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store);
                 // This is a column width: 180 for a medical store and 0 otherwise, which collapses
                 // the column.
                 ShowColumnForMedicalOnly = ShowFiledForMedicalOnly ? 180 : 0;

@@ -253,11 +253,11 @@ public class InventoryDetailsViewModel : ListModel<TransactionHeadListEntity>
             EntityCloner.CloneProperties(SelectedItem, cloneItem);
             if (IsGridMode(cloneItem))
             {
-                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Grocery))
+                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
                 {
                     ETVM = ActivatorUtilities.CreateInstance<EditTransactionViewModel>(_serviceProvider, cloneItem, false, ItemName, cloneItem.Head.TransactionType);
                 }
-                else if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Electronics))
+                else if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Other_Store))
                 {
                     ETVM = ActivatorUtilities.CreateInstance<EditTransactionViewModel>(_serviceProvider, cloneItem, false, ItemName, cloneItem.Head.TransactionType);
                 }

@@ -66,7 +66,7 @@ namespace Red_Inventory_Management.ViewModel
                 Service = this;
                 // Only NoExpiry stores get ExpiryDate as a sort option. In both cases the default
                 // sort column ends up as Quantity.
-                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.NoExpiry))
+                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
                 {
 					SortList = new List<string> { "ExpiryDate", "Quantity" };
 				}

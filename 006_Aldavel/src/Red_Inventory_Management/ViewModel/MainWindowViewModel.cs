@@ -571,7 +571,7 @@ namespace Red_Inventory_Management.ViewModel
 
         private void SaveSettingFile(string companyId)
         {
-            string storeTypeName = CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.General);
+            string storeTypeName = CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Other_Store);
             var fileName = Common.CommonInfo.SystemFilePath + "//" + _commonFuncDI.GetSettingFileName(storeTypeName);
             XmlDocument xmlDocument = null;
             xmlDocument = new XmlDocument();
@@ -598,7 +598,7 @@ namespace Red_Inventory_Management.ViewModel
             companyEntity.Id = Guid.NewGuid().ToString();
             companyEntity.Name = "Business Name";
             companyEntity.EmailAddress = "test@gmail.com";
-            companyEntity.CompanyType = Common.CommonInfo.StoreTypes.General;
+            companyEntity.CompanyType = Common.CommonInfo.StoreTypes.Other_Store;
             companyEntity.Currency = CurrencyType.Rupee;
             companyEntity.ClientId = Common.CommonInfo.ClientId.GetValueOrDefault();
             companyEntity.StateCode = "05";
@@ -655,7 +655,7 @@ namespace Red_Inventory_Management.ViewModel
             try
             {
                 // For backward compatiblity 
-                if (Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical))
+                if (Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
                 {
                     var newPath = System.IO.Path.Combine(_fileConfig.SystemFilePath, _commonFuncDI.GetSettingFileName(Common.CommonInfo.StoreType));
 
@@ -1937,7 +1937,7 @@ namespace Red_Inventory_Management.ViewModel
                 _outgoingTransactions = GetTransactionViewModelObject(TransactionType.Sale);
                 _eWayBillTransactions = GetTransactionViewModelObject(TransactionType.EWayBill);
 
-                if (Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.LabourContractor))
+                if (Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Mandi))
                 {
                     ShowInventory = false;
                 }

@@ -263,7 +263,7 @@ namespace Red_Inventory_Management.ViewModel
                 {
                     // Mandi stores use the Mandi editor; Sales and any other store type use the
                     // standard editor.
-                    if (Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Sales))
+                    if (Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
                     {
                         ETVM = ActivatorUtilities.CreateInstance<EditTransactionViewModel>(_serviceProvider,
                             new object[] { Item, false, ItemName, Item.Head.TransactionType });

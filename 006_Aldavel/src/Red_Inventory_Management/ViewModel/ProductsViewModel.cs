@@ -119,7 +119,7 @@ namespace Red_Inventory_Management.ViewModel
              
             // Compares against the description text of the Medical enum value, so the stored store
             // type must match that description exactly.
-            if(Common.CommonInfo.StoreType == Common.CommonInfo.StoreTypes.Medical.GetEnumDescription()) 
+            if(Common.CommonInfo.StoreType == Common.CommonInfo.StoreTypes.Medical_Store.GetEnumDescription()) 
             ShowColumnForMedicalOnly = 30;
             else ShowColumnForMedicalOnly = 0;
             // Runs inside Init, so the DI constructor must assign _commonFuncDI before it calls
@@ -244,7 +244,7 @@ namespace Red_Inventory_Management.ViewModel
                 EntityCloner.CloneProperties(SelectedItem, ent);
                 EditItemWindow entView;
                 Model.EditItemModel<ProductListEntity> entViewModel;
-                if (Common.CommonInfo.StoreType == Common.CommonInfo.StoreTypes.Medical.GetEnumDescription())
+                if (Common.CommonInfo.StoreType == Common.CommonInfo.StoreTypes.Medical_Store.GetEnumDescription())
                 {
                     entViewModel = ActivatorUtilities.CreateInstance<EditProductMedicalViewModel>(_serviceProvider, ent, false, ItemName);
                     entViewModel.WindowState = System.Windows.WindowState.Normal;
@@ -308,7 +308,7 @@ namespace Red_Inventory_Management.ViewModel
                 ProductListEntity ent = new ProductListEntity();
                 // A new product starts with no tax slab, so the user picks one in the window.
                 ent.GSTTaxSlab = GSTTaxSlabEnum.None;
-                if (Common.CommonInfo.StoreType==Common.CommonInfo.StoreTypes.Medical.GetEnumDescription())
+                if (Common.CommonInfo.StoreType==Common.CommonInfo.StoreTypes.Medical_Store.GetEnumDescription())
                 {
                     entViewModel = ActivatorUtilities.CreateInstance<EditProductMedicalViewModel>(_serviceProvider, ent, true, ItemName);
                     entViewModel.WindowState = System.Windows.WindowState.Normal;
@@ -428,7 +428,7 @@ namespace Red_Inventory_Management.ViewModel
 
                 // On medical stores this sets the medical-only column width to 180, overriding the
                 // 30 that Init set.
-                if (Common.CommonInfo.StoreType == Common.CommonInfo.StoreTypes.Medical.GetEnumDescription())
+                if (Common.CommonInfo.StoreType == Common.CommonInfo.StoreTypes.Medical_Store.GetEnumDescription())
                     ShowColumnForMedicalOnly = 180;
                 else ShowColumnForMedicalOnly = 0;
 

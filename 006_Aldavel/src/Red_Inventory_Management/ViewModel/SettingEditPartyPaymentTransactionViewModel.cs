@@ -103,7 +103,7 @@ namespace Red_Inventory_Management.ViewModel
 
                 // The default account type is Card for the retailer store type and Cash otherwise;
                 // ReadVisibility then replaces it when a settings file exists.
-                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.RetailerApp))
+                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
                 {
                     this._selAccountType = AccountType.Card.ToString();
                 }

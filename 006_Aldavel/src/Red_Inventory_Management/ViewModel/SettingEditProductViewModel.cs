@@ -300,11 +300,11 @@ namespace Red_Inventory_Management.ViewModel
                 TaxList = CommonFunc.GetEnumValues(typeof(CommonLib.TaxInfo));
                 SelectIsTaxIncludedInSellPrice = Item.IsTaxIncludedInSellPrice ? CommonLib.TaxInfo.ShowWithTax.ToString() : CommonLib.TaxInfo.DoNoShowTax.ToString();
                 SettingVisibility = Visibility.Collapsed;
-                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.IndustryWholesaleDistribution))
+                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Mandi))
                 {
                     ReadVisibilityForMandi();
                 }
-                else if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.MedicalStore))
+                else if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
                 {
                     ReadVisibilityForMedical();
                 }

@@ -1118,7 +1118,7 @@ namespace Red_Inventory_Management.ViewModel
             // The default template is "Medical-2" for the medical store type and "Other-2" for
             // every other store type. The stored value overrides it when present.
             var templateName = "Other-2";
-            if (Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical))
+            if (Common.CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
             {
                 templateName = "Medical-2";
             }

@@ -257,7 +257,7 @@ namespace Red_Inventory_Management.ViewModel
             // This is the fallback template folder name, used when nothing is saved. Medical
             // stores get their own default.
             string sampleName = "Other-2";
-            if (StoreType == CommonLib.CommonFunc.GetEnumDescription(StoreTypes.Medical))
+            if (StoreType == CommonLib.CommonFunc.GetEnumDescription(StoreTypes.Medical_Store))
             {
                 sampleName = "Medical-2";
             }

@@ -769,7 +769,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 // A view model and a receipt number are prepared only for textile showroom and
                 // mandi store types.
-                if (CommonInfo.StoreType == CommonInfo.StoreTypes.TextileShowroom.GetEnumDescription() || CommonInfo.StoreType == CommonInfo.StoreTypes.Mandi.GetEnumDescription())
+                if (CommonInfo.StoreType == CommonInfo.StoreTypes.Dynamic.GetEnumDescription() || CommonInfo.StoreType == CommonInfo.StoreTypes.Mandi.GetEnumDescription())
                 {
                     EditTransactionSummaryViewModel editTransactionViewModel;
                     EditTransactionSummaryBaseViewModel editTransactionBaseViewModel;

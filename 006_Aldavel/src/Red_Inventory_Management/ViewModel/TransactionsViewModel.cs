@@ -1541,7 +1541,7 @@ namespace Red_Inventory_Management.ViewModel
                 if (IsGridMode(TempTransaction))
                 {
 
-                    if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Impkey))
+                    if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
                     {
                         ETVM = ActivatorUtilities.CreateInstance<EditTransactionViewModel>(_serviceProvider, TempTransaction, false, ItemName, TempTransaction.Head.TransactionType);
                     }
@@ -1667,8 +1667,8 @@ namespace Red_Inventory_Management.ViewModel
             if (IsGridMode(TempTransaction))
             {
                 log.Debug("Log 2");
-                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Impkey) ||
-                        Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Master))
+                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ||
+                        Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Other_Store))
                 {
 
                     GetTransactionViewModelObject(out ETVM, TempTransaction, out EditTransactionViewModel editTransactionViewModel, out EditTransactionBaseViewModel editTransactionBaseViewModel);
@@ -1742,8 +1742,8 @@ namespace Red_Inventory_Management.ViewModel
 
             if (IsGridMode(TempTransaction))
             {
-                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Impkey) ||
-                    Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Master))
+                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ||
+                    Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Other_Store))
                 {
                     GetTransactionViewModelObject(out ETVM, TempTransaction, out EditTransactionViewModel editTransactionViewModel, out EditTransactionBaseViewModel editTransactionBaseViewModel);
                     // InitializeAsync is not awaited, so the receipt number may be read before
@@ -1836,8 +1836,8 @@ namespace Red_Inventory_Management.ViewModel
             else
             if (_transactionType == TransactionType.Sale || _transactionType == TransactionType.Quotation)
             {
-                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Impkey) ||
-                    Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Master))
+                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ||
+                    Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Other_Store))
                 {
                     GetReceiptnumberForSale(editTransactionViewModel);
                 }

@@ -912,7 +912,7 @@ namespace Aldavel.ViewModel.Tables
 
             // Every store type except the challan segment gets profit as sale minus cost. For the
             // challan segment, profit is the commission percentage of the total price instead.
-            if (Common.CommonInfo.StoreType != Common.CommonInfo.StoreTypes.ChallanSegment.GetEnumDescription())
+            if (Common.CommonInfo.StoreType != Common.CommonInfo.StoreTypes.Mandi.GetEnumDescription())
             {
                 Total = Sum - Cost;
             }

@@ -265,7 +265,7 @@ namespace Aldavel.ViewModel.Tables
             else
                 xmlSetting.Load(FilePath);
 
-            if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Imperial))
+            if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Other_Store))
             {
                 if (_selectedEntryScreen == ScreenTypes.Textile_Type.ToString())
                 {
@@ -274,7 +274,7 @@ namespace Aldavel.ViewModel.Tables
                 }
 
             }
-            if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Imperial))
+            if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Other_Store))
             {
                 if (_selectedEntryScreen == ScreenTypes.Grid_Type.ToString())
                 {

@@ -76,7 +76,7 @@ namespace Aldavel.ViewModel.Tables.Search
                 _manageLogin = manageLogin;
                 // 180 is the width given to the medical-only columns, and 0 hides them for every
                 // other store type.
-                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical) ? 180 : 0;
+                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ? 180 : 0;
                 RefreshList(productName+"|"+ productId);
             }
             catch (Exception exp)
@@ -99,7 +99,7 @@ namespace Aldavel.ViewModel.Tables.Search
             {
                 ItemName = "product";
                 TableName = "Products";
-                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical) ? 180 : 0;
+                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ? 180 : 0;
                 RefreshList(null);
             }
             catch (Exception exp)
@@ -370,7 +370,7 @@ namespace Aldavel.ViewModel.Tables.Search
                 log.Debug("Edit " + ItemName + " button");
                 var Item = new ProductListEntity();
                 Item = _manageProducts.GetProductById(SelectedItem.ProductId).FirstOrDefault();
-                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical))
+                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
                 {
                     // Year 1 is DateTime's default value, meaning no expiry is stored. It is
                     // replaced with today so the editor starts from a usable date.

@@ -86,7 +86,7 @@ namespace Aldavel.ViewModel.Tables.Search
                 ItemName = "product";
                 TableName = "InvoiceSearch";
                 _fileConfig = fileConfig;
-                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical) ? 180 : 0;
+                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ? 180 : 0;
                 GetGSTInvoice = getGSTInvoice;
                 Title = "Invoice Search";
                 _serviceProvider = serviceProvider;

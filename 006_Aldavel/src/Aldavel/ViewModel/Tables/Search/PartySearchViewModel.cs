@@ -59,7 +59,7 @@ namespace Aldavel.ViewModel.Tables.Search
                 _transactionTypes = transactionType;
                 // The 180 or 0 value is bound as a width so the column shows only when the store
                 // type matches the Medical description.
-                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical) ? 180 : 0;
+                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ? 180 : 0;
                 // Loads the initial list; any failure here is logged and the view model is still
                 // constructed.
                 RefreshList(null);

@@ -92,7 +92,7 @@ namespace Aldavel.ViewModel.Tables.Search
                 _productId = productId;
                 // A store of the medical type shows the extra column 180 wide. Any other store
                 // type gets width 0, which hides it.
-                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medicaine) ? 180 : 0;
+                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ? 180 : 0;
                 _manageProductCodes = manageProductCodes;
                 _serviceProvider = serviceProvider;
                 RefreshList(productId);
@@ -123,7 +123,7 @@ namespace Aldavel.ViewModel.Tables.Search
             {
                 Init();
                 _alreadySelectedItems = new List<ProductCodeItem>();
-                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medicaine) ? 180 : 0;
+                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ? 180 : 0;
                 RefreshList(null);
             }
             catch (Exception error)

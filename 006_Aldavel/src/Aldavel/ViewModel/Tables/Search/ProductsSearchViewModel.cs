@@ -303,7 +303,7 @@ namespace Aldavel.ViewModel.Tables.Search
                 _manageProductCodes = manageProductCodes;
                 // 180 and 0 are bound as a column width: the column is shown only for medical
                 // stores.
-                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical) ? 180 : 0;
+                ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ? 180 : 0;
                 // Settings are read before the first load, because GetRecordsBy depends on
                 // ShowRemainingQuantity.
                 ReadVisibility();
@@ -479,7 +479,7 @@ namespace Aldavel.ViewModel.Tables.Search
             _manageProducts = manageProducts;
             _manageTransactions = manageTransactions;
             _manageProductCategory = manageProductCategory;
-            ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical) ? 180 : 0;
+            ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ? 180 : 0;
             ReadVisibility();
             RefreshList(null);
             if (ShowProductCategory)
@@ -979,7 +979,7 @@ namespace Aldavel.ViewModel.Tables.Search
 
                 EditItemModel<ProductListEntity> _editViewModel;
                 EditItemWindow _editItemWindow;
-                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical))
+                if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
                 {
                     if (_productListEntity.ExpiryDate.Year == 1)
                     {
