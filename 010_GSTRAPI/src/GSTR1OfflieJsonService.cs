@@ -880,7 +880,7 @@ public class GSTR1OfflieJsonService : IGstrJson
             _receiptNumberList = new List<string>();
         }
         var bodiesNil = this._manageTransactions.ListBody(head.Head.Id)
-            .Where(x => x.Body.GSTTaxSlab == GSTTaxSlabEnum.NIL_RATED).ToList();
+            .Where(x => x.Body.GSTTaxSlab == GSTTaxSlabEnum.Tax0).ToList();
         foreach (var body in bodiesNil)
         {
             var itemDetail = this.GetItemDetail(body, head.Head.StateCode, head.Head.TransactionType);

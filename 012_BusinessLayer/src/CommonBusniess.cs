@@ -185,7 +185,7 @@ namespace BusinessLayer
                     decimal gSTTaxSlab = default(decimal);
                     // Only reached when Product is non-null, so FromProduct can read the product's
                     // slab. The slab's enum description must be numeric text.
-                    if (transactionBodyListEntity.Body.GSTTaxSlab != GSTTaxSlabEnum.FromProduct)
+                    if (transactionBodyListEntity.Body.GSTTaxSlab != GSTTaxSlabEnum.NoTax)
                         gSTTaxSlab = Convert.ToDecimal(transactionBodyListEntity.Body.GSTTaxSlab.GetEnumDescription());
                     else
                         gSTTaxSlab = Convert.ToDecimal(transactionBodyListEntity.Product.GSTTaxSlab.GetEnumDescription());
@@ -228,7 +228,7 @@ namespace BusinessLayer
         {
             decimal discountAmount = default(decimal);
 
-            if (discountTypeEnum == DiscountTypeEnum.Percent)
+            if (discountTypeEnum == DiscountTypeEnum.Percentage)
             {
                 discountAmount = (netPrice * discount) / 100.0m;
             }

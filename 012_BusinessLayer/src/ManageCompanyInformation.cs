@@ -66,7 +66,7 @@ namespace BusinessLayer {
                 Common.CommonInfo.IsSeparateCustomersForEveryCompany = commonFuncDI.ReadAttribute<bool>("common_setting.xml", "//Application/IsEveryCompanyHasSeparateCustomers", "value", true);
 
 
-                Common.CommonInfo.ScreenType = commonFuncDI.ReadAttribute<string>("common_setting.xml", "//Application/SCREEN_TYPE", "value", ScreenTypes.Default.ToString());
+                Common.CommonInfo.ScreenType = commonFuncDI.ReadAttribute<string>("common_setting.xml", "//Application/SCREEN_TYPE", "value", ScreenTypes.Common.ToString());
                 Common.CommonInfo.StoreLogo = companyInfo.Logo1;
                 Common.CommonInfo.StampLogo = companyInfo.StampLogo;
                 Common.CommonInfo.TermsAndConditions = companyInfo.TermsAndConditions;

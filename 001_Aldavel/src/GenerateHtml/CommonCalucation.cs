@@ -79,7 +79,7 @@ namespace Aldavel.GenerateHtml
                     // A line slab of ReductUserDefined falls back to the product's slab. In that
                     // case Product must be non-null. The slab's description text must parse as a
                     // number.
-                    if (transactionBodyListEntity.Body.GSTTaxSlab != GSTTaxSlabEnum.ReductUserDefined)
+                    if (transactionBodyListEntity.Body.GSTTaxSlab != GSTTaxSlabEnum.NoTax)
                         percentage = Convert.ToDecimal(transactionBodyListEntity.Body.GSTTaxSlab.GetEnumDescription());
                     else
                         percentage = Convert.ToDecimal(transactionBodyListEntity.Product.GSTTaxSlab.GetEnumDescription());
@@ -133,11 +133,11 @@ namespace Aldavel.GenerateHtml
         public static decimal GetDiscountAmount(decimal netPrice, DiscountTypeEnum discountTypeEnum, decimal discount)
         {
             decimal discountAmount = 0;
-            if (discountTypeEnum == DiscountTypeEnum.DiscountPercentage)
+            if (discountTypeEnum == DiscountTypeEnum.Percentage)
             {
                 discountAmount = netPrice * discount / 100;
             }
-            else if (discountTypeEnum == DiscountTypeEnum.DiscountRupees)
+            else if (discountTypeEnum == DiscountTypeEnum.Amount)
             {
                 discountAmount = discount;
             }

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Dynamic;
 namespace CommonLib {
-    public enum PeopleType { Client, Employee }
+    public enum PeopleType { Client, Employee, All }
 
     /// <summary>
     /// Values are explicit, so each number must stay with its member; inserting or renumbering
@@ -250,7 +250,9 @@ namespace CommonLib {
         [Description("Credit")]
         Credit,
         [Description("Cash")]
-        Cash
+        Cash,
+        [Description("All")]
+        All
     }
 
     public enum TransMode {

@@ -220,7 +220,7 @@ namespace GSTRAPI.GSTR1
                 CompanyId = Common.CommonInfo.SelectedCompanyId,
                 FromDate = CommonFunc.GetDateTime1201AMForCurrentTime(new DateTime(year, month - 2, 1)),
                 ToDate = CommonFunc.GetDateTime1159PMForCurrentTime(new DateTime(year, month, DateTime.DaysInMonth(year, month))),
-                TransactionStatus = TransactionStatus.Active
+                TransactionStatus = TransactionStatus.All
             };
         }
         /// <summary>

@@ -404,7 +404,7 @@ namespace BusinessLayer.API
                 configValue = common.ReadAttribute<bool>("common_setting.xml", "//Application/IsSeparateProductForEveryCompany", "value", true);
                 CommonInfo.IsSeparateProductsForEveryCompany = configValue;
 
-                CommonInfo.ScreenType = common.ReadAttribute<string>("common_setting.xml", "//Application/SCREEN_TYPE", "value", ScreenTypes.Mobile.ToString());
+                CommonInfo.ScreenType = common.ReadAttribute<string>("common_setting.xml", "//Application/SCREEN_TYPE", "value", ScreenTypes.Common.ToString());
 
                 CommonInfo.StoreLogo = c.Logo1;
                 CommonInfo.StampLogo = c.StampLogo;

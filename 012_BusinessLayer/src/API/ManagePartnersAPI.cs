@@ -210,7 +210,7 @@ namespace BusinessLayer.API
             // per-company flag, which the dealer and partner paging overloads leave as the
             // converter sets them.
             var data = CommonBusniess.ConvertToSortDataPartyAPI((PagingControlProject.SortData)sortData);
-            data.PeopleType = PeopleType.Customer;
+            data.PeopleType = PeopleType.Client;
             data.SearchText = searchText??"";
             data.CompanyId = Convert.ToString(_commonFuncDI.GetSelectedCompanyId());
             data.IsSeparatePartyForEveryCompany = Common.CommonInfo.IsSeparatePartyForEveryCompany;

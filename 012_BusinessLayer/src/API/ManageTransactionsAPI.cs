@@ -576,7 +576,7 @@ namespace BusinessLayer.API
             return result ?? new List<TransactionHeadListEntity>();
         }
 
-        public List<TransactionHeadListEntity> GetVehicleDetail(string vehicleNumber, bool isCustomer, bool isDealer, AccountType accountType = AccountType.Cash, SortData sortData = null, bool isLastPriceCall = false)
+        public List<TransactionHeadListEntity> GetVehicleDetail(string vehicleNumber, bool isCustomer, bool isDealer, AccountType accountType = AccountType.Both, SortData sortData = null, bool isLastPriceCall = false)
         {
             var sortApi = CommonBusniess.ConvertToSortDataAPI(sortData);
             string path = $"{_fileConfig.BaseUrlAPI}{_config.GetVehicleDetail}?vehicleNumber={vehicleNumber}&isCustomer={isCustomer}&isDealer={isDealer}&accountType={accountType}&isLastPriceCall={isLastPriceCall}";
@@ -600,7 +600,7 @@ namespace BusinessLayer.API
             return result ?? new List<TransactionHeadListEntity>();
         }
 
-        public List<TransactionHeadListEntity> ListHead(string partnerId, bool isCustomer, bool isDealer, AccountType accountType = AccountType.Cash, SortData sortData = null, bool isLastPriceCall = false)
+        public List<TransactionHeadListEntity> ListHead(string partnerId, bool isCustomer, bool isDealer, AccountType accountType = AccountType.Both, SortData sortData = null, bool isLastPriceCall = false)
         {
             var sortApi = CommonBusniess.ConvertToSortDataAPI(sortData);
             // partnerId must not be null: Uri.EscapeDataString throws on null, and nothing
@@ -615,7 +615,7 @@ namespace BusinessLayer.API
             return response ?? new List<TransactionHeadListEntity>();
         }
 
-        public async Task<List<TransactionHeadListEntity>> ListHeadAsync(string partnerId, bool isCustomer, bool isDealer, AccountType accountType = AccountType.Cash, SortData sortData = null, bool isLastPriceCall = false)
+        public async Task<List<TransactionHeadListEntity>> ListHeadAsync(string partnerId, bool isCustomer, bool isDealer, AccountType accountType = AccountType.Both, SortData sortData = null, bool isLastPriceCall = false)
         {
             var sortApi = CommonBusniess.ConvertToSortDataAPI(sortData);
             // Same precondition as the synchronous overload: partnerId must not be null.

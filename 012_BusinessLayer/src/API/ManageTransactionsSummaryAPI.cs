@@ -535,7 +535,7 @@ namespace BusinessLayer.API
         /// <param name="isDealer">Pass boolean value to retrieve the dealers</param>
         /// <param name="sortData">Soritng data in sortData format</param>
         /// <returns>List of transaction based on the parameter passed in this function.</returns>
-        public List<TransactionHeadListEntity> ListHead(string partnerId, bool isCustomer, bool isDealer, AccountType accountType = AccountType.ALL, SortData sortData = null, bool isLastPriceCall=false)
+        public List<TransactionHeadListEntity> ListHead(string partnerId, bool isCustomer, bool isDealer, AccountType accountType = AccountType.Both, SortData sortData = null, bool isLastPriceCall=false)
         {
             var sortDataAPI = CommonBusniess.ConvertToSortDataAPI(sortData);
 

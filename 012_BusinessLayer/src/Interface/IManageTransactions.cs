@@ -47,8 +47,8 @@ namespace BusinessLayer.Interface
         /// isCustomer and isDealer select which side of the partner to list; AccountType.All and a
         /// null sortData are the defaults.
         /// </summary>
-        List<TransactionHeadListEntity> ListHead(string partnerId, bool isCustomer, bool isDealer, AccountType accountType = AccountType.All, SortData sortData = null,bool isLastPriceCall=false);
-        Task< List<TransactionHeadListEntity>> ListHeadAsync(string partnerId, bool isCustomer, bool isDealer, AccountType accountType = AccountType.All, SortData sortData = null,bool isLastPriceCall=false);
+        List<TransactionHeadListEntity> ListHead(string partnerId, bool isCustomer, bool isDealer, AccountType accountType = AccountType.Both, SortData sortData = null,bool isLastPriceCall=false);
+        Task< List<TransactionHeadListEntity>> ListHeadAsync(string partnerId, bool isCustomer, bool isDealer, AccountType accountType = AccountType.Both, SortData sortData = null,bool isLastPriceCall=false);
         List<TransactionHeadListEntity> ListHead(string partnerId, TransactionType transactionType, object sortData,bool getGSTInvoice);
         List<TransactionBodyListEntity> ListBody(string transactionId);
         Task<List<TransactionBodyListEntity>> ListBodyAsync(string transactionId);
@@ -172,7 +172,7 @@ namespace BusinessLayer.Interface
         /// <summary>
         /// Vehicle lookups take the same partner filters and defaults as ListHead.
         /// </summary>
-        List<TransactionHeadListEntity> GetVehicleDetail(string vehicleNumber, bool isCustomer, bool isDealer, AccountType accountType = AccountType.All, SortData sortData = null, bool isLastPriceCall = false);
+        List<TransactionHeadListEntity> GetVehicleDetail(string vehicleNumber, bool isCustomer, bool isDealer, AccountType accountType = AccountType.Both, SortData sortData = null, bool isLastPriceCall = false);
         Task<List<TransactionHeadListEntity>> ListVehicleNumbersAsync(string searchText, int startingIndex, int numberOfRecords, object sortData);
         List<TransactionHeadListEntity> VehicleDetailsSearchByDateRange(DateTime fromDate, DateTime toDate);
     }

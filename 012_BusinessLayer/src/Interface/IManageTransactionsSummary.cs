@@ -36,7 +36,7 @@ namespace BusinessLayer.Interface
         /// Defaults give the summary account type with no sorting; pass isLastPriceCall only when
         /// the caller needs last-price data.
         /// </summary>
-        List<TransactionHeadListEntity> ListHead(string partnerId, bool isCustomer, bool isDealer, AccountType accountType = AccountType.Summary,
+        List<TransactionHeadListEntity> ListHead(string partnerId, bool isCustomer, bool isDealer, AccountType accountType = AccountType.Both,
             SortData sortData = null, bool isLastPriceCall = false);
         List<TransactionHeadListEntity> ListHead(string partnerId, TransactionType transactionType, object sortData, bool getGSTInvoice);
 

@@ -13,7 +13,7 @@ namespace TelveVex.Tables.edit
         {
             decimal discountAmount = default;
 
-            if (discountType == DiscountTypeEnum.DISCOUNT_PERCENTAGE.ToString())
+            if (discountType == DiscountTypeEnum.Percentage.ToString())
             {
                 discountAmount = netPrice * discountPercentage / 100;
             }

@@ -120,7 +120,7 @@ namespace Aldavel.ViewModel
                 else
                 {
                     _isNew = true;
-                    SelBankName = new CustomList<string, string> { DisplayName = IndianBank.Select_Bank.GetEnumDescription(), Value = 0.ToString() };
+                    SelBankName = new CustomList<string, string> { DisplayName = IndianBank.None.GetEnumDescription(), Value = 0.ToString() };
                     SelectedPaymentType = PaymentTypeList[0];
                     // A receipt number is only generated when no saved Id exists. An existing head
                     // reached through the else branch keeps whatever ReceiptNumber was already
@@ -232,7 +232,7 @@ namespace Aldavel.ViewModel
         {
             if (Item.Head.ReferenceTransactionType == TransactionType.Purchase)
             {
-                if (_selectedPartner?.PeopleType == CommonLib.PeopleType.Dealer || _selectedPartner?.PeopleType == null)
+                if (_selectedPartner?.PeopleType == CommonLib.PeopleType.Client || _selectedPartner?.PeopleType == null)
                 {
                     SelRefReceiptType = "Purchase";
                     // PartnerText is only ever set to "Dealer Name" in the code shown, so the
@@ -249,7 +249,7 @@ namespace Aldavel.ViewModel
             }
             else
             {
-                if (_selectedPartner?.PeopleType == CommonLib.PeopleType.Customer || _selectedPartner?.PeopleType == null)
+                if (_selectedPartner?.PeopleType == CommonLib.PeopleType.Client || _selectedPartner?.PeopleType == null)
                 {
                     SelRefReceiptType = "Sale";
                     ShowRefPayamentReceiptNumber = PartnerText == "Customer Name";
@@ -1228,7 +1228,7 @@ namespace Aldavel.ViewModel
                     var accounttypes = CommonLib.CommonFunc.GetEnumValues(typeof(AccountType));
                     // ALL is only a filter value for queries and cannot be saved as a payment's
                     // account type.
-                    accounttypes.Remove(AccountType.ALL.ToString());
+                    accounttypes.Remove(AccountType.Both.ToString());
                     _accountTypesClc = accounttypes;
                 }
                 return _accountTypesClc;
@@ -1451,7 +1451,7 @@ namespace Aldavel.ViewModel
             sortData.ToDate = DateTime.MaxValue;
             sortData.ColumnName = "Date";
             sortData.CompanyId = Common.CommonInfo.SelectedCompanyId;
-            var partnerTransactions = _manageTransactions.ListHead(SelectedPartner.Id, isCustomer, isDealer, AccountType.ALL, sortData, false);
+            var partnerTransactions = _manageTransactions.ListHead(SelectedPartner.Id, isCustomer, isDealer, AccountType.Both, sortData, false);
 
             partnerTransactions = partnerTransactions.Where(x => x.Head.ReceiptNumber == _selectedInvoice.ReceiptNumber).ToList();
             // FirstOrDefault throws here if the partner has no head with this receipt number.
@@ -1492,7 +1492,7 @@ namespace Aldavel.ViewModel
         {
             // Cash, wallet and card payments use the description label from settings. Every other
             // payment type is treated as a cheque.
-            if (_selectedPaymentType == PaymentType.Cash.ToString() || _selectedPaymentType == PaymentType.WalletPay.ToString() || _selectedPaymentType == PaymentType.Card.ToString())
+            if (_selectedPaymentType == PaymentType.Cash.ToString() || _selectedPaymentType == PaymentType.UPI.ToString() || _selectedPaymentType == PaymentType.BankTransfer.ToString())
             {
                 DescriptionText = _descriptionTextInSettingFile;
                 ShowChequeInfo = false;
@@ -2041,7 +2041,7 @@ namespace Aldavel.ViewModel
             }
             else if (deposit < billAmount)
             {
-                return TransactionStatus.PartPaid;
+                return TransactionStatus.Partial_Paid;
             }
             else if (deposit == 0)
             {

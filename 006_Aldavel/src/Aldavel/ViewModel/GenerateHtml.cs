@@ -172,7 +172,7 @@ namespace Aldavel.ViewModel
                 // instead of leaving it at its initial true.
                 bool.TryParse(_commonFuncDI.ReadeAttrAsStr(node, "ShowBottomAD", "value", "true"), out _showBottomAD);
 
-                var taxType = _commonFuncDI.ReadeAttrAsStr(node, "TaxType", "value", TaxTypeEnum.HSN.ToString());
+                var taxType = _commonFuncDI.ReadeAttrAsStr(node, "TaxType", "value", TaxTypeEnum.HSNWise.ToString());
                 // The parse ignores case. If the text names no TaxTypeEnum member, _taxTypeEnum
                 // keeps whatever value it already had on this instance.
                 if (Enum.TryParse(typeof(TaxTypeEnum), taxType, true, out object result))
@@ -313,11 +313,11 @@ namespace Aldavel.ViewModel
             InvoiceGenerator ig = new InvoiceGenerator();
 
             var hsnCodes = new List<HSNCode>();
-            if (_taxTypeEnum == TaxTypeEnum.HSN)
+            if (_taxTypeEnum == TaxTypeEnum.HSNWise)
             {
                 hsnCodes = GetHSNCodes(ls);
             }
-            else if (_taxTypeEnum == TaxTypeEnum.GSTTaxSlab)
+            else if (_taxTypeEnum == TaxTypeEnum.GSTSlabWise)
             {
                 hsnCodes = GetPercentageWise(ls);
             }
@@ -566,7 +566,7 @@ namespace Aldavel.ViewModel
                         ShowGST = item.ShowGST,
                         HSNCode = item.HSNCode,
                         MRP = item.MRP,
-                        Discount = item.DiscountType == DiscountTypeEnum.Rupee.ToString() ? item.Discount : "",
+                        Discount = item.DiscountType == DiscountTypeEnum.Amount.ToString() ? item.Discount : "",
                         DiscountAmount = GetDiscountAmount(item),
                         GSTTaxSlab = ShowGstTaxSlabColumnAndBottomTax && ShowGstTaxSlabColumn ? item.GSTTaxSlab : "0",
                         Unit = item.Unit,
@@ -604,7 +604,7 @@ namespace Aldavel.ViewModel
                             ExpiryDate = _commonFuncDI.ConvertYearToTwoDigit(item.ExpiryDate),
                             MFGDate = _commonFuncDI.ConvertYearToTwoDigit(item.MFGDate),
                             Packing = item.Packing,
-                            Discount = item.DiscountType == DiscountTypeEnum.Rupee.ToString() ? item.Discount : "",
+                            Discount = item.DiscountType == DiscountTypeEnum.Amount.ToString() ? item.Discount : "",
                             DiscountAmount = GetDiscountAmount(item),
                             GSTTaxSlab = ShowGstTaxSlabColumnAndBottomTax ? item.GSTTaxSlab : "0",
                             Unit = item.Unit,
@@ -640,7 +640,7 @@ namespace Aldavel.ViewModel
                             ExpiryDate = _commonFuncDI.ConvertYearToTwoDigit(item.ExpiryDate),
                             MFGDate = _commonFuncDI.ConvertYearToTwoDigit(item.MFGDate),
                             Packing = item.Packing,
-                            Discount = item.DiscountType == DiscountTypeEnum.Rupee.ToString() ? item.Discount : "",
+                            Discount = item.DiscountType == DiscountTypeEnum.Amount.ToString() ? item.Discount : "",
                             DiscountAmount = GetDiscountAmount(item),
                             GSTTaxSlab = ShowGstTaxSlabColumnAndBottomTax ? item.GSTTaxSlab : "0",
                             Unit = item.Unit,
@@ -765,7 +765,7 @@ namespace Aldavel.ViewModel
                 // A receipt-type invoice counts as fully paid by its own total. Otherwise, or when
                 // the total is 0, the deposit is the sum of payments that reference this receipt
                 // number.
-                depositedAmountInDecimal = Item.Head.InvoiceType == InvoiceType.Receipt ? taxAmount : decimal.Zero;
+                depositedAmountInDecimal = Item.Head.InvoiceType == InvoiceType.Cash ? taxAmount : decimal.Zero;
                 if (depositedAmountInDecimal == decimal.Zero)
                 {
                     depositedAmountInDecimal = _manageTransactions.ListHeadPaymentByReference(Item.Head.ReceiptNumber).Sum(x => x.Head.TotalPrice);
@@ -1006,8 +1006,8 @@ namespace Aldavel.ViewModel
                 HeaderColor = _headerColor,
                 HeaderFontSize = headerFont,
                 TaxType = _taxTypeEnum,
-                HSNWise = _taxTypeEnum == TaxTypeEnum.HSN,
-                GSTTaxSlabWise = _taxTypeEnum == TaxTypeEnum.GSTTaxSlab
+                HSNWise = _taxTypeEnum == TaxTypeEnum.HSNWise,
+                GSTTaxSlabWise = _taxTypeEnum == TaxTypeEnum.GSTSlabWise
             };
         }
 

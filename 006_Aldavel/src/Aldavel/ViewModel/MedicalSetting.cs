@@ -134,7 +134,7 @@ namespace Aldavel.ViewModel
 
             // The account type field is hidden, yet its value is still set to Bank.
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowAccountType", false.ToString());
-            _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowAccountType", AccountType.Bank.ToString(), "value");
+            _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowAccountType", AccountType.GST.ToString(), "value");
         }
 
         private void SetPartyPaymentOutEditForMedical(XmlDocument xdDoc)
@@ -147,7 +147,7 @@ namespace Aldavel.ViewModel
             }
 
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowAccountType", false.ToString());
-            _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowAccountType", AccountType.Bank.ToString(), "value");
+            _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowAccountType", AccountType.GST.ToString(), "value");
         }
         /// <summary>
         /// Saves the whole document to xmlPath on every call, so each transaction type in
@@ -264,7 +264,7 @@ namespace Aldavel.ViewModel
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowCostPrice", true.ToString());
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowMRP", true.ToString());
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowGSTTaxSlabField", true.ToString());
-            _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "DefaultTaxSlab", GSTTaxSlabEnum.Twelve.ToString(), "value");
+            _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "DefaultTaxSlab", GSTTaxSlabEnum.Tax12.ToString(), "value");
             // Product type and opening stock are set twice, once with "visibility" and once
             // without, giving two separate settings.
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowProductType", false.ToString(), "visibility");

@@ -163,7 +163,7 @@ namespace Aldavel.ViewModel
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowAccountType", false.ToString());
             // This overload passes "value" and the account type in swapped positions compared with
             // the call below. Both are kept, so either argument order leaves a Freelancer default.
-            _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowAccountType", "value", AccountType.Freelancer.ToString());
+            _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowAccountType", "value", AccountType.GST.ToString());
 
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowReceiptNumber", true.ToString());
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowDescriptionText", true.ToString());
@@ -174,7 +174,7 @@ namespace Aldavel.ViewModel
             // This repeats the earlier ShowAccountType write. The last write to an attribute is
             // the one that is saved.
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowAccountType", false.ToString());
-            _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowAccountType", AccountType.Freelancer.ToString(), "value");
+            _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowAccountType", AccountType.GST.ToString(), "value");
 
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowReferenceInvoiceNumber", false.ToString(), "visibility");
             // The reference invoice number stays hidden, but its stored value is still set to
@@ -195,7 +195,7 @@ namespace Aldavel.ViewModel
                 xdDoc.DocumentElement.AppendChild(nodePartyPaymentOutEdit);
             }
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowAccountType", false.ToString());
-            _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowAccountType", "value", AccountType.Freelancer.ToString());
+            _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowAccountType", "value", AccountType.GST.ToString());
 
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowReceiptNumber", true.ToString());
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowDescriptionText", true.ToString());
@@ -204,7 +204,7 @@ namespace Aldavel.ViewModel
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowPurchaseInvoiceNumber", false.ToString());
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowTransaction", true.ToString());
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowAccountType", false.ToString());
-            _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowAccountType", AccountType.Freelancer.ToString(), "value");
+            _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowAccountType", AccountType.GST.ToString(), "value");
 
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowReferenceInvoiceNumber", false.ToString(), "visibility");
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowReferenceInvoiceNumber", "Both", "value");
@@ -276,7 +276,7 @@ namespace Aldavel.ViewModel
             _commonFuncDI.SetAttributeValue(xdDoc, nodeTransactionEdit, "ShowPaymentType", true.ToString());
             // ShowPaymentType keeps its visibility flag, and its value slot receives an
             // InvoiceType (B2B), not a PaymentType.
-            _commonFuncDI.SetAttributeValue(xdDoc, nodeTransactionEdit, "ShowPaymentType", InvoiceType.B2B.ToString(), "value");
+            _commonFuncDI.SetAttributeValue(xdDoc, nodeTransactionEdit, "ShowPaymentType", InvoiceType.Credit.ToString(), "value");
             _commonFuncDI.SetAttributeValue(xdDoc, nodeTransactionEdit, "ShowComponentsOf", false.ToString());
             _commonFuncDI.SetAttributeValue(xdDoc, nodeTransactionEdit, "ShowUnitOfManufacture", false.ToString());
             _commonFuncDI.SetAttributeValue(xdDoc, nodeTransactionEdit, "EWayBill", false.ToString());

@@ -1018,7 +1018,7 @@ namespace Red_Inventory_Management.Model
             // Medical products always start at quantity 1. Other products start at the configured
             // default. Text that does not parse gives 0, and with no default set the quantity is
             // left unchanged.
-            if (productListEntity.ProductType == CommonLib.ProductType.Medical)
+            if (productListEntity.ProductType == CommonLib.ProductType.Product)
             {
                 Quantity = "1";
             }
@@ -1614,15 +1614,15 @@ namespace Red_Inventory_Management.Model
         /// </summary>
         private decimal GetPriceByCategory(EntityLayer.ProductEntity product, decimal price)
         {
-            if (_priceCategory == CommonLib.PriceCategoryEnum.A)
+            if (_priceCategory == CommonLib.PriceCategoryEnum.PriceA)
             {
                 price = product.SellPriceA;
             }
-            else if (_priceCategory == CommonLib.PriceCategoryEnum.B)
+            else if (_priceCategory == CommonLib.PriceCategoryEnum.PriceB)
             {
                 price = product.SellPriceB;
             }
-            else if (_priceCategory == CommonLib.PriceCategoryEnum.C)
+            else if (_priceCategory == CommonLib.PriceCategoryEnum.PriceC)
             {
                 price = product.SellPriceC;
             }
@@ -1802,7 +1802,7 @@ namespace Red_Inventory_Management.Model
                 if (_showGST)
                 {
                     decimal gst = 0;
-                    if (this.Item.Body.GSTTaxSlab != CommonLib.GSTTaxSlabEnum.Batch)
+                    if (this.Item.Body.GSTTaxSlab != CommonLib.GSTTaxSlabEnum.NoTax)
                     {
                         gst = Convert.ToDecimal(CommonLib.CommonFunc.GetEnumDescription(Item.Body.GSTTaxSlab));
                     }
@@ -1839,7 +1839,7 @@ namespace Red_Inventory_Management.Model
                 if (_showGST)
                 {
                     decimal gst = 0;
-                    if (Item.Body != null && this.Item.Body.GSTTaxSlab != CommonLib.GSTTaxSlabEnum.Batch)
+                    if (Item.Body != null && this.Item.Body.GSTTaxSlab != CommonLib.GSTTaxSlabEnum.NoTax)
                     {
                         gst = Convert.ToDecimal(CommonLib.CommonFunc.GetEnumDescription(Item.Body.GSTTaxSlab));
                     }
@@ -1915,7 +1915,7 @@ namespace Red_Inventory_Management.Model
                 if (_showGST)
                 {
                     decimal gst = 0;
-                    if (Item.Body != null && this.Item.Body.GSTTaxSlab != CommonLib.GSTTaxSlabEnum.Batch)
+                    if (Item.Body != null && this.Item.Body.GSTTaxSlab != CommonLib.GSTTaxSlabEnum.NoTax)
                     {
                         gst = Convert.ToDecimal(CommonLib.CommonFunc.GetEnumDescription(Item.Body.GSTTaxSlab));
                     }

@@ -591,11 +591,11 @@ namespace Red_Inventory_Management.Model
         /// </summary>
         private decimal GetPriceByCategory(ProductEntity product, decimal price)
         {
-            if (_priceCategory == PriceCategoryEnum.A)
+            if (_priceCategory == PriceCategoryEnum.PriceA)
                 price = product.SellPriceA;
-            else if (_priceCategory == PriceCategoryEnum.B)
+            else if (_priceCategory == PriceCategoryEnum.PriceB)
                 price = product.SellPriceB;
-            else if (_priceCategory == PriceCategoryEnum.C)
+            else if (_priceCategory == PriceCategoryEnum.PriceC)
                 price = product.SellPriceC;
             return price;
         }

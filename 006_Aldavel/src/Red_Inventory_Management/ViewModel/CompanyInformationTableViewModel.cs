@@ -214,12 +214,12 @@ namespace Red_Inventory_Management.ViewModel
                     NotificationProvider.Error(CommonInfo.Caption, "In trial version only two company allowed.");
                     return;
                 }
-                if (CommonBusniess.useWebDatabase == false && _expire.SoftwareType == SoftwareType.Standard && _manageCompanyInformation.ListCompanies(0, 10, "").Count >= 4)
+                if (CommonBusniess.useWebDatabase == false && _expire.SoftwareType == SoftwareType.Standarad && _manageCompanyInformation.ListCompanies(0, 10, "").Count >= 4)
                 {
                     NotificationProvider.Error(CommonInfo.Caption, "In Standard version only four companies allowed.If you wan to add more please upgrade to premium.");
                     return;
                 }
-                if (CommonBusniess.useWebDatabase == false && (_expire.SoftwareType == SoftwareType.Premium || _expire.SoftwareType == SoftwareType.PremiumDisableMultiUser))
+                if (CommonBusniess.useWebDatabase == false && (_expire.SoftwareType == SoftwareType.Premium || _expire.SoftwareType == SoftwareType.License))
                 {
                     if (_manageCompanyInformation.ListCompanies(0, 10, "").Count >= 6)
                     {

@@ -231,7 +231,7 @@ namespace Red_Inventory_Management.ViewModel
             SelectedImageType = SELECT_ACTION;
             SelectedStampImageType = SELECT_ACTION;
             SettingVisibility = Visibility.Collapsed;
-            SelCurrency = CurrencyType.Number.ToString();
+            SelCurrency = CurrencyType.Rupees.ToString();
         }
 
         public EditCompanyInformationViewModel(CompanyInformationEntity item, bool isNewRecord,  string itemName, ICommonFuncDI commonFuncDI, ILoginDetailRepository loginDetailRepository, IAuthenticationAPIMaster authenticationAPI, IManageCompanyInformation manageCompanyInformation)
@@ -1036,7 +1036,7 @@ namespace Red_Inventory_Management.ViewModel
             }
 
             // setting for dynamic UI
-            if (_selCompanyType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Other_Store) && CommonInfo.ScreenType == ScreenTypes.Classic.ToString())
+            if (_selCompanyType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Other_Store) && CommonInfo.ScreenType == ScreenTypes.Common.ToString())
             {
                 var basicSetting = new Aldavel.ViewModel.OtherSetting();
                 basicSetting.SaveOtherXml(xmlPath, xdDoc, companyId);
@@ -1052,7 +1052,7 @@ namespace Red_Inventory_Management.ViewModel
             }
             else if (_selCompanyType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Other_Store))
             {
-                if (CommonInfo.ScreenType == ScreenTypes.Dynamic.ToString())
+                if (CommonInfo.ScreenType == ScreenTypes.Imperial.ToString())
                 {
                     var imperialSetting = new Aldavel.ViewModel.ImperialSetting();
                     imperialSetting.SaveDynamicXml(xmlPath, xdDoc, companyId);
@@ -1104,10 +1104,10 @@ namespace Red_Inventory_Management.ViewModel
             _commonFuncDI.SetAttributeValue(xdDoc, partyPaymentNode, "ShowAccountType", false.ToString());
             // The overload with a trailing name sets that attribute ("value" or "visibility") on
             // the same setting, instead of the default one.
-            _commonFuncDI.SetAttributeValue(xdDoc, partyPaymentNode, "ShowAccountType", AccountType.Cash.ToString(), "value");
+            _commonFuncDI.SetAttributeValue(xdDoc, partyPaymentNode, "ShowAccountType", AccountType.NonGST.ToString(), "value");
             _commonFuncDI.SetAttributeValue(xdDoc, partyPaymentNode, "ShowReferenceInvoiceNumber", false.ToString(), "visibility");
             _commonFuncDI.SetAttributeValue(xdDoc, partyPaymentNode, "ShowReferenceInvoiceNumber", "None", "value");
-            _commonFuncDI.SetAttributeValue(xdDoc, partyPaymentNode, "ShowPaymentType", PaymentType.NEFT.ToString(), "value");
+            _commonFuncDI.SetAttributeValue(xdDoc, partyPaymentNode, "ShowPaymentType", PaymentType.BankTransfer.ToString(), "value");
         }
 
         private void SetTransactionEditForMandi(XmlDocument xdDoc)

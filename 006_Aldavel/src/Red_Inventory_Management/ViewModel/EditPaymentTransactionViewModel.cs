@@ -727,16 +727,16 @@ namespace Red_Inventory_Management.ViewModel
         private TransactionStatus GetTransactionStatus(decimal deposit, decimal totalPrice)
         {
             if (deposit - totalPrice >= 0)
-                return TransactionStatus.Complete;
+                return TransactionStatus.Paid;
             else
             {
                 if (totalPrice > deposit)
                 {
-                    return TransactionStatus.PlainPending;
+                    return TransactionStatus.Unpaid;
                 }
             }
             SetIsEditedValue(true);
-            return TransactionStatus.PlainPending;
+            return TransactionStatus.Unpaid;
         }
 
         private void ChangeStatus(string selRefReceiptNumber, TransactionType referenceTransactionType, TransactionStatus transactionStatus)

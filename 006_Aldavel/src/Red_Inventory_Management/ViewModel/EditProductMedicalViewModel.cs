@@ -217,7 +217,7 @@ namespace Red_Inventory_Management.ViewModel
                 GSTTaxSlabList = CommonFunc.GetEnumValues(typeof(GSTTaxSlabEnum));
                 // None is taken out of the list so it cannot be picked. It still marks an unset
                 // slab on Item, as the check below shows.
-                GSTTaxSlabList.Remove(GSTTaxSlabEnum.None.ToString());
+                GSTTaxSlabList.Remove(GSTTaxSlabEnum.NoTax.ToString());
                 ProductTypeList = CommonFunc.GetEnumValues(typeof(ProductType));
                 ShowFiledForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ? true : false;
                 IsProductNameFocused = true;
@@ -234,8 +234,8 @@ namespace Red_Inventory_Management.ViewModel
                 if (IsNewItem())
                 {
                   
-                    SelectIsTaxIncludedInCostPrice = Item.IsTaxIncludedInCostPrice ? TaxInfo.With.ToString() : TaxInfo.Without.ToString();
-                    SelectIsTaxIncludedInSalePrice = Item.IsTaxIncludedInSellPrice ? TaxInfo.With.ToString() : TaxInfo.Without.ToString();
+                    SelectIsTaxIncludedInCostPrice = Item.IsTaxIncludedInCostPrice ? TaxInfo.WithTax.ToString() : TaxInfo.WithoutTax.ToString();
+                    SelectIsTaxIncludedInSalePrice = Item.IsTaxIncludedInSellPrice ? TaxInfo.WithTax.ToString() : TaxInfo.WithoutTax.ToString();
                     if (string.IsNullOrEmpty(Item.Category))
                     {
                         Item.Category = "General";
@@ -256,7 +256,7 @@ namespace Red_Inventory_Management.ViewModel
                     }
                     // Enum.Parse throws on a name that is not a slab. The outer catch then logs
                     // it, and the rest of the constructor is skipped.
-                    if (Item.GSTTaxSlab == GSTTaxSlabEnum.None && !string.IsNullOrEmpty(_defaultGSTTaxSlab))
+                    if (Item.GSTTaxSlab == GSTTaxSlabEnum.NoTax && !string.IsNullOrEmpty(_defaultGSTTaxSlab))
                     {
                         GSTTaxSlabEnum gstTaxSlab = (GSTTaxSlabEnum)Enum.Parse(typeof(GSTTaxSlabEnum), _defaultGSTTaxSlab);
                         Item.GSTTaxSlab = gstTaxSlab;
@@ -832,7 +832,7 @@ namespace Red_Inventory_Management.ViewModel
                 DefaultHSNCodeValue = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "ShowHsnCode", "value", null);
                 // When the attribute is absent, the default slab name is "Nill"; the constructor
                 // then parses this name into the enum.
-                DefaultGSTTaxSlab = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "DefaultTaxSlab", "value", GSTTaxSlabEnum.Nill.ToString());
+                DefaultGSTTaxSlab = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "DefaultTaxSlab", "value", GSTTaxSlabEnum.Tax0.ToString());
                 DefaultUnit = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "DefaultUnit", "value", "PCS");
             }
             // Medical stores always show the manufacturer field. The average purchase price
@@ -1114,8 +1114,8 @@ namespace Red_Inventory_Management.ViewModel
             Imagepathtodisplayxmal = WPFBasedCommon.ConvertToBitmapImage(Item.Image);
             Weight= Math.Round(Item.Weight.GetValueOrDefault(), 2).ToString();
 
-            SelectIsTaxIncludedInSalePrice = Item.IsTaxIncludedInSellPrice ? TaxInfo.With.ToString() : TaxInfo.Without.ToString();
-            SelectIsTaxIncludedInCostPrice = Item.IsTaxIncludedInCostPrice ? TaxInfo.With.ToString() : TaxInfo.Without.ToString();
+            SelectIsTaxIncludedInSalePrice = Item.IsTaxIncludedInSellPrice ? TaxInfo.WithTax.ToString() : TaxInfo.WithoutTax.ToString();
+            SelectIsTaxIncludedInCostPrice = Item.IsTaxIncludedInCostPrice ? TaxInfo.WithTax.ToString() : TaxInfo.WithoutTax.ToString();
 
             var queryOptions = new PagingControlProject.SortData("Code", System.ComponentModel.ListSortDirection.Ascending, "")
             {
@@ -2052,7 +2052,7 @@ namespace Red_Inventory_Management.ViewModel
                 Item.Unit = value;
                 SetProperty(ref _selectUnit, value);
                 OpeningStockPcsText = "OpeningStock (Quantity):";
-                if (Item.Unit == Unit.Nett.ToString())
+                if (Item.Unit == Unit.Strip.ToString())
                 {
                     DoseText = "MG";
                     IsUnitStrip = Visibility.Visible;
@@ -2142,7 +2142,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 // The flag is changed only when it differs. Writing it unconditionally would call
                 // ShowTaxInCostPrice, which writes this property again.
-                if (value == TaxInfo.With.ToString())
+                if (value == TaxInfo.WithTax.ToString())
                 {
                     Item.IsTaxIncludedInCostPrice = true;
                     if (ShowTaxInCostPrice == false)
@@ -2173,7 +2173,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 // The flag is changed only when it differs, so the mutual update with
                 // ShowTaxInSellPrice ends after one pass.
-                if (value == TaxInfo.With.ToString())
+                if (value == TaxInfo.WithTax.ToString())
                 {
                     Item.IsTaxIncludedInSellPrice = true;
                     if (ShowTaxInSellPrice == false)
@@ -2207,11 +2207,11 @@ namespace Red_Inventory_Management.ViewModel
                 SetProperty(ref _showTaxInSellPrice, value);
                 if (value == true)
                 {
-                    SelectIsTaxIncludedInSalePrice = TaxInfo.With.ToString();
+                    SelectIsTaxIncludedInSalePrice = TaxInfo.WithTax.ToString();
                 }
                 else
                 {
-                    SelectIsTaxIncludedInSalePrice = TaxInfo.Without.ToString();
+                    SelectIsTaxIncludedInSalePrice = TaxInfo.WithoutTax.ToString();
                 }
             }
         }
@@ -2228,11 +2228,11 @@ namespace Red_Inventory_Management.ViewModel
                 SetProperty(ref _showTaxInCostPrice, value);
                 if (value == true)
                 {
-                    SelectIsTaxIncludedInCostPrice = TaxInfo.With.ToString();
+                    SelectIsTaxIncludedInCostPrice = TaxInfo.WithTax.ToString();
                 }
                 else
                 {
-                    SelectIsTaxIncludedInCostPrice = TaxInfo.Without.ToString();
+                    SelectIsTaxIncludedInCostPrice = TaxInfo.WithoutTax.ToString();
                 }
             }
         }

@@ -124,7 +124,7 @@ namespace  Red_Inventory_Management.ViewModel
                     ShowState = false;
                     IsPartyReadOnly = false;
                     ShowAuthentication = false;
-                    SelectedAuthentication = AuthenticationEnum.GSTIN.ToString();
+                    SelectedAuthentication = AuthenticationEnum.GSTNumber.ToString();
                 }
 
                 ShowFiledForMedicalOnly = CommonInfo.StoreType == CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Medical_Store);
@@ -576,7 +576,7 @@ namespace  Red_Inventory_Management.ViewModel
                 SetIsEditedValue(true);
             }
         }
-        public string _selectedPaymentTypeSecond = PaymentType.Card.ToString();
+        public string _selectedPaymentTypeSecond = PaymentType.BankTransfer.ToString();
 
         public string SelectedPaymentTypeSecond
         {
@@ -1249,8 +1249,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 TransactionBodyListEntity transaction = new TransactionBodyListEntity()
                 {
-                    Product = new ProductEntity { GSTTaxSlab = GSTTaxSlabEnum.None },
-                    Body = new TransactionBodyEntity { GSTTaxSlab = GSTTaxSlabEnum.None }
+                    Product = new ProductEntity { GSTTaxSlab = GSTTaxSlabEnum.NoTax },
+                    Body = new TransactionBodyEntity { GSTTaxSlab = GSTTaxSlabEnum.NoTax }
                 };
 
                 BindableTransactionSummaryBodyListEntity bindableList = ActivatorUtilities.CreateInstance<BindableTransactionSummaryBodyListEntity>(_serviceProvider, transaction, _transactionTypes, MarkNShowGST, _defaultValueForDecimalPlaces);
@@ -1504,7 +1504,7 @@ namespace  Red_Inventory_Management.ViewModel
                     ShowTaxableValue = _showGSTPerItemXmlDefaultValue;
                     ShowRateColumn = _showGSTTaxSlabColumnDefaultValue;
                     IsClientHasSameStateAsCompany(PartyStatecode);
-                    if (SelectPaymentMode == InvoiceType.B_INVOICE.ToString())
+                    if (SelectPaymentMode == InvoiceType.Credit.ToString())
                     {
                         ShowGSTNumber = true;
                         ShowAuthentication = true;
@@ -2817,19 +2817,19 @@ namespace  Red_Inventory_Management.ViewModel
                 {
                     if (IsGSTNumberAvailable())
                     {
-                        SelectedAuthentication = AuthenticationEnum.GSTIN.ToString();
+                        SelectedAuthentication = AuthenticationEnum.GSTNumber.ToString();
                         ShowGSTNumber = true;
                         ShowAdhaarNumber = false;
                     }
                     else if (IsAdhaarNumberAvailable())
                     {
-                        SelectedAuthentication = AuthenticationEnum.Aadhaar.ToString();
+                        SelectedAuthentication = AuthenticationEnum.AadhaarNumber.ToString();
                         ShowGSTNumber = false;
                         ShowAdhaarNumber = true;
                     }
                     else
                     {
-                        SelectedAuthentication = AuthenticationEnum.GSTIN.ToString();
+                        SelectedAuthentication = AuthenticationEnum.GSTNumber.ToString();
                         ShowGSTNumber = true;
                         ShowAdhaarNumber = false;
                     }
@@ -3329,7 +3329,7 @@ namespace  Red_Inventory_Management.ViewModel
             set
             {
                 SetProperty(ref _selectedAuthentication, value);
-                if (_selectedAuthentication == AuthenticationEnum.GSTIN.ToString())
+                if (_selectedAuthentication == AuthenticationEnum.GSTNumber.ToString())
                 {
                     ShowGSTNumber = true;
                     ShowAdhaarNumber = false;
@@ -3931,7 +3931,7 @@ namespace  Red_Inventory_Management.ViewModel
             }
             else if (deposit < billAmount)
             {
-                return TransactionStatus.PartlyPaid;
+                return TransactionStatus.Partial_Paid;
 
             }
             else if (deposit == 0)
@@ -5029,10 +5029,10 @@ namespace  Red_Inventory_Management.ViewModel
             ShowPartyName = _commonFuncDI.ReadeAttr(xnNodeSel, "ShowPartyName", true);
             ShowComponentsOf = _commonFuncDI.ReadeAttr(xnNodeSel, "ShowComponentsOf", false);
             ShowUnitOfManufacture = _commonFuncDI.ReadeAttr(xnNodeSel, "ShowUnitOfManufacture", false);
-            DefaultPaymentType = _commonFuncDI.ReadeAttrAsStr(xnNodeSel, "ShowPaymentType", "value", InvoiceType.C_INVOICE.ToString());
+            DefaultPaymentType = _commonFuncDI.ReadeAttrAsStr(xnNodeSel, "ShowPaymentType", "value", InvoiceType.Cash.ToString());
             if (string.IsNullOrEmpty(DefaultPaymentType))
             {
-                DefaultPaymentType = InvoiceType.C_INVOICE.ToString();
+                DefaultPaymentType = InvoiceType.Cash.ToString();
             }
             DefaultHeaderDiscountType = _commonFuncDI.ReadeAttrAsStr(xnNodeSel, "ShowHeaderDiscount", "value", DiscountTypeEnum.Percentage.ToString());
 

@@ -734,7 +734,7 @@ namespace Red_Inventory_Management.ViewModel
             // The Aadhaar number takes precedence over the GST number when both are stored.
             if (!String.IsNullOrEmpty(Item.Head.AdhaarNumber))
             {
-                SelectedAuthentication = AuthenticationEnum.AdhaarNumber.ToString();
+                SelectedAuthentication = AuthenticationEnum.AadhaarNumber.ToString();
             }
             else if (!String.IsNullOrEmpty(Item.Head.GSTNumber))
             {
@@ -878,9 +878,9 @@ namespace Red_Inventory_Management.ViewModel
             {
                 var transactionBodyListEntity = new TransactionBodyListEntity();
                 transactionBodyListEntity.Product = new ProductEntity();
-                transactionBodyListEntity.Product.GSTTaxSlab = GSTTaxSlabEnum.Zero;
+                transactionBodyListEntity.Product.GSTTaxSlab = GSTTaxSlabEnum.Tax0;
                 transactionBodyListEntity.Body = new TransactionBodyEntity();
-                transactionBodyListEntity.Body.GSTTaxSlab = GSTTaxSlabEnum.Zero;
+                transactionBodyListEntity.Body.GSTTaxSlab = GSTTaxSlabEnum.Tax0;
                 var bindableTransactionBody = ActivatorUtilities.CreateInstance<BindableTransactionBodyListEntity>(_serviceProvider,
                     transactionBodyListEntity, _transactionTypes, MarkNShowGST, _defaultValueForDecimalPlaces);
                 bindableTransactionBody.Index = serialNumberIndex++;

@@ -862,7 +862,7 @@ namespace Red_Inventory_Management.ViewModel
                     // A partly paid document cannot switch between cash and credit. When messages
                     // are on, the change is refused and the old mode is kept. When messages are
                     // off, the new value is still stored below and the invoice type is left alone.
-                    if (Item.Head.TransactionStatus == TransactionStatus.PartialPaid)
+                    if (Item.Head.TransactionStatus == TransactionStatus.Partial_Paid)
                     {
                         if (_showMessage)
                         {
@@ -892,7 +892,7 @@ namespace Red_Inventory_Management.ViewModel
                         }
                         else if (Item.Head.InvoiceType == InvoiceType.Credit)
                         {
-                            Item.Head.TransactionStatus = TransactionStatus.Pending;
+                            Item.Head.TransactionStatus = TransactionStatus.Unpaid;
                             ShowPhoneNumber = ShowColumnForPurchaseonly != Visibility.Visible;
                             ShowGSTNumber = GstIncluded == "Yes";
                             if (PartyName == InvoiceType.Cash.ToString()) PartyName = "";

@@ -204,7 +204,7 @@ namespace Red_Inventory_Management.ViewModel
         sum += body.SumPrice;
         discountSum += body.GetDiscountAmount(body.SumPrice);
         // Rows whose product is missing are counted as products, not services.
-        if (body.Item.Product != null && body.Item.Product.ProductType == ProductType.Services)
+        if (body.Item.Product != null && body.Item.Product.ProductType == ProductType.Charge)
         {
           ServicesTotal += body.SumPrice;
           _gstOnServices += body.GSTPerItem;
@@ -600,7 +600,7 @@ namespace Red_Inventory_Management.ViewModel
           }
           else if (this.IsAdhaarNumberAvailable())
           {
-            SelectedAuthentication = AuthenticationEnum.AdhaarNumber.ToString();
+            SelectedAuthentication = AuthenticationEnum.AadhaarNumber.ToString();
             ShowGSTNumber = false;
             ShowAdhaarNumber = true;
           }

@@ -437,7 +437,7 @@ namespace Red_Inventory_Management.ViewModel
                 SetProperty(ref _selectedAuthentication, value, "SelectedAuthentication");
                 // Any value other than the GST enum name, including null, switches the screen to
                 // the Aadhaar field.
-                if (_selectedAuthentication == AuthenticationEnum.GST.ToString())
+                if (_selectedAuthentication == AuthenticationEnum.GSTNumber.ToString())
                 {
                     ShowGSTNumber = true;
                     ShowAdhaarNumber = false;

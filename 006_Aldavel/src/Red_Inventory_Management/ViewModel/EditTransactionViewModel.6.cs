@@ -168,14 +168,14 @@ namespace Red_Inventory_Management.ViewModel
                 // A SaleInvoice payment mode is always Paid. Quotation mode derives the status
                 // from the received amount against FinalPrice: above zero but below is
                 // PartialPaid, at or above is Paid, and zero or unparsable is Unpaid.
-                if (SelectPaymentMode == InvoiceType.SaleInvoice.ToString())
+                if (SelectPaymentMode == InvoiceType.Cash.ToString())
                 {
                     Item.Head.TransactionStatus = TransactionStatus.Paid;
                 }
-                if (SelectPaymentMode == InvoiceType.Quotation.ToString())
+                if (SelectPaymentMode == InvoiceType.Credit.ToString())
                 {
                     if (Convert.ToDecimal(receivedAmount) > decimal.Zero && Convert.ToDecimal(receivedAmount) < FinalPrice)
-                        Item.Head.TransactionStatus = TransactionStatus.PartialPaid;
+                        Item.Head.TransactionStatus = TransactionStatus.Partial_Paid;
                     else if (Convert.ToDecimal(receivedAmount) > decimal.Zero && Convert.ToDecimal(receivedAmount) >= FinalPrice)
                     {
                         Item.Head.TransactionStatus = TransactionStatus.Paid;
@@ -598,8 +598,8 @@ namespace Red_Inventory_Management.ViewModel
             }
 
             if (SelectedPartner == null
-                && PartyName != InvoiceType.SaleInvoice.ToString()
-                && _selectPaymentMode != InvoiceType.SaleInvoice.ToString()
+                && PartyName != InvoiceType.Cash.ToString()
+                && _selectPaymentMode != InvoiceType.Cash.ToString()
                 && !IsEdit())
             {
                 var isPartyAdded = AddNewParty();

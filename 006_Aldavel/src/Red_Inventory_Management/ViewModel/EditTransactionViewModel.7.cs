@@ -104,7 +104,7 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
 
             editPartyPaymentTransactionBaseViewModel.SelectedPaymentType = _selectedPaymentType;
             editPartyPaymentTransactionBaseViewModel.SelAccountType =
-                _isMarkNShowGST ? AccountType.WithGST.ToString() : AccountType.WithoutGST.ToString();
+                _isMarkNShowGST ? AccountType.GST.ToString() : AccountType.NonGST.ToString();
 
             // When the bill has no invoice number, the receipt number stands in for it. For
             // example, an empty invoice number with receipt "R12" gives InvoiceNumber "R12".
@@ -199,7 +199,7 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
 
         editPersonTransactionBaseViewModel.SelectedPaymentType = paymentType.ToString();
         editPersonTransactionBaseViewModel.SelAccountType =
-            _isMarkNShowGST ? AccountType.WithGST.ToString() : AccountType.WithoutGST.ToString();
+            _isMarkNShowGST ? AccountType.GST.ToString() : AccountType.NonGST.ToString();
 
         var tempInvoice = new InvoiceListEntity
             { InvoiceNumber = string.IsNullOrEmpty(_invoiceNumber) ? _receiptNumber : _invoiceNumber, ReceiptNumber = _receiptNumber, BillAmount = FinalPrice };
@@ -220,10 +220,10 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
 
         if (deposit < billAmount)
         {
-            return TransactionStatus.Due;
+            return TransactionStatus.Unpaid;
         }
 
-        return TransactionStatus.None;
+        return TransactionStatus.Select_Status;
     }
 
     /// <summary>
@@ -615,9 +615,9 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
             IsTaxIncludedInSellPrice = oldProductEntity.IsTaxIncludedInSellPrice,
             MRP = transactionBodyEntity.MRP, 
             HSNCode = transactionBodyEntity.HSNCode,
-            SellPriceA = (_transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.PerformaInvoice) && SelectPriceCategory == PriceCategoryEnum.A.ToString() ? transactionBodyEntity.Price : oldProductEntity.SellPriceA,
-            SellPriceB = (_transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.PerformaInvoice) && SelectPriceCategory == PriceCategoryEnum.B.ToString() ? transactionBodyEntity.Price : oldProductEntity.SellPriceB,
-            SellPriceC = (_transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.PerformaInvoice) && SelectPriceCategory == PriceCategoryEnum.C.ToString() ? transactionBodyEntity.Price : oldProductEntity.SellPriceC, 
+            SellPriceA = (_transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.PerformaInvoice) && SelectPriceCategory == PriceCategoryEnum.PriceA.ToString() ? transactionBodyEntity.Price : oldProductEntity.SellPriceA,
+            SellPriceB = (_transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.PerformaInvoice) && SelectPriceCategory == PriceCategoryEnum.PriceB.ToString() ? transactionBodyEntity.Price : oldProductEntity.SellPriceB,
+            SellPriceC = (_transactionTypes == TransactionType.Sale || _transactionTypes == TransactionType.PerformaInvoice) && SelectPriceCategory == PriceCategoryEnum.PriceC.ToString() ? transactionBodyEntity.Price : oldProductEntity.SellPriceC, 
             Pack = oldProductEntity?.Id != null ? oldProductEntity.Pack : transactionBodyEntity.Pack,
             Unit = oldProductEntity?.Id != null ? oldProductEntity.Unit : transactionBodyEntity.Unit,
             OpeningStock = oldProductEntity?.OpeningStock,

@@ -551,7 +551,7 @@ namespace Red_Inventory_Management.ViewModel
                 }
 
             }
-            else if (CommonInfo.UserRole == RoleEnum.Dealers)
+            else if (CommonInfo.UserRole == RoleEnum.User)
             {
                 DefaultValueForBillWithGst = true;
                 ShowBillWithGST = false;
@@ -682,14 +682,14 @@ namespace Red_Inventory_Management.ViewModel
             {
                 this.DefaultPaymentType = InvoiceType.Cash.ToString();
             }
-            this.DefaultHeaderDiscountType = _commonFuncDI.ReadeAttrAsStr(node, "ShowHeaderDiscount", "value", DiscountTypeEnum.Perc.ToString());
+            this.DefaultHeaderDiscountType = _commonFuncDI.ReadeAttrAsStr(node, "ShowHeaderDiscount", "value", DiscountTypeEnum.Percentage.ToString());
             if (string.IsNullOrEmpty(this.DefaultHeaderDiscountType))
             {
-                this.DefaultHeaderDiscountType = DiscountTypeEnum.Perc.ToString();
+                this.DefaultHeaderDiscountType = DiscountTypeEnum.Percentage.ToString();
             }
             // The header discount caption depends on the type. The Rs type is labelled "Discount"
             // and every other type is labelled "Discount %".
-            if (_defaultHeaderDiscountType == DiscountTypeEnum.Rs.ToString())
+            if (_defaultHeaderDiscountType == DiscountTypeEnum.Amount.ToString())
             {
                 this.DiscountText = "Discount";
             }

@@ -94,9 +94,9 @@ namespace Red_Inventory_Management.ViewModel
         public string _cess2_Text;
         public string _insurance_Text;
         public string _selectedPaymentType = PaymentType.Cash.ToString();
-        public string _selectedPaymentTypeSecond = PaymentType.Card.ToString();
+        public string _selectedPaymentTypeSecond = PaymentType.BankTransfer.ToString();
         public string _defaultPaymentType = PaymentType.Cash.ToString();
-        public string _defaultHeaderDiscountType = DiscountTypeEnum.AmountWise.ToString();
+        public string _defaultHeaderDiscountType = DiscountTypeEnum.Amount.ToString();
         private bool _showDueDate = true;
         #region Transport detail
         private string _workOrderNumberText = "Work Order Number";
@@ -312,7 +312,7 @@ namespace Red_Inventory_Management.ViewModel
         private bool _disposed;
 
         private List<string> _gstList = new List<string>() { "Yes", "No" };
-        public string _selectDiscountType = DiscountTypeEnum.AmountWise.ToString();
+        public string _selectDiscountType = DiscountTypeEnum.Amount.ToString();
         private Visibility _totalNonTaxableAmountVisibility = Visibility.Collapsed;
         private Visibility _gstVisibility = Visibility.Collapsed;
         private Visibility _cgstVisibility = Visibility.Collapsed;
@@ -439,13 +439,13 @@ namespace Red_Inventory_Management.ViewModel
                     {
                         SelectPaymentMode = _defaultPaymentType;
                         SelectedHeaderDiscountType = _defaultHeaderDiscountType;
-                        SelectPriceCategory = PriceCategoryEnum.Retail.ToString();
+                        SelectPriceCategory = PriceCategoryEnum.PriceA.ToString();
                         SelectedHeaderDiscountType = _defaultHeaderDiscountType;
                         SelectedState = StateListCustom.FirstOrDefault(x => x == SELECT_TEXT);
                     }
                     IsPartyReadOnly = false;
                     ShowAuthentication = false;
-                    SelectedAuthentication = AuthenticationEnum.Required.ToString();
+                    SelectedAuthentication = AuthenticationEnum.GSTNumber.ToString();
                     // _isInternalChange brackets this assignment so that setting the
                     // per-transaction weight option from the default counts as an internal change,
                     // not a user choice.

@@ -392,7 +392,7 @@ namespace Red_Inventory_Management.ViewModel
             var Item = new TransactionHeadListEntity();
             Item.Head = new TransactionHeadEntity();
             Item.Head.TransactionType = TransactionType;
-            Item.Head.TransactionStatus = TransactionStatus.Pending;
+            Item.Head.TransactionStatus = TransactionStatus.Unpaid;
             Item.Head.Date = DateTime.Now;
             Item.Head.InvoiceDate = DateTime.Now;
 
@@ -649,7 +649,7 @@ namespace Red_Inventory_Management.ViewModel
                 ToDate = _toDate,
                 TransactionStatus = _selTransactionStatus != null
                     ? (TransactionStatus)Enum.Parse(typeof(TransactionStatus), _selTransactionStatus.Replace(" ", "_"))
-                    : TransactionStatus.Pending
+                    : TransactionStatus.All
             };
         }
 

@@ -95,7 +95,7 @@ namespace Red_Inventory_Management.ViewModel
                 // group-by null, which means grouping by product name.
                 if (_fileConfig.IsMultiUser == "false")
                 {
-                    _selGroupBy = GroupByEnum.BatchNumber.ToString();
+                    _selGroupBy = GroupByEnum.Id.ToString();
                 }
             }
             catch (Exception ex)
@@ -494,7 +494,7 @@ namespace Red_Inventory_Management.ViewModel
 
 				// An unparsable or null group-by value falls back to ProductName.
 				Enum.TryParse(typeof(GroupByEnum), _selGroupBy, true, out object? groupBy);
-				GroupByEnum selGroupBy = GroupByEnum.ProductName;
+				GroupByEnum selGroupBy = GroupByEnum.Name;
 				if (groupBy != null)
 				{
 					selGroupBy = (GroupByEnum)groupBy;
@@ -594,7 +594,7 @@ namespace Red_Inventory_Management.ViewModel
 			}
             // A null group-by counts as grouping by product name. Single-user setups set
             // BatchNumber in the constructor, so they fall through to ListInventoryByName instead.
-            if(_selGroupBy == null || _selGroupBy == GroupByEnum.ProductName.ToString()) {
+            if(_selGroupBy == null || _selGroupBy == GroupByEnum.Name.ToString()) {
 				List = await _manageTransactions.ListInventoryAsync(_searchText, startingIndex, numberOfRecords, sortData);
                 if (List.Count == 0) {
                     //searching product by product code

@@ -527,7 +527,7 @@ public class LoginViewModel : BindableBase
 
     private void NewUser(object obj)
     {
-        var newUser = new NewUserWindow(_manageLogin, true, true, "", "", null, null, SoftwareType.TrialSoftware);
+        var newUser = new NewUserWindow(_manageLogin, true, true, "", "", null, null, SoftwareType.Trial);
         CommonAldavel.TopMostWindow(newUser);
         var result = newUser.ShowDialog();
     }
@@ -563,7 +563,7 @@ public class LoginViewModel : BindableBase
             List<TransactionHeadListEntity> allTransactions = new List<TransactionHeadListEntity>();
             filter.FromDate = new DateTime(1, 1, 1);
             filter.ToDate = default;
-            filter.TransactionStatus = TransactionStatus.None;
+            filter.TransactionStatus = TransactionStatus.All;
             filter.TransactionType = TransactionType.Transaction;
             Dictionary<string, decimal> openingBalances = new Dictionary<string, decimal>();
             Dictionary<string, decimal> openingStocks = new Dictionary<string, decimal>();
@@ -591,12 +591,12 @@ public class LoginViewModel : BindableBase
             if (CommonInfo.StoreType == CommonInfo.StoreTypes.Mandi.GetEnumDescription())
             {
                 data = ManageTransactionsMandi.ListPartnerTransactions("", startingIndex, batchSize, filter,
-                    AccountType.Receivable, false);
+                    AccountType.Both, false);
             }
             else
             {
                 data = _manageTransactions.ListPartnerTransactions("", startingIndex, batchSize, filter,
-                    AccountType.Payable, true);
+                    AccountType.Both, true);
             }
 
             if (data == null || data.Count == 0)

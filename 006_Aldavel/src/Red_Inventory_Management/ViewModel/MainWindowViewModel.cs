@@ -296,7 +296,7 @@ namespace Red_Inventory_Management.ViewModel
                 SetEveryoneAccess(parentDir);
                 FillListMenuItems();
                 Common.CommonInfo.LoginScreen = _commonFuncDI.ReadAttribute("common_setting.xml", "//Application/ShowLoginScreen", "value", false);
-                Common.CommonInfo.ScreenType = _commonFuncDI.ReadAttribute("common_setting.xml", "//Application/SCREEN_TYPE", "value", ScreenTypes.Classic.ToString());
+                Common.CommonInfo.ScreenType = _commonFuncDI.ReadAttribute("common_setting.xml", "//Application/SCREEN_TYPE", "value", ScreenTypes.Common.ToString());
                 Common.CommonInfo.ClientId = _commonFuncDI.GetClientId();
                 if (CommonBusniess.useWebDatabase)
                 {
@@ -599,7 +599,7 @@ namespace Red_Inventory_Management.ViewModel
             companyEntity.Name = "Business Name";
             companyEntity.EmailAddress = "test@gmail.com";
             companyEntity.CompanyType = Common.CommonInfo.StoreTypes.Other_Store;
-            companyEntity.Currency = CurrencyType.Rupee;
+            companyEntity.Currency = CurrencyType.Rupees;
             companyEntity.ClientId = Common.CommonInfo.ClientId.GetValueOrDefault();
             companyEntity.StateCode = "05";
             _manageCompanyInformation.NewCompany(companyEntity);
@@ -607,7 +607,7 @@ namespace Red_Inventory_Management.ViewModel
         }
         private void AddTestProduct(string companyId)
         {
-            var productList = new ProductListEntity() { Name = "Item1", SellPriceA = 100, CompanyId = companyId, Id = Guid.NewGuid().ToString(), Pack = "", Unit = Unit.Case.ToString().ToUpper() };
+            var productList = new ProductListEntity() { Name = "Item1", SellPriceA = 100, CompanyId = companyId, Id = Guid.NewGuid().ToString(), Pack = "", Unit = Unit.Pcs.ToString().ToUpper() };
             _manageProducts.NewProduct(productList);
         }
         private void AddTestParty(string companyId)
@@ -808,7 +808,7 @@ namespace Red_Inventory_Management.ViewModel
 
                 RenewViewModel? renewViewModel = window.DataContext as RenewViewModel;
                 _expire.SoftwareType = renewViewModel.SoftwareType;
-                if (_expire.SoftwareType == SoftwareType.OneMonth || _expire.SoftwareType == SoftwareType.ThreeMonths || _expire.SoftwareType == SoftwareType.OneYear)
+                if (_expire.SoftwareType == SoftwareType.License || _expire.SoftwareType == SoftwareType.Premium || _expire.SoftwareType == SoftwareType.Standarad)
                 {
                     _expire.DelteExpireSettingsFile();
                     _expire.WriteExpireSettings(new DateTime());
@@ -4890,7 +4890,7 @@ namespace Red_Inventory_Management.ViewModel
                     PartyColour = MainWindowViewModel.ActiveColourButton;
                     if (_partyViewModel == null)
                         _partyViewModel = new PartnersViewModel(this._serviceProvider, _managePartner);
-                    _partyViewModel.PeopleType = PeopleType.Customer;
+                    _partyViewModel.PeopleType = PeopleType.Client;
                     this.CurrentViewModel = _partyViewModel;
                     _partyViewModel.RefreshListCommand.CheckAndExecute(_partyViewModel);
                     break;
@@ -5027,7 +5027,7 @@ namespace Red_Inventory_Management.ViewModel
                     PartySearchColour = MainWindowViewModel.ActiveColourButton;
                     if (_partyViewModel == null)
                         _partyViewModel = new PartnersViewModel(this._serviceProvider, _managePartner);
-                    _partyViewModel.PeopleType = PeopleType.Customer;
+                    _partyViewModel.PeopleType = PeopleType.Client;
                     this.CurrentViewModel = _partyViewModel;
                     _partyViewModel.RefreshListCommand.CheckAndExecute(_products);
                     break;
@@ -5048,7 +5048,7 @@ namespace Red_Inventory_Management.ViewModel
                     NewPartyColour = MainWindowViewModel.ActiveColourButton;
                     if (_partyViewModel == null)
                         _partyViewModel = new PartnersViewModel(this._serviceProvider, _managePartner);
-                    _partyViewModel.PeopleType = PeopleType.Customer;
+                    _partyViewModel.PeopleType = PeopleType.Client;
                     this.CurrentViewModel = _partyViewModel;
                     if (isOpen == false)
                         break;
@@ -5344,7 +5344,7 @@ namespace Red_Inventory_Management.ViewModel
                     EmpolyeeColour = MainWindowViewModel.ActiveColourButton;
                     if (_partyViewModel == null)
                         _partyViewModel = new PartnersViewModel(this._serviceProvider, _managePartner);
-                    _partyViewModel.PeopleType = PeopleType.Empolyee;
+                    _partyViewModel.PeopleType = PeopleType.Employee;
                     this.CurrentViewModel = _partyViewModel;
                     _partyViewModel.RefreshListCommand.CheckAndExecute(_partyViewModel);
                     break;
@@ -5353,7 +5353,7 @@ namespace Red_Inventory_Management.ViewModel
                     showSubpanel(MainWindowViewModel.PAYROLL, false);
                     SalaryColour = MainWindowViewModel.ActiveColourButton;
                     _paymentTransactions = GetTransactionViewModelObject(TransactionType.Salary);
-                    _paymentTransactions.PeopleType = PeopleType.Empolyee;
+                    _paymentTransactions.PeopleType = PeopleType.Employee;
                     _paymentTransactions.TransactionType = TransactionType.Salary;
                     this.CurrentViewModel = _paymentTransactions;
                     _paymentTransactions.RefreshListCommand.CheckAndExecute(TransactionType.Salary);
@@ -5363,7 +5363,7 @@ namespace Red_Inventory_Management.ViewModel
                     showSubpanel(MainWindowViewModel.PAYROLL, false);
                     AccountColour = MainWindowViewModel.ActiveColourButton;
                     var accountViewModel = ActivatorUtilities.CreateInstance<LedgerViewModel>(_serviceProvider, new object[] { isFocus });
-                    accountViewModel.PeopleType = PeopleType.Empolyee;
+                    accountViewModel.PeopleType = PeopleType.Employee;
                     this.CurrentViewModel = accountViewModel;
                     break;
                 default:
@@ -5436,7 +5436,7 @@ namespace Red_Inventory_Management.ViewModel
 
         private void DoRenew(object obj)
         {
-            _expire.SoftwareType = SoftwareType.ThreeMonths;
+            _expire.SoftwareType = SoftwareType.Premium;
             var window = ActivatorUtilities.CreateInstance<Renew>(_serviceProvider);
             CommonAldavel.TopMostWindow(window);
             var dialogResult = window.ShowDialog();
@@ -5444,7 +5444,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 return;
             }
-            if (_expire.SoftwareType == SoftwareType.OneMonth || _expire.SoftwareType == SoftwareType.ThreeMonths || _expire.SoftwareType == SoftwareType.OneYear)
+            if (_expire.SoftwareType == SoftwareType.License || _expire.SoftwareType == SoftwareType.Premium || _expire.SoftwareType == SoftwareType.Standarad)
             {
                 _expire.DelteExpireSettingsFile();
                 _expire.WriteExpireSettings(new DateTime());

@@ -467,7 +467,7 @@ namespace Red_Inventory_Management.ViewModel
                         || item.Head.TransactionType == TransactionType.PurchaseReturn
                         || item.Head.TransactionType == TransactionType.Income)
                     {
-                        if (item.Head.InvoiceType == InvoiceType.Invoice)
+                        if (item.Head.InvoiceType == InvoiceType.Credit)
                         {
                             TotalTransactions += item.ListVariable;
                         }
@@ -481,7 +481,7 @@ namespace Red_Inventory_Management.ViewModel
                 // Zero is treated like a positive total and labelled as Receive.
                 if (TotalTransactions < 0)
                 {
-                    if (PeopleType == PeopleType.Customer)
+                    if (PeopleType == PeopleType.Client)
                     {
                         TotalTransactionsText = "Need to Pay (Cr).";
                         receivePayType = ReceivePayType.Pay;
@@ -494,7 +494,7 @@ namespace Red_Inventory_Management.ViewModel
                 }
                 else
                 {
-                    if (PeopleType == PeopleType.Customer)
+                    if (PeopleType == PeopleType.Client)
                     {
                         TotalTransactionsText = "Need to Receive (Dr).";
                         receivePayType = ReceivePayType.Receive;
@@ -528,7 +528,7 @@ namespace Red_Inventory_Management.ViewModel
                     }
                     // Customers use the IsDebit/IsCredit rules; for other partners only
                     // adjustments are debits and every other row is a credit.
-                    if (PeopleType == PeopleType.Customer)
+                    if (PeopleType == PeopleType.Client)
                     {
                         if (IsDebit(item))  TotalDebit += Math.Abs(item.ListVariable);
                         if (IsCredit(item))  TotalCredit += Math.Abs(item.ListVariable);
@@ -630,7 +630,7 @@ namespace Red_Inventory_Management.ViewModel
                 {
                     // Only rows whose InvoiceType is Invoice count toward the totals; other
                     // invoice types of these transaction kinds are skipped.
-                    if (item.Head.InvoiceType == InvoiceType.Invoice)
+                    if (item.Head.InvoiceType == InvoiceType.Credit)
                     {
                         amount += item.ListVariable;
                     }
@@ -742,7 +742,7 @@ namespace Red_Inventory_Management.ViewModel
             var node = xmlDoc.SelectSingleNode("//PartyPaymentEdit");
             _commonFuncDI.ReadeAttr(node, "ShowAccountType");
             var attribute = _commonFuncDI.ReadeAttrAsStr(node, "ShowAccountType", "value");
-            if (attribute == null) attribute = AccountType.Normal.ToString();
+            if (attribute == null) attribute = AccountType.NonGST.ToString();
         }
         protected override void OpenSetting(object parameter)
         {

@@ -85,7 +85,7 @@ namespace Red_Inventory_Management.ViewModel
         private List<TransactionHeadListEntity> _listPayable;
         private ICommand _printReceivableBillsCommand;
         private List<string> _accountTypesClc;
-        private string _selAccountType = AccountType.Credit.ToString();
+        private string _selAccountType = AccountType.NonGST.ToString();
         private bool _showAccountType;
         private decimal _generatePdfWidth;
         private string _totalTransactionText;
@@ -140,11 +140,11 @@ namespace Red_Inventory_Management.ViewModel
             // "Both".
             PartnerTypeList = new List<string>() { "Customer", "Dealer", "Both" };
             _selectPartnerType = PartnerTypeList[1];
-            ShowAccountType = Common.CommonInfo.UserRole == RoleEnum.SuperAdmin;
+            ShowAccountType = Common.CommonInfo.UserRole == RoleEnum.Admin;
             PaymentModesClc = CommonFunc.GetEnumValues(typeof(InvoiceType));
             // Every assignment to SelPaymentMode calls RefreshList, so the filters are rebuilt
             // here while the object is still being constructed.
-            SelPaymentMode = InvoiceType.Both.ToString();
+            SelPaymentMode = InvoiceType.All.ToString();
             // ReadVisibility sets SelAccountType, which triggers another RefreshList. It returns
             // early when the settings file does not exist, so _selAccountType then keeps its field
             // default of Credit.
@@ -499,7 +499,7 @@ namespace Red_Inventory_Management.ViewModel
             var sortData = GetSortDataForReceivable();
             sortData.FromDate = DateTime.MinValue;
             sortData.ToDate = DateTime.Now;
-            List = ManageTransactionsMandi.ListPartnerTransactions(_searchText, _startingIndex, _numberOfRecords, sortData, AccountType.All, false);
+            List = ManageTransactionsMandi.ListPartnerTransactions(_searchText, _startingIndex, _numberOfRecords, sortData, AccountType.Both, false);
             foreach (var transaction in List)
             {
                 stringBuilder.Append("<tr>");
@@ -981,7 +981,7 @@ namespace Red_Inventory_Management.ViewModel
             var accountType = GetAccountType();
             // Invoices are included only when the payment mode is "Both". The Mandi branch never
             // uses this flag.
-            bool showInvoices = _selPaymentMode == InvoiceType.Both.ToString() ? true : false;
+            bool showInvoices = _selPaymentMode == InvoiceType.All.ToString() ? true : false;
             if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Mandi))
             {
                 if (filter.ColumnName == "Receivable")
@@ -1029,7 +1029,7 @@ namespace Red_Inventory_Management.ViewModel
                 // The reload uses AccountType.Credit, whatever account type is selected. The empty
                 // check looks at the payable list left over from the earlier load, before the
                 // payable list is reloaded further down.
-                _listReceivable = _manageTransactions.ListPartnerTransactions(_searchText, 0, int.MaxValue, sortData, AccountType.Credit, false);
+                _listReceivable = _manageTransactions.ListPartnerTransactions(_searchText, 0, int.MaxValue, sortData, AccountType.NonGST, false);
                 if ((_listReceivable == null || !_listReceivable.Any()) && (_listPayable == null || !_listPayable.Any()))
                 {
                     NotificationProvider.Info("Report", "No receivable or payable bills found.");
@@ -1068,7 +1068,7 @@ namespace Red_Inventory_Management.ViewModel
                     receivableBills.Append("<tr><td colspan='2'>No receivable bills found</td></tr>");
                 }
                 sortData = GetSortDataForPayable();
-                _listPayable = _manageTransactions.ListPartnerTransactions(_searchText, 0, int.MaxValue, sortData, AccountType.Credit, false);
+                _listPayable = _manageTransactions.ListPartnerTransactions(_searchText, 0, int.MaxValue, sortData, AccountType.NonGST, false);
                 StringBuilder payableBills = new StringBuilder();
                 decimal totalPayable = 0;
                 if (_listPayable != null && _listPayable.Any())
@@ -1123,18 +1123,18 @@ namespace Red_Inventory_Management.ViewModel
         /// </summary>
         private AccountType GetAccountType()
         {
-            var accountType = AccountType.Debit;
+            var accountType = AccountType.GST;
             if (!string.IsNullOrEmpty(_selAccountType))
             {
                 accountType = (AccountType)Enum.Parse(typeof(AccountType), _selAccountType);
             }
-            else if(Common.CommonInfo.UserRole == RoleEnum.SuperAdmin)
+            else if(Common.CommonInfo.UserRole == RoleEnum.Admin)
             {
-                accountType = AccountType.Credit;
+                accountType = AccountType.NonGST;
             }
             else
             {
-                accountType = AccountType.Debit;
+                accountType = AccountType.GST;
             }
 
             return accountType;
@@ -1197,22 +1197,22 @@ namespace Red_Inventory_Management.ViewModel
             XmlDocument doc = new XmlDocument();
             doc.Load(file);
             XmlNode partnerEdit = doc.SelectSingleNode(@"//PartyPaymentEdit");
-            if (Common.CommonInfo.UserRole == RoleEnum.SuperAdmin)
+            if (Common.CommonInfo.UserRole == RoleEnum.Admin)
             {
                 if (Common.CommonInfo.StoreType != CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Mandi))
                 {
                     ShowAccountType = true;
-                    SelAccountType = AccountType.Credit.ToString();
+                    SelAccountType = AccountType.NonGST.ToString();
                 }
                 else
                 {
                     ShowAccountType = false;
-                    SelAccountType = AccountType.All.ToString();
+                    SelAccountType = AccountType.Both.ToString();
                 }
             }
             else
             {
-                SelAccountType = AccountType.Debit.ToString();
+                SelAccountType = AccountType.GST.ToString();
                 ShowAccountType = false;
             }
         }

@@ -65,7 +65,7 @@ namespace Red_Inventory_Management.ViewModel
                 _peopleType = value;
                 // Only CUSTOMERORSUPPLIER gets the Party labels. Every other people type is
                 // labelled Employee.
-                if (_peopleType == CommonLib.PeopleType.CUSTOMERORSUPPLIER)
+                if (_peopleType == CommonLib.PeopleType.Client)
                 {
                     ItemName = "Party";
                     TableName = "Party";
@@ -188,7 +188,7 @@ namespace Red_Inventory_Management.ViewModel
                 stringBuilder.Append(",");
                 // A details view model is created for every partner, so the export costs one
                 // transaction-balance lookup per row.
-                var parttnerBalance = ActivatorUtilities.CreateInstance<PartnerTransactionsDetailsViewModel>(_serviceProvider, detail.Id, true, true, GetSortDataForReceivable(), AccountType.Receivable).GetPartyTransactionDetail(detail.Id);
+                var parttnerBalance = ActivatorUtilities.CreateInstance<PartnerTransactionsDetailsViewModel>(_serviceProvider, detail.Id, true, true, GetSortDataForReceivable(), AccountType.Both).GetPartyTransactionDetail(detail.Id);
                 // Only the size of the balance is written: -1234.567 becomes 1234.57. The next
                 // field holds Item2, under the ReceivePayType header.
                 stringBuilder.Append(Math.Abs(Math.Round(parttnerBalance.Item1, 2)));
@@ -252,7 +252,7 @@ namespace Red_Inventory_Management.ViewModel
         /// <summary>
         /// Defaults to ALL.
         /// </summary>
-        string _selPaymentMode = InvoiceType.ALL.ToString();
+        string _selPaymentMode = InvoiceType.All.ToString();
         protected override void DeleteItem(object parameter)
         {
             try

@@ -307,7 +307,7 @@ namespace Red_Inventory_Management.ViewModel
 
                 ProductListEntity ent = new ProductListEntity();
                 // A new product starts with no tax slab, so the user picks one in the window.
-                ent.GSTTaxSlab = GSTTaxSlabEnum.None;
+                ent.GSTTaxSlab = GSTTaxSlabEnum.NoTax;
                 if (Common.CommonInfo.StoreType==Common.CommonInfo.StoreTypes.Medical_Store.GetEnumDescription())
                 {
                     entViewModel = ActivatorUtilities.CreateInstance<EditProductMedicalViewModel>(_serviceProvider, ent, true, ItemName);
@@ -320,7 +320,7 @@ namespace Red_Inventory_Management.ViewModel
                 }
                 else
                 {
-                    ent.GSTTaxSlab = GSTTaxSlabEnum.None;
+                    ent.GSTTaxSlab = GSTTaxSlabEnum.NoTax;
                     entViewModel = ActivatorUtilities.CreateInstance<EditProductMedicalViewModel>(_serviceProvider, ent, true, ItemName);
                     entViewModel.WindowState = _showImage ? System.Windows.WindowState.Maximized : System.Windows.WindowState.Normal;
                     entViewModel.HasMinimizeButton = false;
@@ -488,7 +488,7 @@ namespace Red_Inventory_Management.ViewModel
 
                     // A separate inventory view model is built for each product to get its closing
                     // stock, so the export cost grows with the catalogue size.
-                    InventoryDetailsViewModel inventoryDetailsViewModel = ActivatorUtilities.CreateInstance<InventoryDetailsViewModel>(_serviceProvider,productId, productName, GroupByEnum.Products);
+                    InventoryDetailsViewModel inventoryDetailsViewModel = ActivatorUtilities.CreateInstance<InventoryDetailsViewModel>(_serviceProvider,productId, productName, GroupByEnum.Name);
                     csv.Append(productName.Replace(",", COMMA));
                     csv.Append(",");
                     csv.Append(productCategory?.Replace(",", COMMA));

@@ -658,7 +658,7 @@ namespace Red_Inventory_Management.ViewModel
             log.Info("Key Entity Updated Complete");
             if (bUpdated)
             {
-                this.SoftwareType = _keyEntity.SoftwareType == SoftwareType.Trial.ToString() ? SoftwareType.Trial : SoftwareType.Licensed;
+                this.SoftwareType = _keyEntity.SoftwareType == SoftwareType.Trial.ToString() ? SoftwareType.Trial : SoftwareType.License;
                 await this.AddInfoInGoogleDrive(_keyEntity?.GoogleDriveFolderId);
             }
             else

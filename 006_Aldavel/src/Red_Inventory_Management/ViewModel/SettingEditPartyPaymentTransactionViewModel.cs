@@ -105,11 +105,11 @@ namespace Red_Inventory_Management.ViewModel
                 // ReadVisibility then replaces it when a settings file exists.
                 if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store))
                 {
-                    this._selAccountType = AccountType.Card.ToString();
+                    this._selAccountType = AccountType.GST.ToString();
                 }
                 else
                 {
-                    this._selAccountType = AccountType.Cash.ToString();
+                    this._selAccountType = AccountType.NonGST.ToString();
                 }
 
                 this._selectedInvoiceNumber = "None";
@@ -120,7 +120,7 @@ namespace Red_Inventory_Management.ViewModel
                 this.ReadVisibility();
 
                 // Only administrators see the account type selector.
-                if (Common.CommonInfo.UserRole == RoleEnum.Administrator)
+                if (Common.CommonInfo.UserRole == RoleEnum.Admin)
                 {
                     this.IsAccountTypeVisible = true;
                 } 
@@ -375,7 +375,7 @@ namespace Red_Inventory_Management.ViewModel
 
             // Newly Added
             this.ShowAccountTypeValueInSettingFile = this._commonFuncDI.ReadeAttr(xnPartyPaymentIn, "ShowAccountType", false);
-            string accountTypeValue = this._commonFuncDI.ReadeAttrAsStr(xnPartyPaymentIn, "ShowAccountType", "value", AccountType.Cash.ToString());
+            string accountTypeValue = this._commonFuncDI.ReadeAttrAsStr(xnPartyPaymentIn, "ShowAccountType", "value", AccountType.NonGST.ToString());
             this.SelAccountType = accountTypeValue;
 
             this.ShowInvoiceNumber = this._commonFuncDI.ReadeAttr(xnPartyPaymentIn, "ShowReferenceInvoiceNumber");

@@ -86,7 +86,7 @@ namespace Red_Inventory_Management.ViewModel
         public string SelectIsTaxIncludedInSellPrice {
             get { return _selectIsTaxIncludedInSellPrice; }
             set {
-                if (value == CommonLib.TaxInfo.ShowWithTax.ToString()) {
+                if (value == CommonLib.TaxInfo.WithTax.ToString()) {
                     Item.IsTaxIncludedInSellPrice = true;
                     if (ShowTaxInSellPrice == false) {
                         ShowTaxInSellPrice = true;
@@ -107,10 +107,10 @@ namespace Red_Inventory_Management.ViewModel
             set { 
                 SetProperty(ref _showTaxInSellPrice, value);
                 if(value) {
-                    SelectIsTaxIncludedInSellPrice = CommonLib.TaxInfo.ShowWithTax.ToString();
+                    SelectIsTaxIncludedInSellPrice = CommonLib.TaxInfo.WithTax.ToString();
                 }
                 else {
-                    SelectIsTaxIncludedInSellPrice = CommonLib.TaxInfo.DoNoShowTax.ToString();
+                    SelectIsTaxIncludedInSellPrice = CommonLib.TaxInfo.WithoutTax.ToString();
                 }
             }
         }
@@ -298,7 +298,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 _commonFuncDI = commonFuncDI;
                 TaxList = CommonFunc.GetEnumValues(typeof(CommonLib.TaxInfo));
-                SelectIsTaxIncludedInSellPrice = Item.IsTaxIncludedInSellPrice ? CommonLib.TaxInfo.ShowWithTax.ToString() : CommonLib.TaxInfo.DoNoShowTax.ToString();
+                SelectIsTaxIncludedInSellPrice = Item.IsTaxIncludedInSellPrice ? CommonLib.TaxInfo.WithTax.ToString() : CommonLib.TaxInfo.WithoutTax.ToString();
                 SettingVisibility = Visibility.Collapsed;
                 if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Mandi))
                 {
@@ -406,7 +406,7 @@ namespace Red_Inventory_Management.ViewModel
             ShowWholeSellPriceB = ReadeAttr(xnProductEdit, "ShowWholeSellPriceB");
             ShowWholeSellPriceC = ReadeAttr(xnProductEdit, "ShowWholeSellPriceC");
             DefaultHSNCode = (_commonFuncDI.ReadeAttrAsStr(xnProductEdit, "ShowHsnCode", "value"));
-            SelectGSTTaxSlab = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "DefaultTaxSlab", "value", GSTTaxSlabEnum.NA.ToString());
+            SelectGSTTaxSlab = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "DefaultTaxSlab", "value", GSTTaxSlabEnum.Tax0.ToString());
             ShowGSTTaxSlabField = ReadeAttr(xnProductEdit, "ShowGSTTaxSlabField", true);
             ShowCostPrice = ReadeAttr(xnProductEdit, "ShowCostPrice", true);
             ShowMRP = ReadeAttr(xnProductEdit, "ShowMRP", true);
@@ -459,7 +459,7 @@ namespace Red_Inventory_Management.ViewModel
             ShowWholeSellPriceB = ReadeAttr(xnProductEdit, "ShowWholeSellPriceB", true);
             ShowWholeSellPriceC = ReadeAttr(xnProductEdit, "ShowWholeSellPriceC", true);
             DefaultHSNCode = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "ShowHsnCode", "value");
-            SelectGSTTaxSlab = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "DefaultTaxSlab", "value", GSTTaxSlabEnum.Rate0.ToString());
+            SelectGSTTaxSlab = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "DefaultTaxSlab", "value", GSTTaxSlabEnum.Tax0.ToString());
             ShowGSTTaxSlabField = ReadeAttr(xnProductEdit, "ShowGSTTaxSlabField", true);
             DefaultHSNCode = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "ShowHsnCode", "value");
             SelectedAllPriceAreSame = ReadeAttr(xnProductEdit, "AreAllPriceSame");

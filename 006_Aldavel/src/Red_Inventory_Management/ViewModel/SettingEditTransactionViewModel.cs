@@ -507,11 +507,11 @@ namespace Red_Inventory_Management.ViewModel
             UseFirstProductDiscountForAll = parse;
 
             DefaultValueForDiscountType = _commonFuncDI.ReadeAttrAsStr(xnProduct, "ShowHeaderDiscount", "value",
-                    DiscountTypeEnum.Percantage.ToString());
+                    DiscountTypeEnum.Percentage.ToString());
             // An attribute present but empty falls back to Percentage.
             if (string.IsNullOrEmpty(DefaultValueForDiscountType))
             {
-                DefaultValueForDiscountType = DiscountTypeEnum.Percantage.ToString();
+                DefaultValueForDiscountType = DiscountTypeEnum.Percentage.ToString();
             }
             SelectDiscountType = DefaultValueForDiscountType;
 
@@ -643,10 +643,10 @@ namespace Red_Inventory_Management.ViewModel
             }
 
             DefaultValueForDiscountType = _commonFuncDI.ReadeAttrAsStr(xmlNodeText, "ShowHeaderDiscount", "value",
-                    DiscountTypeEnum.Percantage.ToString());
+                    DiscountTypeEnum.Percentage.ToString());
             if (string.IsNullOrEmpty(DefaultValueForDiscountType))
             {
-                DefaultValueForDiscountType = DiscountTypeEnum.Percantage.ToString();
+                DefaultValueForDiscountType = DiscountTypeEnum.Percentage.ToString();
             }
             SelectDiscountType = DefaultValueForDiscountType;
 
@@ -806,7 +806,7 @@ namespace Red_Inventory_Management.ViewModel
             // file on this save.
             if (string.IsNullOrEmpty(DefaultValueForDiscountType))
             {
-                DefaultValueForDiscountType = DiscountTypeEnum.Percantage.ToString();
+                DefaultValueForDiscountType = DiscountTypeEnum.Percentage.ToString();
             }
 
             xDocRateVisibility.Save(fileName);

@@ -293,7 +293,7 @@ namespace Red_Inventory_Management.ViewModel
             this.ShowGSTTaxSlabOnReceipt = Convert.ToBoolean(showGSTTaxSlabOnReceiptStr);
 
             PageWidth = _commonFuncDI.ReadeAttrAsStr(node, "PageWidth", "value", "10");
-            SelectedUnitPrice = _commonFuncDI.ReadeAttrAsStr(node, "UnitPriceColumn", "value", UnitPriceType.ActualRate.ToString());
+            SelectedUnitPrice = _commonFuncDI.ReadeAttrAsStr(node, "UnitPriceColumn", "value", UnitPriceType.Rate.ToString());
 
             string convertHtmlToPDF= _commonFuncDI.ReadeAttrAsStr(node, "ConvertHtmlToPDF", "value", "true");
             this.ConvertHtmlToPDF = convertHtmlToPDF.ToLower()=="true"?true:false;
@@ -334,7 +334,7 @@ namespace Red_Inventory_Management.ViewModel
            
             ShowAmountInQRCode = _commonFuncDI.ReadAttr(node, "ShowAmountInQRCode", "value",true);;
             ShowBottomAD = _commonFuncDI.ReadAttr(node, "ShowBottomAD", "value",true);
-            SelectedTaxType = _commonFuncDI.ReadeAttrAsStr(node, "TaxType", "value", TaxTypeEnum.Exclude.ToString());
+            SelectedTaxType = _commonFuncDI.ReadeAttrAsStr(node, "TaxType", "value", TaxTypeEnum.None.ToString());
             // HeaderColor is read after the multi-user branch, so the local file value always
             // overwrites the colour taken from the shared setting. Its default "#1624EB" is a
             // 6-character CSS value, which CssToWpf turns into "#FF1624EB".

@@ -159,7 +159,7 @@ namespace Red_Inventory_Management.ViewModel
             // sales, a list refresh therefore runs during construction.
             if (TransactionType == TransactionSummaryType.B2B)
             {
-                SelTransactionStatus = TransactionStatus.PENDING.GetEnumDescription();
+                SelTransactionStatus = TransactionStatus.Unpaid.GetEnumDescription();
             }
         }
 
@@ -1022,7 +1022,7 @@ namespace Red_Inventory_Management.ViewModel
                 CompanyId = CommonInfo.SelectedCompanyId,
                 FromDate = _fromDate,
                 ToDate = _toDate,
-                TransactionStatus = _selTransactionStatus == null ? TransactionStatus.BOTH : (TransactionStatus)Enum.Parse(typeof(TransactionStatus), _selTransactionStatus.Replace(" ", "_"))
+                TransactionStatus = _selTransactionStatus == null ? TransactionStatus.All : (TransactionStatus)Enum.Parse(typeof(TransactionStatus), _selTransactionStatus.Replace(" ", "_"))
             };
         }
         public async Task<int> GetTotalCount()

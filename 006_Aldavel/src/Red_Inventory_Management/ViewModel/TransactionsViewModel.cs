@@ -165,12 +165,12 @@ namespace Red_Inventory_Management.ViewModel
             Service = this;
             if (TransactionType == TransactionType.Sale || TransactionType == TransactionType.Purchase)
             {
-                SelTransactionStatus = CommonFunc.GetEnumDescription(TransactionStatus.Ok);
+                SelTransactionStatus = CommonFunc.GetEnumDescription(TransactionStatus.All);
 
             }
             else
             {
-                SelTransactionStatus = CommonFunc.GetEnumDescription(TransactionStatus.Ok);
+                SelTransactionStatus = CommonFunc.GetEnumDescription(TransactionStatus.All);
             }
         }
 
@@ -1492,7 +1492,7 @@ namespace Red_Inventory_Management.ViewModel
                     SelectedItem = (TransactionHeadListEntity)parameter;
                 }
                 // Completed entries cannot be paid again.
-                if (SelectedItem.Head.TransactionStatus == TransactionStatus.Complete)
+                if (SelectedItem.Head.TransactionStatus == TransactionStatus.Paid)
                 {
                     NotificationProvider.Info(Common.CommonInfo.Caption, SelectedItem.Head.ReceiptNumber + " is already paid.");
                     return;
@@ -1648,7 +1648,7 @@ namespace Red_Inventory_Management.ViewModel
             var TempTransaction = new TransactionHeadListEntity();
             TempTransaction.Head = new TransactionHeadEntity();
             TempTransaction.Head.TransactionType = TransactionType;
-            TempTransaction.Head.TransactionStatus = TransactionStatus.Pending;
+            TempTransaction.Head.TransactionStatus = TransactionStatus.Unpaid;
             TempTransaction.Head.Date = DateTime.Now;
             TempTransaction.Head.InvoiceDate = DateTime.Now;
             TempTransaction.Head.MarkForGST = true;
@@ -1717,14 +1717,14 @@ namespace Red_Inventory_Management.ViewModel
             var TempTransaction = new TransactionHeadListEntity();
             TempTransaction.Head = new TransactionHeadEntity();
             // Non-customer people always start an Expense, whatever this screen's type.
-            TempTransaction.Head.TransactionType = PeopleType == PeopleType.Customer ? TransactionType : TransactionType.Expense;
-            TempTransaction.Head.TransactionStatus = TransactionStatus.Pending;
+            TempTransaction.Head.TransactionType = PeopleType == PeopleType.Client ? TransactionType : TransactionType.Expense;
+            TempTransaction.Head.TransactionStatus = TransactionStatus.Unpaid;
             TempTransaction.Head.Date = DateTime.Now;
             TempTransaction.Head.InvoiceDate = DateTime.Now;
             TempTransaction.Head.MarkForGST = true;
             // A new payment references Sale when the screen shows money in, and Purchase
             // otherwise.
-            if (PeopleType == PeopleType.Customer)
+            if (PeopleType == PeopleType.Client)
             {
                 if (_isPaymentIn)
                 {
@@ -2219,7 +2219,7 @@ namespace Red_Inventory_Management.ViewModel
                 FromDate = _fromDate,
                 ToDate = _toDate,
                 TransactionType = _transactionType,
-                TransactionStatus = _selTransactionStatus != null ? (TransactionStatus)System.Enum.Parse(typeof(TransactionStatus), _selTransactionStatus.Replace(" ", "_")) : TransactionStatus.Pending
+                TransactionStatus = _selTransactionStatus != null ? (TransactionStatus)System.Enum.Parse(typeof(TransactionStatus), _selTransactionStatus.Replace(" ", "_")) : TransactionStatus.All
             };
         }
 

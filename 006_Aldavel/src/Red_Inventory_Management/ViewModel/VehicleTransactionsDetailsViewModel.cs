@@ -282,7 +282,7 @@ namespace Red_Inventory_Management.ViewModel
                     item.Head.TransactionType == TransactionType.PurchaseReturn || item.Head.TransactionType == TransactionType.DebitNote || item.Head.TransactionType == TransactionType.CreditNote 
                     || item.Head.TransactionType == TransactionType.DebitNote || item.Head.TransactionType == TransactionType.CreditNote || item.Head.TransactionType == TransactionType.Sale)
                 {
-                    if (item.Head.InvoiceType == InvoiceType.GST)
+                    if (item.Head.InvoiceType == InvoiceType.Credit)
                     {
                         TotalTransactions += item.ListVariable;
                     }

@@ -15,7 +15,7 @@ namespace Red_Inventory_Management.Views
         private bool showMobielNumber;
         public NewUserWindow(IManageLogin manageLogin, bool showMobielNumber, bool isAdmin = false, string mobileNumber = "",
             string key = "",
-            DateTime? startDate = null, DateTime? endDate = null, CommonLib.SoftwareType softwareType = CommonLib.SoftwareType.Prime)
+            DateTime? startDate = null, DateTime? endDate = null, CommonLib.SoftwareType softwareType = CommonLib.SoftwareType.Trial)
         {
             InitializeComponent();
             _manageLogin = manageLogin;

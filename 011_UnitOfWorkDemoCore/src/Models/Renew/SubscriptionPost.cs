@@ -14,7 +14,7 @@ namespace UnitOfWorkDemo.Core.Models.Renew
         /// This attribute does not change the property's initial value, which stays the enum's zero
         /// member unless the serializer applies defaults.
         /// </summary>
-        [DefaultValue(SoftwareType.Mobile)]
+        [DefaultValue(SoftwareType.Trial)]
         public SoftwareType SoftwareType { get; set; }
         public string DeviceId { get; set; }
         public string OTP { get; set; }

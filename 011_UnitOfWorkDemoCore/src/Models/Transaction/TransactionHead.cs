@@ -16,7 +16,7 @@ namespace UnitOfWorkDemo.Core.Models.Transaction
         /// DefaultValueAttribute does not set the property. A new instance still holds the enum's
         /// zero value, unless the serializer is configured to use default values.
         /// </summary>
-        [DefaultValue(TransactionStatus.ValidTransaction)]
+        [DefaultValue(TransactionStatus.Select_Status)]
         public TransactionStatus TransactionStatus { get; set; }
         public string PartnerId { get; set; }
         public string PartyName { get; set; }
@@ -52,7 +52,7 @@ namespace UnitOfWorkDemo.Core.Models.Transaction
         /// <summary>
         /// As with TransactionStatus, this attribute sets no initial value on its own.
         /// </summary>
-        [DefaultValue(InvoiceType.B2B)]
+        [DefaultValue(InvoiceType.Credit)]
         public InvoiceType InvoiceType { get; set; }
         public string InvoiceNumber { get; set; }
         /// <summary>

@@ -35,7 +35,7 @@ namespace Aldavel.Forms.Product
             {
                 return new LastPriceReturn();
             }
-            var headList =await _manageTransactions.ListHeadAsync(partnerId,status, deleted, AccountType.PurchaseOrSales, head);
+            var headList =await _manageTransactions.ListHeadAsync(partnerId,status, deleted, AccountType.Both, head);
             //the current receipt is left out so that its own price is not taken as the previous price
             if(!string.IsNullOrEmpty(receiptNumber))
             {

@@ -27,7 +27,7 @@ namespace Aldavel.Forms.Product
             var status = true;
             var deleted = false;
 
-            var headList = _manageTransactions.ListHead(partnerId, status, deleted, AccountType.PurchaseOrSales);
+            var headList = _manageTransactions.ListHead(partnerId, status, deleted, AccountType.Both);
             LastPriceReturn lastPriceData = await GetLastPriceByProductId(productId, headList, batchNumber);
             // The id search always returns an object, never null, so the name search below is not
             // reached through this check.

@@ -25,7 +25,7 @@ namespace Aldavel.Forms.Product
             var status = true;
             // With deleted set to true, the head listing is queried with the deleted flag on.
             var deleted = true;
-            var headList = _manageTransactions.ListHead(partnerId, status, deleted, AccountType.PurchaseOrSales);
+            var headList = _manageTransactions.ListHead(partnerId, status, deleted, AccountType.Both);
 
             lastPrice = GetLastPriceByProductId(productId, headList, out batchNumber, out discount);
             // A name-only match resets batchNumber but leaves discount at zero from the failed id

@@ -23,7 +23,7 @@ namespace Aldavel.Forms.Product
             decimal? lastPrice = 0;
             var status = true;
             var deleted = true;
-            var headList = _manageTransactions.ListHead(partnerId, status, deleted, AccountType.PurchaseOrSales);
+            var headList = _manageTransactions.ListHead(partnerId, status, deleted, AccountType.Both);
             lastPrice = GetLastPriceByProductId(productId, headList, batchNumber, out discount);
             // The name fallback yields only a price, so discount stays at zero.
             lastPrice = lastPrice == null ? GetLastPriceByProductName(productName, headList, batchNumber) : lastPrice;

@@ -136,7 +136,7 @@ namespace Aldavel.ViewModel.BalanceSheet
         private void CalculuateTotalTransaction(SortData sortData)
         {
             GetAccountType();
-            var list = _manageTransactions.ListPartnerTransactions("", 0, int.MaxValue, sortData, AccountType.PURCHASE);
+            var list = _manageTransactions.ListPartnerTransactions("", 0, int.MaxValue, sortData, AccountType.Both);
 
             if (sortData.ColumnName == "Receivable")
             {
@@ -158,19 +158,19 @@ namespace Aldavel.ViewModel.BalanceSheet
         /// </summary>
         private AccountType GetAccountType()
         {
-            AccountType type = AccountType.SALE;
+            AccountType type = AccountType.GST;
 
-            if (Common.CommonInfo.UserRole == RoleEnum.Vendor)
+            if (Common.CommonInfo.UserRole == RoleEnum.Admin)
             {
-                type = AccountType.PURCHASE;
+                type = AccountType.NonGST;
             }
-            else if (Common.CommonInfo.UserRole == RoleEnum.Customer)
+            else if (Common.CommonInfo.UserRole == RoleEnum.User)
             {
-                type = AccountType.SALE;
+                type = AccountType.GST;
             }
-            else if (Common.CommonInfo.UserRole == RoleEnum.Other)
+            else if (Common.CommonInfo.UserRole == RoleEnum.Manager)
             {
-                type = AccountType.EXPENSE;
+                type = AccountType.Both;
             }
 
             return type;
@@ -190,7 +190,7 @@ namespace Aldavel.ViewModel.BalanceSheet
             sortData.FromDate = Common.CommonInfo.FirstTransactionDate.GetValueOrDefault();
             sortData.ToDate = CommonLib.CommonFunc.GetDateTime1159PMForCurrentTime(DateTime.Now);
             sortData.ColumnName = "Receivable";
-            sortData.InvoiceType = InvoiceType.SALE;
+            sortData.InvoiceType = InvoiceType.Credit;
 
             return sortData;
         }
@@ -447,7 +447,7 @@ namespace Aldavel.ViewModel.BalanceSheet
                     {
                         BalanceSheetItem item = ((BalanceSheetItem)obj);
 
-                        if (item.AccountType == BalanceSheetAccountType.Assets)
+                        if (item.AccountType == BalanceSheetAccountType.Asset)
                         {
                             if (item.SubCategory == SubCategry.Current.ToString())
                             {
@@ -458,7 +458,7 @@ namespace Aldavel.ViewModel.BalanceSheet
                                 FixedAssets.Remove(item);
                             }
                         }
-                        else if (item.AccountType == BalanceSheetAccountType.Liablities)
+                        else if (item.AccountType == BalanceSheetAccountType.Liability)
                         {
                             if (item.SubCategory == SubCategry.Current.ToString())
                             {
@@ -486,7 +486,7 @@ namespace Aldavel.ViewModel.BalanceSheet
         {
             var list = ManageBalanceSheet.ListBody(b => true);
 
-            var list1 = list.Where(x => x.AccountType == BalanceSheetAccountType.Assets && x.SubCategory== SubCategry.Current.ToString()).Select(x => ConvertToBalanceSheetItem(x)).ToList();
+            var list1 = list.Where(x => x.AccountType == BalanceSheetAccountType.Asset && x.SubCategory== SubCategry.Current.ToString()).Select(x => ConvertToBalanceSheetItem(x)).ToList();
             CurrentAssets = CommonLib.CommonFunc.ConvertListToObservableCollection(list1);
             CurrentAssets.ForEach(x =>
             {
@@ -494,7 +494,7 @@ namespace Aldavel.ViewModel.BalanceSheet
                 x.OnDelete += BalanceSheetItem_OnDelete;
             });
 
-            var list2 = list.Where(x => x.AccountType == BalanceSheetAccountType.Assets && x.SubCategory == SubCategry.Fixed.ToString()).Select(x => ConvertToBalanceSheetItem(x)).ToList();
+            var list2 = list.Where(x => x.AccountType == BalanceSheetAccountType.Asset && x.SubCategory == SubCategry.Fixed.ToString()).Select(x => ConvertToBalanceSheetItem(x)).ToList();
             FixedAssets = CommonLib.CommonFunc.ConvertListToObservableCollection(list2);
             FixedAssets.ForEach(x =>
             {
@@ -502,7 +502,7 @@ namespace Aldavel.ViewModel.BalanceSheet
                 x.OnDelete += BalanceSheetItem_OnDelete;
             });
 
-            var list3 = list.Where(x => x.AccountType == BalanceSheetAccountType.Liablities && x.SubCategory == SubCategry.Current.ToString()).Select(x => ConvertToBalanceSheetItem(x)).ToList();
+            var list3 = list.Where(x => x.AccountType == BalanceSheetAccountType.Liability && x.SubCategory == SubCategry.Current.ToString()).Select(x => ConvertToBalanceSheetItem(x)).ToList();
             CurrentLiabilities = CommonLib.CommonFunc.ConvertListToObservableCollection(list3);
             CurrentLiabilities.ForEach(x =>
             {
@@ -510,7 +510,7 @@ namespace Aldavel.ViewModel.BalanceSheet
                 x.OnDelete += BalanceSheetItem_OnDelete;
             });
 
-            var list4 = list.Where(x => x.AccountType == BalanceSheetAccountType.Liablities && x.SubCategory == SubCategry.LongTerm.ToString()).Select(x => ConvertToBalanceSheetItem(x)).ToList();
+            var list4 = list.Where(x => x.AccountType == BalanceSheetAccountType.Liability && x.SubCategory == SubCategry.LongTerm.ToString()).Select(x => ConvertToBalanceSheetItem(x)).ToList();
             LongTermLiabilities = CommonLib.CommonFunc.ConvertListToObservableCollection(list4);
             LongTermLiabilities.ForEach(x =>
             {
@@ -539,7 +539,7 @@ namespace Aldavel.ViewModel.BalanceSheet
             sortData.ToDate = CommonLib.CommonFunc.GetDateTime1159PMForCurrentTime(DateTime.Now);
 
             sortData.ColumnName = "Payable";
-            sortData.InvoiceType = InvoiceType.SALE;
+            sortData.InvoiceType = InvoiceType.Credit;
 
             return sortData;
         }
@@ -553,28 +553,28 @@ namespace Aldavel.ViewModel.BalanceSheet
             AddBlankRow(CurrentAssets);
             CurrentAssets.ForEach(x =>
             {
-                x.AccountType = BalanceSheetAccountType.Assets;
+                x.AccountType = BalanceSheetAccountType.Asset;
                 x.SubCategory = SubCategry.Current.ToString();
             });
 
             AddBlankRow(FixedAssets);
             FixedAssets.ForEach(x =>
             {
-                x.AccountType = BalanceSheetAccountType.Assets;
+                x.AccountType = BalanceSheetAccountType.Asset;
                 x.SubCategory = SubCategry.Fixed.ToString();
             });
 
             AddBlankRow(CurrentLiabilities);
             CurrentLiabilities.ForEach(x =>
             {
-                x.AccountType = BalanceSheetAccountType.Liablities;
+                x.AccountType = BalanceSheetAccountType.Liability;
                 x.SubCategory = SubCategry.Current.ToString();
             });
 
             AddBlankRow(LongTermLiabilities);
             LongTermLiabilities.ForEach(x =>
             {
-                x.AccountType = BalanceSheetAccountType.Liablities;
+                x.AccountType = BalanceSheetAccountType.Liability;
                 x.SubCategory = SubCategry.LongTerm.ToString();
             });
         }
@@ -642,7 +642,7 @@ namespace Aldavel.ViewModel.BalanceSheet
             BalanceSheetEntryViewModel entryViewModel = new BalanceSheetEntryViewModel();
             entryViewModel.WindowState = WindowState.Normal;
             entryViewModel.BalanceSheetItem = GetBalanceSheetItemObject();
-            entryViewModel.SelectedAccountType=BalanceSheetAccountType.Assets.ToString();    
+            entryViewModel.SelectedAccountType=BalanceSheetAccountType.Asset.ToString();    
             entryViewModel.OnSave += BalanceSheetEntryViewModel_OnSave;
             entryViewModel.OnDelete += BalanceSheetEntryViewModel_OnDelete;
 
@@ -679,7 +679,7 @@ namespace Aldavel.ViewModel.BalanceSheet
         /// </summary>
         private void BalanceSheetEntryViewModel_OnDelete(BalanceSheetEntryViewModel balanceSheetEntryViewModel)
         {
-            if (balanceSheetEntryViewModel.BalanceSheetItem.AccountType == BalanceSheetAccountType.Assets)
+            if (balanceSheetEntryViewModel.BalanceSheetItem.AccountType == BalanceSheetAccountType.Asset)
             {
                 if (balanceSheetEntryViewModel.BalanceSheetItem.SubCategory == SubCategry.Current.ToString())
                 {
@@ -690,7 +690,7 @@ namespace Aldavel.ViewModel.BalanceSheet
                     FixedAssets.Remove(balanceSheetEntryViewModel.BalanceSheetItem);
                 }
             }
-            if (balanceSheetEntryViewModel.BalanceSheetItem.AccountType == BalanceSheetAccountType.Liablities)
+            if (balanceSheetEntryViewModel.BalanceSheetItem.AccountType == BalanceSheetAccountType.Liability)
             {
                 if (balanceSheetEntryViewModel.BalanceSheetItem.SubCategory == SubCategry.Current.ToString())
                 {
@@ -771,7 +771,7 @@ namespace Aldavel.ViewModel.BalanceSheet
 
         private void SaveNew(BalanceSheetEntryViewModel balanceSheetEntryViewModel)
         {
-            if (balanceSheetEntryViewModel.BalanceSheetItem.AccountType == BalanceSheetAccountType.Assets)
+            if (balanceSheetEntryViewModel.BalanceSheetItem.AccountType == BalanceSheetAccountType.Asset)
             {
                 if (balanceSheetEntryViewModel.BalanceSheetItem.SubCategory == SubCategry.Current.ToString())
                 {
@@ -783,7 +783,7 @@ namespace Aldavel.ViewModel.BalanceSheet
                 }
             }
 
-            if (balanceSheetEntryViewModel.BalanceSheetItem.AccountType == BalanceSheetAccountType.Liablities)
+            if (balanceSheetEntryViewModel.BalanceSheetItem.AccountType == BalanceSheetAccountType.Liability)
             {
                 if (balanceSheetEntryViewModel.BalanceSheetItem.SubCategory == SubCategry.Current.ToString())
                 {
@@ -803,7 +803,7 @@ namespace Aldavel.ViewModel.BalanceSheet
         /// </summary>
         private void Update(BalanceSheetEntryViewModel balanceSheetEntryViewModel)
         {
-            if (balanceSheetEntryViewModel.BalanceSheetItem.AccountType == BalanceSheetAccountType.Assets)
+            if (balanceSheetEntryViewModel.BalanceSheetItem.AccountType == BalanceSheetAccountType.Asset)
             {
                 if (balanceSheetEntryViewModel.BalanceSheetItem.SubCategory == SubCategry.Current.ToString())
                 {
@@ -819,7 +819,7 @@ namespace Aldavel.ViewModel.BalanceSheet
                 }
             }
 
-            if (balanceSheetEntryViewModel.BalanceSheetItem.AccountType == BalanceSheetAccountType.Liablities)
+            if (balanceSheetEntryViewModel.BalanceSheetItem.AccountType == BalanceSheetAccountType.Liability)
             {
                 if (balanceSheetEntryViewModel.BalanceSheetItem.SubCategory == SubCategry.Current.ToString())
                 {
@@ -859,7 +859,7 @@ namespace Aldavel.ViewModel.BalanceSheet
             entryViewModel.WindowState = WindowState.Normal;
             entryViewModel.BalanceSheetItem = GetBalanceSheetItemObject();
             entryViewModel.OnSave += BalanceSheetEntryViewModel_OnSave;
-            entryViewModel.SelectedAccountType = BalanceSheetAccountType.Liablities.ToString();
+            entryViewModel.SelectedAccountType = BalanceSheetAccountType.Liability.ToString();
 
             if (param.ToString() == "CurrentLiabilities")
             {

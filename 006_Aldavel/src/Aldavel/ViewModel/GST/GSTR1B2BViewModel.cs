@@ -227,7 +227,7 @@ namespace Aldavel.ViewModel.GST
             {
                 FromDate = FromDate,
                 ToDate = ToDate,
-                TransactionStatus = TransactionStatus.Saved,
+                TransactionStatus = TransactionStatus.All,
             };
         }
         public object Filter

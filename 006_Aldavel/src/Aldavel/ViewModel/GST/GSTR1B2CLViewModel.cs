@@ -87,7 +87,7 @@ namespace Aldavel.ViewModel.GST
             {
                 FromDate = FromDate,
                 ToDate = ToDate,
-                TransactionStatus = TransactionStatus.Saved,
+                TransactionStatus = TransactionStatus.All,
             };
         }
 

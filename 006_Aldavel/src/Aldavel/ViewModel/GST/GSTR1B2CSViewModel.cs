@@ -66,7 +66,7 @@ namespace Aldavel.ViewModel.GST
             {
                 FromDate = FromDate,
                 ToDate = ToDate,
-                TransactionStatus = TransactionStatus.Active
+                TransactionStatus = TransactionStatus.All
             };
         }
 

@@ -112,8 +112,8 @@ namespace Aldavel.ViewModel.GST
             // The stored frequency setting decides which selector the screen shows and how SetDate
             // works out the period.
             Common.CommonInfo.GSTReturnFrequency = Convert.ToString(CommonFunc.ReadSetting("GSTReturnFrequency"));
-            IsGSTReturnFrequencyQuartery = Common.CommonInfo.GSTReturnFrequency == GSTReturnFrequencyEnum.QUARTERLY.ToString();
-            IsGSTReturnFrequencyMonthly = Common.CommonInfo.GSTReturnFrequency == GSTReturnFrequencyEnum.MONTHLY.ToString();
+            IsGSTReturnFrequencyQuartery = Common.CommonInfo.GSTReturnFrequency == GSTReturnFrequencyEnum.Quarterly.ToString();
+            IsGSTReturnFrequencyMonthly = Common.CommonInfo.GSTReturnFrequency == GSTReturnFrequencyEnum.Monthly.ToString();
             Periods = CommonFunc.FillPeriodsAllMonth();
             // The quarter combo stays disabled until a financial year is chosen.
             IsQuarterComboEnable = false;
@@ -340,7 +340,7 @@ namespace Aldavel.ViewModel.GST
             string financialYear = _selectedFinancialYear.DisplayName;
             DateTime fromDate;
             DateTime toDate;
-            if (Common.CommonInfo.GSTReturnFrequency == GSTReturnFrequencyEnum.QUARTERLY.ToString())
+            if (Common.CommonInfo.GSTReturnFrequency == GSTReturnFrequencyEnum.Quarterly.ToString())
             {
                 // Uses the first year of a "start-end" display name, for example 2023 from
                 // "2023-24".

@@ -212,7 +212,7 @@ namespace Aldavel.ViewModel.Lists
 
         private bool IsCashMode(string name, object value)
         {
-            if (name == "InvoiceType" && (InvoiceType)Enum.Parse(typeof(InvoiceType), value.ToString(), true) == InvoiceType.NoDocumentation)
+            if (name == "InvoiceType" && (InvoiceType)Enum.Parse(typeof(InvoiceType), value.ToString(), true) == InvoiceType.Cash)
             {
                 return true;
             }

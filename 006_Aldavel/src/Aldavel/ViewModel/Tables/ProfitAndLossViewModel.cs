@@ -171,7 +171,7 @@ namespace Aldavel.ViewModel.Tables
             SToDate = DateTime.Today;
             SFromDate = DateTime.Today.AddDays(-1);
             Service = this;
-            SelTransactionStatus = ((TransactionStatus)TransactionStatus.Saved).GetEnumDescription();
+            SelTransactionStatus = ((TransactionStatus)TransactionStatus.All).GetEnumDescription();
             SelectYear = DateTime.Now.Year;
             AllMonth();
             SelectMonth = string.Format("{0:MMMM}", DateTime.Now);
@@ -1260,7 +1260,7 @@ namespace Aldavel.ViewModel.Tables
         /// GetSortData turns spaces into underscores so that Enum.Parse can read the description
         /// back.
         /// </summary>
-        private string _selTransactionStatus = ((TransactionStatus)TransactionStatus.Saved).ToString();
+        private string _selTransactionStatus = ((TransactionStatus)TransactionStatus.All).ToString();
 
         public string SelTransactionStatus
         {

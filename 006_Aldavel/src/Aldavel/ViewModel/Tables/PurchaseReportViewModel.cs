@@ -125,7 +125,7 @@ namespace Aldavel.ViewModel.Tables
             // While ReportType is still unset, this assignment does not trigger a refresh.
             SFromDate = DateTime.Today.AddDays(-1);
             Service = this;
-            SelTransactionStatus = CommonFunc.GetEnumDescription(TransactionStatus.Sale);
+            SelTransactionStatus = CommonFunc.GetEnumDescription(TransactionStatus.All);
             SelectYear = DateTime.Now.Year;
             AllMonth();
             // The month name is formatted in the current culture, but SetGraphMonthly and
@@ -975,7 +975,7 @@ namespace Aldavel.ViewModel.Tables
                 CustomVisibility = Visibility.Visible;
         }
 
-        private string _selTransactionStatus = TransactionStatus.Purchase.ToString();
+        private string _selTransactionStatus = TransactionStatus.All.ToString();
         public string SelTransactionStatus
         {
             get { return _selTransactionStatus; }

@@ -143,7 +143,7 @@ public class SalesReportViewModel : Red_Inventory_Management.Model.TableModel<Tr
 
 	public Visibility _customVisibility;
 
-	private string _selTransactionStatus = TransactionStatus.CANCELLED.ToString();
+	private string _selTransactionStatus = TransactionStatus.All.ToString();
 
 	private bool _isFocusNewRow;
 
@@ -878,7 +878,7 @@ public class SalesReportViewModel : Red_Inventory_Management.Model.TableModel<Tr
 		SToDate = DateTime.Today;
 		SFromDate = DateTime.Today;
 		Service = this;
-		SelTransactionStatus = CommonLib.CommonFunc.GetEnumDescription(TransactionStatus.ACTIVE);
+		SelTransactionStatus = CommonLib.CommonFunc.GetEnumDescription(TransactionStatus.All);
 		SelectYear = DateTime.Now.Year;
 		AllMonth();
 		SelectMonth = $"{DateTime.Now:MMMM}";

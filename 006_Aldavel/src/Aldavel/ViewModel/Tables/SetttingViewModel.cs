@@ -267,7 +267,7 @@ namespace Aldavel.ViewModel.Tables
 
             if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Other_Store))
             {
-                if (_selectedEntryScreen == ScreenTypes.Textile_Type.ToString())
+                if (_selectedEntryScreen == ScreenTypes.Imperial.ToString())
                 {
                     var action = new ImperialSetting();
                     action.SaveDynamicXml(FilePath, xmlSetting, companyId);
@@ -276,7 +276,7 @@ namespace Aldavel.ViewModel.Tables
             }
             if (Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Other_Store))
             {
-                if (_selectedEntryScreen == ScreenTypes.Grid_Type.ToString())
+                if (_selectedEntryScreen == ScreenTypes.Common.ToString())
                 {
                     var action = new OtherSetting();
                     action.SaveOtherXml(FilePath, xmlSetting, companyId);
@@ -320,7 +320,7 @@ namespace Aldavel.ViewModel.Tables
             // Convert.ToBoolean throws on anything other than "true" or "false" (any case). This
             // differs from the TryParse used for the other flags.
             IsRemoveAd = Convert.ToBoolean(isRemoveAdStr);
-            SelectedEntryScreen = _commonFuncDI.ReadeAttrAsStr(tagNode, "SCREEN_TYPE", "value", ScreenTypes.Grid_Type.ToString());
+            SelectedEntryScreen = _commonFuncDI.ReadeAttrAsStr(tagNode, "SCREEN_TYPE", "value", ScreenTypes.Common.ToString());
             // The global screen type is taken from the file before any user change happens.
             CommonInfo.ScreenType = SelectedEntryScreen;
 

@@ -168,7 +168,7 @@ namespace Aldavel.ViewModel.Lists.ListDetails
         private IManageBatchNumbers _manageBatchNumbers;
         private IServiceProvider _serviceProvider;
 
-        private string _selAccountType = CommonLib.AccountType.Supplier.ToString();
+        private string _selAccountType = CommonLib.AccountType.GST.ToString();
         public ObservableCollection<CustomList<string, string>> _partyList;
         private async Task FillPartyList(string searchText = "")
         {
@@ -247,11 +247,11 @@ namespace Aldavel.ViewModel.Lists.ListDetails
             {
                 if (CommonInfo.UserRole == RoleEnum.User)
                 {
-                    accType = AccountType.Supplier;
+                    accType = AccountType.GST;
                 }
                 else
                 {
-                    accType = AccountType.All;
+                    accType = AccountType.Both;
                 }
             }
 
@@ -320,7 +320,7 @@ namespace Aldavel.ViewModel.Lists.ListDetails
                 sortData.InvoiceType = null;
             }
             // For suppliers only payment transactions are requested.
-            if (_peopleType == PeopleType.Supplier)
+            if (_peopleType == PeopleType.Employee)
             {
                 sortData.TransactionType = TransactionType.Payment;
             }

@@ -780,14 +780,14 @@ namespace Aldavel.ViewModel.Tables.Edit
 
                 // Trial licences can never generate a bill. Standard and higher tiers are capped
                 // per year only when the local database is used.
-                if (CommonInfo.SoftwareTypeProp == SoftwareType.BasicTrial)
+                if (CommonInfo.SoftwareTypeProp == SoftwareType.Trial)
                 {
                     NotificationProvider.Error(CommonInfo.Caption, "You can not create eWay bill with trial version.Please buy");
                     var generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml.GenerateHtml>(_serviceProvider);
                     generateHtml.OpenFile("https://vendor-site.example/pricing");
                     return false;
                 }
-                else if (CommonInfo.SoftwareTypeProp == SoftwareType.BasicStandard)
+                else if (CommonInfo.SoftwareTypeProp == SoftwareType.Standarad)
                 {
                     if (!CommonBusniess.useWebDatabase)
                     {
@@ -801,7 +801,7 @@ namespace Aldavel.ViewModel.Tables.Edit
                         }
                     }
                 }
-                else if (CommonInfo.SoftwareTypeProp == SoftwareType.Professional || CommonInfo.SoftwareTypeProp == SoftwareType.Premium)
+                else if (CommonInfo.SoftwareTypeProp == SoftwareType.License || CommonInfo.SoftwareTypeProp == SoftwareType.Premium)
                 {
                     if (!CommonBusniess.useWebDatabase)
                     {

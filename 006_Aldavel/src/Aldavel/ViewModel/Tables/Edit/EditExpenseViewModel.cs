@@ -206,7 +206,7 @@ namespace Aldavel.ViewModel.Tables.Edit
             _partyText = _partyText == null ? "" : _partyText;
             SortData sortData = new SortData("Name", ListSortDirection.Ascending, _partyText)
             {
-                PeopleType = CommonLib.PeopleType.Vendor,
+                PeopleType = CommonLib.PeopleType.Employee,
             };
             return sortData;
         }

@@ -121,7 +121,7 @@ namespace Aldavel.ViewModel.Tables.Edit
             {
                 // A processed transaction is shown as fully paid, so Balance is zero; in every
                 // other status the whole total is due.
-                deposit = Item.Head.TransactionStatus == CommonLib.TransactionStatus.Processed ? totalValue : 0;
+                deposit = Item.Head.TransactionStatus == CommonLib.TransactionStatus.Paid ? totalValue : 0;
             }
             var dueAmount = totalValue - deposit;
             // The partner attached to the item wins over the partner selected on screen for every
@@ -708,7 +708,7 @@ namespace Aldavel.ViewModel.Tables.Edit
             }
 
             // A saved head always starts in the Generated status.
-            Item.Head.TransactionStatus = CommonLib.TransactionStatus.Generated;
+            Item.Head.TransactionStatus = CommonLib.TransactionStatus.Unpaid;
 
             _manageTransactions.ListHead(_receiptNumber, _transactionTypes);
             var sta = true;
@@ -774,7 +774,7 @@ namespace Aldavel.ViewModel.Tables.Edit
             item.Head = new TransactionHeadEntity();
 
             item.Head.TransactionType = TransactionType;
-            item.Head.TransactionStatus = CommonLib.TransactionStatus.Generated;
+            item.Head.TransactionStatus = CommonLib.TransactionStatus.Unpaid;
             item.Head.Date = TransactionDate;
             item.Head.InvoiceDate = DateTime.Now;
             item.Head.MarkForGST = _isMarkNShowGST;

@@ -469,8 +469,8 @@ namespace Aldavel.ViewModel.Tables.Search
                 List<InvoiceListEntity> list = new List<InvoiceListEntity>();
                 foreach (TransactionHeadListEntity item in listTransactionHeads)
                 {
-                    if (item.Head.TransactionStatus == TransactionStatus.Active ||
-                       item.Head.TransactionStatus == TransactionStatus.Closed)
+                    if (item.Head.TransactionStatus == TransactionStatus.Unpaid ||
+                       item.Head.TransactionStatus == TransactionStatus.Partial_Paid)
                     {
                         list.Add(new InvoiceListEntity { ReceiptNumber = item.Head.ReceiptNumber, InvoiceNumber = GetInvoiceNumber(item), BillAmount = item.Head.TotalPrice });
                     }

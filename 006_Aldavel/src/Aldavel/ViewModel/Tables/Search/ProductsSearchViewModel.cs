@@ -1041,7 +1041,7 @@ namespace Aldavel.ViewModel.Tables.Search
             EditItemWindow? _editItemWindow;
             EditItemModel<ProductListEntity> editItemViewModel;
             ProductListEntity _productListEntity = new ProductListEntity();
-            _productListEntity.GSTTaxSlab = GSTTaxSlabEnum.GST0;
+            _productListEntity.GSTTaxSlab = GSTTaxSlabEnum.Tax0;
             if (CommonFunc.IsMedicalStore(Common.CommonInfo.StoreType))
             {
                 _productListEntity.ExpiryDate = DateTime.Now;

@@ -125,7 +125,7 @@ namespace Aldavel.ViewModel.Tables.Search
                 VehicleNumber = VehicleNumberText;
             }
 
-            AccountType accountType = AccountType.Account;
+            AccountType accountType = AccountType.Both;
             // Built after VehicleNumber is set, because the sort data's search text is taken from
             // it.
             SortData searchClass = GetSortData();
@@ -160,7 +160,7 @@ namespace Aldavel.ViewModel.Tables.Search
                 NotificationProvider.Error(Common.CommonInfo.Caption, "No records found for this vehicle number.");
                 return;
             }
-            AccountType accountType = AccountType.Account;
+            AccountType accountType = AccountType.Both;
             SortData searchClass = GetSortData();
 
             // Create the ViewModel with vehicle transaction data
