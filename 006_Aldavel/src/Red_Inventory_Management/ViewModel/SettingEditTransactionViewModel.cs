@@ -424,7 +424,7 @@ namespace Red_Inventory_Management.ViewModel
             }
             // PURCHASESHORTAGE is treated as PURCHASE only for the last-price check and the
             // display name. _transactionType keeps the original value for file node names.
-            if (transactionType == TransactionType.PurchaseOrder)
+            if (transactionType == TransactionType.Purchase)
             {
                 transactionType = TransactionType.Purchase;
             }
