@@ -46,8 +46,8 @@ namespace WriteExcel
                 headerCellIndex++;
             }
 
-            // Split the comma-separated string into rows
-            string[] rows = commaSeparatedValues.ToString().Split('\r');
+            // One row per line, whichever line break the caller used; blank lines give no row.
+            string[] rows = commaSeparatedValues.ToString().Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
             int rowNum = 1;
 

@@ -875,7 +875,8 @@ namespace TelveVex.Tables
                 // The .csv path from GetFilePathFor is changed to .xlsx here. The CSV fallback in
                 // the callers is written only when this returns false.
                 filePath = Path.ChangeExtension(filePath, ".xlsx");
-                writeExcel.CreateFormattedExcel(filePath, headers, body);
+                // The rows are joined by commas for that CSV; the spreadsheet splits cells on SEPRATOR.
+                writeExcel.CreateFormattedExcel(filePath, headers, new StringBuilder(body.ToString().Replace(",", Constant.SEPRATOR)));
                 return true;
             }
             catch (Exception ex)

@@ -156,7 +156,7 @@ namespace Red_Inventory_Management.ViewModel
         }
 
         /// <summary>
-        /// Builds one comma-joined line per partner, ending in "\r". The field order must match the
+        /// Builds one line per partner, cells joined by COMMA, ending in "\r". The field order must match the
         /// columns list below, because CreateFormattedExcel gets the headers and the rows
         /// separately.
         /// </summary>
@@ -169,32 +169,32 @@ namespace Red_Inventory_Management.ViewModel
                 string Id = detail.Id;
                 string name = detail.Name;
                 stringBuilder.Append(Id);
-                stringBuilder.Append(",");
-                stringBuilder.Append(name?.Replace(",", COMMA));
-                stringBuilder.Append(",");
-                stringBuilder.Append(detail.LicenseNumber?.Replace(",", COMMA));
-                stringBuilder.Append(",");
-                stringBuilder.Append(detail.Phone?.Replace(",", COMMA));
-                stringBuilder.Append(",");
-                stringBuilder.Append(detail.Email?.Replace(",", COMMA));
-                stringBuilder.Append(",");
-                stringBuilder.Append(detail.Address?.Replace(",", COMMA));
-                stringBuilder.Append(",");
+                stringBuilder.Append(COMMA);
+                stringBuilder.Append(name);
+                stringBuilder.Append(COMMA);
+                stringBuilder.Append(detail.LicenseNumber);
+                stringBuilder.Append(COMMA);
+                stringBuilder.Append(detail.Phone);
+                stringBuilder.Append(COMMA);
+                stringBuilder.Append(detail.Email);
+                stringBuilder.Append(COMMA);
+                stringBuilder.Append(detail.Address);
+                stringBuilder.Append(COMMA);
                 stringBuilder.Append(detail.Pincode);
-                stringBuilder.Append(",");
+                stringBuilder.Append(COMMA);
                 stringBuilder.Append(detail.GSTNumber);
-                stringBuilder.Append(",");
+                stringBuilder.Append(COMMA);
                 stringBuilder.Append(Math.Round(detail.OpeningBalance ?? 0, 2));
-                stringBuilder.Append(",");
+                stringBuilder.Append(COMMA);
                 // A details view model is created for every partner, so the export costs one
                 // transaction-balance lookup per row.
                 var parttnerBalance = ActivatorUtilities.CreateInstance<PartnerTransactionsDetailsViewModel>(_serviceProvider, detail.Id, true, true, GetSortDataForReceivable(), AccountType.Receivable).GetPartyTransactionDetail(detail.Id);
                 // Only the size of the balance is written: -1234.567 becomes 1234.57. The next
                 // field holds Item2, under the ReceivePayType header.
                 stringBuilder.Append(Math.Abs(Math.Round(parttnerBalance.Item1, 2)));
-                stringBuilder.Append(",");
+                stringBuilder.Append(COMMA);
                 stringBuilder.Append(parttnerBalance.Item2.ToString());
-                stringBuilder.Append(",");
+                stringBuilder.Append(COMMA);
                 // Exported rows carry the MODIFY action, so re-importing the sheet unchanged
                 // updates partners by Id instead of adding copies.
                 stringBuilder.Append("MODIFY");
@@ -208,11 +208,11 @@ namespace Red_Inventory_Management.ViewModel
                                  select x.Key
                                      ).First();
                 }
-                stringBuilder.Append(",");
+                stringBuilder.Append(COMMA);
                 stringBuilder.Append(stateName);
-                stringBuilder.Append(",");
+                stringBuilder.Append(COMMA);
                 stringBuilder.Append(detail.StateCode);
-                stringBuilder.Append(",");
+                stringBuilder.Append(COMMA);
                 stringBuilder.Append("\r");
             }
 
@@ -428,9 +428,8 @@ namespace Red_Inventory_Management.ViewModel
         }
 
         /// <summary>
-        /// Text fields are joined with plain commas in SaveFile, so commas inside Name,
-        /// LicenseNumber, Phone, Email and Address are swapped for this token on export. Import
-        /// turns the token back into commas for those same fields.
+        /// The cell separator of SaveFile, the one CreateFormattedExcel splits on. Import turns the
+        /// token back into commas for Name, LicenseNumber, Phone, Email and Address.
         /// </summary>
         const string COMMA = "[~COMMA~]";
 

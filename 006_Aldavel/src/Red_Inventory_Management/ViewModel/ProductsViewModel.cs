@@ -52,8 +52,8 @@ namespace Red_Inventory_Management.ViewModel
         private IManageProductCategory _manageProductCategory;
         private IServiceProvider _serviceProvider;
         /// <summary>
-        /// Commas inside exported names, categories and codes are swapped for this marker so the
-        /// comma-joined rows keep thirteen fields; import swaps the marker back to a comma.
+        /// The cell separator of the export, the one CreateFormattedExcel splits on; import swaps
+        /// the marker back to a comma in names, categories and codes.
         /// </summary>
         private const string COMMA = "[~COMMA~]";
 
@@ -489,33 +489,33 @@ namespace Red_Inventory_Management.ViewModel
                     // A separate inventory view model is built for each product to get its closing
                     // stock, so the export cost grows with the catalogue size.
                     InventoryDetailsViewModel inventoryDetailsViewModel = ActivatorUtilities.CreateInstance<InventoryDetailsViewModel>(_serviceProvider,productId, productName, GroupByEnum.Products);
-                    csv.Append(productName.Replace(",", COMMA));
-                    csv.Append(",");
-                    csv.Append(productCategory?.Replace(",", COMMA));
-                    csv.Append(",");
+                    csv.Append(productName);
+                    csv.Append(COMMA);
+                    csv.Append(productCategory);
+                    csv.Append(COMMA);
                     csv.Append(productHSNCode);
-                    csv.Append(",");
+                    csv.Append(COMMA);
                     csv.Append(Math.Round(productList.CostPrice, 2));
-                    csv.Append(",");
+                    csv.Append(COMMA);
                     csv.Append(Math.Round(productList.SellPriceA, 2));
-                    csv.Append(",");
+                    csv.Append(COMMA);
                     csv.Append(Math.Round(productList.Discount, 2));
-                    csv.Append(",");
+                    csv.Append(COMMA);
                     // A missing opening stock is written as 0.
                     csv.Append(Math.Round(productList.OpeningStock.GetValueOrDefault(), 2));
-                    csv.Append(",");
+                    csv.Append(COMMA);
                     csv.Append(productList.Unit);
-                    csv.Append(",");
+                    csv.Append(COMMA);
                     csv.Append(productList.GSTTaxSlab);
-                    csv.Append(",");
-                    csv.Append(productList.Code?.Replace(",", COMMA));
-                    csv.Append(",");
+                    csv.Append(COMMA);
+                    csv.Append(productList.Code);
+                    csv.Append(COMMA);
                     csv.Append(productList.Id);
-                    csv.Append(",");
+                    csv.Append(COMMA);
                     // Closing stock is in column 11. An import answered "yes" to the old-database
                     // question reads it back as the opening stock.
                     csv.Append(inventoryDetailsViewModel.GetClosingStock());
-                    csv.Append(",");
+                    csv.Append(COMMA);
                     // Each exported row is marked MODIFY, so re-importing the export updates
                     // products by the Id in column 10 instead of adding duplicates.
                     csv.Append("MODIFY");
