@@ -9,6 +9,7 @@ using OpenQA.Selenium.Chrome;
 using System.Collections.Generic;
 using System.Text;
 using Microsoft.Win32;
+using System.Configuration;
 
 namespace Html2Pdf
 {
@@ -73,10 +74,14 @@ namespace Html2Pdf
             try
             {
                 string chromePath = GetChromeInstallationPath();
-                EditPermissionFile();
-                RunBatchFile();
+                RunBatchFile(EditPermissionFile());
                 // Both paths are quoted so that paths containing spaces stay single arguments.
                 string chromeArgs = $"--headless=new  --disable-gpu --no-pdf-header-footer --print-to-pdf=\"{pdfPath}\" \"{htmlPath}\"";
+                // Chromium's sandbox refuses to start as root.
+                if (!OperatingSystem.IsWindows() && Environment.IsPrivilegedProcess)
+                {
+                    chromeArgs = "--no-sandbox " + chromeArgs;
+                }
 
                 Process chromeProcess = new Process();
                 chromeProcess.StartInfo.FileName = chromePath;
@@ -148,8 +153,8 @@ namespace Html2Pdf
         private static string? GetChromeInstallationPath()
         {
             // Reads the default value of the ChromeHTML open command. That value is a command line
-            // whose first part is the quoted executable path.
-            string? chromePath = Registry.GetValue(
+            // whose first part is the quoted executable path. Only Windows has a Registry.
+            string? chromePath = !OperatingSystem.IsWindows() ? null : Registry.GetValue(
                 @"HKEY_CLASSES_ROOT\ChromeHTML\shell\open\command",
                 null, null) as string;
 
@@ -162,10 +167,14 @@ namespace Html2Pdf
                 chromePath = parts.Length >= 2 ? parts[1] : null;
             }
 
-            return chromePath;
+            // Where the Registry names no browser, the ChromePath setting does.
+            return chromePath ?? ConfigurationManager.AppSettings["ChromePath"];
         }
 
-        private void EditPermissionFile()
+        /// <summary>
+        /// Returns the script to run: the edited copy, or the shipped one when nothing was filled in.
+        /// </summary>
+        private string EditPermissionFile()
         {
             // Read the content of the existing file
             string existingContent = File.ReadAllText(permissionFilePath);
@@ -188,12 +197,13 @@ namespace Html2Pdf
             if (modifiedContent != existingContent)
             {
                 File.WriteAllText(targetPath, modifiedContent);
+                return targetPath;
             }
+            return permissionFilePath;
         }
 
-        private void RunBatchFile()
+        private void RunBatchFile(string batchFilePath)
         {
-            string batchFilePath = permissionFilePath;
 
             // Create a new process
             ProcessStartInfo processInfo = new ProcessStartInfo();
