@@ -22,7 +22,10 @@ namespace Module.EmailSenderSmtp.Services
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
 
-        public EmailSender(IEmailService emailService)
+        /// <summary>
+        /// The program creates it with no mail service (new EmailSender()).
+        /// </summary>
+        public EmailSender(IEmailService emailService = null)
         {
             // A missing key leaves the value null. A missing Port becomes 0, and a non-numeric
             // Port throws here, at construction.
