@@ -16,8 +16,8 @@ namespace UnitOfWorkDemo.Core.Models.EWayBill
         public string? TransportDocumentNumber { get; set; }
         public TransactionHeadPost TransactionHead { get; set; }
         public List<TransactionBodyEntity> TransactionBody { get; set; }
-        public PartyDetail PartyDetail { get; set; }
-        public PartyDetail ShipToPartyDetail { get; set; }
+        public UserDetail PartyDetail { get; set; }
+        public UserDetail ShipToPartyDetail { get; set; }
         /// <summary>
         /// Indicates whether the goods are moved by the seller themselves rather than by a
         /// transporter.

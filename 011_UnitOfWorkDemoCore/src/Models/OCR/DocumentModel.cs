@@ -115,6 +115,11 @@ namespace UnitOfWorkDemo.Core.Models.OCR
         public List<Block> Blocks { get; set; } = new List<Block>();
     }
 
+    public class Row
+    {
+        public List<Cell> Cells { get; set; } = new List<Cell>();
+    }
+
     public class TableBlock
     {
         public List<Row> BodyRows { get; set; } = new List<Row>();
