@@ -50,10 +50,11 @@ public class ExtractPDF
 
         using (var doc = PdfDocument.Open(pdfPath))
         {
+            // Words are joined by spaces (page.Text drops them, and the row patterns need them).
             // A blank-line separator keeps the last word of one page from joining the first word
             // of the next.
             foreach (var page in doc.GetPages())
-                raw += page.Text + "\r\n\r\n";
+                raw += string.Join(" ", page.GetWords().Select(word => word.Text)) + "\r\n\r\n";
         }
 
         // Normalize whitespace

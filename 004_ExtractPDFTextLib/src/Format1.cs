@@ -25,10 +25,10 @@ public class Format1
             // A successful match of this pattern always has 14 groups, so this check never skips.
             if (m.Groups.Count < 14)
                 continue;
-            // The tax value is parsed as a decimal and turned back to text before the enum lookup,
-            // so "12.00" is looked up as "12".
-            Enum.TryParse(typeof(GSTTaxSlabEnum), decimal.Parse(m.Groups[12].Value).ToString(), out object? GstValue);
-            GSTTaxSlabEnum gstTaxSlab = (GSTTaxSlabEnum)Enum.Parse(typeof(GSTTaxSlabEnum), GstValue.ToString());
+            // The slab is the one whose description holds the same rate: "12.00" finds Tax12, "5"
+            // finds Tax5 and "0" finds Tax0, the first slab described as 0.
+            decimal gstRate = decimal.Parse(m.Groups[12].Value);
+            GSTTaxSlabEnum gstTaxSlab = Enum.GetValues<GSTTaxSlabEnum>().First(slab => decimal.Parse(CommonFunc.GetEnumDescription(slab)) == gstRate);
             products.Add(new ProductEntity
             {
                 Quantity = int.Parse(m.Groups[2].Value),

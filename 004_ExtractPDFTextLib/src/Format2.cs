@@ -27,10 +27,10 @@ public class Format2
             // A successful match of this pattern always has 12 groups, so this check never skips.
             if (m.Groups.Count < 12)
                 continue;
-            // The decimal round trip means "5.00" is looked up as "5"; group 11 is the last
-            // numeric column, the GST rate.
-            Enum.TryParse(typeof(GSTTaxSlabEnum), decimal.Parse(m.Groups[11].Value).ToString(), out object? GstValue);
-            GSTTaxSlabEnum gstTaxSlab = (GSTTaxSlabEnum)Enum.Parse(typeof(GSTTaxSlabEnum), GstValue.ToString());
+            // The slab is the one whose description holds the same rate: "12.00" finds Tax12, "5"
+            // finds Tax5 and "0" finds Tax0, the first slab described as 0.
+            decimal gstRate = decimal.Parse(m.Groups[11].Value);
+            GSTTaxSlabEnum gstTaxSlab = Enum.GetValues<GSTTaxSlabEnum>().First(slab => decimal.Parse(CommonFunc.GetEnumDescription(slab)) == gstRate);
             // The quantity comes from the second number in the row, since the first is the serial
             // number.
             products.Add(new ProductEntity
