@@ -4152,7 +4152,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
 
                 ExtractPDF extractPDF = new ExtractPDF();
-                Invoice invoice = extractPDF.DoExtractText(openFileDialog.FileName);
+                // Qualified: GSTRAPI, imported too, has an Invoice of its own.
+                ExtractPDFTextLib.Invoice invoice = extractPDF.DoExtractText(openFileDialog.FileName);
                 this.PartyName = invoice.SellerName;
                 this.InvoiceDate = invoice.InvoiceDate;
                 this.InvoiceNumber = invoice.InvoiceNumber;
@@ -4173,6 +4174,7 @@ namespace  Red_Inventory_Management.ViewModel
                         BatchNumber = productEntity.BatchNumber,
                         ExpiryDate = productEntity.ExpiryDate,
                     };
+                    transactionBodyLists.Add(transactionBody);
                 }
 
 
