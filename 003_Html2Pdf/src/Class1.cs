@@ -204,7 +204,6 @@ namespace Html2Pdf
 
         private void RunBatchFile(string batchFilePath)
         {
-
             // Create a new process
             ProcessStartInfo processInfo = new ProcessStartInfo();
             processInfo.CreateNoWindow = true;
