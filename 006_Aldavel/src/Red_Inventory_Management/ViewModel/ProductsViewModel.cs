@@ -488,19 +488,11 @@ namespace Red_Inventory_Management.ViewModel
 
                     // A separate inventory view model is built for each product to get its closing
                     // stock, so the export cost grows with the catalogue size.
-<<<<<<< HEAD
                     InventoryDetailsViewModel inventoryDetailsViewModel = ActivatorUtilities.CreateInstance<InventoryDetailsViewModel>(_serviceProvider,productId, productName, GroupByEnum.Name);
-                    csv.Append(productName.Replace(",", COMMA));
-                    csv.Append(",");
-                    csv.Append(productCategory?.Replace(",", COMMA));
-                    csv.Append(",");
-=======
-                    InventoryDetailsViewModel inventoryDetailsViewModel = ActivatorUtilities.CreateInstance<InventoryDetailsViewModel>(_serviceProvider,productId, productName, GroupByEnum.Products);
                     csv.Append(productName);
                     csv.Append(COMMA);
                     csv.Append(productCategory);
                     csv.Append(COMMA);
->>>>>>> i4
                     csv.Append(productHSNCode);
                     csv.Append(COMMA);
                     csv.Append(Math.Round(productList.CostPrice, 2));
