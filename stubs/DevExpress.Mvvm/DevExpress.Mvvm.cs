@@ -1,0 +1,46 @@
+// Stand-in for the DevExpress.Mvvm package (not served): only the members the program calls.
+using System.Windows.Input;
+
+namespace DevExpress.Mvvm
+{
+    /// <summary>A command whose work runs asynchronously.</summary>
+    public interface IAsyncCommand : ICommand
+    {
+    }
+}
+
+namespace DevExpress.Mvvm.Native
+{
+    public static class EnumerableExtensions
+    {
+        /// <summary>Runs the action on each item, in order.</summary>
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (var item in source)
+            {
+                action(item);
+            }
+        }
+    }
+}
+
+namespace DevExpress.Mvvm.POCO
+{
+    public static class ViewModelSource
+    {
+        /// <summary>The stand-in generates no derived type: the view-model type itself is used.</summary>
+        public static Type GetPOCOType(Type type)
+        {
+            return type;
+        }
+    }
+}
+
+namespace DevExpress.Mvvm.UI
+{
+    public static class DISource
+    {
+        /// <summary>Resolves a type (with an optional key and name) to an instance from the host's container.</summary>
+        public static Func<Type, object, string, object> Resolver { get; set; }
+    }
+}
