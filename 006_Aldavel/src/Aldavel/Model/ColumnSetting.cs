@@ -97,14 +97,5 @@ namespace Aldavel.Model
 
         #endregion
 
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        /// <summary>
-        /// Virtual, so subclasses can hook every property change.
-        /// </summary>
-        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
     }
 }

@@ -24,11 +24,5 @@ namespace Aldavel.Model
                 OnPropertyChanged("IsSelected");
             }
         }
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged(string propertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
     }
 }

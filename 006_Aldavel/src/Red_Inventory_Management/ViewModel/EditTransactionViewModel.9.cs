@@ -18,7 +18,6 @@ using UnitOfWorkDemo.Core.Models;
 using UnitOfWorkDemo.Core.Models.SaleSetting;
 using Aldavel.ViewModel;
 using Aldavel.ViewModel.Tables.Edit;
-using static Red_Inventory_Management.Model.BindableTransactionBodyListEntity;
 
 namespace Red_Inventory_Management.ViewModel
 {
