@@ -1,4 +1,4 @@
-namespace Aldavel.Forms.Product
+namespace Aldavel.ViewModel.Tables.Edit
 {
     /// <summary>
     /// Result of a last-price lookup. On a miss it is left at zero price, zero discount and a null

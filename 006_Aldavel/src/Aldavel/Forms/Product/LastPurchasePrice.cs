@@ -4,7 +4,7 @@ using EntityLayer;
 using EntityLayer.TableEntity;
 using PagingControlProject;
 
-namespace Aldavel.Forms.Product
+namespace Aldavel.ViewModel.Tables.Edit
 {
     public class LastPurchasePrice
     {

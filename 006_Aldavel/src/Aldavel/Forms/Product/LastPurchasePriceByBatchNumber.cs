@@ -3,7 +3,7 @@ using CommonLib;
 using EntityLayer;
 using EntityLayer.TableEntity;
 
-namespace Aldavel.Forms.Product
+namespace Aldavel.ViewModel.Tables.Edit
 {
     public class LastPurchasePriceByBatchNumber
     {
