@@ -4,7 +4,6 @@ using CommonLib;
 using EntityLayer;
 using EntityLayer.TableEntity;
 using ImageManagerApp.Services;
-using LiveCharts.Defaults;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Web.WebView2.Core;
 using Red_Inventory_Management.Model;

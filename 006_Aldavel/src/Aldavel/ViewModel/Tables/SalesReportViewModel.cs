@@ -13,7 +13,6 @@ using EntityLayer;
 using PagingControlProject;
 using PagingControlProject.Custom_Control;
 using LiveCharts;
-using LiveCharts.Configurations;
 using LiveCharts.Wpf;
 using System.Windows;
 using Aldavel.Utility;

@@ -1,4 +1,3 @@
-using DevExpress.Mvvm.UI.Interactivity;
 using System.Windows;
 using System.Windows.Controls;
 
