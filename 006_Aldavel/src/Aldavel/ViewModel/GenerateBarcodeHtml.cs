@@ -3,6 +3,7 @@ using CommonLib;
 using EntityLayer;
 using EntityLayer.TableEntity;
 using NetBarcode;
+using SixLabors.ImageSharp;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
