@@ -37,7 +37,7 @@ namespace CommonLib
         void SetCompnaySetting(System.Xml.XmlDocument xdDoc, int compnayId);
         void SetClientId(Guid clientId);
         Guid GetClientId();
-        string ReadeAttrAsStr(XmlNode xnProductEdit, string name, string attributeName, string attributeValue = "");
+        string ReadeAttrAsStr(XmlNode xnProductEdit, string name, string attributeName = "value", string attributeValue = "");
         T ReadAttr<T>(XmlNode xnNodeEdit, string name, string attributeName, T attributeValue = default);
         string GetSelectedCompanyId();
         bool IsIGSTVisible(string partyStateCode, string storeStateCode);
@@ -47,7 +47,7 @@ namespace CommonLib
         string GetTempPath();
         string GetNodeName(TransactionSummaryType transactionType);
         string GetNodeName(TransactionType? transactionType, bool isTable = false, string className = "");
-        string GetTemplateFolderName(TransactionType transactionType, bool isEWayBill);
+        string GetTemplateFolderName(TransactionType transactionType, bool isEWayBill = false);
         string GenerateQRCode(string data);
         string GenerateQRCodeForUPIPayment(string upiIdOrMobileNumber, string amount, bool isAmountChangeble);
         string ConvertYearToTwoDigit(string year);
