@@ -33,8 +33,6 @@ namespace BusinessLayer.API
                 string apiUrl = _fileConfig.BaseUrlAPI + ApiPath;
                 using (HttpClient httpClient = new())
                 {
-                    // PostAsync resolves "ocr" against this base; with no trailing slash the last
-                    // segment of the base path is replaced rather than extended.
                     httpClient.BaseAddress = new Uri(apiUrl);
                     using (var form = new MultipartFormDataContent())
                     {
@@ -50,7 +48,7 @@ namespace BusinessLayer.API
                                 form.Add(new StringContent(companyId), "companyId");
                                 form.Add(new StringContent(clientId.ToString()), "clientId");
 
-                                HttpResponseMessage response = await httpClient.PostAsync("ocr", form);
+                                HttpResponseMessage response = await httpClient.PostAsync(apiUrl, form);
                                 // A non-success status throws here and is caught below, so the
                                 // else branch never runs.
                                 response.EnsureSuccessStatusCode();

@@ -30,6 +30,14 @@ namespace BusinessLayer.API
             _commonFuncDI = new CommonLib.CommonFuncDI();
         }
 
+        /// <summary>
+        /// The web API has no route for this; nothing calls it.
+        /// </summary>
+        public bool DeleteAllPartner()
+        {
+            throw new NotImplementedException();
+        }
+
         public bool DeletePartner(PartnerEntity partner)
         {
             // The id and company fill the {id} and {companyId} placeholders of the configured
@@ -99,7 +107,7 @@ namespace BusinessLayer.API
             var url = (_fileConfig.BaseUrlAPI + _config.PartyByName)
                  .Replace("{name}", Uri.EscapeDataString(partyName))
                  .Replace("{companyId}", Common.CommonInfo.SelectedCompanyId)
-                 .Replace("{clientId}", Common.CommonInfo.SelectedCompanyId)
+                 .Replace("{clientId}", Common.CommonInfo.ClientId.ToString())
                  .Replace("{isSeparatePartyForEveryCompany}", Common.CommonInfo.IsSeparatePartyForEveryCompany.ToString());
 
             var result = _httpClient.GetFromJsonAsync<PartnerEntity>(url).Result;
@@ -117,7 +125,7 @@ namespace BusinessLayer.API
             var url = (_fileConfig.BaseUrlAPI + _config.PartyByName)
                  .Replace("{name}", Uri.EscapeDataString(partyName))
                  .Replace("{companyId}", Common.CommonInfo.SelectedCompanyId)
-                 .Replace("{clientId}", Common.CommonInfo.SelectedCompanyId)
+                 .Replace("{clientId}", Common.CommonInfo.ClientId.ToString())
                  .Replace("{isSeparatePartyForEveryCompany}", Common.CommonInfo.IsSeparatePartyForEveryCompany.ToString());
 
             var result = await _httpClient.GetFromJsonAsync<PartnerEntity>(url);

@@ -337,6 +337,45 @@ namespace BusinessLayer.API
         /// <summary>
         /// extactMatch is not used; the query is the same either way.
         /// </summary>
+        public List<ProductBatchNumberListEntity> GetProductByName(string name, int startingIndex, int numberOfRecords, object sortData)
+        {
+            var apiPath = (_fileConfig.BaseUrlAPI + _config.ProductByName)
+                .Replace("{name}", Uri.EscapeDataString(name ?? string.Empty))
+                .Replace("{startingIndex}", startingIndex.ToString())
+                .Replace("{numberOfRecords}", numberOfRecords.ToString());
+            var response = _httpClient.PostAsJsonAsync(apiPath, CommonBusniess.ConvertToSortDataAPI((PagingControlProject.SortData)sortData)).Result;
+            if (!response.IsSuccessStatusCode)
+            {
+                return new List<ProductBatchNumberListEntity>();
+            }
+            return response.Content.ReadFromJsonAsync<List<ProductBatchNumberListEntity>>().Result ?? new List<ProductBatchNumberListEntity>();
+        }
+
+        /// <summary>
+        /// One row per product among those whose name matches the search text.
+        /// </summary>
+        public List<ProductBatchNumberListEntity> ListDistinctProducts(int startingIndex, int numberOfRecords, object sortData)
+        {
+            return GetProductByName(((PagingControlProject.SortData)sortData)?.SearchText, startingIndex, numberOfRecords, sortData)
+                .DistinctBy(p => p.ProductId).ToList();
+        }
+
+        /// <summary>
+        /// The web API has no route for this; nothing calls it.
+        /// </summary>
+        public ProductEntity GetLastProduct()
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// The web API has no route for this; nothing calls it.
+        /// </summary>
+        public bool RemoveAll()
+        {
+            throw new NotImplementedException();
+        }
+
         public List<ProductListEntity> GetProductByNameNBatchNumber(string productName, string batchNumber, bool extactMatch = true)
         {
             var compId = Convert.ToString(_commonFunc.GetSelectedCompanyId());

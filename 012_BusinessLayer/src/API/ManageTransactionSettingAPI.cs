@@ -74,7 +74,7 @@ namespace BusinessLayer.API
 
 		public bool DeleteTransactionSetting(string id)
 		{
-			var url = _fileConfig.BaseUrlAPI + _config.DeleteTransactionSetting;
+			var url = _fileConfig.BaseUrlAPI + _config.DeleteTransactionSetting.Replace("{id}", id);
 			var response = _httpClient.DeleteAsync(url).Result;
 			if (!response.IsSuccessStatusCode)
 			{

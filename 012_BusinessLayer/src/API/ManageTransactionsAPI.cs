@@ -480,7 +480,7 @@ namespace BusinessLayer.API
                 throw e;
             }
         }
-        public (string productName, decimal? openingStock) GetOpeningStock(string productId)
+        public (string, decimal?) GetOpeningStock(string productId)
         {
             string companyId = System.Convert.ToString(this._commonFunc.GetSelectedCompanyId());
             string path = _fileConfig.BaseUrlAPI + _config.GetOpeningStock;
@@ -1130,7 +1130,7 @@ namespace BusinessLayer.API
 
             // The number of matches decides the source. Zero matches fills the cache from the
             // batch-number list; one or more leaves the cache as it is.
-            var existingProducts = this._manageProducts.IsProductAlreadyExistByNameOnly(productId, productName);
+            var existingProducts = this._manageProducts.IsProductAlreadyExistByNameOnly(productId, productName, null, null);
             if (existingProducts.Count == 0)
             {
                 List<ProductBatchNumberListEntity> productBatchNumberListEntities = this.ListBatchNumbersWithRemainingQuantity(productId, productName, searchText, startIndex, numberOfRecords, sortData);
@@ -1537,6 +1537,17 @@ namespace BusinessLayer.API
         public TransactionBodyEntity ListBody3(string headId)
         {
             return null;
+        }
+
+        /// <summary>
+        /// The products the partner has in its transactions.
+        /// </summary>
+        public List<ProductListEntity> GetProductsByPartner(string partnerId)
+        {
+            string path = (_fileConfig.BaseUrlAPI + _config.GetProductsByPartner)
+                .Replace("{partnerId}", Uri.EscapeDataString(partnerId ?? string.Empty))
+                .Replace("{companyId}", Uri.EscapeDataString(Common.CommonInfo.SelectedCompanyId ?? string.Empty));
+            return this._httpClient.GetFromJsonAsync<List<ProductListEntity>>(path).Result ?? new List<ProductListEntity>();
         }
 
         public List<TransactionBodyListEntity> ListInventoryByName(string searchText, int startingIndex, int numberOfRecords, object sortData)

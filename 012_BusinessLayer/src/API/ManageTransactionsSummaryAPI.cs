@@ -13,6 +13,7 @@ using Common;
 using BusinessLayer.Interface;
 using EntityLayer;
 using EntityLayer.ListEntity;
+using TableEntity = EntityLayer.TableEntity;
 
 namespace BusinessLayer.API
 {
@@ -388,9 +389,9 @@ namespace BusinessLayer.API
         /// </summary>
         /// <param name="head">Transaction head in TransactionHeadEntity type</param>
         /// <returns>True if the operation is successfull, else false.</returns>
-        public bool AddOrModifyTransaction(TransactionHeadEntity head)
+        public bool AddOrModifyTransaction(TransactionSummaryHeadEntity head)
         {
-            if (string.IsNullOrEmpty(head.Id))
+            if (head.Id == Guid.Empty)
             {
                 var url = _fileConfig.BaseUrlAPI + _config.AddTransactionHead;
                 // Convert to the model that the API expects
@@ -607,7 +608,7 @@ namespace BusinessLayer.API
         /// <param name="transactionType">The type of transaction.</param>
         /// <returns>A task representing the asynchronous operation, containing the list of transaction heads.</returns>
 
-        public async Task<List<TransactionHeadListEntity>> ListHead<T>(int startingIndex, int numberOfRecords, object sortData, CommonLib.TransactionType transactionType)
+        public async Task<List<TransactionSummaryHeadListEntity>> ListHead<T>(int startingIndex, int numberOfRecords, object sortData, TransactionSummaryType transactionType)
         {
             var sortDataAPI = CommonBusniess.ConvertToSortDataAPI((SortData)sortData);
             // Unlike the sync overload, the company id is forced to the selected company before
@@ -615,17 +616,17 @@ namespace BusinessLayer.API
             sortDataAPI.CompanyId = Common.CommonInfo.SelectedCompanyId;
             if(sortDataAPI.CompanyId == "1")
             {
-                return new List<TransactionHeadListEntity>();
+                return new List<TransactionSummaryHeadListEntity>();
             }
             var url = $"{_fileConfig.BaseUrlAPI}{_config.ListHeadAsync}?startingIndex={startingIndex}&numberOfRecords={numberOfRecords}&transactionType={transactionType}";
 
             var response = await _httpClient.PostAsJsonAsync(url, sortDataAPI);
             if (!response.IsSuccessStatusCode)
             {
-                return new List<TransactionHeadListEntity>();
+                return new List<TransactionSummaryHeadListEntity>();
             }
 
-            return await response.Content.ReadFromJsonAsync<List<TransactionHeadListEntity>>() ?? new List<TransactionHeadListEntity>();
+            return await response.Content.ReadFromJsonAsync<List<TransactionSummaryHeadListEntity>>() ?? new List<TransactionSummaryHeadListEntity>();
         }
 
         /// <summary>
@@ -680,7 +681,7 @@ namespace BusinessLayer.API
             return "0";
         }
 
-        public async Task<string> NextReceiptNumberAsync(CommonLib.TransactionType transactionType)
+        public async Task<string> NextReceiptNumberAsync(TransactionSummaryType transactionType)
         {              
             var companyId = Convert.ToString(_commonFunc.GetSelectedCompanyId());
 
@@ -754,7 +755,7 @@ namespace BusinessLayer.API
 
             // Matching products found by name use the product-wide listing; with none, it falls
             // back to the batch listing for the product id. searchText is not used on either path.
-            var isProductIdAlreadyExist = _manageProducts.IsProductAlreadyExistByNameOnly(productId, productName);
+            var isProductIdAlreadyExist = _manageProducts.IsProductAlreadyExistByNameOnly(productId, productName, null, null);
             if (isProductIdAlreadyExist.Count == 0)
             {
                 return ListBatchNumbersWithRemainingQuantity(productId, productName, searchText, startIndex, numberOfRecords, sortData);

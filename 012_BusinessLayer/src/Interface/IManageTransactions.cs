@@ -2,6 +2,7 @@ using BusinessLayer;
 using CommonLib;
 using PagingControlProject;
 using EntityLayer;
+using EntityLayer.ListEntity;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -26,7 +26,7 @@ namespace BusinessLayer.Interface
         /// </summary>
         Task<string> NextReceiptNumberAsync(TransactionSummaryType transactionType);
 
-        List<TransactionSummaryHeadListEntity> ListHead(string receiptNumber, TransactionType transactionType);
+        List<TransactionHeadListEntity> ListHead(string receiptNumber, TransactionType transactionType);
 
         TransactionHeadEntity GetHead(string receiptNumber, TransactionType transactionType);
         Task<TransactionHeadEntity> GetHeadAsync(string receiptNumber, TransactionType transactionType);
@@ -46,13 +46,13 @@ namespace BusinessLayer.Interface
         /// <summary>
         /// On return, transactionHeadId holds the id of the stored header.
         /// </summary>
-        bool AddOrModifyTransaction(TransactionSummaryHeadEntity head, List<TransactionBodyListEntity> body, out string transactionHeadId, bool autoSync = false);
+        bool AddOrModifyTransaction(TransactionHeadEntity head, List<TransactionBodyListEntity> body, out string transactionHeadId, bool autoSync = false);
         bool AddOrModifyTransaction(TransactionHeadEntity head, List<TransactionBodyListEntity> body, List<ImageModel> imageModels = null);
         Task<bool> AddOrModifyTransactionAsync(TransactionSummaryHeadEntity head, List<TransactionSummaryBodyListEntity> body, List<ImageModel> imageModels = null);
         /// <summary>
         /// Saves a payment header and body together with the invoice header passed in.
         /// </summary>
-        bool AddOrModifyTransaction(TransactionSummaryHeadEntity paymentHead, List<TransactionBodyListEntity> paymentBody, TransactionHeadEntity invoiceHead);
+        bool AddOrModifyTransaction(TransactionHeadEntity paymentHead, List<TransactionBodyListEntity> paymentBody, TransactionHeadEntity invoiceHead);
         bool AddOrModifyTransaction(TransactionSummaryHeadEntity head);
         /// <summary>
         /// averagePrices is optional and may be left null.

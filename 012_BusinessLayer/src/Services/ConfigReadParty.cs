@@ -45,7 +45,7 @@ namespace BusinessLayer.Services
         /// The property name differs from its key: it reads "Login", so renaming the key in
         /// configuration must use that name.
         /// </summary>
-        public string LoginUserWithCompanyDetail => Get("Login");
+        public string LoginUserWithCompanyDetail => Get("LoginUserWithCompanyDetail");
 
     }
 }

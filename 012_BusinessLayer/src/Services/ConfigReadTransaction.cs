@@ -33,7 +33,7 @@ namespace BusinessLayer.Services
         /// <summary>
         /// The property name differs from its key: it reads "GetNextPaymentNumber".
         /// </summary>
-        public string NextPaymentNumber { get; } = Get("GetNextPaymentNumber");
+        public string NextPaymentNumber { get; } = Get("NextPaymentNumber");
         public string MaxExpenseNumber { get; } = Get("MaxExpenseNumber");
 
         public string AddTransactionHead { get; } = Get("AddTransactionHead");
@@ -114,6 +114,7 @@ namespace BusinessLayer.Services
         public string ListHeadByDateAndTransactionType { get; } = Get("ListHeadByDateAndTransactionType");
         public string ListProductsWithRemainingQuantity { get; } = Get("ListProductsWithRemainingQuantity");
         public string ListTransactionBodies { get; } = Get("ListTransactionBodies");
+        public string GetProductsByPartner { get; } = Get("GetProductsByPartner");
 
         #region Vehicle
         // Vehicle

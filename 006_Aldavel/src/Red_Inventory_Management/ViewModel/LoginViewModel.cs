@@ -211,7 +211,7 @@ public class LoginViewModel : BindableBase
         {
             RoleEnum roleEnum = RoleEnum.User;
             log.Info($"User Name : {UserID}");
-            var login = _manageLogin.Login(UserID, Password, ref roleEnum);
+            var login = _manageLogin.Login(UserID, Password, out roleEnum);
             if (login == null)
             {
                 MessageBox.Show("Invalid user id or password.", "Login error");
