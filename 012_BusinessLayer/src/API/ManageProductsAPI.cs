@@ -470,6 +470,8 @@ namespace BusinessLayer.API
             var apiPath = (_fileConfig.BaseUrlAPI + _config.IsProductAlreadyExistByName)
                                                 .Replace("{productId}", productId)
                                                 .Replace("{name}", name)
+                                                .Replace("{categoryId}", string.Empty)
+                                                .Replace("{subCategoryId}", string.Empty)
                                                 .Replace("{companyId}", compId);
 
             return _httpClient.GetFromJsonAsync<List<ProductListEntity>>(apiPath).Result ?? new List<ProductListEntity>();
@@ -482,8 +484,7 @@ namespace BusinessLayer.API
             var compId = Convert.ToString(_commonFunc.GetSelectedCompanyId());
 
             // The IsProductAlreadyExistByName path is shared with the two-argument overload, which
-            // fills only {productId}, {name} and {companyId}; category placeholders are left as
-            // they are there.
+            // leaves the category placeholders empty.
             var apiPath = (_fileConfig.BaseUrlAPI + _config.IsProductAlreadyExistByName)
                                                 .Replace("{productId}", Uri.EscapeDataString(productId ?? string.Empty))
                                                 .Replace("{name}", Uri.EscapeDataString(name ?? string.Empty))
