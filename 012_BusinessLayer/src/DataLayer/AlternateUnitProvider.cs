@@ -1,0 +1,6 @@
+using EntityLayer.TableEntity;
+
+namespace DataLayer
+{
+    public class AlternateUnitProvider : TableProvider<AlternateUnitEntity> { }
+}

@@ -1,0 +1,6 @@
+using EntityLayer;
+
+namespace DataLayer
+{
+    public class ProductSubCategoryProvider : TableProvider<ProductSubCategoryEntity> { }
+}
