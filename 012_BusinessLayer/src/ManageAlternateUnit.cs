@@ -88,12 +88,12 @@ namespace BusinessLayer
         }
 
         /// <summary>
-        /// Counts product categories, not alternate units.
+        /// Counts the alternate units whose name holds the search text, of every parent unit.
         /// </summary>
-        public static int GetTotalProductsCategoryCount(object sortData)
+        public static int GetTotalAlternateUnitCount(object sortData)
         {
             string searchText = ((SortData)sortData)?.SearchText.ToLower();
-            return ProductCategoryProvider.GetTotalProductsCategoryCount(p => p.Category.ToLower().Contains(searchText), sortData);
+            return AlternateUnitProvider.List(p => p.Name.ToLower().Contains(searchText)).Count;
         }
 
         /// <summary>

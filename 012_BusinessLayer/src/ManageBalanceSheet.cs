@@ -32,7 +32,7 @@ namespace BusinessLayer
         /// <summary>
         /// Every row is stamped with the selected company before the provider writes the list.
         /// </summary>
-        public static bool AddOrModifyTransaction(List<BalanceSheetEntity> body, bool autoSync)
+        public static bool AddOrModifyTransaction(List<BalanceSheetEntity> body, bool autoSync = false)
         {
             CommonLib.ICommonFuncDI _commonFunc = new CommonLib.CommonFuncDI();
             string companyId = Convert.ToString(_commonFunc.GetSelectedCompanyId());

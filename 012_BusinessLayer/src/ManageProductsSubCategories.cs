@@ -67,8 +67,8 @@ namespace BusinessLayer
         public int GetTotalProductsCategoryCount(object sortData)
         {
             string searchText = ((PagingControlProject.SortData)sortData)?.SearchText.ToLower();
-            // Counts categories, not sub-categories, using the category provider.
-            return ProductCategoryProvider.GetTotalProductsCategoryCount(p => p.Category.ToLower().Contains(searchText), sortData);
+            // Counts the sub-categories whose name holds the search text, of every category.
+            return ProductSubCategoryProvider.List(p => p.Name.ToLower().Contains(searchText)).Count;
         }
         public List<ProductSubCategoryEntity> ListProductSubCategories(int startingIndex, int numberOfRecords, object sortData, string categoryId = null)
         {

@@ -1,6 +1,7 @@
 using BusinessLayer.Services;
 using CommonLib;
 using DataLayer;
+using EntityLayer.TableEntity;
 using System;
 using BusinessLayer.Interface;
 using UnitOfWorkDemo.Core.Models;
@@ -34,29 +35,36 @@ namespace BusinessLayer
         }
 
         /// <summary>
-        /// Always reports success and ignores the input.
+        /// Stores the setting as a new row with a new Id.
         /// </summary>
         public bool AddTransactionSetting(TransactionSettingPost saleSettingPost)
         {
-            return true;
-        }
-
-        public bool UpdateTransactionSetting(TransactionSettingUpdate saleSettingPost)
-        {
-            return true;
+            var setting = _commonFunc.Map<TransactionSettingEntity>(saleSettingPost);
+            setting.Id = Guid.NewGuid();
+            return TableProvider<TransactionSettingEntity>.Add(setting);
         }
 
         /// <summary>
-        /// Always returns null, so callers must handle a missing setting.
+        /// Overwrites the stored row with the same Id.
+        /// </summary>
+        public bool UpdateTransactionSetting(TransactionSettingUpdate saleSettingPost)
+        {
+            return TableProvider<TransactionSettingEntity>.Modify(_commonFunc.Map<TransactionSettingEntity>(saleSettingPost));
+        }
+
+        /// <summary>
+        /// The company's setting for the type, or null when none is stored. A null isPaymentIn
+        /// matches either direction.
         /// </summary>
         public TransactionSettingDetail GetTransactionSetting(string companyId, TransactionType transactionType, bool? isPaymentIn = null)
         {
-            return null;
+            var setting = TableProvider<TransactionSettingEntity>.List(p => p.CompanyId == companyId && p.TransactionType == transactionType && (isPaymentIn == null || p.IsPaymentIn == isPaymentIn)).FirstOrDefault();
+            return setting == null ? null : _commonFunc.Map<TransactionSettingDetail>(setting);
         }
 
         public bool DeleteTransactionSetting(string id)
         {
-            return true;
+            return TableProvider<TransactionSettingEntity>.Remove(new TransactionSettingEntity { Id = Guid.Parse(id) });
         }
     }
 }

@@ -105,14 +105,14 @@ namespace BusinessLayer
         }
 
         /// <summary>
-        /// Counts product categories, not units; the search text comes from SortData.
+        /// Counts the units whose name holds the search text from SortData.
         /// </summary>
         public static int GetTotalProductsCategoryCount(object sortData)
         {
             SortData sortDataCast = (SortData)sortData;
             string searchText = sortDataCast?.SearchText.ToLower();
 
-            return ProductCategoryProvider.GetTotalProductsCategoryCount(p => p.Category.ToLower().Contains(searchText), sortData);
+            return UnitProvider.List(p => p.Name.ToLower().Contains(searchText)).Count;
         }
 
         /// <summary>
