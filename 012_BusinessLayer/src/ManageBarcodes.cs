@@ -83,13 +83,13 @@ namespace BusinessLayer
 
             if (!isEveryCompanyHasSeparateCustomers)
             {
-                return DataLayer.BarcodeProvider.List(p => p.Name.ToLower().Contains(searchText ), orderExpression, startingIndex, numberOfRecords, null);
+                return DataLayer.BarcodeProvider.List(p => p.Name.ToLower().Contains(searchText ), orderExpression, startingIndex, numberOfRecords, sortData);
             }
             else
             {
                 ICommonFuncDI _commonFunc = new CommonFuncDI();
                 string companyId = _commonFunc.GetSelectedCompanyId();
-                return DataLayer.BarcodeProvider.List(p => (p.CompanyId == companyId.ToString() || string.IsNullOrEmpty(p.CompanyId)) && p.Name.ToLower().Contains(searchText ), orderExpression, startingIndex, numberOfRecords, null);
+                return DataLayer.BarcodeProvider.List(p => (p.CompanyId == companyId.ToString() || string.IsNullOrEmpty(p.CompanyId)) && p.Name.ToLower().Contains(searchText ), orderExpression, startingIndex, numberOfRecords, sortData);
             }
 
         }
