@@ -12,6 +12,10 @@ using PagingControlProject;
 using UnitOfWorkDemo.Core.Models.SaleSetting;
 using Xunit;
 
+// The tests set the program's static settings (CommonInfo.SystemFilePath, the selected company), so no two
+// test classes run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Aldavel.Tests
 {
     /// <summary>
