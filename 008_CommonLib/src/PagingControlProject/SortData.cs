@@ -46,7 +46,7 @@ namespace PagingControlProject
         /// <summary>
         /// Sets only the sort and search values; all filters keep their defaults.
         /// </summary>
-        public SortData(string columnName, ListSortDirection? listSortDirection, string searchText = null)
+        public SortData(string columnName, ListSortDirection? listSortDirection = null, string searchText = null)
         {
             this.ColumnName = columnName;
             this.ListSortDirection = listSortDirection;

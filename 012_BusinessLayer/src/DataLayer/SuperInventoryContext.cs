@@ -41,6 +41,8 @@ namespace DataLayer
         public DbSet<TransactionSettingEntity> TransactionSettings { get; set; }
         public DbSet<PartyDocumentEntity> PartyDocuments { get; set; }
         public DbSet<TransactionDocumentEntity> TransactionDocuments { get; set; }
+        public DbSet<TransactionProductCodeEntity> TransactionProductCodes { get; set; }
+        public DbSet<PartnerEntity> Partners { get; set; }
 
         /// <summary>
         /// The same choice App.xaml.cs makes: SQL Server, else SQLite (the default), else MySQL.
