@@ -464,7 +464,7 @@ namespace BusinessLayer
             string companyId = CompanyId;
             var moves = StockMoves(x => true).ToLookup(x => x.Body.ProductId, x => x.Quantity);
             var rows = TableProvider<ProductEntity>.List(x => true)
-                .Where(x => (string.IsNullOrEmpty(x.CompanyId) || x.CompanyId == companyId || !CommonBusniess.IsEveryCompanyHasSeparateCustomers()) && where(x)
+                .Where(x => (!Common.CommonInfo.IsSeparateProductsForEveryCompany || string.IsNullOrEmpty(x.CompanyId) || x.CompanyId == companyId) && where(x)
                     && (string.IsNullOrEmpty(searchText) || (x.Name ?? "").Contains(searchText, StringComparison.OrdinalIgnoreCase) || (x.Code ?? "") == searchText))
                 .Select(x =>
                 {
@@ -635,16 +635,19 @@ namespace BusinessLayer
 
         /// <summary>
         /// One row per partner, ListVariable the balance of its opening balance and heads up to the
-        /// SortData's end date, by name; the text searches the partner's name.
+        /// SortData's end date, by name; the text searches the partner's name. The Payable list
+        /// holds only the partners the company owes.
         /// </summary>
         internal static List<TransactionHeadListEntity> PartnerBalances(string searchText, SortData sortData, AccountType accountType)
         {
+            string companyId = CompanyId;
             var toDate = sortData == null || sortData.IsDateEnable == false || sortData.ToDate == default ? DateTime.MaxValue : sortData.ToDate;
             var heads = Heads(x => true).Where(x => x.Head.PartnerId != null && x.Head.Date <= toDate && IsOfAccount(x.Head, accountType)).ToLookup(x => x.Head.PartnerId);
-            var partners = TableProvider<PartnerEntity>.List(x => true).Where(x => x.CompanyId == CompanyId || string.IsNullOrEmpty(x.CompanyId) || !CommonBusniess.IsEveryCompanyHasSeparateCustomers()).ToList();
+            var partners = TableProvider<PartnerEntity>.List(x => true).Where(x => !Common.CommonInfo.IsSeparatePartyForEveryCompany || string.IsNullOrEmpty(x.CompanyId) || x.CompanyId == companyId).ToList();
             partners.AddRange(heads.Select(x => x.Key).Except(partners.Select(x => x.Id)).Select(x => new PartnerEntity { Id = x, Name = heads[x].First().Head.PartyName }));
             var rows = partners.Where(x => string.IsNullOrEmpty(searchText) || (x.Name ?? "").Contains(searchText, StringComparison.OrdinalIgnoreCase))
-                .Select(x => new TransactionHeadListEntity(heads[x.Id].OrderBy(h => h.Head.Date).LastOrDefault()?.Head, x, OpeningBalance(x) + Balance(heads[x.Id]), x.Name));
+                .Select(x => new TransactionHeadListEntity(heads[x.Id].OrderBy(h => h.Head.Date).LastOrDefault()?.Head, x, OpeningBalance(x) + Balance(heads[x.Id]), x.Name))
+                .Where(x => sortData?.ColumnName != "Payable" || x.ListVariable < 0);
             return (sortData?.ListSortDirection == ListSortDirection.Descending ? rows.OrderByDescending(x => x.PartyName) : rows.OrderBy(x => x.PartyName)).ToList();
         }
 

@@ -101,6 +101,27 @@ namespace Aldavel.Tests
         }
 
         [Fact]
+        public void Codes_bought_stay_unsold_until_a_sale_takes_them_and_a_row_adds_its_batch_number()
+        {
+            var codes = new ManageProductCodes(new FileConfig(), _transactions);
+            TransactionBodyListEntity Row(decimal quantity, params string[] productCodes) => new TransactionBodyListEntity(
+                new TransactionBodyEntity { ProductId = "P1", Quantity = quantity, Price = 250, BatchNumber = "B-7" }, null)
+            { ProductCode = productCodes.Select(x => new TransactionProductCodeEntity { ProductCode = x }).ToList() };
+
+            Assert.True(_transactions.AddOrModifyTransaction(new TransactionHeadEntity { TransactionType = TransactionType.Purchase, PartnerId = "R1", Date = DateTime.Now },
+                new List<TransactionBodyListEntity> { Row(2, "SN1", "SN2") }));
+            var sale = new TransactionHeadEntity { TransactionType = TransactionType.Sale, PartnerId = "R1", Date = DateTime.Now };
+            Assert.True(_transactions.AddOrModifyTransaction(sale, new List<TransactionBodyListEntity> { Row(1, "SN2") }));
+
+            Assert.Equal(new[] { "SN1" }, codes.GetUnsoldProductCodeByProductId("P1").Select(x => x.Code));
+            Assert.Equal(new[] { "SN2" }, _transactions.ListBody(sale.Id).Single().ProductCode.Select(x => x.ProductCode));
+            Assert.Equal(1, _transactions.ListBatchNumbersWithRemainingQuantity("P1", "Rice 5kg", "", 0, 10, null).Single(x => x.BatchNumber == "B-7").RemainingQuantity);
+
+            Assert.True(_transactions.RemoveTransaction(sale));
+            Assert.Equal(new[] { "SN1", "SN2" }, codes.GetUnsoldProductCodeByProductId("P1").Select(x => x.Code).OrderBy(x => x));
+        }
+
+        [Fact]
         public void The_ledger_and_balance_of_the_party_follow_a_sale_and_a_payment()
         {
             var sale = Save(TransactionType.Sale, DateTime.Now.AddDays(-1), (2, 300));
