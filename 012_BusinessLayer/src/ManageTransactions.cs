@@ -102,9 +102,15 @@ namespace BusinessLayer
             return TransactionProvider.ListHead(where).Where(x => x.Head.CompanyId == companyId).ToList();
         }
 
+        /// <summary>
+        /// The heads in the SortData's dates, of its status and invoice type when it names one,
+        /// that hold its search text, in its order.
+        /// </summary>
         private static List<TransactionHeadListEntity> Heads(Func<TransactionHeadEntity, bool> where, SortData sortData)
         {
-            return Sort(Heads(x => true).Where(x => where(x.Head) && InDateRange(x.Head, sortData) && Matches(x, sortData?.SearchText)), sortData);
+            return Sort(Heads(x => true).Where(x => where(x.Head) && InDateRange(x.Head, sortData) && Matches(x, sortData?.SearchText)
+                && (sortData == null || sortData.TransactionStatus is TransactionStatus.Select_Status or TransactionStatus.All || x.Head.TransactionStatus == sortData.TransactionStatus)
+                && (sortData?.InvoiceType is null or InvoiceType.All || x.Head.InvoiceType == sortData.InvoiceType)), sortData);
         }
 
         private static bool InDateRange(TransactionHeadEntity head, SortData sortData)
