@@ -33,13 +33,13 @@ namespace BusinessLayer
         }
 
         /// <summary>
-        /// The partner's ledger rows in the SortData's dates, with its opening balance as a row of
-        /// its own; ListVariable adds up to the balance.
+        /// The partner's ledger rows up to the SortData's end date, with its opening balance as a
+        /// row of its own; ListVariable adds up to the balance.
         /// </summary>
         public static List<TransactionHeadListEntity> GetPreviousBalance(SortData sortData, string partnerId)
         {
             var partner = TableProvider<PartnerEntity>.List(x => x.Id == partnerId).FirstOrDefault() ?? new PartnerEntity { Id = partnerId };
-            var rows = PartnerHeads(sortData, partnerId).Select(ManageTransactions.LedgerRow)
+            var rows = PartnerHeads(new SortData { FromDate = DateTime.MinValue, ToDate = sortData?.ToDate ?? default }, partnerId).Select(ManageTransactions.LedgerRow)
                 .Select(x => new TransactionHeadListEntity(x.Head, partner, (x.Amount ?? 0) + (x.Payment ?? 0), x.PartyName)).ToList();
             rows.Insert(0, new TransactionHeadListEntity(null, partner, ManageTransactions.OpeningBalance(partner), partner.Name));
             return rows;
