@@ -616,16 +616,16 @@ namespace CommonLib
         }
 
         /// <summary>
-        /// The connection string of the configured provider; SQLite (the default) keeps the
-        /// database as databaseName.db in filePath. A null server means CommonInfo.ServerName.
+        /// The connection string of the provider the settings pick, as the local database does:
+        /// SQL Server on the server (null: CommonInfo.ServerName), MySQL on the mySqlConnectionString
+        /// server, else SQLite (the default) with the file databaseName.db in filePath.
         /// </summary>
         public static string GetConnectionString(string server, string databaseName, string filePath)
         {
-            server ??= CommonInfo.ServerName;
             if (CommonInfo.UseSqlServerProvider)
-                return $"Server={server};Database={databaseName};Trusted_Connection=True;TrustServerCertificate=True;";
-            if (CommonInfo.UseMySQLProvider)
-                return $"Server={server};Port={CommonInfo.MySQLPORT};Database={databaseName};Uid={CommonInfo.MySQLUserName};Pwd={CommonInfo.MySQLUserPassword};";
+                return $"Server={server ?? CommonInfo.ServerName};Database={databaseName};Trusted_Connection=True;TrustServerCertificate=True";
+            if (!CommonInfo.UseSqlLiteProvider && CommonInfo.UseMySQLProvider)
+                return new FileConfig().MySqlConnectionString + ";Database=" + databaseName;
             return $"Data Source={Path.Combine(filePath, databaseName + ".db")}";
         }
 
