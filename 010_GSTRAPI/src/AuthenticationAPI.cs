@@ -45,7 +45,7 @@ namespace GSTRAPI
                 AuthenticationEWayBillModel response =
                     await client.PostAsync<AuthenticationEWayBillModel>(request);                
 
-                return null;
+                return response;
             }
             catch (Exception)
             {

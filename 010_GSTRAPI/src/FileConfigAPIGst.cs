@@ -247,5 +247,13 @@ namespace GSTRAPI
             }
         }
 
+        public string PublicIPAddressUrl
+        {
+            get
+            {
+                return Get("PublicIPAddressUrl");
+            }
+        }
+
     }
 }

@@ -243,6 +243,14 @@ namespace GSTRAPI
                 return Get("getEWayBill");
             }
         }
+
+        public string PublicIPAddressUrl
+        {
+            get
+            {
+                return Get("PublicIPAddressUrl");
+            }
+        }
         #endregion Properties
 
         #region Variables

@@ -42,5 +42,9 @@ namespace GSTRAPI
         string PasswordForHSNDetail { get; }
         string GetHSNDetail { get; }
         string GetEWayBill { get; }
+        /// <summary>
+        /// Address of the service that answers this machine's public IP address as plain text.
+        /// </summary>
+        string PublicIPAddressUrl { get; }
     }
 }

@@ -1,7 +1,11 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
 namespace GSTRAPI;
 
 /// <summary>
-/// Holds the given string but exposes nothing.
+/// One request: a resource relative to the client's endpoint, headers and a JSON body written
+/// by Newtonsoft.Json, so the models' [JsonProperty] names are sent.
 /// </summary>
 internal class RestRequest
 {
@@ -14,5 +18,21 @@ internal class RestRequest
     public RestRequest(string v)
     {
         this.v = v;
+    }
+
+    public string Resource => v ?? "";
+    public List<KeyValuePair<string, string>> Headers { get; } = new List<KeyValuePair<string, string>>();
+    public string JsonBody { get; private set; }
+
+    public RestRequest AddHeader(string name, string value)
+    {
+        Headers.Add(new KeyValuePair<string, string>(name, value));
+        return this;
+    }
+
+    public RestRequest AddJsonBody<T>(T body)
+    {
+        JsonBody = JsonConvert.SerializeObject(body);
+        return this;
     }
 }

@@ -46,7 +46,7 @@ namespace GSTRAPI.EWayBill
             String address = null;
             using (WebClient wc = new WebClient())
             {
-                address = wc.DownloadString("https://api.ipify.org");
+                address = wc.DownloadString(_fileConfigGst.PublicIPAddressUrl);
                 Console.WriteLine("Public IP Address: " + address);            
             }
             return address;

@@ -1,4 +1,6 @@
+using Newtonsoft.Json;
 using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 
 namespace RestSharp
@@ -16,13 +18,16 @@ namespace RestSharp
             this.options = options;
         }
 
+        public RestClient(string baseUrl) : this(new RestClientOptions(baseUrl))
+        {
+        }
+
         /// <summary>
         ///  Get async 
         /// </summary>
         internal async Task<ResultReturn> GetAsync(GSTRAPI.RestRequest request)
         {
-            ResultReturn result = new ResultReturn();
-            return result;
+            return await SendAsync(HttpMethod.Get, request);
         }
 
         /// <summary>
@@ -30,14 +35,48 @@ namespace RestSharp
         /// </summary>
         internal async Task<ResultReturn> PostAsync(GSTRAPI.RestRequest request)
         {            
-            ResultReturn result = new ResultReturn();
-            return result;
+            return await SendAsync(HttpMethod.Post, request);
         }
 
+        /// <summary>
+        /// Posts and reads the JSON answer as T; a non-success status throws.
+        /// </summary>
         internal async Task<T> PostAsync<T>(GSTRAPI.RestRequest request)
         {
-            T result = default;
-            return result;
+            ResultReturn result = await SendAsync(HttpMethod.Post, request);
+            if (!result.IsSuccessStatusCode)
+            {
+                throw new HttpRequestException($"Request failed with status code {result.StatusCode}: {result.Content}");
+            }
+            return JsonConvert.DeserializeObject<T>(result.Content);
+        }
+
+        /// <summary>
+        /// Sends the request's headers and JSON body to the endpoint plus the request's resource.
+        /// </summary>
+        private async Task<ResultReturn> SendAsync(HttpMethod method, GSTRAPI.RestRequest request)
+        {
+            using HttpClient client = new HttpClient();
+            using HttpRequestMessage message = new HttpRequestMessage(method, options.BaseUrl + request.Resource);
+            if (request.JsonBody != null)
+            {
+                message.Content = new StringContent(request.JsonBody, Encoding.UTF8, "application/json");
+            }
+            foreach (var header in request.Headers)
+            {
+                if (!message.Headers.TryAddWithoutValidation(header.Key, header.Value) && message.Content != null)
+                {
+                    message.Content.Headers.Remove(header.Key);
+                    message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                }
+            }
+            using HttpResponseMessage response = await client.SendAsync(message);
+            return new ResultReturn
+            {
+                Content = await response.Content.ReadAsStringAsync(),
+                IsSuccessStatusCode = response.IsSuccessStatusCode,
+                StatusCode = (int)response.StatusCode
+            };
         }
     } //RestClient
 
@@ -52,6 +91,7 @@ namespace RestSharp
         /// it.
         /// </summary>
         public bool IsSuccessStatusCode { get; internal set; }
+        public int StatusCode { get; internal set; }
     } //ResultReturn
 
     /// <summary>
@@ -70,6 +110,9 @@ namespace RestSharp
         /// </summary>
         public RestClientOptions(string uriString) 
         {
+            BaseUrl = uriString;
         } //RestClientOptions
+
+        public string BaseUrl { get; set; }
     }
 }
