@@ -9,7 +9,7 @@ using UnitOfWorkDemo.Core.Models.SaleSetting;
 using BusinessLayer.Interface;
 using GSTRAPI.Interface;
 using IGstrJson = GSTRAPI.IGSTR1OfflineJsonService;
-using Models = GSTRAPI.GSTR1.Models;
+using GSTR1Models = GSTRAPI.GSTR1.Models;
 using Common;
 
 namespace GSTRAPI;
@@ -532,7 +532,7 @@ public class GSTR1OfflieJsonService : IGstrJson
     /// <summary>
     /// Builds a single document range for all sales marked for GST, including cancelled ones.
     /// </summary>
-    public Models.doc_issue GetDocuIssue(List<TransactionHeadListEntity> lst)
+    public GSTR1Models.doc_issue GetDocuIssue(List<TransactionHeadListEntity> lst)
     {
         var headList = lst.Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST).ToList();
         var settingDetail = _manageTransactionSetting.GetTransactionSetting(CommonInfo.SelectedCompanyId,
@@ -551,14 +551,14 @@ public class GSTR1OfflieJsonService : IGstrJson
         }
         var receiptNumbers = headList.Select(x => x.Head.ReceiptNumber).ToList();
         receiptNumbers.Sort(new ReceiptNumberComparer());
-        var docIssue = new Models.doc_issue
+        var docIssue = new GSTR1Models.doc_issue
         {
-            DocDetails = new List<Models.DocDetail>
+            DocDetails = new List<GSTR1Models.DocDetail>
             {
-                new Models.DocDetail
+                new GSTR1Models.DocDetail
                 {
                     DocNum = 1,
-                    Docs = new List<Models.DocInfo> { GetDocInfo(headList, receiptNumbers) }
+                    Docs = new List<GSTR1Models.DocInfo> { GetDocInfo(headList, receiptNumbers) }
                 }
             }
         };
@@ -569,11 +569,11 @@ public class GSTR1OfflieJsonService : IGstrJson
     /// From and To are the lowest and highest sorted receipt numbers, or null when there are none.
     /// Cancel counts cancelled heads plus numbering gaps, and TotalNum is Cancel plus NetIssue.
     /// </summary>
-    private Models.DocInfo GetDocInfo(List<TransactionHeadListEntity> list, List<string> listReceiptNumbes)
+    private GSTR1Models.DocInfo GetDocInfo(List<TransactionHeadListEntity> list, List<string> listReceiptNumbes)
     {
         var deletedInvoices = 0;
         deletedInvoices = GetDeletedInvoices(listReceiptNumbes, deletedInvoices);
-        var docInfo = new Models.DocInfo
+        var docInfo = new GSTR1Models.DocInfo
         {
             From = listReceiptNumbes.FirstOrDefault(),
             To = listReceiptNumbes.LastOrDefault(),

@@ -27,7 +27,7 @@ namespace Aldavel.Tests
         {
             supplyType = "O", subSupplyType = "1", docType = "INV", docNo = docNo, docDate = "05/03/2025",
             fromGstin = CommonInfo.GstNumber, fromTrdName = "Store", fromStateCode = 27, actFromStateCode = 27,
-            toGstin = "29AABCU9603R1ZM", toTrdName = "Buyer Traders", toStateCode = 29, actToStateCode = 29,
+            toGstin = "29AABCU9603R1ZJ", toTrdName = "Buyer Traders", toStateCode = 29, actToStateCode = 29,
             transactionType = 1, totalValue = 10000, igstValue = 500, totInvValue = 10500,
             transMode = "1", transDistance = "350", vehicleNo = "MH12AB1234", vehicleType = "R",
             itemList = new[] { new ItemList { productName = "Rice", hsnCode = 1006, quantity = 10, qtyUnit = "KGS", igstRate = 5, taxableAmount = 10000 } },
@@ -91,16 +91,16 @@ namespace Aldavel.Tests
             {
                 client.PostAsJsonAsync($"http://127.0.0.1:{server.Port}/gstin", new
                 {
-                    gstin = "29AABCU9603R1ZM", tradeNam = "Buyer Traders", sts = "Active",
+                    gstin = "29AABCU9603R1ZJ", tradeNam = "Buyer Traders", sts = "Active",
                     PRADR = new { addr = new { bno = "12", st = "MG Road", loc = "Bengaluru", pncd = "560001", stcd = "Karnataka" } },
                 }).Result.EnsureSuccessStatusCode();
             }
 
-            GSTUserModel user = new GSTINSearch(fileConfigGst).GetGSTUserDetail("29AABCU9603R1ZM");
+            GSTUserModel user = new GSTINSearch(fileConfigGst).GetGSTUserDetail("29AABCU9603R1ZJ");
 
             Assert.Equal("Buyer Traders", user.tradeNam);
             Assert.Equal(("MG Road", "560001"), (user.PRADR.addr.st, user.PRADR.addr.pncd));
-            Assert.Null(new GSTINSearch(fileConfigGst).GetGSTUserDetail("07AAACB1234C1ZX"));
+            Assert.Null(new GSTINSearch(fileConfigGst).GetGSTUserDetail("07AAACB1234C1ZH"));
         }
     }
 }

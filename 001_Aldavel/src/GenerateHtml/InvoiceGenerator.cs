@@ -696,10 +696,10 @@ namespace Aldavel.GenerateHtml
             xdDoc.LoadXml(text);
             foreach (var product in products)
             {
-                foreach (var propInvoiceModel in product.GetType().GetProperties())
+                foreach (var propProduct in product.GetType().GetProperties())
                 {
-                    var propName = propInvoiceModel.Name;
-                    var value = Convert.ToString(propInvoiceModel.GetValue(product, null));
+                    var propName = propProduct.Name;
+                    var value = Convert.ToString(propProduct.GetValue(product, null));
                     text = text.Replace(propName + "index", WebUtility.HtmlEncode(value));
                 }
             }

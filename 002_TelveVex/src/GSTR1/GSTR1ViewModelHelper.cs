@@ -111,7 +111,7 @@ namespace TelveVex.GSTR1
             new DateTime(yearCur, month, 1).ToString("MMM",
                           CultureInfo.InvariantCulture);
 
-            DateTime dateime = new(yearCur, month, day, CommonInfo.TO_DATE_HOUR, CommonInfo.TO_DATE_MINUTE, 24);
+            DateTime dateime = new(yearCur, month, day, CommonInfo.TO_DATE_HOUR, CommonInfo.TO_DATE_MINUTE, 59);
 
             return dateime;
         }
@@ -121,7 +121,7 @@ namespace TelveVex.GSTR1
         /// </summary>
         public DateTime FromDateStart(int yearCur, int month, int day)
         {
-            return new DateTime(yearCur, month, day, CommonInfo.FROM_DATE_HOUR, CommonInfo.FROM_DATE_MINUTE, 24);
+            return new DateTime(yearCur, month, day, CommonInfo.FROM_DATE_HOUR, CommonInfo.FROM_DATE_MINUTE, 0);
         }
         #endregion
     }

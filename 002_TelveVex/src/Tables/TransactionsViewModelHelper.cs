@@ -353,9 +353,9 @@ namespace TelveVex.Tables
                 CreateB2BHSNWiseExcelFile(List, transactionType);
                 CreateB2CHSNWiseExcelFile(List, transactionType);
 
-                // All sale files share one folder from GetFilePathFor. The folder is zipped to a
-                // sibling .zip file and then deleted, so the returned folder path no longer
-                // exists. The zip path is that path plus ".zip".
+                // All sale files share one folder from GetFilePathFor, beside the GSTR-1 and
+                // GSTR-3B files. The folder is zipped to a sibling .zip file (that path plus
+                // ".zip") and kept.
                 string zipFolder = Path.GetDirectoryName(b2bFilename);
                 string zipFile = zipFolder + ".zip";
                 // CreateFromDirectory throws if the target exists, so an older zip is removed
@@ -365,7 +365,6 @@ namespace TelveVex.Tables
                     File.Delete(zipFile);
                 }
                 ZipFile.CreateFromDirectory(zipFolder, zipFile);
-                Directory.Delete(zipFolder, true);
                 return zipFolder;
             }
             catch (Exception ex)
@@ -699,7 +698,7 @@ namespace TelveVex.Tables
                         // Pricing works on a fresh wrapper that holds only the Body, not the
                         // original body entity.
                         var body2Copy = new TransactionBodyListEntity() { Body = body.Body };
-                        decimal TemTotPrice = CommonCalucation.GetSumPrice(body2Copy, extraQuantity, isMarkforGST: true, true, body.Body.Discount.ToString(), item.Head.TransactionType, defaultValueForDivideBy, _defaultValueForDecimalPlaces);
+                        decimal TemTotPrice = CommonCalucation.GetSumPrice(body2Copy, extraQuantity, showGST: true, true, body.Body.Discount.ToString(), item.Head.TransactionType, defaultValueForDivideBy, _defaultValueForDecimalPlaces);
                         AddCellValue(TemTotPrice, row);
                         Decimal.TryParse(GetEnumDescription(body.Body.GSTTaxSlab), out decimal GSTRate);
                         // Tax is split evenly into the SGST and CGST columns, with no IGST column.

@@ -1,4 +1,5 @@
 using CommonLib;
+using TelveVex.Tables.edit.Interfaces;
 
 namespace TelveVex.Tables.edit
 {
