@@ -674,13 +674,14 @@ public class GSTR1OfflieJsonService : IGstrJson
         var listCDN = lst.Where(x => x.Head.TransactionType == transactionType &&
                      x.Head.MarkForGST && (!string.IsNullOrEmpty(x.Partner?.GSTNumber) || (x.Partner == null && !string.IsNullOrEmpty(x.Head.GSTNumber)))).ToList();
         listCDN.ForEach(x => x.Head.PartnerId = x.Partner == null ? x.Head.PartyName : x.Partner.Id);
+        listCDN.ForEach(x => x.Head.GSTNumber = x.Partner != null ? x.Partner.GSTNumber : x.Head.GSTNumber);
         var allCDN = listCDN.Where(p => !string.IsNullOrEmpty(p.Head.GSTNumber)).GroupBy(p => p.Head.PartnerId);
         CDNR cdnr = null;
         var cdns = new List<CDNR>();
         foreach (var item in allCDN)
         {
             cdnr = new CDNR();
-            cdnr.ctin = listCDN.Where(x => x.Partner?.Id == item.Key).FirstOrDefault()?.Partner.GSTNumber;
+            cdnr.ctin = item.First().Head.GSTNumber;
             cdnr.nt = this.GetNotes(item, transactionType);
             cdns.Add(cdnr);
         }

@@ -140,6 +140,11 @@ namespace GSTRAPI.GSTR1
                         {
                             saveGSTR1.b2cs = b2csInvoiceOfflineJsons;
                         }
+                        var nilRated = _GSTR1OfflineJsonService.GetNilRatedInvoice(lst, TransactionType.Sale);
+                        if (nilRated.inv.Any(x => x.nil_amt > 0))
+                        {
+                            saveGSTR1.nil = nilRated;
+                        }
                     }
 
                     // Credit notes come only from transactions dated in the requested month, even

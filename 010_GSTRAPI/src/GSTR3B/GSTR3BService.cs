@@ -19,13 +19,13 @@ namespace GSTRAPI.GSTR3B
         }
 
         /// <summary>
-        /// Builds the summary from the same list for every section. The month and year only take
-        /// effect where the GSTR1 service uses them. ret_period is never set here.
+        /// Builds the summary from the same list for every section, for the period month and year.
         /// </summary>
         public UploadGSTR3BModel GetUploadGSTR3BModel(int month, int year, List<TransactionHeadListEntity> lst)
         {
             UploadGSTR3BModel uploadGSTR3BModel = new UploadGSTR3BModel();
             uploadGSTR3BModel.gstin = CommonInfo.GstNumber;
+            uploadGSTR3BModel.ret_period = month.ToString("00") + year.ToString();
             uploadGSTR3BModel.inward_Sup = GetInWardSupplyDetail(month, year, lst);
             uploadGSTR3BModel.sup_details = GetSupplyDetail(month, year, lst);
             uploadGSTR3BModel.inter_sup = GetInterStateSupplyDetail(month, year, lst);
@@ -195,7 +195,7 @@ namespace GSTRAPI.GSTR3B
             GSTRAPI.GSTR3B.Models.Sup_Details detail = new Models.Sup_Details();
 
             detail.osup_det = GetOutwardSupply(month, year, lst);
-            // The nil-rated, non-GST and zero-rated sections are always null here.
+            // The nil-rated, exempt and non-GST totals are those of the GSTR-1 nil supplies.
             detail.osup_nil_exmp = GetOutwardNilSupply();
             detail.osup_nongst = GetOutwardNonGSTSupply();
             detail.osup_zero = GetOutwardZeroSupply();
@@ -204,19 +204,27 @@ namespace GSTRAPI.GSTR3B
 
         }
 
+        /// <summary>
+        /// No export or SEZ supply is recorded, so the zero-rated section is all zero.
+        /// </summary>
         private Osup_Zero? GetOutwardZeroSupply()
         {
-            return null;
+            return new Osup_Zero();
         }
 
         private Osup_Nongst? GetOutwardNonGSTSupply()
         {
-            return null;
+            return new Osup_Nongst { txval = GetNilInvoices().Sum(x => x.ngsup_amt) };
         }
 
         private Osup_Nil_Exmp? GetOutwardNilSupply()
         {
-            return null;
+            return new Osup_Nil_Exmp { txval = GetNilInvoices().Sum(x => x.nil_amt + x.expt_amt) };
+        }
+
+        private IEnumerable<Nill.NilInvoice> GetNilInvoices()
+        {
+            return _uploadGSTR1Service.GetNilSupplies().SelectMany(x => x.NilInvoices);
         }
 
         private Osup_Det GetOutwardSupply(int month, int year, List<TransactionHeadListEntity> lst)
