@@ -18,6 +18,7 @@ using System.Text;
 using System.Threading.Tasks;
 using WriteExcel;
 using TelveVex.Tables.Interfaces;
+using static CommonLib.CommonFunc;
 using QuaraLix;
 using Aldavel.GenerateHtml;
 using Common;
@@ -528,7 +529,7 @@ namespace TelveVex.Tables
                 // configurable defaults.
                 decimal taxablevalue = CommonCalucation.GetSumPrice(body, body.Body.Quantity.ToString(), item.Head.MarkForGST,true, body.Body.Discount.ToString(), item.Head.TransactionType, 1, 2);
                 hsnDetail.TaxableValue += taxablevalue;
-                hsnDetail.GSTRate = GetEnumDescription(body.Body.GSTTaxSlab);
+                hsnDetail.GSTRate = CommonFunc.GetEnumDescription(body.Body.GSTTaxSlab);
                 // The slab's description is parsed as the percentage. If it does not parse, the
                 // rate is 0 and this line adds no tax.
                 Decimal.TryParse(hsnDetail.GSTRate, out decimal GSTRate);
@@ -584,7 +585,7 @@ namespace TelveVex.Tables
             {
                 StringBuilder bodyRow = new StringBuilder();
                 AddCellValue(pos, bodyRow);
-                AddCellValue(GetEnumDescription(GST.Key), bodyRow);
+                AddCellValue(CommonFunc.GetEnumDescription(GST.Key), bodyRow);
                 AddCellValue(GST.Value, bodyRow);
                 body.AppendLine(bodyRow.ToString());
             }
@@ -700,7 +701,7 @@ namespace TelveVex.Tables
                         var body2Copy = new TransactionBodyListEntity() { Body = body.Body };
                         decimal TemTotPrice = CommonCalucation.GetSumPrice(body2Copy, extraQuantity, showGST: true, true, body.Body.Discount.ToString(), item.Head.TransactionType, defaultValueForDivideBy, _defaultValueForDecimalPlaces);
                         AddCellValue(TemTotPrice, row);
-                        Decimal.TryParse(GetEnumDescription(body.Body.GSTTaxSlab), out decimal GSTRate);
+                        Decimal.TryParse(CommonFunc.GetEnumDescription(body.Body.GSTTaxSlab), out decimal GSTRate);
                         // Tax is split evenly into the SGST and CGST columns, with no IGST column.
                         // For example, 500 at 12 gives 60, so 30 goes in each.
                         decimal temGST = (TemTotPrice * GSTRate) / 100; 
@@ -796,7 +797,7 @@ namespace TelveVex.Tables
                     // single cells, joined by '|' in matching order, for example "5|18" and
                     // "200|1000".
                     var dictionaryGST = GetGSTSum(item?.Head.Id, transactionType);
-                    string rates = string.Join<string>('|', dictionaryGST.Keys.Select(x => GetEnumDescription(x)));
+                    string rates = string.Join<string>('|', dictionaryGST.Keys.Select(x => CommonFunc.GetEnumDescription(x)));
                     string amounts = string.Join<decimal>('|', dictionaryGST.Values);
                     AddCellValue(rates, bodyRow);
                     AddCellValue(amounts, bodyRow);
