@@ -329,9 +329,8 @@ public class GSTR1OfflieJsonService : IGstrJson
     {
         var saveGSTR1OfflineJson = new SaveGSTR1OfflineJson();
         saveGSTR1OfflineJson.gstin = CommonInfo.GstNumber;
-        // The period is a two-digit month, a slash and the year, for example "03/" followed by the
-        // year.
-        saveGSTR1OfflineJson.fp = month.ToString("00") + "/" + year.ToString();
+        // The period is a two-digit month followed by the year, as in the full return.
+        saveGSTR1OfflineJson.fp = month.ToString("00") + year.ToString();
 
         saveGSTR1OfflineJson.gt = 0M;
         saveGSTR1OfflineJson.cur_gt = 0M;

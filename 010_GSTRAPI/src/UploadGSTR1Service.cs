@@ -171,7 +171,7 @@ namespace GSTRAPI
             // A place of supply equal to the store's state is reported as intra-state; any other
             // code, including an empty one, is reported as inter-state.
             if (pos == CommonInfo.StoreStateCode)
-                return "INTERA";
+                return "INTRA";
             return "INTER";
         }
         private InvoiceBase GetInvoiceBase(TransactionHeadListEntity item)
@@ -216,7 +216,7 @@ namespace GSTRAPI
             return new SaveGSTR1()
             {
                 gstin = CommonInfo.GstNumber,
-                fp = month.ToString("00") + "/" + year.ToString(),
+                fp = month.ToString("00") + year.ToString(),
                 gt = 0,
                 cur_gt = 0,
                 nil = GetNilSupplies()
