@@ -97,8 +97,8 @@ namespace GSTRAPI
                 section.b2cs = ls;
             }
 
-            CommonFunc.ConvertToObjectWithoutPropertiesWithNullValues(section);
-            request.AddJsonBody(section);
+            var obj = CommonFunc.ConvertToObjectWithoutPropertiesWithNullValues(section);
+            request.AddJsonBody(obj);
 
             result = await client.PostAsync(request);
             // The response is only written to the console. Its status is not checked and does not

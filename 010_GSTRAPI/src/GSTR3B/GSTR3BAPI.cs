@@ -69,10 +69,9 @@ namespace GSTRAPI.GSTR3B
             ErrorMessages = new List<string>();
 
             UploadGSTR3BModel model = _gstr3BService.GetUploadGSTR3BModel(month, year, lst);
-            // The return value of this call is discarded. The body sent below is the unchanged
-            // model object.
-            CommonFunc.ConvertToObjectWithoutPropertiesWithNullValues<UploadGSTR3BModel>(model);
-            request.AddJsonBody<object>(model);
+            // The body sent is the model without its null properties.
+            var body = CommonFunc.ConvertToObjectWithoutPropertiesWithNullValues<UploadGSTR3BModel>(model);
+            request.AddJsonBody<object>(body);
 
             // The response is only written to the console. A failed status code does not raise an
             // error and is not added to ErrorMessages.
