@@ -73,6 +73,8 @@ namespace GSTRAPI
             }
             else
             {
+                section.gstin = Common.CommonInfo.GstNumber;
+                section.fp = month.ToString("00") + year.ToString();
                 var lstb2b = _uploadGSTR1Service.GetB2BInvoices(lst).ToList();
                 section.b2b = lstb2b;
                 // B2B errors are recorded, but the upload still goes ahead.
