@@ -220,15 +220,15 @@ public class GSTR1OfflieJsonService : IGstrJson
     }
 
     /// <summary>
-    /// The value is the head's total plus GST, not a sum of the items. It returns null when the
-    /// invoice has no items, and callers drop those invoices.
+    /// The value is the head's total, which already holds the GST, not a sum of the items. It
+    /// returns null when the invoice has no items, and callers drop those invoices.
     /// </summary>
     private InvoiceBaseOfflineJson GetInvoiceBase(TransactionHeadListEntity item)
     {
         var stateCode = GetStateCode(item);
         var invoice = new InvoiceBaseOfflineJson()
         {
-            val = item.Head.TotalPrice + item.Head.GST,
+            val = item.Head.TotalPrice,
             inum = item.Head.ReceiptNumber,
             idt = item.Head.Date.ToString(Constant.DATE_FORMAT),
             itms = this.GetItems(item.Head.Id, stateCode, item.Head.TransactionType)
