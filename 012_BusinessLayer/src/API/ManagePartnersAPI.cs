@@ -388,14 +388,14 @@ namespace BusinessLayer.API
         /// Runs before mapping to the DTO, so the defaults set here are carried into the request
         /// body. IsUpdated and LastUpdated* are always overwritten, unlike the other fields.
         /// </summary>
-        private void UpdateCommonProperties(PartnerEntity partner)
+        internal static void UpdateCommonProperties(PartnerEntity partner)
         {
             // Fields already set on the entity are kept; only empty ones are filled from the
             // current session, and the passed entity itself is changed, so the caller sees the new
             // values.
             if (string.IsNullOrEmpty(partner.CompanyId))
             {
-                partner.CompanyId = Convert.ToString(_commonFuncDI.GetSelectedCompanyId());
+                partner.CompanyId = Convert.ToString(new CommonLib.CommonFuncDI().GetSelectedCompanyId());
             }
             if (!partner.CreatedTime.HasValue)
             {

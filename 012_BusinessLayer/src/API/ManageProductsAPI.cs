@@ -962,7 +962,7 @@ namespace BusinessLayer.API
             return result.IsSuccessStatusCode;
         }
 
-        private void UpdateCommonProperties(ProductListEntity product, string companyId)
+        internal static void UpdateCommonProperties(ProductListEntity product, string companyId)
         {
             // CompanyId and ClientId are filled only when they are missing, so a product that
             // already has an owner keeps it.

@@ -3,7 +3,7 @@ using EntityLayer;
 
 namespace DataLayer
 {
-    public static class ProductProvider
+    public class ProductProvider : TableProvider<ProductEntity>
     {
         /// <summary>
         /// The product a list row shows, field by field by name; the row's category name has no

@@ -43,6 +43,8 @@ namespace DataLayer
         public DbSet<TransactionDocumentEntity> TransactionDocuments { get; set; }
         public DbSet<TransactionProductCodeEntity> TransactionProductCodes { get; set; }
         public DbSet<PartnerEntity> Partners { get; set; }
+        public DbSet<UserEntity> Users { get; set; }
+        public DbSet<ClientEntity> Clients { get; set; }
 
         /// <summary>
         /// The same choice App.xaml.cs makes: SQL Server, else SQLite (the default), else MySQL.

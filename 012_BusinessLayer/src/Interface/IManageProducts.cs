@@ -59,7 +59,7 @@ namespace BusinessLayer.Interface
         /// <summary>
         /// Saves the product together with its codes, batch numbers, category and subcategory.
         /// </summary>
-        bool NewProduct(ProductListEntity product, List<ProductCodeEntity> listProductCodes, List<BatchNumberEntity> listBatchNumbers, ProductCategoryEntity productCategoryEntity, ProductSubCategoryEntity productSubCategoryEntity);
+        bool NewProduct(ProductListEntity product, List<ProductCodeEntity> listProductCodes, List<BatchNumberEntity> listBatchNumbers = null, ProductCategoryEntity productCategoryEntity = null, ProductSubCategoryEntity productSubCategoryEntity = null);
         ProductEntity GetLastProduct();
         bool DeleteProduct(ProductListEntity product);
         /// <summary>
@@ -74,7 +74,7 @@ namespace BusinessLayer.Interface
         bool ModifyProduct(ProductEntity product);
         bool ModifyProduct(ProductListEntity product, ProductCategoryEntity productCategoryEntity, ProductSubCategoryEntity productSubCategoryEntity);
         bool ModifyProduct(ProductEntity product, ProductCategoryEntity productCategoryEntity, ProductSubCategoryEntity productSubCategoryEntity);
-        bool ModifyProduct(ProductListEntity product, List<ProductCodeEntity> productCodeList, List<BatchNumberEntity> batchNumberList, ProductCategoryEntity productCategoryEntity, ProductSubCategoryEntity productSubCategoryEntity);
+        bool ModifyProduct(ProductListEntity product, List<ProductCodeEntity> productCodeList, List<BatchNumberEntity> batchNumberList = null, ProductCategoryEntity productCategoryEntity = null, ProductSubCategoryEntity productSubCategoryEntity = null);
         /// <summary>
         /// Category methods here repeat those of IManageProductCategory.
         /// </summary>

@@ -1,0 +1,8 @@
+using EntityLayer;
+
+namespace DataLayer
+{
+    public class ClientProvider : TableProvider<ClientEntity>
+    {
+    }
+}
