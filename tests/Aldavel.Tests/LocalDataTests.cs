@@ -22,25 +22,10 @@ namespace Aldavel.Tests
     /// Single-user mode: the local managers the screens call, on a SQLite database that the
     /// settings file names, in a folder of its own. Company C1 is selected.
     /// </summary>
-    public class LocalDataTests : IDisposable
+    public class LocalDataTests : LocalDatabaseTest
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "aldavel-" + Guid.NewGuid());
-        private readonly string _systemFilePath = CommonInfo.SystemFilePath;
-
-        public LocalDataTests()
+        public LocalDataTests() : base("LocalData")
         {
-            CommonInfo.SystemFilePath = _folder;
-            DatabaseConnection.WriteDbSettings(_folder, "LocalData");
-            Assert.True(DatabaseConnection.CreateDatabase());
-            new CommonFuncDI().SetSelectedCompanyId("C1");
-        }
-
-        public void Dispose()
-        {
-            File.Delete(CommonInfo.DB_SETTING_FILE_PATH);
-            CommonInfo.SystemFilePath = _systemFilePath;
-            SqliteConnection.ClearAllPools();
-            Directory.Delete(_folder, true);
         }
 
         [Fact]
