@@ -11,10 +11,9 @@ namespace BusinessLayer
 {
     /// <summary>
     /// Products in the local database. A product row may carry one batch of its own (BatchNumber)
-    /// and more batches and product codes in their tables, tied by ProductId. With separate
-    /// customers per company, a company sees its own products and the shared ones (empty
-    /// CompanyId), as with batch numbers and product codes; without, every product. Names and
-    /// search text match ignoring case.
+    /// and more batches and product codes in their tables, tied by ProductId. With
+    /// IsSeparateProductsForEveryCompany a company sees its own products and the shared ones (empty
+    /// CompanyId); without, every product. Names and search text match ignoring case.
     /// </summary>
     public class ManageProducts : IManageProducts
     {
@@ -22,7 +21,7 @@ namespace BusinessLayer
 
         private static List<ProductEntity> Rows(Expression<Func<ProductEntity, bool>> where)
         {
-            string companyId = CommonBusniess.IsEveryCompanyHasSeparateCustomers() ? Convert.ToString(new CommonFuncDI().GetSelectedCompanyId()) : null;
+            string companyId = Common.CommonInfo.IsSeparateProductsForEveryCompany ? Convert.ToString(new CommonFuncDI().GetSelectedCompanyId()) : null;
             Expression<Func<ProductEntity, bool>> company = p => companyId == null || p.CompanyId == companyId || p.CompanyId == null || p.CompanyId == "";
             var product = where.Parameters[0];
             return ProductProvider.List(Expression.Lambda<Func<ProductEntity, bool>>(Expression.AndAlso(Expression.Invoke(company, product), where.Body), product));
