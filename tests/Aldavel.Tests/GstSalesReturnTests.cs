@@ -54,9 +54,7 @@ namespace Aldavel.Tests
             services.AddSingleton<ICommonFuncDI, CommonFuncDI>();
             services.AddTransient<IManageTransactions, ManageTransactions>();
             services.AddTransient<IManageTransactionSetting, ManageTransactionSetting>();
-            // The multi-user partner manager: the GSTR-1 run asks it only for ship-to parties,
-            // which these sales have none of.
-            services.AddTransient<IManagePartners, BusinessLayer.API.ManagePartnersAPI>();
+            services.AddTransient<IManagePartners, ManagePartners>();
             services.AddTransient<IGSTR1API, GSTR1API>();
             services.AddTransient<IValidation, Validation>();
             services.AddTransient<IValidationB2BOfflineJson, ValidationB2BOfflineJson>();
