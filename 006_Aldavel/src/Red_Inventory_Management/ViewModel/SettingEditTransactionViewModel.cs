@@ -1,5 +1,4 @@
 using CommonLib;
-using DataLayer.DatabaseFolder;
 using EntityLayer;
 using GoogleDriveHelper;
 using log4net;
@@ -20,7 +19,6 @@ using System.Windows.Controls;
 using System.Xml;
 using QuaraLix;
 using Aldavel.Service;
-using Common = Red_Inventory_Management.Common;
 using Aldavel.Model;
 using Aldavel.ViewModel;
 using System.Windows.Input;

@@ -14,6 +14,7 @@ using System.Xml;
 using Aldavel.Model;
 using Red_Inventory_Management.Notifications;
 using Red_Inventory_Management.Views;
+using static Common.CommonInfo;
 using Red_Inventory_Management.Model;
 using Aldavel.ViewModel.CommonControls;
 using System.Windows.Input;

@@ -16,10 +16,16 @@ namespace Red_Inventory_Management.Views
 
         private void ShowPassword_Checked(object sender, RoutedEventArgs e)
         {
+            passwordTextBox.Text = passwordPasswordBox.Password;
+            passwordTextBox.Visibility = Visibility.Visible;
+            passwordPasswordBox.Visibility = Visibility.Collapsed;
         }
 
         private void ShowPassword_Unchecked(object sender, RoutedEventArgs e)
         {
+            passwordPasswordBox.Password = passwordTextBox.Text;
+            passwordTextBox.Visibility = Visibility.Collapsed;
+            passwordPasswordBox.Visibility = Visibility.Visible;
         }
     }
 }

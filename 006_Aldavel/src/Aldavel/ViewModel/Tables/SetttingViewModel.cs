@@ -9,7 +9,6 @@ using EntityLayer;
 using Red_Inventory_Management.Notifications;
 using BusinessLayer;
 using Red_Inventory_Management.Views;
-using Aldavel.View;
 using Aldavel.ViewModel.Tables;
 using Common;
 using System;
@@ -213,7 +212,7 @@ namespace Aldavel.ViewModel.Tables
                         CommonInfo.LoginScreen = (bool)value;
                         log.Debug("User datatable is empty. => Opening new user window.");
                         NotificationProvider.Info("Welcome First User!", "Please, set a username and a password.");
-                        NewUserWindow newUserWindow = new NewUserWindow(_manageLogin, newUser: false, chkAdmin: true, "");
+                        NewUserWindow newUserWindow = new NewUserWindow(_manageLogin, showMobielNumber: false, isAdmin: true, "");
                         var dialogResult = newUserWindow.ShowDialog();
                         if (dialogResult == true)
                         {
