@@ -61,7 +61,7 @@ namespace Red_Inventory_Management.ViewModel
         }
 
         public EditCompanyInformationViewModel(CompanyInformationEntity item, bool v, ICommonFuncDI commonFuncDI,ILoginDetailRepository loginDetailRepository, IAuthenticationAPIMaster authenticationAPI)
-            : base(item, v)
+            : base(item, v, "Company")
         {
             try
             {

@@ -1,4 +1,3 @@
-using DataLayer.GSTR1B2BData;
 using EntityLayer;
 using GSTRAPI.Models;
 using Red_Inventory_Management.ViewModel;
