@@ -11,8 +11,10 @@ namespace Aldavel.Tests
     /// <summary>The purchase screen's import of a supplier's invoice PDF.</summary>
     public class InvoiceImportTests
     {
-        [Fact]
-        public void Reads_header_and_product_rows_of_an_invoice_pdf()
+        /// <summary>
+        /// A supplier's invoice of two products as a PDF file in the temporary folder.
+        /// </summary>
+        internal static string WriteInvoicePdf()
         {
             string pdfPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
             var builder = new PdfDocumentBuilder();
@@ -39,6 +41,13 @@ namespace Aldavel.Tests
                 }
             }
             File.WriteAllBytes(pdfPath, builder.Build());
+            return pdfPath;
+        }
+
+        [Fact]
+        public void Reads_header_and_product_rows_of_an_invoice_pdf()
+        {
+            string pdfPath = WriteInvoicePdf();
             try
             {
                 Invoice invoice = new ExtractPDF().DoExtractText(pdfPath);

@@ -1,13 +1,88 @@
+using System.Configuration;
+using System.Net;
+using System.Net.Sockets;
+using BusinessLayer;
 using BusinessLayer.API;
 using BusinessLayer.Services;
+using Common;
 using CommonLib;
+using DataLayer;
+using EntityLayer;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.Caching.Memory;
+using PagingControlProject;
+using UnitOfWorkDemo.Core.Models.Client;
+using WebApi;
 using Xunit;
 
 namespace Aldavel.Tests
 {
-    /// <summary>The web API routes the BusinessLayer *API classes read from the shipped settings.</summary>
-    public class WebApiTests
+    /// <summary>
+    /// Multi-user mode: the BusinessLayer *API classes against the web API stand-in, started on 127.0.0.1 with a
+    /// free port over a database in a folder of its own; company C1 is selected. The base URLs in the test's own
+    /// copy of the settings point at that port.
+    /// </summary>
+    public class WebApiTests : IDisposable
     {
+        private static readonly string[] BaseUrlKeys = { "BaseURLAldavelWebAPILocal", "BaseURLAldavelWebAPITest", "BaseURLAldavelWebAPIProd" };
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "aldavel-" + Guid.NewGuid());
+        private readonly string _systemFilePath = CommonInfo.SystemFilePath;
+        private readonly Dictionary<string, string> _baseUrls = new();
+        private readonly WebApplication _server;
+        private readonly FileConfig _fileConfig = new FileConfig();
+        private readonly IMemoryCache _cache = new MemoryCache(new MemoryCacheOptions());
+
+        public WebApiTests()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            _server = WebApiServer.Create(port, _folder);
+            _server.StartAsync().Wait();
+            SetBaseUrls(key => "http://127.0.0.1:" + port + "/");
+            new CommonFuncDI().SetSelectedCompanyId("C1");
+        }
+
+        public void Dispose()
+        {
+            _server.StopAsync().Wait();
+            SetBaseUrls(key => _baseUrls[key]);
+            File.Delete(CommonInfo.DB_SETTING_FILE_PATH);
+            CommonInfo.SystemFilePath = _systemFilePath;
+            CommonInfo.ClientId = null;
+            SqliteConnection.ClearAllPools();
+            Directory.Delete(_folder, true);
+        }
+
+        private void SetBaseUrls(Func<string, string> value)
+        {
+            var config = ConfigurationManager.OpenMappedExeConfiguration(
+                new ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppContext.BaseDirectory, "testhost.dll.config") }, ConfigurationUserLevel.None);
+            foreach (string key in BaseUrlKeys)
+            {
+                _baseUrls.TryAdd(key, config.AppSettings.Settings[key].Value);
+                config.AppSettings.Settings[key].Value = value(key);
+            }
+            config.Save();
+            ConfigurationManager.RefreshSection("appSettings");
+        }
+
+        private ManageTransactionsAPI Transactions() => new ManageTransactionsAPI(null, _fileConfig, null, _cache, new APIPath(_fileConfig));
+
+        private TransactionHeadEntity SaveSale(ManageTransactionsAPI transactions, decimal quantity)
+        {
+            var head = new TransactionHeadEntity
+            {
+                TransactionType = TransactionType.Sale, PartnerId = "R1", PartyName = "Ravi", Date = DateTime.Now, InvoiceType = InvoiceType.Credit,
+                MarkForGST = true, ReceiptNumber = transactions.NextReceiptNumber(TransactionType.Sale), TotalPrice = quantity * 300, Distance = 450
+            };
+            var body = new List<TransactionBodyListEntity> { new TransactionBodyListEntity(new TransactionBodyEntity { ProductId = "P1", Quantity = quantity, Price = 300 }, null) };
+            Assert.True(transactions.AddOrModifyTransaction(head, body));
+            return head;
+        }
+
         [Fact]
         public void Every_route_reader_finds_all_its_keys_and_APIPath_fills_every_placeholder()
         {
@@ -27,6 +102,93 @@ namespace Aldavel.Tests
             {
                 Assert.DoesNotContain("{", path);
                 Assert.Equal("127.0.0.1", new Uri(path).Host);
+            }
+        }
+
+        [Fact]
+        public void A_client_adds_a_user_who_then_logs_in_and_a_wrong_password_is_refused()
+        {
+            var login = new ManageLoginAPI(null, _fileConfig, _cache);
+            var client = login.AddClient(new ClientPost { MobileNumber = "9876543210", Password = "owner", Name = "Shree Stores", UserId = "shree",
+                SoftwareType = SoftwareType.Standarad, StartDateForDesktopSoft = DateTime.Today, ExpiryDateForDesktopSoft = DateTime.Today.AddDays(365) });
+            CommonInfo.ClientId = client.ClientId;
+            Assert.True(login.AddUser("ravi", "secret", RoleEnum.User));
+
+            Assert.Null(login.Login("ravi", "wrong", out _));
+            ClientDTO logged = login.Login("ravi", "secret", out RoleEnum role);
+            Assert.Equal((client.ClientId, false, 365), (logged.Id, logged.IsExpired, logged.RemainingDays));
+            Assert.Equal("ravi", login.LoginedUser);
+            Assert.Equal(new[] { "ravi" }, login.ListUsers(true).Select(x => x.Username));
+        }
+
+        [Fact]
+        public void A_sale_saved_through_the_server_keeps_its_rows_and_the_next_number_follows_it()
+        {
+            TableProvider<ProductEntity>.Add(new ProductEntity { Id = "P1", Name = "Rice 5kg", OpeningStock = 5, SellPriceA = 300, CompanyId = "C1" });
+            var transactions = Transactions();
+            string first = transactions.NextReceiptNumber(TransactionType.Sale);
+            Assert.Equal(CommonFunc.GetPrefix(TransactionType.Sale) + "0001", first);
+
+            var sale = SaveSale(transactions, 2);
+
+            Assert.False(string.IsNullOrEmpty(sale.Id));
+            Assert.Equal(2, transactions.ListBody(sale.Id).Single().Body.Quantity);
+            Assert.Equal(CommonFunc.GetPrefix(TransactionType.Sale) + "0002", transactions.NextReceiptNumber(TransactionType.Sale));
+            Assert.Equal(3, transactions.GetRemainingQuantity("P1"));
+        }
+
+        [Fact]
+        public async Task A_summary_document_is_added_and_listed_under_its_own_type()
+        {
+            var summaries = new ManageTransactionsSummaryAPI(null, _fileConfig, null, _cache);
+            var head = new TransactionSummaryHeadEntity { TransactionType = TransactionSummaryType.B2B, Date = DateTime.Now, ReceiptNumber = "S-1", NoOfEntries = 1, TotalValue = 1180, TaxableValue = 1000 };
+            var body = new List<TransactionSummaryBodyListEntity> { new TransactionSummaryBodyListEntity(new TransactionSummaryBodyEntity
+                { GSTIN = "27AAAPL1234C1Z5", InvoiceNumber = "A-7", PartyName = "Ravi", TotalValue = 1180, TaxableValue = 1000, GSTTaxSlab = GSTTaxSlabEnum.Tax18 }) };
+
+            Assert.True(await summaries.AddOrModifyTransactionAsync(head, body), summaries.ErrorMessage);
+
+            var listed = await summaries.ListHead<DateTime>(0, 10, new SortData(), TransactionSummaryType.B2B);
+            Assert.Equal((head.Id, "S-1", 1000m, 1180m), (listed.Single().Head.Id, listed.Single().Head.ReceiptNumber, listed.Single().Head.TaxableValue, listed.Single().Amount.Value));
+            Assert.Empty(await summaries.ListHead<DateTime>(0, 10, new SortData(), TransactionSummaryType.B2C));
+        }
+
+        [Fact]
+        public async Task An_e_way_bill_is_generated_for_a_sale_and_cancelled_once()
+        {
+            TableProvider<ProductEntity>.Add(new ProductEntity { Id = "P1", Name = "Rice 5kg", OpeningStock = 5, SellPriceA = 300, CompanyId = "C1" });
+            var transactions = Transactions();
+            var sale = SaveSale(transactions, 1);
+            var eWayBills = new ManageEWayBillAPI(_fileConfig, new CommonFuncDI());
+
+            var bill = await eWayBills.GenerateEWayBill(sale, transactions.ListBody(sale.Id));
+
+            Assert.Null(bill.ErrorMessage);
+            Assert.Matches("^[0-9]{12}$", bill.EWayBillNumber);
+            Assert.Equal(3, (bill.ValidUpto - bill.EwayBillDate).Days);
+            Assert.Equal(bill.EWayBillNumber, transactions.GetSingleHeadById(sale.Id).Head.EWayBillNumber);
+
+            var cancelled = await eWayBills.CancellEWayBill(bill.EWayBillNumber, sale.Id);
+            Assert.True(cancelled.IsCancelledEWayBill);
+            Assert.True(transactions.GetSingleHeadById(sale.Id).Head.IsCancelledEWayBill);
+            Assert.NotNull((await eWayBills.CancellEWayBill(bill.EWayBillNumber, sale.Id)).ErrorMessage);
+        }
+
+        [Fact]
+        public async Task An_invoice_pdf_is_read_into_a_purchase_with_its_rows()
+        {
+            string pdfPath = InvoiceImportTests.WriteInvoicePdf();
+            try
+            {
+                var parsed = await new ManageInvoiceAPI(_fileConfig, new CommonFuncDI()).ParseInvoice(pdfPath, TransactionType.Purchase, "C1", Guid.NewGuid());
+
+                var head = parsed.TransactionHeadListEntity.Head;
+                Assert.Equal(("A25-0042", new DateTime(2025, 3, 5), "SHREE MEDICAL AGENCIES"), (head.InvoiceNumber, head.InvoiceDate, head.PartyName));
+                Assert.Equal(new[] { ("PARACETAMOL 500 TAB", 10m, 18.20m, "B2401"), ("COUGH SYRUP", 4m, 70.00m, "CS-77") },
+                    parsed.TransactionBodyListEntity.Select(x => (x.Body.ProductName, x.Body.Quantity, x.Body.Price, x.Body.BatchNumber)));
+            }
+            finally
+            {
+                File.Delete(pdfPath);
             }
         }
     }

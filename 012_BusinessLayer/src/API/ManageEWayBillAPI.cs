@@ -64,7 +64,7 @@ namespace BusinessLayer.API
                 Body = body.Select(b => new TransactionBodyListPost
                 {
                     Body = _commonFunc.Map<TransactionBodyPost>(b.Body),
-                    ProductCode = _commonFunc.Map<List<TransactionProductCodePost>>(b.ProductCode)
+                    ProductCode = b.ProductCode?.Select(c => _commonFunc.Map<TransactionProductCodePost>(c)).ToList()
                 }).ToList()
             };
         }

@@ -1025,12 +1025,12 @@ namespace BusinessLayer.API
                 log.Info("New Transaction");
                 string url = _fileConfig.BaseUrlAPI + _config.AddTransactionWithImages;
 
-                TransactionRequestImageModel transactionRequestImageModel = new TransactionRequestImageModel
+                TransactionSummaryRequestImageModel transactionRequestImageModel = new TransactionSummaryRequestImageModel
                 {
-                    HeadPost = _commonFunc.Map<TransactionHeadPost>(head),
-                    BodyPosts = body.Select(b => new TransactionBodyListPost
+                    HeadPost = _commonFunc.Map<TransactionSummaryHeadPost>(head),
+                    BodyPosts = body.Select(b => new TransactionSummaryBodyListPost
                     {
-                        Body = _commonFunc.Map<TransactionBodyPost>(b.Body),
+                        Body = _commonFunc.Map<TransactionSummaryBodyPost>(b.Body),
                     }).ToList()
                 };
 

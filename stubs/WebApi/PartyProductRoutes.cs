@@ -1,0 +1,9 @@
+namespace WebApi
+{
+    public static class PartyProductRoutes
+    {
+        public static void Map(Routes routes)
+        {
+        }
+    }
+}
