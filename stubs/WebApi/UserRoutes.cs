@@ -1,6 +1,9 @@
-// Stand-in for the web API server's client and user routes (ConfigReadClient, the user keys of ConfigReadParty and
-// the User/* literal paths of ManageLoginAPI): clients and their users kept in WebApiStore, sign-in answered with
-// the client's companies and its licence state as its dates give it.
+// Stand-in for the web API server's client, user and company routes (ConfigReadClient, ConfigReadCompany, the user
+// keys of ConfigReadParty and the User/* literal paths of ManageLoginAPI): clients and their users kept in
+// WebApiStore, sign-in answered with the client's companies and its licence state as its dates give it; companies
+// through the local ManageCompanyInformation, each kept to its client.
+using BusinessLayer;
+using BusinessLayer.Interface;
 using CommonLib;
 using DataLayer;
 using EntityLayer;
@@ -27,6 +30,36 @@ namespace WebApi
             routes.Add("/User/LoginUser", r => Login(r.J<LoginWOCPost>().UserId, r.J<LoginWOCPost>().Password, null));
             routes.Add("/User/LoginUserWithCompanyDetail", r => Login(r.J<LoginPost>().UserId, r.J<LoginPost>().Password, r.J<LoginPost>().ClientId));
             routes.Add("/User/SendUserIdPassword", r => SendMessage(r.J<MessageMolde>()));
+
+            IManageCompanyInformation companies = new ManageCompanyInformation(new ManageTransactions(new FileConfig()));
+            string Id(Req r) => (string)r.Context.Request.RouteValues["id"];
+            routes.Add("/Company/AddCompany", r => AddCompany(companies, r.J<CompanyInformationEntity>(), r.J<CompanyPost>().ClientEntityId));
+            routes.Add("/Company/ModifyCompany", r => ModifyCompany(companies, r.J<CompanyInformationEntity>()));
+            routes.Add("/Company/RemoveCompany/{id}", r => companies.DeleteCompany(companies.GetCompanyById(Id(r))));
+            routes.Add("/Company/CompanyById/{id}", r => new CommonFuncDI().Map<CompanyDTO>(companies.GetCompanyById(Id(r))));
+            routes.Add("/Company/CompanyByName/{id}", r => companies.GetCompany(Id(r)));
+            routes.Add("/Company/CompanyByMobile/{id}", r => companies.ListCompanies(0, "").Where(x => x.Mobile == Id(r)).ToList());
+            routes.Add("/Company/ListCompanies", r => companies.ListCompanies(0, r.Q("searchText")).Where(x => x.ClientId.ToString() == r.Q("clientId")).ToList());
+        }
+
+        /// <summary>
+        /// The server gives a new company its id and keeps it to the client that adds it.
+        /// </summary>
+        private static object AddCompany(IManageCompanyInformation companies, CompanyInformationEntity company, Guid? clientId)
+        {
+            company.ClientId = clientId ?? Guid.Empty;
+            if (string.IsNullOrEmpty(company.Id) || company.Id == "0")
+                company.Id = Guid.NewGuid().ToString();
+            return companies.NewCompany(company) ? true : Results.BadRequest("The company was not saved.");
+        }
+
+        private static object ModifyCompany(IManageCompanyInformation companies, CompanyInformationEntity company)
+        {
+            var saved = companies.GetCompanyById(company.Id);
+            if (saved == null)
+                return Results.NotFound("No company " + company.Id + ".");
+            company.ClientId = saved.ClientId;
+            return companies.ModifyCompany(company);
         }
 
         private static T Store<T>(Func<WebApiStore, T> read)

@@ -113,10 +113,12 @@ namespace Aldavel.Tests
                 SoftwareType = SoftwareType.Standarad, StartDateForDesktopSoft = DateTime.Today, ExpiryDateForDesktopSoft = DateTime.Today.AddDays(365) });
             CommonInfo.ClientId = client.ClientId;
             Assert.True(login.AddUser("ravi", "secret", RoleEnum.User));
+            Assert.True(new ManageCompanyInformationAPI(null, _fileConfig, null, _cache).NewCompany(new CompanyInformationEntity { Name = "Shree Stores Pune", Mobile = "9876543210" }));
 
             Assert.Null(login.Login("ravi", "wrong", out _));
             ClientDTO logged = login.Login("ravi", "secret", out RoleEnum role);
             Assert.Equal((client.ClientId, false, 365), (logged.Id, logged.IsExpired, logged.RemainingDays));
+            Assert.Equal("Shree Stores Pune", logged.CompanyDTOs.Single().Name);
             Assert.Equal("ravi", login.LoginedUser);
             Assert.Equal(new[] { "ravi" }, login.ListUsers(true).Select(x => x.Username));
         }
