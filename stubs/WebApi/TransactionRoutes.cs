@@ -45,9 +45,13 @@ namespace WebApi
         public static SortData Sort(Req r)
         {
             var sort = r.J<SortData>() ?? new SortData();
-            if (!string.IsNullOrEmpty(r.Body) && JsonDocument.Parse(r.Body).RootElement.TryGetProperty("listDirection", out var direction)
-                && direction.ValueKind == JsonValueKind.Number)
+            if (string.IsNullOrEmpty(r.Body))
+                return sort;
+            var body = JsonDocument.Parse(r.Body).RootElement;
+            if (body.TryGetProperty("listDirection", out var direction) && direction.ValueKind == JsonValueKind.Number)
                 sort.ListSortDirection = (ListSortDirection)direction.GetInt32();
+            if (body.TryGetProperty("peopleType", out var peopleType) && peopleType.ValueKind == JsonValueKind.Number)
+                sort.PeopleType = (PeopleType)peopleType.GetInt32();
             return sort;
         }
 

@@ -1,5 +1,5 @@
-// Stand-in for what only the web API server keeps, in Server.db beside the program's database: clients and their
-// users, summary documents and the e-way bills it issues.
+// Stand-in for what only the web API server keeps, in Server.db beside the program's database: summary documents
+// and the e-way bills it issues.
 using System.ComponentModel.DataAnnotations;
 using CommonLib;
 using EntityLayer;
@@ -12,40 +12,12 @@ namespace WebApi
     {
         public static string Folder { get; set; }
 
-        public DbSet<Client> Clients { get; set; }
-        public DbSet<ClientUser> Users { get; set; }
         public DbSet<EWayBill> EWayBills { get; set; }
         public DbSet<TransactionSummaryHeadEntity> SummaryHeads { get; set; }
         public DbSet<TransactionSummaryBodyEntity> SummaryBodies { get; set; }
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder) =>
             optionsBuilder.UseSqlite("Data Source=" + Path.Combine(Folder, "Server.db"));
-    }
-
-    /// <summary>
-    /// A customer of the server: its sign-in and the licence dates it was sold.
-    /// </summary>
-    public class Client
-    {
-        [Key] public Guid Id { get; set; }
-        public string MobileNumber { get; set; }
-        public string Password { get; set; }
-        public string Name { get; set; }
-        public string UserId { get; set; }
-        public SoftwareType SoftwareType { get; set; }
-        public string KeyForDesktop { get; set; }
-        public DateTime? StartDateForDesktopSoft { get; set; }
-        public DateTime? ExpiryDateForDesktopSoft { get; set; }
-    }
-
-    public class ClientUser
-    {
-        [Key] public Guid Id { get; set; }
-        public Guid ClientId { get; set; }
-        public string UserId { get; set; }
-        public string Password { get; set; }
-        public string PhoneNumber { get; set; }
-        public RoleEnum Role { get; set; }
     }
 
     public class EWayBill

@@ -124,6 +124,31 @@ namespace Aldavel.Tests
         }
 
         [Fact]
+        public async Task A_party_is_added_once_by_its_name_and_listed()
+        {
+            var partners = new ManagePartnersAPI(null, _fileConfig);
+
+            Assert.True(partners.NewPartner(new PartnerEntity { Name = "Ravi Traders", Customer = true, OpeningBalance = 100, ReceivePay = ReceivePayType.Receive }));
+            Assert.False(partners.NewPartner(new PartnerEntity { Name = "Ravi Traders", Customer = true }));
+
+            var listed = await partners.ListPartners("ravi", 0, 10, new SortData());
+            Assert.Equal(("Ravi Traders", "C1", 100m), (listed.Single().Name, listed.Single().CompanyId, listed.Single().OpeningBalance));
+            Assert.Equal(listed.Single().Id, partners.GetParty(listed.Single().Id).Single().Id);
+        }
+
+        [Fact]
+        public void A_product_added_through_the_server_is_found_with_its_remaining_quantity()
+        {
+            var products = new ManageProductsAPI(null, _fileConfig, new APIPath(_fileConfig), _cache);
+
+            Assert.True(products.NewProduct(new ProductListEntity { Name = "Basmati Rice 5kg", OpeningStock = 7, SellPriceA = 450, BatchNumber = "BR-1" }));
+
+            var found = Transactions().ListProductsWithRemainingQuantity(null, null, "basmati", 0, 10, new SortData());
+            Assert.Equal(("Basmati Rice 5kg", 7m), (found.Single().Name, found.Single().RemainingQuantity));
+            Assert.Empty(Transactions().ListProductsWithRemainingQuantity(null, null, "wheat", 0, 10, new SortData()));
+        }
+
+        [Fact]
         public void A_sale_saved_through_the_server_keeps_its_rows_and_the_next_number_follows_it()
         {
             TableProvider<ProductEntity>.Add(new ProductEntity { Id = "P1", Name = "Rice 5kg", OpeningStock = 5, SellPriceA = 300, CompanyId = "C1" });

@@ -39,7 +39,7 @@ namespace UnitOfWorkDemo.Core.Models.Product
         public string? SupplierId { get; set; }
         public string? SupplierName { get; set; }
         public bool IsSupplierName { get; set; }
-        public decimal OpeningStock { get; set; }
+        public decimal? OpeningStock { get; set; }
         public decimal Quantity { get; set; }
         public decimal? RemainingQuantity { get; set; }
         public string? BrandName { get; set; }
