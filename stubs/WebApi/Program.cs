@@ -1,7 +1,7 @@
 // Stand-in for the maker's web API server, which can't be had: an ASP.NET Core server on 127.0.0.1 that answers
 // the routes the BusinessLayer *API classes call (App.config route keys and their literal paths), doing the work
 // through the BusinessLayer local managers and the DataLayer on a SQLite database of its own. What only the server
-// keeps (clients and their users, summary documents, e-way bills) sits in WebApiStore beside that database.
+// keeps (summary documents, e-way bills) sits in WebApiStore beside that database.
 // Start: dotnet run --project stubs/WebApi -- PORT [FOLDER]
 using System.Text.Json;
 using BusinessLayer;
