@@ -165,6 +165,22 @@ namespace GSTRAPI
             }
         }
 
+        public string ResetGSTR3B
+        {
+            get
+            {
+                return Get("ResetGSTR3B");
+            }
+        }
+
+        public string ProceedToFileGSTR3B
+        {
+            get
+            {
+                return Get("ProceedToFileGSTR3B");
+            }
+        }
+
         public string GSTSearch
         {
             get

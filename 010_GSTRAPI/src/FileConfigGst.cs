@@ -154,6 +154,22 @@ namespace GSTRAPI
             }
         }
 
+        public string ResetGSTR3B
+        {
+            get
+            {
+                return System.Configuration.ConfigurationManager.AppSettings[RESET_GSTR3B];
+            }
+        }
+
+        public string ProceedToFileGSTR3B
+        {
+            get
+            {
+                return System.Configuration.ConfigurationManager.AppSettings[PROCEED_TO_FILE_GSTR3B];
+            }
+        }
+
         public string GSTSearch
         {
             get
@@ -282,6 +298,8 @@ namespace GSTRAPI
         private string GSTR_STATUS = "GSTRStatus";
         private string UPLOAD_GSTR3B = "UploadGSTR3B";
         private string FILE_GSTR3B = "FileGSTR3B";
+        private string RESET_GSTR3B = "ResetGSTR3B";
+        private string PROCEED_TO_FILE_GSTR3B = "ProceedToFileGSTR3B";
         private string GST_SEARCH = "GSTSearch";
         private string ACCESS_TOKEN_FYN = "AccessTokenFyn";
         #endregion Variables

@@ -18,6 +18,8 @@ namespace GSTRAPI
         string GSTRStatus { get; }
         string UploadGSTR3B { get; }
         string FileGSTR3B { get; }
+        string ResetGSTR3B { get; }
+        string ProceedToFileGSTR3B { get; }
         string EWayBill { get; }
         string CancelEWayBill { get; }
 

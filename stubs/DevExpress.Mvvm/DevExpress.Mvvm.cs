@@ -21,6 +21,21 @@ namespace DevExpress.Mvvm.Native
                 action(item);
             }
         }
+
+        /// <summary>The position of the first item that matches, or -1.</summary>
+        public static int IndexOf<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            int index = 0;
+            foreach (var item in source)
+            {
+                if (predicate(item))
+                {
+                    return index;
+                }
+                index++;
+            }
+            return -1;
+        }
     }
 }
 

@@ -50,6 +50,37 @@ namespace GSTRAPI.GSTR3B
             await PostGSTR3B(_fileConfigGst.baseUrl + _fileConfigGst.FileGSTR3B, month, year, lst);
         }
 
+        public async Task ResetGSTR3B(int month, int year)
+        {
+            await PostPeriod(_fileConfigGst.baseUrl + _fileConfigGst.ResetGSTR3B, month, year);
+        }
+
+        public async Task ProceedToFileGSTR3B(int month, int year)
+        {
+            await PostPeriod(_fileConfigGst.baseUrl + _fileConfigGst.ProceedToFileGSTR3B, month, year);
+        }
+
+        /// <summary>
+        /// Sends the GSTIN and the period, the body GSTR-1's reset and proceed send.
+        /// </summary>
+        private async Task PostPeriod(string url, int month, int year)
+        {
+            RestClient client = new RestClient(new RestClientOptions(url));
+            RestRequest request = new RestRequest("");
+            request.AddHeader("accept", "application/json");
+            request.AddHeader("x-api-version", "1.0");
+
+            ErrorMessages = new List<string>();
+            request.AddJsonBody(new ResetGSTR1Model
+            {
+                gstin = Common.CommonInfo.GstNumber,
+                ret_period = (month).ToString("00") + year.ToString()
+            });
+
+            var response = await client.PostAsync(request);
+            Console.WriteLine("{0}", response.Content);
+        }
+
         /// <summary>
         /// Each call overwrites the stored month, year, list and ErrorMessages. Two calls running
         /// at the same time on one instance would mix their state.

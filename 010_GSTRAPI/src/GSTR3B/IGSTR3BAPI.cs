@@ -14,5 +14,11 @@ namespace GSTRAPI.GSTR3B
         /// </summary>
         List<string> ErrorMessages { get; set; }
         Task UploadGSTR3B(int month, int year, List<EntityLayer.TransactionHeadListEntity> lst);
+        Task FileGSTR3B(int month, int year, List<EntityLayer.TransactionHeadListEntity> lst);
+        /// <summary>
+        /// Reset and proceed take only the period, as for GSTR-1.
+        /// </summary>
+        Task ResetGSTR3B(int month, int year);
+        Task ProceedToFileGSTR3B(int month, int year);
     }
 }

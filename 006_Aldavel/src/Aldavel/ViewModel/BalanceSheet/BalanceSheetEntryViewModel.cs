@@ -241,13 +241,6 @@ namespace Aldavel.ViewModel.BalanceSheet
         public event SaveDlg OnSave;
         public event SaveDlg OnDelete;
 
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected virtual void OnPropertyChanged(string propertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-
         /// <summary>
         /// Always reports success, even when SaveEntry rejected the input and returned early.
         /// </summary>

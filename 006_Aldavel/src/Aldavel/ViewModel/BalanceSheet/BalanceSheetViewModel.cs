@@ -873,9 +873,13 @@ namespace Aldavel.ViewModel.BalanceSheet
             }
         }
 
+        /// <summary>
+        /// Tells the screen to read the totals worked out from the others again.
+        /// </summary>
         private void RefreshData()
         {
-
+            OnPropertyChanged(nameof(TotalEquity));
+            OnPropertyChanged(nameof(TotalLiabilitiesAndEquity));
         }
 
         /// <summary>
@@ -892,13 +896,5 @@ namespace Aldavel.ViewModel.BalanceSheet
             OnPropertyChanged(nameof(BalanceStatusColor));
             CalculateTotal();
         }
-
-        #region Implement INotifyPropertyChanged  
-        public event PropertyChangedEventHandler PropertyChanged;
-        protected virtual void OnPropertyChanged(string propertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-        #endregion
     }
 }

@@ -28,9 +28,8 @@ using System.Windows.Input;
 
 using QuaraLix;
 
-using Constants = CommonLib.Constants;
-using Ledger = EntityLayer.Ledger;
 using MessageBox = System.Windows.MessageBox;
+using Item = GSTRAPI.Item;
 
 namespace Aldavel.ViewModel.GST
 {
@@ -67,7 +66,7 @@ namespace Aldavel.ViewModel.GST
         /// Starts as a plain date-descending sort with no date range; ShowGridData replaces it with
         /// one that carries the dates and the saved status.
         /// </summary>
-        private object filter = new SortData(sortColumn: "Date", ListSortDirection.Descending, join: null);
+        private object filter = new SortData("Date", ListSortDirection.Descending, null);
         /// <summary>
         /// Page size for the sales query; GetRecordsBy overwrites it with the pager's value.
         /// </summary>
@@ -223,7 +222,7 @@ namespace Aldavel.ViewModel.GST
         /// </summary>
         private SortData GetSortData()
         {
-            return new SortData(sortColumn: "Date",sortDir:ListSortDirection.Descending,join:"")
+            return new SortData("Date", ListSortDirection.Descending, SearchText)
             {
                 FromDate = FromDate,
                 ToDate = ToDate,
@@ -415,12 +414,17 @@ namespace Aldavel.ViewModel.GST
             _gridType = gridType;
         }
 
+        /// <summary>
+        /// Runs when typing in SearchText stops; GetSortData carries the text into the sales query.
+        /// </summary>
         protected override void FilterItems(object parameter)
         {
+            ShowGridData(FromDate, ToDate);
         }
 
         protected override void RefreshList(object parameter)
         {
+            ShowGridData(FromDate, ToDate);
         }
     }
 

@@ -23,9 +23,8 @@ using System.Windows.Input;
 
 using QuaraLix;
 
-using Constants = CommonLib.Constants;
-using Ledger = EntityLayer.Ledger;
-using MessageBox = System.Windows.MessageBox; 
+using MessageBox = System.Windows.MessageBox;
+using Item = GSTRAPI.Item;
 using PagingControlProject;
 
 namespace Aldavel.ViewModel.GST
@@ -83,7 +82,7 @@ namespace Aldavel.ViewModel.GST
 
         private SortData GetSortData()
         {
-            return new SortData(sortColumn: "Date", sortDir: ListSortDirection.Descending, join: "")
+            return new SortData("Date", ListSortDirection.Descending, SearchText)
             {
                 FromDate = FromDate,
                 ToDate = ToDate,
@@ -105,7 +104,7 @@ namespace Aldavel.ViewModel.GST
         /// Starts as a plain date-descending sort; ShowGridData replaces it with a filter that
         /// carries the date range and the saved status.
         /// </summary>
-        private object filter = new SortData(sortColumn: "Date", ListSortDirection.Descending, join: null);
+        private object filter = new SortData("Date", ListSortDirection.Descending, null);
         /// <summary>
         /// The first load reads 10 sales per page; GetRecordsBy later sets the size the pager asks
         /// for.
@@ -385,11 +384,16 @@ namespace Aldavel.ViewModel.GST
             }
         }
 
+        /// <summary>
+        /// Runs when typing in SearchText stops; GetSortData carries the text into the sales query.
+        /// </summary>
         protected override void FilterItems(object parameter)
         {
+            ShowGridData(FromDate, ToDate);
         }
         protected override void RefreshList(object parameter)
         {
+            ShowGridData(FromDate, ToDate);
         }
     }
 

@@ -62,7 +62,7 @@ namespace Aldavel.ViewModel.GST
         private SortData GetSortData()
         {
             return new SortData("Date", ListSortDirection
-                       .Descending, "")
+                       .Descending, SearchText)
             {
                 FromDate = FromDate,
                 ToDate = ToDate,
@@ -157,6 +157,18 @@ namespace Aldavel.ViewModel.GST
             {
                 SetProperty(ref _isB2CSInvoiceVisible, value);
             }
+        }
+        /// <summary>
+        /// Runs when typing in SearchText stops; GetSortData carries the text into the sales query.
+        /// </summary>
+        protected override void FilterItems(object parameter)
+        {
+            ShowGridData(FromDate, ToDate);
+        }
+
+        protected override void RefreshList(object parameter)
+        {
+            ShowGridData(FromDate, ToDate);
         }
         /// <summary>
         /// Only records the paging window for the next ShowGridData call and returns nothing, so

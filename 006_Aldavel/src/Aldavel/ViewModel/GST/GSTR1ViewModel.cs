@@ -12,6 +12,7 @@ using System.Globalization;
 using System.Windows.Input;
 using Aldavel.Model;
 using TelveVex;
+using Item = CommonLib.Item;
 
 namespace Aldavel.ViewModel.GST
 {
@@ -263,6 +264,14 @@ namespace Aldavel.ViewModel.GST
             {
                 NotificationProvider.Error("Validation", message);
             }
+        }
+
+        /// <summary>
+        /// Reloads the open invoice screen for the chosen period.
+        /// </summary>
+        protected override void RefreshList(object parameter)
+        {
+            _gstr1ViewModel?.ShowGridData(FromDate, ToDate);
         }
 
         private ObservableCollection<CustomList> _years;

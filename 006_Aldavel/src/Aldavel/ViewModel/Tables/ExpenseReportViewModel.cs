@@ -6,6 +6,7 @@ using Html2Pdf;
 using LiveCharts;
 using LiveCharts.Wpf;
 using Microsoft.Extensions.DependencyInjection;
+using PagingControlProject;
 using PagingControlProject.Custom_Control;
 using Red_Inventory_Management.Model;
 using Aldavel.GenerateHtml;
@@ -502,7 +503,7 @@ namespace Aldavel.ViewModel.Tables
             get { return _sfromDate; }
             set
             {
-                value = value.GetDateTime1201AM();
+                value = CommonFunc.GetDateTime1201AMForCurrentTime(value);
                 SetProperty(ref _sfromDate, value);
                 // Only Custom refreshes here. SetGraphDaily assigns SFromDate while Daily is
                 // active, so adding Daily to this check would make RefreshList call itself again.

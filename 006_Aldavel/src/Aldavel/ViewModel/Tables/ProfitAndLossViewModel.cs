@@ -17,8 +17,6 @@ namespace Aldavel.ViewModel.Tables
     using DataLayer;
     using EntityLayer;
     using LiveCharts;
-    using LiveCharts.Definitions.Charts;
-    using LiveCharts.Definitions.Series;
     using LiveCharts.Wpf;
     using PagingControlProject;
     using PagingControlProject.Custom_Control;

@@ -178,6 +178,7 @@ namespace Aldavel.ViewModel.Tables
 
         private async Task PerformSearchAsync()
         {
+            GetRecordsBy(0, _numberOfRecords, Filter);
         }
 
         public PurchaseReportViewModel Service { get; set; }

@@ -16,6 +16,7 @@ using System.Reflection;
 using System.Windows.Controls;
 using Aldavel.Model;
 using TelveVex;
+using Item = CommonLib.Item;
 
 namespace Aldavel.ViewModel.GST.GSTR3B;
 
@@ -290,15 +291,46 @@ public partial class GSTR3BViewModel : BindableBase
 	/// </summary>
 	private void Save_GSTR3B()
 	{
+		// Only the last month of the range is passed as the return period, while the heads cover
+		// every month in it.
+		_gstr3BAPI.UploadGSTR3B(_selectedMonths[^1], selectedYear, ListHeadsOfPeriod());
+		ShowErrors();
+	}
+
+	/// <summary>
+	/// Files the return with the same heads and period the upload sends.
+	/// </summary>
+	private void File_GSTR3B()
+	{
+		_gstr3BAPI.FileGSTR3B(_selectedMonths[^1], selectedYear, ListHeadsOfPeriod());
+		ShowErrors();
+	}
+
+	/// <summary>
+	/// Reset and proceed send the last month of the period, as GSTR-1's do.
+	/// </summary>
+	private void Reset_GSTR3B()
+	{
+		_gstr3BAPI.ResetGSTR3B(_selectedMonths[^1], selectedYear);
+	}
+
+	private void ProceedToFileGSTR3B()
+	{
+		_gstr3BAPI.ProceedToFileGSTR3B(_selectedMonths[^1], selectedYear);
+	}
+
+	private List<TransactionHeadListEntity> ListHeadsOfPeriod()
+	{
 		// The range runs from day 1 of the first month to the last day of the last month, for
 		// example months 4, 5, 6 in 2023 give 1 Apr to 30 Jun.
 		int lastDay = DateTime.DaysInMonth(selectedYear, _selectedMonths[^1]);
 		var fromDate = _gstr1ViewModelHelper.FromDateStart(selectedYear, _selectedMonths[0], 1);
 		var toDate = _gstr1ViewModelHelper.ToDateEnd(selectedYear, _selectedMonths[^1], lastDay);
-		var lstHeads = _manageTransactions.ListHeadByDateAndTransactionType(fromDate, toDate);
-		// Only the last month of the range is passed as the return period, while the heads cover
-		// every month in it.
-		_gstr3BAPI.UploadGSTR3B(_selectedMonths[^1], selectedYear, lstHeads);
+		return _manageTransactions.ListHeadByDateAndTransactionType(fromDate, toDate);
+	}
+
+	private void ShowErrors()
+	{
 		foreach (var item in _gstr3BAPI.ErrorMessages)
 		{
 			NotificationProvider.Error("Validation", item);
