@@ -150,7 +150,7 @@ namespace Html2Pdf
             }
         }
 
-        private static string? GetChromeInstallationPath()
+        public static string? GetChromeInstallationPath()
         {
             // Reads the default value of the ChromeHTML open command. That value is a command line
             // whose first part is the quoted executable path. Only Windows has a Registry.

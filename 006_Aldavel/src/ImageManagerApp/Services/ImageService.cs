@@ -7,7 +7,7 @@ using System.IO;
 namespace ImageManagerApp.Services
 {
     /// <summary>
-    /// Routes every call by DocumentType: Partner goes to party documents, any other value to
+    /// Routes every call by DocumentType: Party goes to party documents, any other value to
     /// transaction documents.
     /// </summary>
     public class ImageService
@@ -66,7 +66,7 @@ namespace ImageManagerApp.Services
         public async Task<ImageModel?> SaveImageFromBytes(byte[] data, string suggestedFileName, string Id)
         {
             ImageModel imageModelBL = null;
-            if (_documentType == DocumentType.Partner)
+            if (_documentType == DocumentType.Party)
             {
                 imageModelBL = await ManagePartyDocument.AddImageFromBytesAsync(data, suggestedFileName, Id);
             }
@@ -92,7 +92,7 @@ namespace ImageManagerApp.Services
         private async Task SaveMetadata(FileInfo info,string refrenceId)
         {
             // The recorded path is the copy inside storage, not the caller's source file.
-            if (_documentType == DocumentType.Partner)
+            if (_documentType == DocumentType.Party)
             {
                 await ManagePartyDocument.AddImageAsync(info.FullName, refrenceId);
             }
@@ -107,7 +107,7 @@ namespace ImageManagerApp.Services
         {
             List<ImageModel> imageModels = new List<ImageModel>();
             List<ImageModel>? imageModelsBL  = new List<ImageModel>();
-            if (_documentType == DocumentType.Partner)
+            if (_documentType == DocumentType.Party)
             {
                 imageModelsBL = await ManagePartyDocument.GetImagesAsync(refrenceId);
             }
@@ -136,7 +136,7 @@ namespace ImageManagerApp.Services
         {
             // The current DocumentType picks the store, so it must match the type the image was
             // loaded under.
-            if (_documentType == DocumentType.Partner)
+            if (_documentType == DocumentType.Party)
             {
                 await ManagePartyDocument.DeleteImageAsync(imageModel);
             }

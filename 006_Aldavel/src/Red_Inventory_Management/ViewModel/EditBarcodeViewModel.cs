@@ -15,7 +15,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
-using Aldavel.DataLayer.LayerServices;
 using Aldavel.Model;
 using Aldavel.Service;
 using Aldavel.Views.Tables.Edit;

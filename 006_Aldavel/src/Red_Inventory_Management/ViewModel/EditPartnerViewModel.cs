@@ -938,7 +938,7 @@ namespace Red_Inventory_Management.ViewModel
             var vm = new SettingEditPartnerViewModel(Item, true, "Party Setting", _commonFuncDI);
             vm.WindowState = WindowState.Normal;
             var window = new EditItemWindow() { DataContext = vm };
-            window.TopMostWindow(null);
+            CommonAldavel.TopMostWindow(window);
             window.ShowDialog();
             // ShowDialog blocks until the settings window closes, so the changed visibility is
             // re-read afterwards.

@@ -9,6 +9,7 @@ using PagingControlProject.Custom_Control;
 using Red_Inventory_Management.Model;
 using Red_Inventory_Management.Notifications;
 using Red_Inventory_Management.Views;
+using System.IO;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Text;

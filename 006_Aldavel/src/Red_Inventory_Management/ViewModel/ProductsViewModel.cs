@@ -12,6 +12,7 @@ using WpfInputKeys = System.Windows.Input;
 using Aldavel.ViewModel;
 using WriteExcel;
 using ExcelReader;
+using System.IO;
 using System.Data;
 using EntityLayer;
 using EntityLayer.ListEntity;

@@ -18,7 +18,7 @@ namespace Red_Inventory_Management.Views
         private void DocumentButton_Click(object sender, RoutedEventArgs e)
         {
             // Get the ViewModel
-            var viewModel = this.DataContext as EditPartnerViewModel;
+            var viewModel = this.DataContext as EditProductMedicalViewModel;
 
             if (viewModel != null && viewModel.DocumentCommand.CanExecute(null))
             {

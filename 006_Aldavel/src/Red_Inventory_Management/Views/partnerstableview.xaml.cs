@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Threading;
-using Red_Inventory_Management.ViewModels;
 using EntityLayer;
 using Dapper;
 

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 
 
 
-using Red_Inventory_Management.ViewModels;
 using Red_Inventory_Management.Model;
 using EntityLayer;
 

@@ -1,9 +1,7 @@
-using BusinessLayer.Model;
 using EntityLayer;
 
 using System.Windows;
 using System.Windows.Controls;
-using Red_Inventory_Management.ViewModels;
 using System.Windows.Automation.Peers;
 
 namespace Red_Inventory_Management.Views

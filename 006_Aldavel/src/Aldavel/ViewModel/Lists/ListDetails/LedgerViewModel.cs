@@ -217,7 +217,7 @@ namespace Aldavel.ViewModel.Lists.ListDetails
             // reaches Details.
             if (_selectedParty == null)
             {
-                Error(CommonInfo.Caption, "No Party Selected.");
+                Red_Inventory_Management.Notifications.NotificationProvider.Error(CommonInfo.Caption, "No Party Selected.");
                 return;
             }
 

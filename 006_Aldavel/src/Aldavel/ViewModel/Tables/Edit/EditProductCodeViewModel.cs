@@ -3,6 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using EntityLayer.TableEntity;
 using PagingControlProject;
 using Red_Inventory_Management.Model;
+using RelayCommand = CommunityToolkit.Mvvm.Input.RelayCommand;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
