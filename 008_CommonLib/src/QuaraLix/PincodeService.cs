@@ -1,3 +1,4 @@
+using System.Configuration;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -5,7 +6,8 @@ using System.Threading.Tasks;
 namespace QuaraLix
 {
     /// <summary>
-    /// Looks up the state for an Indian postal code through the public pincode API.
+    /// Looks up the state for an Indian postal code through the pincode API the PincodeApiUrl setting
+    /// names ({pincode} is replaced by the code).
     /// </summary>
     public class PincodeService
     {
@@ -13,7 +15,7 @@ namespace QuaraLix
 
         public static async Task<string> GetStateFromPincode(string pincode)
         {
-            string url = $"https://api.postalpincode.in/pincode/{pincode}";
+            string url = ConfigurationManager.AppSettings["PincodeApiUrl"].Replace("{pincode}", pincode);
 
             var response = await client.GetAsync(url);
             // Failures come back as text in the same string as a state name, so callers must
