@@ -536,8 +536,11 @@ public class InventoryDetailsViewModel : ListModel<TransactionHeadListEntity>
         }
     }
 
+    /// <summary>
+    /// Opens the transaction of a row, as the double-click does.
+    /// </summary>
     private void OpenInvoice(object obj)
     {
-
+        Details(obj);
     }
 }

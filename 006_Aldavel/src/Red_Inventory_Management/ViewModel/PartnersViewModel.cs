@@ -452,8 +452,15 @@ namespace Red_Inventory_Management.ViewModel
             return new List<object>();
         }
 
+        /// <summary>
+        /// Opens the birthday and anniversary reminders, the screen the main window's Reminder menu
+        /// shows, in a window of its own.
+        /// </summary>
         protected override void Reminder(object parameter)
         {
+            var window = new ListDetailsWindow { DataContext = new Aldavel.ViewModel.Tables.Edit.ReminderViewModel(_managePartner) };
+            CommonAldavel.TopMostWindow(window);
+            window.ShowDialog();
         }
         protected override void Import(object parameter)
         {
