@@ -127,6 +127,15 @@ namespace CommonLib
             return Increament(receiptNumber, node, CommonInfo.NON_GST_INVOICE_PREFIX, CommonInfo.NON_GST_INVOICE_PREFIX);
         }
 
+        /// <summary>
+        /// Summary documents number from their own settings element ("B2BEdit"), with no default
+        /// prefix.
+        /// </summary>
+        public static string IncreamentReceiptNumber(TransactionSummaryType transactionType, string receiptNumber)
+        {
+            return Increament(receiptNumber, ReadSettingNode(new CommonFuncDI().GetNodeName(transactionType)), "");
+        }
+
         public static string IncreamentReceiptNumberForPurchase(string receiptNumber)
         {
             return IncreamentReceiptNumber(TransactionType.Purchase, receiptNumber);

@@ -402,7 +402,7 @@ namespace Red_Inventory_Management.Model
         public string InvoiceNumber
         {
             get { return _invoiceNumber; }
-            set { SetProperty(ref _invoiceNumber, value); }
+            set { SetProperty(ref _invoiceNumber, value); Item.Body.InvoiceNumber = value; }
         }
 
         public string GSTIN

@@ -441,7 +441,7 @@ namespace  Red_Inventory_Management.ViewModel
             EditPartnerViewModel EPVM = new EditPartnerViewModel(partner, true, "Partner", _commonFuncDI, _managePartner);
             EPVM.WindowState = System.Windows.WindowState.Normal;
             EditItemWindow EIW = new EditItemWindow { DataContext = EPVM };
-            var windowOwner= Aldavel.ViewModel.CommonAldavel.TopMostWindow(EIW, null);
+            Aldavel.ViewModel.CommonAldavel.TopMostWindow(EIW, null);
             EIW.ShowDialog();
             if (EPVM.SaveEdit)
             {
@@ -2874,7 +2874,7 @@ namespace  Red_Inventory_Management.ViewModel
                 EP.WindowState = WindowState.Normal;
                 EP.OnSave += EPVM_OnSave;
                 EditItemWindow EIW = new EditItemWindow { DataContext = EP };
-                var windowOwner= Aldavel.ViewModel.CommonAldavel.TopMostWindow(EIW, null);
+                Aldavel.ViewModel.CommonAldavel.TopMostWindow(EIW, null);
                 EIW.Show();
             }
         }
@@ -3452,8 +3452,35 @@ namespace  Red_Inventory_Management.ViewModel
         {
         }
 
+        /// <summary>
+        /// Saves the document, writes its page from the invoice template and opens it (as a PDF
+        /// when conversion is on), or sends it to the printer when direct printing is on.
+        /// </summary>
         protected override void Print(object parameter)
         {
+            try
+            {
+                UiServices.SetBusyState();
+                if (!Save(null)) { return; }
+                var generateHtml = GetGenerateHtmlObject();
+                var filePath = generateHtml.GetHtml("InvoiceTemplates", _selectedTemplate, true, _useNewFormat, "Original");
+                if (_convertHtmlToPDF && !_sendToPrintDirect && GeneratePDF(filePath))
+                {
+                    generateHtml.OpenFile(Path.ChangeExtension(filePath, ".pdf"));
+                }
+                else if (_sendToPrintDirect)
+                {
+                    PrintHtmlPages("Default", filePath);
+                }
+                else if (!string.IsNullOrEmpty(filePath))
+                {
+                    generateHtml.OpenFile(filePath);
+                }
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex.StackTrace);
+            }
         }
 
         /// <summary>
@@ -3544,9 +3571,35 @@ namespace  Red_Inventory_Management.ViewModel
             return true;
         }
 
-        private Aldavel.ViewModel.GenerateHtml GetGenerateHtmlObject()
+        /// <summary>
+        /// The page generator filled from this document: its number, date, party and totals.
+        /// </summary>
+        public Aldavel.ViewModel.GenerateHtml GetGenerateHtmlObject()
         {
-            return null;
+            var generateHtml = ActivatorUtilities.CreateInstance<Aldavel.ViewModel.GenerateHtml>(_serviceProvider);
+            generateHtml.Item = new TransactionHeadListEntity
+            {
+                Head = new TransactionHeadEntity
+                {
+                    ReceiptNumber = ReceiptNumber,
+                    Date = TransactionDate,
+                    PartyName = PartyName,
+                    TotalPrice = FinalPrice,
+                    CompanyId = CommonInfo.SelectedCompanyId
+                }
+            };
+            generateHtml.SelectedPartner = SelectedPartner;
+            generateHtml.ReceiptNumber = ReceiptNumber;
+            generateHtml.PInvoiceNumber = InvoiceNumber;
+            generateHtml.TotalPrice = TotalPrice;
+            generateHtml.FinalPrice = FinalPrice;
+            generateHtml.GST = GST;
+            generateHtml.CESS = CESS;
+            generateHtml.TotalDiscount = TotalDiscount;
+            generateHtml.TotalQuantity = TotalQuantity;
+            generateHtml.DefaultValueDecimalPlaces = _defaultValueForDecimalPlaces;
+            generateHtml.TransactionBody = new ObservableCollection<BindableTransactionBodyListEntity>();
+            return generateHtml;
         }
 
         /// <summary>
@@ -3857,7 +3910,7 @@ namespace  Red_Inventory_Management.ViewModel
                     viewModel = ActivatorUtilities.CreateInstance<ProductsSearchViewModel>(_serviceProvider);
                     SIW = new SearchableItemWindow { DataContext = viewModel };
                 }
-                var windowOwner= Aldavel.ViewModel.CommonAldavel.TopMostWindow(SIW, null);
+                Aldavel.ViewModel.CommonAldavel.TopMostWindow(SIW, null);
                 bool? showDialog = SIW?.ShowDialog();
 
                 if (viewModel?.SelectedItems?.Count > 0)
@@ -4157,23 +4210,19 @@ namespace  Red_Inventory_Management.ViewModel
                 this.PartyName = invoice.SellerName;
                 this.InvoiceDate = invoice.InvoiceDate;
                 this.InvoiceNumber = invoice.InvoiceNumber;
-                var transactionBodyLists = new List<TransactionBodyListEntity>();
-                var transactionBodyListEntity = new TransactionBodyListEntity();
+                var transactionBodyLists = new List<TransactionSummaryBodyListEntity>();
                 foreach (var productEntity in invoice.Products)
                 {
 
-                    var transactionBody = new TransactionBodyListEntity();
-
-                    transactionBody.Body = new TransactionBodyEntity()
+                    // A summary row holds the invoice it came from: its number, date and seller.
+                    var transactionBody = new TransactionSummaryBodyListEntity(new TransactionSummaryBodyEntity()
                     {
-                        ProductName = productEntity.Name,
+                        InvoiceNumber = invoice.InvoiceNumber,
+                        InvoiceDate = invoice.InvoiceDate,
+                        PartyName = invoice.SellerName,
+                        HSN = productEntity.HSNCode,
                         Quantity = productEntity.Quantity,
-                        Price = productEntity.CostPrice,
-                        Discount = productEntity.Discount,
-                        HSNCode = productEntity.HSNCode,
-                        BatchNumber = productEntity.BatchNumber,
-                        ExpiryDate = productEntity.ExpiryDate,
-                    };
+                    });
                     transactionBodyLists.Add(transactionBody);
                 }
 

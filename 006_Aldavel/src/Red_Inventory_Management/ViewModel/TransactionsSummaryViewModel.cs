@@ -27,8 +27,8 @@ using TelveVex.Tables.Interfaces;
 using Aldavel.ViewModel.Tables.Edit;
 using DevExpress.Mvvm;
 using Aldavel.Utility;
-using Message = Red_Inventory_Management.Views.Message;
 using RelayCommand = Red_Inventory_Management.Model.RelayCommand;
+using BusinessLayer;
 using BusinessLayer.Interface;
 
 namespace Red_Inventory_Management.ViewModel
@@ -195,8 +195,34 @@ namespace Red_Inventory_Management.ViewModel
             }
             set { SetProperty(ref _downloadCommand, value); }
         }
+        /// <summary>
+        /// Writes a PDF of every summary document in the selected range into the report folder.
+        /// </summary>
         public void DownloadReport(object parameter)
         {
+            try
+            {
+                Aldavel.Service.UiServices.SetBusyState();
+                // Reports take every matching row from index 0, not just the visible page.
+                _manageTransactionsSummary.ListHead<DateTime>(0, int.MaxValue, GetSortData(), TransactionType).FireAndForget(list =>
+                {
+                    var reportFolderPath = GetReportFolderPath();
+                    ClearReportFolder(reportFolderPath);
+                    GenerateAllPDF(list);
+                    if (MessageBox.Show("PDF report folder: " + reportFolderPath + "\n\nDo you want to open the folder?",
+                        CommonInfo.Caption, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                    {
+                        Process.Start(new ProcessStartInfo() { FileName = reportFolderPath, UseShellExecute = true });
+                    }
+                }, ex =>
+                {
+                    NotificationProvider.Error(CommonInfo.Caption, "Error: " + ex.Message);
+                });
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex.StackTrace);
+            }
         }
 
         /// <summary>
@@ -218,8 +244,29 @@ namespace Red_Inventory_Management.ViewModel
             }
         }
 
-        private void GenerateAllPDF()
+        private void GenerateAllPDF(List<TransactionSummaryHeadListEntity> listNew)
         {
+            List<string> HtmlPathList = new List<string>();
+            List<string> PdfPathList = new List<string>();
+            List<Aldavel.ViewModel.GenerateHtml> GenerateHtmlList = new List<Aldavel.ViewModel.GenerateHtml>();
+            // Individual PDFs are rendered only when the documents are not merged.
+            GeneratePDF((!_mergeAllInvoicesInGSTReport).ToString(), HtmlPathList, PdfPathList, GenerateHtmlList, listNew);
+            string reportFolderPath = GetReportFolderPath();
+
+            if (_mergeAllInvoicesInGSTReport)
+            {
+                var mergeHtml = MergeHtmls(HtmlPathList, false);
+                GeneratePDF(mergeHtml, Path.Combine(reportFolderPath, "mergePDF.pdf"));
+                NotificationProvider.Info(CommonInfo.Caption, "Total " + HtmlPathList.Count + " invoices merged and downloaded.");
+            }
+            else
+            {
+                foreach (var file in PdfPathList)
+                {
+                    File.Copy(file, Path.Combine(reportFolderPath, Path.GetFileName(file)), true);
+                }
+                NotificationProvider.Info(CommonInfo.Caption, "Total " + HtmlPathList.Count + " invoices downloaded.");
+            }
         }
 
         /// <summary>
@@ -339,6 +386,7 @@ namespace Red_Inventory_Management.ViewModel
                 TransEditCommand = new RelayCommand(EditItem);
                 TransPayCommand = new RelayCommand(PayItem);
                 TransPrintCommand = new RelayCommand(Print);
+                TransOnePrintCommand = new RelayCommand(OnePrint);
                 SelItemCommand = new RelayCommand(SelItem);
                 ConvertToSaleCommand = new RelayCommand(ConvertToSale);
                 ConvertToPurchaseCommand = new RelayCommand(ConvertToPurchase);
@@ -575,15 +623,50 @@ namespace Red_Inventory_Management.ViewModel
             }
         }
 
+        /// <summary>
+        /// Prints the one row given (or the selected row) the way Print prints the ticked rows.
+        /// </summary>
         protected void OnePrint(object parameter)
         {
+            _transactionHeadListEntities = new List<TransactionSummaryHeadListEntity> { (TransactionSummaryHeadListEntity)parameter ?? SelectedItem };
+            Print(parameter);
         }
         
+        /// <summary>
+        /// Writes the row's document as a PDF beside its HTML and opens it.
+        /// </summary>
+        private void CreatePDF(object parameter)
+        {
+            Aldavel.Service.UiServices.SetBusyState();
+            var (htmlPath, generateHtml) = GetHtmlPath(parameter);
+            if (htmlPath == null)
+            {
+                return;
+            }
+            var pdfPath = Path.ChangeExtension(htmlPath, ".pdf");
+            if (GeneratePDF(htmlPath, pdfPath))
+            {
+                generateHtml.OpenFile(pdfPath);
+            }
+            else
+            {
+                NotificationProvider.Error(CommonInfo.Caption, "PDF could not be created.");
+            }
+        }
+
         public (string htmlPath, Aldavel.ViewModel.GenerateHtml generateHtml) GetHtmlPath(object parameter)
         {
             try
             {
-                return (null, null);
+                if (parameter != null)
+                {
+                    SelectedItem = (TransactionSummaryHeadListEntity)parameter;
+                }
+                // The summary's own editor loads the document and fills the page generator, as it
+                // does when it prints.
+                var generateHtml = GetEditTransactionObject(SelectedItem).GetGenerateHtmlObject();
+                var path = generateHtml.GetHtml("InvoiceTemplates", SelectedSample, false, false, "Original");
+                return (path, generateHtml);
             }
             catch (Exception ex)
             {
@@ -593,6 +676,41 @@ namespace Red_Inventory_Management.ViewModel
         }
         protected void Print(object parameter)
         {
+            try
+            {
+                Aldavel.Service.UiServices.SetBusyState();
+                var usePDF = System.Configuration.ConfigurationManager.AppSettings["UsePDF"] ?? "false";
+
+                // Printing only works on rows ticked through SelItem. With none ticked, nothing is
+                // generated.
+                if (_transactionHeadListEntities != null && _transactionHeadListEntities.Count > 0)
+                {
+                    List<string> HtmlPathList = new List<string>();
+                    List<string> PdfPathList = new List<string>();
+                    List<Aldavel.ViewModel.GenerateHtml> GenerateHtmlList = new List<Aldavel.ViewModel.GenerateHtml>();
+                    GeneratePDF(usePDF, HtmlPathList, PdfPathList, GenerateHtmlList, _transactionHeadListEntities);
+
+                    if (usePDF == "true")
+                    {
+                        var tempPath = _commonFuncDI.GetTempPath() + DateTime.Now.ToString("yyyy-MM-dd") + DateTime.Now.ToLongTimeString();
+                        tempPath = tempPath.Replace(":", "").Replace(" ", "") + ".pdf";
+                        MargeMultiplePDF(PdfPathList.ToArray(), Path.GetFileName(tempPath));
+                        var filePath = System.AppDomain.CurrentDomain.BaseDirectory + Path.GetFileName(tempPath);
+                        GenerateHtmlList.FirstOrDefault(x => x != null)?.OpenFile(filePath);
+                    }
+                    else
+                    {
+                        MergeHtmls(HtmlPathList, true);
+                    }
+                }
+
+                // The selection is cleared after every print attempt.
+                _transactionHeadListEntities = new List<TransactionSummaryHeadListEntity>();
+            }
+            catch (Exception ex)
+            {
+                log.Error("TransactionsViewModel-Bill Generate", ex);
+            }
         }
 
         /// <summary>
@@ -623,9 +741,31 @@ namespace Red_Inventory_Management.ViewModel
             }
         }
 
+        /// <summary>
+        /// Joins the bodies of the pages into one merge.html (head from the first page), turns it
+        /// into a PDF and, when asked, opens the PDF, or the HTML if the PDF failed.
+        /// </summary>
         private string MergeHtmls(List<string> HtmlPathList, bool isOpen = true, String outputPDFPath = null)
         {
-            return null;
+            StringBuilder htmlString = new StringBuilder();
+            for (int i = 0; i < HtmlPathList.Count; i++)
+            {
+                string html = File.ReadAllText(HtmlPathList[i]);
+                if (i == 0) htmlString.Append(html.Substring(0, html.IndexOf("<body>")));
+                int bodyStartIndex = html.IndexOf("<body>") + "<body>".Length;
+                htmlString.Append(html.Substring(bodyStartIndex, html.IndexOf("</body>") - bodyStartIndex));
+            }
+            htmlString.Append("</body></html>");
+
+            var htmlPath = _fileConfig.SystemFilePath + "//Temp//merge.html";
+            File.WriteAllText(htmlPath, htmlString.ToString());
+            var success = GeneratePDF(htmlPath, outputPDFPath);
+            if (isOpen)
+            {
+                var generateHtml = ActivatorUtilities.CreateInstance<Aldavel.ViewModel.GenerateHtml>(_serviceProvider, Array.Empty<object>());
+                generateHtml.OpenFile(success ? (string.IsNullOrEmpty(outputPDFPath) ? Path.ChangeExtension(htmlPath, ".pdf") : outputPDFPath) : htmlPath);
+            }
+            return htmlPath;
         }
 
         /// <summary>
@@ -698,6 +838,25 @@ namespace Red_Inventory_Management.ViewModel
 
         protected override void EditItem(object parameter)
         {
+            try
+            {
+                Aldavel.Service.UiServices.SetBusyState();
+                if (parameter != null)
+                {
+                    SelectedItem = (TransactionSummaryHeadListEntity)parameter;
+                }
+                log.Debug("Edit " + ItemName + " button");
+                TransactionSummaryHeadListEntity TempTransaction = new TransactionSummaryHeadListEntity();
+                // Edits go to a clone, so closing without saving leaves the listed row unchanged.
+                EntityCloner.CloneProperties<TransactionSummaryHeadListEntity>(SelectedItem, TempTransaction);
+                EditItemModel<TransactionSummaryHeadListEntity> ETVM = ActivatorUtilities.CreateInstance<EditTransactionSummaryViewModel>(_serviceProvider, TempTransaction, false, ItemName, TempTransaction.Head.TransactionType);
+                EditItemView(parameter, TempTransaction, ETVM);
+            }
+            catch (Exception ex)
+            {
+                log.Error("TransactionsViewModel-EditItem", ex);
+                NotificationProvider.Error("Error", "Please restart the application.");
+            }
         }
 
         private static bool IsGridMode(TransactionSummaryHeadListEntity Item)
@@ -965,6 +1124,25 @@ namespace Red_Inventory_Management.ViewModel
 
         protected override void RefreshList(object parameter)
         {
+            try
+            {
+                if (parameter != null && parameter is TransactionSummaryType)
+                {
+                    _transactionType = (TransactionSummaryType)parameter;
+                }
+                log.Debug("Refresh " + ItemName + " list");
+                Service = this;
+                Filter = GetSortData();
+                // Flipping Reset signals the paging control to reload pages.
+                Reset = !Reset;
+                // A refresh drops the print selection.
+                _transactionHeadListEntities.Clear();
+                VisibileItemsSalePurchaseOnly = Visibility.Collapsed;
+            }
+            catch (Exception ex)
+            {
+                log.Error("TransactionsViewModel-RefreshList", ex);
+            }
         }
 
         private void FilterPaymentOut(object parameter, List<TransactionSummaryHeadListEntity> list)

@@ -100,6 +100,12 @@ namespace Aldavel.ViewModel.Tables.Edit
             return true;
         }
 
+        protected override bool Save(object parameter)
+        {
+            // Refuses to save unless a derived view overrides this.
+            return false;
+        }
+
         #endregion
 
         protected void SetIsEditedValue(bool value)
