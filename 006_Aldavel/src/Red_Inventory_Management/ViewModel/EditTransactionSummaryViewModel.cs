@@ -3133,8 +3133,31 @@ namespace  Red_Inventory_Management.ViewModel
 
         }
 
+        /// <summary>
+        /// Writes the field's name and visibility into this screen's settings element and reads
+        /// the visibility again.
+        /// </summary>
         private void UpdateXml(FieldPropertiesViewModel fieldPropertiesViewModel)
         {
+            try
+            {
+                XmlDocument doc = new XmlDocument();
+                string path = Path.Combine(_fileConfig.SystemFilePath, _commonFuncDI.GetSettingFileName(CommonInfo.StoreType));
+                if (File.Exists(path))
+                {
+                    doc.Load(path);
+                    XmlNode node = doc.SelectSingleNode("//" + _commonFuncDI.GetNodeName(_transactionTypes));
+                    _commonFuncDI.SetAttributeValue(doc, node, fieldPropertiesViewModel.OriginalName, fieldPropertiesViewModel.Name, "value");
+                    _commonFuncDI.SetAttributeValue(doc, node, fieldPropertiesViewModel.OriginalName, fieldPropertiesViewModel.IsVisible.ToString(), "visibility");
+                    _commonFuncDI.SetAttributeValue(doc, node, fieldPropertiesViewModel.OriginalName, fieldPropertiesViewModel.OriginalName.Replace("Show", ""), "OriginalValue");
+                    doc.Save(path);
+                    ReadVisibility(false);
+                }
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex.StackTrace);
+            }
         }
 
         private void SelectRow(object parameter)
@@ -3204,8 +3227,49 @@ namespace  Red_Inventory_Management.ViewModel
             OpenProductList(null, null);
         }
 
+        /// <summary>
+        /// Opens the party picker; a chosen party fills the party fields, and one with a GST
+        /// number marks the document for GST.
+        /// </summary>
         private void OpenPartyList(object obj)
         {
+            try
+            {
+                UiServices.SetBusyState();
+                // Summary documents list parties as the sale screens do.
+                PartySearchViewModel partySearchViewModel = new PartySearchViewModel(CommonLib.TransactionType.Sale, _manageProducts, _managePartner);
+                SearchableItemWindow dailog = new SearchableItemWindow
+                {
+                    DataContext = partySearchViewModel
+                };
+                Aldavel.ViewModel.CommonAldavel.TopMostWindow(dailog);
+                var result = dailog.ShowDialog();
+                if (partySearchViewModel.SelectedItem != null && result == true)
+                {
+                    if (!string.IsNullOrEmpty(partySearchViewModel.SelectedItem.GSTNumber))
+                    {
+                        MarkNShowGST = true;
+                    }
+                    SelectedPartner = partySearchViewModel.SelectedItem;
+                    PartyName = partySearchViewModel.SelectedItem.Name;
+                    PartyStatecode = partySearchViewModel.SelectedItem.StateCode;
+                    // Set first, so the PartyText setter does not search again.
+                    _partyTextPreFilled = true;
+                    PartyText = partySearchViewModel.SelectedItem.Name;
+                    if (MarkNShowGST)
+                    {
+                        IsClientHasSameStateAsCompany(PartyStatecode);
+                    }
+                    IsPartyReadOnly = true;
+                    ShowPhoneNumber = false;
+                    ShowGSTNumber = false;
+                    ShowState = false;
+                }
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex.StackTrace);
+            }
         }
 
         public ObservableCollection<CustomList<string, string>> _partyList;
@@ -3865,8 +3929,26 @@ namespace  Red_Inventory_Management.ViewModel
 
         }
 
+        /// <summary>
+        /// Opens the documents attached to this summary. Images returned on close replace
+        /// _documents and are saved with the next Save.
+        /// </summary>
         private void ExecuteDocumentCommand(object obj)
         {
+            UiServices.SetBusyState();
+            var viewModel = new Aldavel.ViewModel.DocumentViewerViewer.DocumentViewerViewModel(ImageManagerApp.Services.DocumentType.Transaction, Item.Head.Id.ToString());
+            var viewer = new Aldavel.Views.DocumentViewer.DocumentViewer()
+            {
+                DataContext = viewModel
+            };
+            viewModel.OnClose += ViewModel_OnClose;
+            viewer.WindowState = WindowState.Maximized;
+            viewer.Closed += (s, e) =>
+            {
+                viewModel.OnClose -= ViewModel_OnClose;
+                viewer.DataContext = null;
+            };
+            viewer.Show();
         }
 
         private void ViewModel_OnClose(List<ImageModel> images)
