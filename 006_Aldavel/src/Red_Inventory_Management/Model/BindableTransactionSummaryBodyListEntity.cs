@@ -701,7 +701,7 @@ namespace Red_Inventory_Management.Model
         public string HSNCode
         {
             get { return _hsnCode; }
-            set { SetProperty(ref _hsnCode, value); }
+            set { SetProperty(ref _hsnCode, value); Item.Body.HSN = value; }
         }
 
         public string BatchNumber
