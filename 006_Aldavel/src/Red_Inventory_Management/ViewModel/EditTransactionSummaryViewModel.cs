@@ -3524,10 +3524,14 @@ namespace  Red_Inventory_Management.ViewModel
         {
             try
             {
+                if (string.IsNullOrEmpty(_selectedTemplate))
+                {
+                    NotificationProvider.Alert(CommonInfo.Caption, "Please select template first from setting.");
+                    return;
+                }
                 UiServices.SetBusyState();
                 if (!Save(null)) { return; }
-                var generateHtml = GetGenerateHtmlObject();
-                var filePath = generateHtml.GetHtml("InvoiceTemplates", _selectedTemplate, true, _useNewFormat, "Original");
+                var (filePath, generateHtml) = GetHtmlPath(true);
                 if (_convertHtmlToPDF && !_sendToPrintDirect && GeneratePDF(filePath))
                 {
                     generateHtml.OpenFile(Path.ChangeExtension(filePath, ".pdf"));
@@ -3636,9 +3640,19 @@ namespace  Red_Inventory_Management.ViewModel
         }
 
         /// <summary>
+        /// Writes this document's page from the invoice template this screen prints with; the
+        /// summary list prints its rows through it too.
+        /// </summary>
+        public (string htmlPath, Aldavel.ViewModel.GenerateHtml generateHtml) GetHtmlPath(bool isClearTemp)
+        {
+            var generateHtml = GetGenerateHtmlObject();
+            return (generateHtml.GetHtml("InvoiceTemplates", _selectedTemplate, isClearTemp, _useNewFormat, "Original"), generateHtml);
+        }
+
+        /// <summary>
         /// The page generator filled from this document: its number, date, party and totals.
         /// </summary>
-        public Aldavel.ViewModel.GenerateHtml GetGenerateHtmlObject()
+        private Aldavel.ViewModel.GenerateHtml GetGenerateHtmlObject()
         {
             var generateHtml = ActivatorUtilities.CreateInstance<Aldavel.ViewModel.GenerateHtml>(_serviceProvider);
             generateHtml.Item = new TransactionHeadListEntity

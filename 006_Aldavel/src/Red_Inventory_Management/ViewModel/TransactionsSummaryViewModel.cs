@@ -662,11 +662,9 @@ namespace Red_Inventory_Management.ViewModel
                 {
                     SelectedItem = (TransactionSummaryHeadListEntity)parameter;
                 }
-                // The summary's own editor loads the document and fills the page generator, as it
-                // does when it prints.
-                var generateHtml = GetEditTransactionObject(SelectedItem).GetGenerateHtmlObject();
-                var path = generateHtml.GetHtml("InvoiceTemplates", SelectedSample, false, false, "Original");
-                return (path, generateHtml);
+                // The summary's own editor loads the document and writes its page, as it does when
+                // it prints.
+                return GetEditTransactionObject(SelectedItem).GetHtmlPath(false);
             }
             catch (Exception ex)
             {
