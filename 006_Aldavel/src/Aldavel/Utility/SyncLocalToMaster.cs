@@ -13,7 +13,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml;
-using Xml2CSharp;
 
 namespace Aldavel.Utility
 {

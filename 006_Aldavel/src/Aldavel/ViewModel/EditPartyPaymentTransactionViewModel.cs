@@ -15,17 +15,21 @@ namespace Aldavel.ViewModel
     using BusinessLayer.Interface;
     using CommonLib;
     using DataLayer;
+    using EntityLayer;
+    using EntityLayer.ListEntity;
     using ExtractPDFTextLib;
     using GSTRAPI;
-    using GenerateHtml;
     using Html2Pdf;
     using ImageManagerApp.Services;
     using log4net;
     using Microsoft.Extensions.DependencyInjection;
     using Model;
+    using Model.ViewModelBase;
     using Red_Inventory_Management.Model;
     using Red_Inventory_Management.Notifications;
     using Red_Inventory_Management.ViewModel;
+    using Red_Inventory_Management.Views;
+    using Service;
     using UnitOfWorkDemo.Core.Models.SaleSetting;
     using Utility;
     using ViewModel.Lists;
@@ -515,11 +519,11 @@ namespace Aldavel.ViewModel
             // string.
             if (SelBankName.DisplayName == "Select Bank")
             {
-                NotificationProvider.Error(Aldavel.Common.CommonInfo.Caption, "Select bank first.");
+                NotificationProvider.Error(Common.CommonInfo.Caption, "Select bank first.");
                 return;
             }
 
-            GenerateHtml.GenerateHtml generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml.GenerateHtml>(_serviceProvider);
+            GenerateHtml generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml>(_serviceProvider);
             generateHtml.TotalPrice = _deposit;
             generateHtml.TransactionBody = new ObservableCollection<BindableTransactionBodyListEntity>();
             generateHtml.Item = this.Item;
@@ -539,13 +543,13 @@ namespace Aldavel.ViewModel
             bool isValid = true;
             if (SelectedPartner == null)
             {
-                NotificationProvider.Error(Aldavel.Common.CommonInfo.Caption, $@"Please select Partner.");
+                NotificationProvider.Error(Common.CommonInfo.Caption, $@"Please select Partner.");
                 isValid = false;
             }
 
             if (SelBankName == null)
             {
-                NotificationProvider.Error(Aldavel.Common.CommonInfo.Caption, $@"Please select Bank.");
+                NotificationProvider.Error(Common.CommonInfo.Caption, $@"Please select Bank.");
                 isValid = false;
             }
             return isValid;
@@ -686,7 +690,7 @@ namespace Aldavel.ViewModel
 
                 if (SelectedPartner == null)
                 {
-                    NotificationProvider.Error(Aldavel.Common.CommonInfo.Caption, $@"Please select Party first.");
+                    NotificationProvider.Error(Common.CommonInfo.Caption, $@"Please select Party first.");
                     return;
                 }
 
@@ -990,7 +994,7 @@ namespace Aldavel.ViewModel
             GeneratePdf generator = new GeneratePdf();
             var pdfPath = Path.ChangeExtension(path, ".pdf");
             generator.GenerateToPdf(path, pdfPath);
-            GenerateHtml.GenerateHtml generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml.GenerateHtml>(_serviceProvider);
+            GenerateHtml generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml>(_serviceProvider);
             generateHtml.OpenFile(pdfPath);
         }
 
@@ -1797,7 +1801,7 @@ namespace Aldavel.ViewModel
             {
                 if (t.Exception != null)
                 {
-                    NotificationProvider.Error(Aldavel.Common.CommonInfo.Caption, t.Exception.Message);
+                    NotificationProvider.Error(Common.CommonInfo.Caption, t.Exception.Message);
                 }
 
                 // If the task faulted, reading Result here throws again inside the continuation.
@@ -1823,7 +1827,7 @@ namespace Aldavel.ViewModel
                 log.Debug("Save " + ItemName);
                 if (SelectedPartner == null)
                 {
-                    NotificationProvider.Error(Aldavel.Common.CommonInfo.Caption, "Please select Party");
+                    NotificationProvider.Error(Common.CommonInfo.Caption, "Please select Party");
                     return false;
                 }
                 if (_deposit <= 0 && !_savingFromInvoice)
@@ -2133,7 +2137,7 @@ namespace Aldavel.ViewModel
         {
             if (_isEdited)
             {
-                if (MessageBox.Show("Exit Without Save?", Aldavel.Common.CommonInfo.MESSAGE_BOX_CAPTION, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (MessageBox.Show("Exit Without Save?", Common.CommonInfo.MESSAGE_BOX_CAPTION, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     return CloseFinally(parameter);
                 }
@@ -2298,7 +2302,7 @@ namespace Aldavel.ViewModel
         private void ReadVisibility()
         {
 
-            string path = Common.CommonInfo.SystemFilePath + "//" + _commonFuncDI.GetSettingFileName(Aldavel.Common.CommonInfo.StoreType);
+            string path = Common.CommonInfo.SystemFilePath + "//" + _commonFuncDI.GetSettingFileName(Common.CommonInfo.StoreType);
             if (!File.Exists(path))
                 return;
             XmlDocument doc = new XmlDocument();

@@ -14,7 +14,6 @@ using UnitOfWorkDemo.Core.Models.SaleSetting;
 using Aldavel.GenerateHtml;
 using Aldavel.Model;
 using Aldavel.Model.ViewModelBase;
-using Aldavel.View;
 using Constants = CommonLib.Constant;
 
 namespace Aldavel.ViewModel
@@ -1078,7 +1077,7 @@ namespace Aldavel.ViewModel
             else if (roundOffValue.StartsWith(CommonProperties.Plus))
             {
                 sign = CommonProperties.Plus;
-                roundOffValue = roundOffValue.Replace(CommonProperties.Plus, Constants.EMPTY);
+                roundOffValue = roundOffValue.Replace(CommonProperties.Plus, CommonProperties.Empty);
             }
 
 

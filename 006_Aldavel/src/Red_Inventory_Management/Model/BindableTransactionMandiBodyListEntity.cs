@@ -299,7 +299,7 @@ namespace Red_Inventory_Management.Model
                     this.PartnerId = viewmodel.SelectedItem.Id;
                         // The price lookup runs without being awaited; Price is set when it
                         // completes, and lookup errors are dropped.
-                        TaskExtensions.FireAndForget(GetPrice(ProductProvider.ConvertToProduct(prod)), lastPricReturn => { Price = Convert.ToString(lastPricReturn.Price.ToString("f2")); }, error => { });
+                        Aldavel.Utility.TaskExtensions.FireAndForget(GetPrice(ProductProvider.ConvertToProduct(prod)), lastPricReturn => { Price = Convert.ToString(lastPricReturn.Price.ToString("f2")); }, error => { });
 
                 }
 
@@ -440,7 +440,7 @@ namespace Red_Inventory_Management.Model
             set
             {
                 SetProperty(ref _priceCategory, value, "PriceCategory");
-                TaskExtensions.FireAndForget(GetPrice(true), resut =>
+                Aldavel.Utility.TaskExtensions.FireAndForget(GetPrice(true), resut =>
                 {
                     this.Price = Convert.ToString(resut.Price.ToString("f2"));
                 }, error => { });
@@ -561,7 +561,7 @@ namespace Red_Inventory_Management.Model
                 else
                 {
                     LastPrice lastPrice = new LastPrice(_manageTransactions);
-                    var lastPricReturn = await lastPrice.GetLastPrice(product.Id, product.Name, partnerId);
+                    var lastPricReturn = await lastPrice.GetLastPrice(product.Id, product.Name, partnerId, "");
                     batchNumber = lastPricReturn.BatchNumber;
                     discount = lastPricReturn.Discount;
                     if (lastPricReturn.Price > 0)

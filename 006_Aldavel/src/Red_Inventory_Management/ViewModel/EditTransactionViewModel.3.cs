@@ -38,66 +38,13 @@ namespace Red_Inventory_Management.ViewModel
         private readonly string _receiptForPurchaseOrder = "Receipt_Number_For_Purchase_Order";
         private readonly string _receiptForBillOfMaterial = "Receipt_Number_For_Bill_Of_Material";
         private string _receiptPrefix;
-        private bool _showReceiptNumber;
-        private string _shippedToName;
-        private CommonLib.TransactionType _transactionTypes = CommonLib.TransactionType.Sale;
-        private string _receiptNumber;
-        private string _partyType = "Customer";
-        private List<string> _priceCategoryList;
-        private List<string>? _discountTypeList;
-        private string? _selectedHeaderDiscountType;
-        private bool _showHeaderDiscountType;
 
-
-        private string _selectPriceCategory;
-        private bool _showPriceCategory;
-        private DateTime _invoiceDate;
-        private string _gstIncluded;
-        private List<string> _gstList = new List<string>() { "Yes", "No" };
-        private List<string> _PaymentMode = new List<string>() { "None", "Cash", "Credit" };
-        private string _vehicleNumber;
-        private string _eWayBillNumber;
-        private string _invoiceNumber;
         private string _clientStateCode;
-        private string _selectDiscountType;
-        private string _selectPaymentMode;
-        private string _description;
-        private string _dispatchFrom;
-        private bool _isFocusGrid;
-        private int _showColumnForMedicalOnly;
         private Visibility _showColumnForPurchaseOnly;
-        private Visibility _showColumnForSaleOnly;
-        private bool _showFieldForSaleOnly;
-        private bool _showFieldForMedicalOnly;
-        private bool _useWeightForMultiplication;
-
-
-        private string _discountOnTotal;
-
-        private Visibility _showProductList;
-
-        private bool _isInternalChange;
-        private string _shippedToAddress;
-        private bool _showUnit;
-        private bool _showDispatchFrom;
-        private string _totalPriceText;
-        private bool _isDiscountReadOnly;
-        private bool _isReceiptNumberReadOnly;
-        private Visibility _gstVisibility = Visibility.Hidden;
-        private Visibility _cessVisibility = Visibility.Hidden;
-        private Visibility _cgstVisibility = Visibility.Hidden;
-        private Visibility _sgstVisibility = Visibility.Hidden;
-        private decimal _sgst;
-        private decimal _cgst;
-        private decimal _CESS;
-        private decimal _gst;
-        private Visibility _totalNonTaxableAmountVisibility = Visibility.Hidden;
-
 
         #endregion
 
         #region Commands
-
 
         #endregion
 

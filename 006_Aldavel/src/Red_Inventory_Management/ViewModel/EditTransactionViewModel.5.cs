@@ -221,7 +221,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 XmlDocument doc = new XmlDocument();
 
-                string path = Path.Combine(_fileConfig.SystemFilePath, _commonFuncDI.GetSettingFileName(StoreType));
+                string path = Path.Combine(_fileConfig.SystemFilePath, _commonFuncDI.GetSettingFileName(Common.CommonInfo.StoreType));
                 if (File.Exists(path))
                 {
                     doc.Load(path);
@@ -550,7 +550,7 @@ namespace Red_Inventory_Management.ViewModel
         {
             try
             {
-                string stampLogo = Common.CommonInfo.StampLogo;
+                var stampLogo = Common.CommonInfo.StampLogo;
                 if (string.IsNullOrEmpty(_selectedTemplate))
                 {
                     NotificationProvider.Alert(Common.CommonInfo.Caption, "Please select template first from setting.");
@@ -843,7 +843,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 XmlDocument doc = new XmlDocument();
 
-                string path = Path.Combine(_fileConfig.SystemFilePath, _commonFuncDI.GetSettingFileName(StoreType));
+                string path = Path.Combine(_fileConfig.SystemFilePath, _commonFuncDI.GetSettingFileName(Common.CommonInfo.StoreType));
                 if (File.Exists(path))
                 {
                     doc.Load(path);

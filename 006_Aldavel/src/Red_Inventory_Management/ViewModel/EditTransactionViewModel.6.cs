@@ -26,7 +26,6 @@ using System.Windows.Input;
 using Aldavel.Model;
 using Aldavel.Service;
 using Aldavel.Utility;
-using Aldavel.View;
 using Aldavel.ViewModel;
 using Aldavel.ViewModel.DocumentViewerViewer;
 using Aldavel.ViewModel.Tables.Search;

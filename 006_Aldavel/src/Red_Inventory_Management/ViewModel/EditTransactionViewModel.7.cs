@@ -21,7 +21,6 @@ using Red_Inventory_Management.Views;
 using Aldavel.Service;
 using Aldavel.ViewModel.Tables.Edit;
 using Aldavel.ViewModel;
-using Common = Red_Inventory_Management.Common;
 
 namespace Red_Inventory_Management.ViewModel;
 
@@ -494,14 +493,14 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
                 });
             }
 
-            _manageProducts.NewProduct(productListEntity, productCodeEntities);
+            _manageProducts.NewProduct(productListEntity, productCodeEntities, null, null, null);
         }
 
         else
         {
             var extraProductCode = _manageProductCodes.GetProductCodeByProductId(record.Product.Id);
             productCodeEntities.AddRange(extraProductCode);
-            _manageProducts.ModifyProduct(new ProductListEntity(record.Product), productCodeEntities);
+            _manageProducts.ModifyProduct(new ProductListEntity(record.Product), productCodeEntities, null, null, null);
         }
     }
 
@@ -522,11 +521,11 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
         if (string.IsNullOrEmpty(record.Product.Id))
         {
             productListEntity.Id = Guid.NewGuid().ToString();
-           _manageProducts.NewProduct(productListEntity, null, batchNumbers);
+           _manageProducts.NewProduct(productListEntity, null, batchNumbers, null, null);
         }
         else
         {
-            _manageProducts.ModifyProduct(new ProductListEntity(record.Product),null, batchNumbers);
+            _manageProducts.ModifyProduct(new ProductListEntity(record.Product),null, batchNumbers, null, null);
         }
     }
 
@@ -708,8 +707,8 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
             {
                 UiServices.SetBusyState();
                 _waitService.Show();
-                // A missing client id is sent as 0.
-                _transactionHeadNBodyReturn = await _manageInvoiceAPI.ParseInvoice(OfDialog.FileName, _transactionTypes, Common.CommonInfo.SelectedCompanyId, Common.CommonInfo.ClientId??0);
+                // A missing client id is sent as the empty id.
+                _transactionHeadNBodyReturn = await _manageInvoiceAPI.ParseInvoice(OfDialog.FileName, _transactionTypes, Common.CommonInfo.SelectedCompanyId, Common.CommonInfo.ClientId ?? Guid.Empty);
                 OnEdit();
             }
         }

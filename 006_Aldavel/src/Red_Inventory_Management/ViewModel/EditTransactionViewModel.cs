@@ -21,7 +21,6 @@ using System.Windows.Input;
 using System.Xml;
 using Aldavel.Model;
 using Aldavel.ViewModel.CommonControls;
-using res = Red_Inventory_Management.Properties.Resources;
 using UnitOfWorkDemo.Core.Models.Transaction;
 using Microsoft.Extensions.Caching.Memory;
 using Aldavel.ViewModel;

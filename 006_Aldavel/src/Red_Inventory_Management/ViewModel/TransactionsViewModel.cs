@@ -1,6 +1,5 @@
 using BusinessLayer;
 using BusinessLayer.Interface;
-using DataLayer.Interface;
 using EntityLayer;
 using PagingControlProject;
 using PagingControlProject.Custom_Control;
@@ -541,6 +540,7 @@ namespace Red_Inventory_Management.ViewModel
                 ConvertToDebitNoteCommand = new RelayCommand(ConvertToDebitNote);
                 CompleteWorkOrderCommand = new RelayCommand(CompleteWorkOrder);
                 GeneratePDFCommand = new RelayCommand(CreatePDF);
+                TransOnePrintCommand = new RelayCommand(OnePrint);
 
                 ReadVisibility();
             }
@@ -1194,9 +1194,35 @@ namespace Red_Inventory_Management.ViewModel
 
         }
 
+        /// <summary>
+        /// Prints the one row given (or the selected row) the way Print prints the ticked rows.
+        /// </summary>
         protected void OnePrint(object parameter)
         {
+            _transactionHeadListEntities = new List<TransactionHeadListEntity> { (TransactionHeadListEntity)parameter ?? SelectedItem };
+            Print(parameter);
+        }
 
+        /// <summary>
+        /// Writes the row's invoice as a PDF beside its HTML and opens it.
+        /// </summary>
+        private void CreatePDF(object parameter)
+        {
+            UiServices.SetBusyState();
+            var (htmlPath, generateHtml) = GetHtmlPath(parameter);
+            if (htmlPath == null)
+            {
+                return;
+            }
+            var pdfPath = Path.ChangeExtension(htmlPath, ".pdf");
+            if (GeneratePDF(htmlPath, pdfPath))
+            {
+                generateHtml.OpenFile(pdfPath);
+            }
+            else
+            {
+                NotificationProvider.Error(Common.CommonInfo.Caption, "PDF could not be created.");
+            }
         }
 
 

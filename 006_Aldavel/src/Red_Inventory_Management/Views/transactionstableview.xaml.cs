@@ -1,8 +1,6 @@
 using System.Windows.Controls;
 
 
-using Red_Inventory_Management.ViewModels;
-using BusinessLayer.Model;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 

@@ -4,7 +4,6 @@ using static System.Net.Mime.MediaTypeNames;
 using Aldavel.Model;
 using WebEye.Controls.Wpf;
 using System.Windows;
-using Aldavel.Common;
 using QRCoder;
 using System.Windows.Media;
 using BusinessLayer;

@@ -361,7 +361,7 @@ namespace Aldavel.ViewModel.Tables.Edit
 
             UiServices.SetBusyState();
 
-            var generateHtml = new GenerateHtml.GenerateHtml(_commonFuncDI, _manageTransactions, _managePartner,_manageTransactionSetting)
+            var generateHtml = new GenerateHtml(_commonFuncDI, _manageTransactions, _managePartner,_manageTransactionSetting)
             {
                 TransactionBody = CommonFunc.ConvertListToObservableCollection(TransactionBody),
                 Item = Item,
@@ -783,7 +783,7 @@ namespace Aldavel.ViewModel.Tables.Edit
                 if (CommonInfo.SoftwareTypeProp == SoftwareType.Trial)
                 {
                     NotificationProvider.Error(CommonInfo.Caption, "You can not create eWay bill with trial version.Please buy");
-                    var generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml.GenerateHtml>(_serviceProvider);
+                    var generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml>(_serviceProvider);
                     generateHtml.OpenFile("https://vendor-site.example/pricing");
                     return false;
                 }
@@ -796,7 +796,7 @@ namespace Aldavel.ViewModel.Tables.Edit
                         if (_manageTransactions.ListHeadWithEWayBill().Count == 180)
                         {
                             NotificationProvider.Error(CommonInfo.Caption,"You can not create more than 180 eWay Bill with standard version in a year.Please buy premium to create more.");
-                            var generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml.GenerateHtml>(_serviceProvider);
+                            var generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml>(_serviceProvider);
                             generateHtml.OpenFile("https://vendor-site.example/pricing");
                         }
                     }
@@ -808,7 +808,7 @@ namespace Aldavel.ViewModel.Tables.Edit
                         if (_manageTransactions.ListHeadWithEWayBill().Count == 600)
                         {
                             NotificationProvider.Error(CommonInfo.Caption,"You can not create more than 600 eWay Bill with premium version in a year.Please contact aldavel.");
-                            var generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml.GenerateHtml>(_serviceProvider);
+                            var generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml>(_serviceProvider);
                             generateHtml.OpenFile("https://vendor-site.example/contact");
                         }
                     }
@@ -1380,7 +1380,7 @@ namespace Aldavel.ViewModel.Tables.Edit
             if (unitError != null)
             {
                 NotificationProvider.Error(CommonInfo.Caption,"Invalid Unit for eWaybill-->" + unitError.TrimEnd(','));
-                var generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml.GenerateHtml>(_serviceProvider);
+                var generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml>(_serviceProvider);
                 generateHtml.OpenFile(AppDomain.CurrentDomain.BaseDirectory + "Unit.pdf");
                 flagValidation = false;
             }

@@ -249,7 +249,7 @@ namespace Aldavel.ViewModel.Tables.Edit
             _generatePDF.GenerateToPdf(filePath, pdfFilePath);
 
 
-            var instance = ActivatorUtilities.CreateInstance<GenerateHtml.GenerateHtml>(_serviceProvider, new object[] { });
+            var instance = ActivatorUtilities.CreateInstance<GenerateHtml>(_serviceProvider, new object[] { });
 
             instance.OpenFile(pdfFilePath);
         }

@@ -468,7 +468,7 @@ namespace Aldavel.ViewModel.Tables.Search
                     DataContext = vm
                 };
             }
-            Aldavel.CommonAldavel.TopMostWindow(v);
+            CommonAldavel.TopMostWindow(v);
             v.ShowDialog();
             if (vm.SaveEdit)
             {

@@ -373,7 +373,7 @@ namespace Aldavel.ViewModel.Tables.Search
             {
                 DataContext = ETVM
             };
-            Aldavel.CommonAldavel.TopMostWindow(EIW);
+            CommonAldavel.TopMostWindow(EIW);
             EIW.ShowDialog();
             if (ETVM.SaveEdit)
             {

@@ -1,3 +1,4 @@
+using Aldavel.Model;
 using EntityLayer;
 using EntityLayer.ListEntity;
 using EntityLayer.TableEntity;
