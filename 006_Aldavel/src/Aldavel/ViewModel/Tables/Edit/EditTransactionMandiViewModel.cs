@@ -23,6 +23,7 @@ using System.Windows.Input;
 using System.Xml;
 using Aldavel.GenerateHtml;
 using Aldavel.Model;
+using Aldavel.Service;
 using Aldavel.Model.ViewModelBase;
 using Aldavel.Views.Tables.Edit;
 using Aldavel.ViewModel.Tables.Search;
@@ -67,9 +68,33 @@ namespace Aldavel.ViewModel.Tables.Edit
         #region Print
         protected override void Print(object parameter)
         {
+            try
+            {
+                UiServices.SetBusyState();
+                PrintInvoice("InvoiceTemplates", _selectedTemplate);
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex.StackTrace);
+            }
         }
+
+        /// <summary>
+        /// Opens the invoice as a PDF written beside it, or the HTML itself when the PDF cannot be
+        /// made.
+        /// </summary>
         private void PrintHelpPage(string filePath)
         {
+            var pdfPath = Path.ChangeExtension(filePath, ".pdf");
+            var generateHtml = new GenerateHtml();
+            if (new Html2Pdf.HtmlToPDFUsingChromeHeadLess().ConvertHtmlToPDF(filePath, pdfPath))
+            {
+                generateHtml.OpenFile(pdfPath);
+            }
+            else
+            {
+                generateHtml.OpenFile(filePath);
+            }
         }
         private string _selectedTemplate = "sample1";
         private void PrintInvoice(string folderName, string type)
