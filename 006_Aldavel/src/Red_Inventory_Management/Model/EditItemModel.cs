@@ -1,6 +1,6 @@
-using Common;
 using CommonLib;
 using CommunityToolkit.Mvvm.Input;
+using Common;
 using Red_Inventory_Management.Notifications;
 using System;
 using System.Collections.Generic;
