@@ -202,7 +202,7 @@ namespace Red_Inventory_Management.Model
             }
             catch (Exception err)
             {
-                log.Error(nameof(ProductsViewModel) + "-" + nameof(FillProducts), err);
+                log.Error("ProductsViewModel" + "-" + nameof(FillProducts), err);
             }
         }
 
@@ -1375,7 +1375,7 @@ namespace Red_Inventory_Management.Model
             }
             catch (Exception err)
             {
-                log.Error(err.Message + " - " + nameof(EditProductMedicalViewModel) + " " + nameof(FormatDateMMyyyy));
+                log.Error(err.Message + " - " + "EditProductMedicalViewModel" + " " + nameof(FormatDateMMyyyy));
             }
         }
 

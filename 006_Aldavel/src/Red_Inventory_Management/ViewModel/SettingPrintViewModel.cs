@@ -1,5 +1,6 @@
 using BusinessLayer.Interface;
 using CommonLib;
+using static Common.CommonInfo;
 using EntityLayer;
 using MessageBox = System.Windows.MessageBox;
 using Microsoft.Extensions.DependencyInjection;
