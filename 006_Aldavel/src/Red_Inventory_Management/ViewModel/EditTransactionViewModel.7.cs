@@ -493,14 +493,14 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
                 });
             }
 
-            _manageProducts.NewProduct(productListEntity, productCodeEntities, null, null, null);
+            _manageProducts.NewProduct(productListEntity, productCodeEntities);
         }
 
         else
         {
             var extraProductCode = _manageProductCodes.GetProductCodeByProductId(record.Product.Id);
             productCodeEntities.AddRange(extraProductCode);
-            _manageProducts.ModifyProduct(new ProductListEntity(record.Product), productCodeEntities, null, null, null);
+            _manageProducts.ModifyProduct(new ProductListEntity(record.Product), productCodeEntities);
         }
     }
 
@@ -521,11 +521,11 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
         if (string.IsNullOrEmpty(record.Product.Id))
         {
             productListEntity.Id = Guid.NewGuid().ToString();
-           _manageProducts.NewProduct(productListEntity, null, batchNumbers, null, null);
+           _manageProducts.NewProduct(productListEntity, null, batchNumbers);
         }
         else
         {
-            _manageProducts.ModifyProduct(new ProductListEntity(record.Product),null, batchNumbers, null, null);
+            _manageProducts.ModifyProduct(new ProductListEntity(record.Product),null, batchNumbers);
         }
     }
 
