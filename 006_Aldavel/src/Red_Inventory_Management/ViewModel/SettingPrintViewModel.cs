@@ -1,6 +1,5 @@
 using BusinessLayer.Interface;
 using CommonLib;
-using static Common.CommonInfo;
 using EntityLayer;
 using MessageBox = System.Windows.MessageBox;
 using Microsoft.Extensions.DependencyInjection;
