@@ -1893,15 +1893,14 @@ namespace Aldavel.ViewModel
                 bool result = false;
                 string transactionHeadId = null;
                 // Paying against a real invoice writes the payment and the invoice's new paid
-                // status together. This branch never sets result, so the method returns false for
-                // it.
+                // status together.
                 if (_selectedInvoice != null && _selectedInvoice.InvoiceNumber != "None" && !_savingFromInvoice)
                 {
                     var refTransaction = await _manageTransactions.GetHeadAsync(Item.Head.ReferenceReceiptNumber, Item.Head.ReferenceTransactionType);
                     // Status compares the deposit with the open balance before this payment, not
                     // with the full bill.
                     refTransaction.TransactionStatus = GetTransactionStatus(_deposit, _remainingBalance);
-                    _manageTransactions.AddOrModifyTransaction(Item.Head, tmpBody, refTransaction);
+                    result = _manageTransactions.AddOrModifyTransaction(Item.Head, tmpBody, refTransaction);
                 }
                 else
                 {
