@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using WPFValidationDisplayErrors.Startup;
 using Autofac;
 using BusinessLayer.Interface;
 using BusinessLayer;

@@ -132,7 +132,7 @@ namespace Aldavel.ViewModel.Login
                 sb.AppendLine("Password : " + item.Password);
                 sb.AppendLine();
             }
-            commonFuncMail.SendEmail(_email, "Your Credential", "Here is your user id and password.\r\n" + sb.ToString());
+            commonFuncMail.SendEmail(_email, "Your Credential", "Here is your user id and password.\r\n" + sb.ToString(), null);
             NotificationProvider.Info(CommonInfo.Caption, "Please check your email " + _email);
         }
 

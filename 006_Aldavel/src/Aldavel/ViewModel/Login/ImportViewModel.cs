@@ -6,6 +6,9 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using Aldavel.ViewModel.Lists;
+using OldToNewDatabase;
+using System.Collections.Generic;
+using System.IO;
 
 namespace Aldavel.ViewModel.Login
 {
@@ -95,6 +98,17 @@ namespace Aldavel.ViewModel.Login
         public ObservableCollection<TransactionHeadListEntity> TransactionHeadListEntities { get; private set; }
 
         #endregion
+
+        /// <summary>
+        /// Carries the old year's database into the new year's one.
+        /// </summary>
+        private void DoImport(object obj)
+        {
+            var oldDatabasePath = Path.Combine(_fileConfig.SystemFilePath, Constant.DATABASE_PREFIX + SelectedOldYear + ".db");
+            var newDatabasePath = Path.Combine(_fileConfig.SystemFilePath, Constant.DATABASE_PREFIX + SelectedNewYear + ".db");
+            new ImportAction().Import(oldDatabasePath, newDatabasePath, new Dictionary<string, decimal>(), new Dictionary<string, decimal>());
+            ImportWindow?.Close();
+        }
 
     }
 }
