@@ -38,24 +38,3 @@ namespace DevExpress.Mvvm.Native
         }
     }
 }
-
-namespace DevExpress.Mvvm.POCO
-{
-    public static class ViewModelSource
-    {
-        /// <summary>The stand-in generates no derived type: the view-model type itself is used.</summary>
-        public static Type GetPOCOType(Type type)
-        {
-            return type;
-        }
-    }
-}
-
-namespace DevExpress.Mvvm.UI
-{
-    public static class DISource
-    {
-        /// <summary>Resolves a type (with an optional key and name) to an instance from the host's container.</summary>
-        public static Func<Type, object, string, object> Resolver { get; set; }
-    }
-}

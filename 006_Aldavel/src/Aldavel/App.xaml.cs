@@ -72,6 +72,7 @@ namespace Aldavel
         {
             try
             {
+                log4net.Config.XmlConfigurator.Configure(new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log4net.config")));
                 log.Info("In App 1");
                 BusinessLayer.CommonBusniess.useWebDatabase = ((Utility.UserConfigManager.GetValue("MultiUser") == null ? ConfigurationManager.AppSettings["MultiUser"] : Utility.UserConfigManager.GetValue("MultiUser")) == "true" ? true : false);
                 if (BusinessLayer.CommonBusniess.useWebDatabase)
@@ -169,6 +170,11 @@ namespace Aldavel
                 var services = new ServiceCollection();
                 ConfigureServices(services, sheetDetail);
                 ServiceProvider = services.BuildServiceProvider();
+                _managePartner = ServiceProvider.GetRequiredService<IManagePartners>();
+                _manageCompanyInformation = ServiceProvider.GetRequiredService<IManageCompanyInformation>();
+                _manageProducts = ServiceProvider.GetRequiredService<IManageProducts>();
+                _manageTransactions = ServiceProvider.GetRequiredService<IManageTransactions>();
+                _manageLogin = ServiceProvider.GetRequiredService<IManageLogin>();
                 bool is64BitOS = Environment.Is64BitOperatingSystem;
                 log.Info("OnStartup 11 A.");
                 if (is64BitOS)
@@ -189,7 +195,6 @@ namespace Aldavel
                 log.Info("OnStartup 6.");
 
                 Stopwatch sw = Stopwatch.StartNew();
-                DISource.Resolver = Resolve;
                 log.Info("OnStartup 7.");
                 sw.Stop();
                 var elapsed = sw.ElapsedMilliseconds;
@@ -215,7 +220,7 @@ namespace Aldavel
 
             // Use Red_Inventory_Management.ViewModel to make sure we get the right view model from here 
             // otherwise we will get different view model and there xaml
-            services.AddSingleton(typeof(Red_Inventory_Management.ViewModel.MainWindowViewModel), DevExpress.Mvvm.POCO.ViewModelSource.GetPOCOType(typeof(Red_Inventory_Management.ViewModel.MainWindowViewModel)));
+            services.AddSingleton<Red_Inventory_Management.ViewModel.MainWindowViewModel>();
 
             // GSTR1 API and ViewModel
             services.AddTransient<GSTR1ViewModel, GSTR1ViewModel>();
@@ -438,6 +443,11 @@ namespace Aldavel
             if (uie != null)
                 uie.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
         }
+
+        /// <summary>
+        /// The main window's DataContext (MainWindow.xaml binds it): the one MainWindowViewModel of the container.
+        /// </summary>
+        public object MainWindowViewModel => Resolve(typeof(Red_Inventory_Management.ViewModel.MainWindowViewModel), null, null);
 
         private object Resolve(Type type, object key, string name)
         {

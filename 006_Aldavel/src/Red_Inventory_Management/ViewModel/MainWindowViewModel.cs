@@ -451,7 +451,7 @@ namespace Red_Inventory_Management.ViewModel
                 _B2BTransactions = GetTransactionSummaryViewModelObject(TransactionSummaryType.B2B);
                 _incomingTransactions = GetTransactionViewModelObject(TransactionType.Purchase);
                 _outgoingTransactions = GetTransactionViewModelObject(TransactionType.Sale);
-                _eWayBillSearchTransactions = GetTransactionViewModelObject(TransactionType.EWayBill);
+                _eWayBillTransactions = GetTransactionViewModelObject(TransactionType.EWayBill);
                 _saleReturnTransactions = GetTransactionViewModelObject(TransactionType.SaleReturn);
                 _performaInvoiceTransactions = GetTransactionViewModelObject(TransactionType.PerformaInvoice);
                 _debitNoteTransactions = GetTransactionViewModelObject(TransactionType.DebitNote);
@@ -1578,7 +1578,7 @@ namespace Red_Inventory_Management.ViewModel
             var menu = _listMenuItems.Where(x => x.Name == currentItem).FirstOrDefault();
             if (menu.ItemType == ItemType.MainMenuItem)
             {
-                if (menu.Name == "Party")
+                if (menu.Name == PARTY)
                 {
                     NavigateNew(menu.Name, true, true);
                     return;
@@ -4906,8 +4906,7 @@ namespace Red_Inventory_Management.ViewModel
                     UiServices.SetBusyState();
                     showSubpanel(MainWindowViewModel.UTILITIES, false);
                     CalculatorColour = MainWindowViewModel.ActiveColourButton;
-                    this.CurrentViewModel = _calculator;
-                    _calculator.RefreshListCommand.CheckAndExecute(_calculator);
+                    Process.Start("calc.exe");
                     break;
                 case MainWindowViewModel.VEHICLE_DETAILS://Vehicle Details
                     UiServices.SetBusyState();
@@ -5115,22 +5114,22 @@ namespace Red_Inventory_Management.ViewModel
                     UiServices.SetBusyState();
                     showSubpanel(MainWindowViewModel.GST, false);
                     HSNB2BColour = MainWindowViewModel.ActiveColourButton;
-                    this.CurrentViewModel = _workOrderEntryTransactions;
-                    _workOrderEntryTransactions.RefreshListCommand.CheckAndExecute(_workOrderEntryTransactions);
+                    this.CurrentViewModel = GetTransactionSummaryViewModelObject(TransactionSummaryType.HSNB2B);
+                    (this.CurrentViewModel as TransactionsSummaryViewModel)?.RefreshListCommand.CheckAndExecute(this.CurrentViewModel);
                     break;
                 case MainWindowViewModel.HSNB2C:
                     UiServices.SetBusyState();
                     showSubpanel(MainWindowViewModel.GST, false);
                     HSNB2CColour = MainWindowViewModel.ActiveColourButton;
-                    this.CurrentViewModel = _workOrderEntryTransactions;
-                    _workOrderEntryTransactions.RefreshListCommand.CheckAndExecute(_workOrderEntryTransactions);
+                    this.CurrentViewModel = GetTransactionSummaryViewModelObject(TransactionSummaryType.HSNB2C);
+                    (this.CurrentViewModel as TransactionsSummaryViewModel)?.RefreshListCommand.CheckAndExecute(this.CurrentViewModel);
                     break;
                 case MainWindowViewModel.CREDIT_NOTE_SUMMARY://Credit Note Summary
                     UiServices.SetBusyState();
                     showSubpanel(MainWindowViewModel.GST, false);
                     CreditNoteSummaryColour = MainWindowViewModel.ActiveColourButton;
-                    this.CurrentViewModel = _workOrderEntryTransactions;
-                    _workOrderEntryTransactions.RefreshListCommand.CheckAndExecute(_workOrderEntryTransactions);
+                    this.CurrentViewModel = GetTransactionSummaryViewModelObject(TransactionSummaryType.CDNR);
+                    (this.CurrentViewModel as TransactionsSummaryViewModel)?.RefreshListCommand.CheckAndExecute(this.CurrentViewModel);
                     break;
                 case MainWindowViewModel.BILL_OF_MATERIAL://Bill of Material
                     UiServices.SetBusyState();
@@ -5494,6 +5493,7 @@ namespace Red_Inventory_Management.ViewModel
 
         private void CloseWindow(object parameter = null)
         {
+            System.Windows.Application.Current.Shutdown();
         }
 
 
