@@ -385,7 +385,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 if (!_expire.CheckNet())
                 {
-                    App.Current.Dispatcher.Invoke(() =>
+                    Aldavel.App.Current.Dispatcher.Invoke(() =>
                     {
                         MessageBox.Show("Internet is not connected in machine.For Renewal internet must be there.", Common.CommonInfo.Caption, MessageBoxButton.OK);
                         return;
