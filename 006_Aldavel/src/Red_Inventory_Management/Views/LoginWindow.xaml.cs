@@ -1,6 +1,7 @@
 using BusinessLayer;
 using BusinessLayer.Interface;
 using Common;
+using static Common.CommonInfo;
 using Microsoft.Extensions.DependencyInjection;
 using Red_Inventory_Management.ViewModel;
 using System.IO;
