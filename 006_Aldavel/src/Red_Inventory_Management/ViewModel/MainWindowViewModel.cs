@@ -49,6 +49,7 @@ using Aldavel.ViewModel.Tables;
 using Aldavel.ViewModel.Tables.Edit;
 using Aldavel.ViewModel.Tables.Search;
 using PelbeTia.Views.Renew;
+using QuaraLix;
 using Application = System.Windows.Application;
 using CurrencyType = CommonLib.CurrencyType;
 using Task = System.Threading.Tasks.Task;
