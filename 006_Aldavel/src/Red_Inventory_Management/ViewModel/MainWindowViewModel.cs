@@ -1914,7 +1914,7 @@ namespace Red_Inventory_Management.ViewModel
                     var company = _manageCompanyInformation.GetCompanyById(value);
                     if (company == null)
                     {
-                        var firstId = _manageCompanyInformation.ListCompanies().FirstOrDefault().Id;
+                        var firstId = _manageCompanyInformation.ListCompanies(0, int.MaxValue).FirstOrDefault().Id;
                         _commonFuncDI.SetSelectedCompanyId(firstId);
                         value = firstId;
                     }
@@ -5283,7 +5283,7 @@ namespace Red_Inventory_Management.ViewModel
                         this._companyInformationTableViewModel = GetCompanyObject();
                     this.CurrentViewModel = _companyInformationTableViewModel;
                     _companyInformationTableViewModel.RefreshListCommand.CheckAndExecute(_companyInformationTableViewModel);
-                    if (_manageCompanyInformation.ListCompanies().Count == 0)
+                    if (_manageCompanyInformation.ListCompanies(0, int.MaxValue).Count == 0)
                     {
                         NotificationProvider.Info(Common.CommonInfo.Caption, "Please fill the company detail first.");
                     }
