@@ -4,7 +4,6 @@ using EntityLayer;
 using System.Windows;
 using System.Windows.Controls;
 using Red_Inventory_Management.ViewModels;
-using BusinessLayer.Model;
 
 
 namespace Red_Inventory_Management.Views

@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
-using Aldavel.Common;
+using Common;
 
 namespace Aldavel.Model.ViewModelBase
 {
