@@ -100,20 +100,19 @@ namespace Aldavel.ViewModel.Tables.Edit
 
         protected override bool Save(object parameter)
         {
-            SaveAllBatchNumbers();
-            return true;
+            return SaveAllBatchNumbers();
         }
         /// <summary>
         /// Validation runs in order: empty entries first, so the grouping below never calls ToLower
         /// on null.
         /// </summary>
-        private void SaveAllBatchNumbers()
+        private bool SaveAllBatchNumbers()
         {
             // Check for empty batch numbers
             if (EnteredBatchNumbers.Any(p => string.IsNullOrWhiteSpace(p.BatchNumber)))
             {
                 NotificationProvider.Error($"{Common.CommonInfo.Caption}", $"Some batch number are empty.");
-                return;
+                return false;
             }
 
             // Detect duplicate batch numbers (case-insensitive)
@@ -130,7 +129,7 @@ namespace Aldavel.ViewModel.Tables.Edit
                     $"{Common.CommonInfo.Caption}",
                     $"Duplicate batch number found: {string.Join(", ", duplicateBatchNumbers)}"
                 );
-                return;
+                return false;
             }
 
             //Gather and Save
@@ -156,6 +155,7 @@ namespace Aldavel.ViewModel.Tables.Edit
                 }
                 OnSave(list);
             }
+            return true;
         }
         /// <summary>
         /// Adds the trimmed entry; blank input is ignored, and a repeat that differs only in case
