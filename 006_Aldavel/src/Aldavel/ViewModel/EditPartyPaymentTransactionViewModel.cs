@@ -1792,12 +1792,14 @@ namespace Aldavel.ViewModel
         public delegate void SaveDlg(Entity Item);
         public event SaveDlg OnSave;
         /// <summary>
-        /// Starts the save and returns true straight away. Validation messages and the OnSave event
-        /// come later on the UI thread, and the edited flag is cleared even if the save then fails.
+        /// Starts the save. Its checks run before its first wait, so a refusal has already ended it
+        /// with false and Save returns false; otherwise Save returns true straight away, the OnSave
+        /// event comes later on the UI thread, and the edited flag is cleared even if the save then fails.
         /// </summary>
         protected override bool Save(object isAdjustAmountInNextReceipt)
         {
-            SaveAsync(isAdjustAmountInNextReceipt).ContinueWith((t) =>
+            var saving = SaveAsync(isAdjustAmountInNextReceipt);
+            saving.ContinueWith((t) =>
             {
                 if (t.Exception != null)
                 {
@@ -1815,7 +1817,8 @@ namespace Aldavel.ViewModel
             }, TaskScheduler.FromCurrentSynchronizationContext());
 
            
-
+            if (saving.IsCompleted && !saving.Result)
+                return false;
 
             SetIsEditedValue(false);
             return true;
