@@ -16,24 +16,8 @@ namespace Aldavel.Tests
         public async Task Pincode_lookup_gives_the_state_or_tells_an_invalid_code()
         {
             int port = FreePort();
-            using var listener = new HttpListener();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            var states = new Dictionary<string, string> { ["682001"] = "Kerala" };
-            _ = Task.Run(async () =>
-            {
-                while (listener.IsListening)
-                {
-                    var context = await listener.GetContextAsync();
-                    string code = context.Request.Url.Segments.Last();
-                    string body = states.TryGetValue(code, out var state)
-                        ? "[{\"Status\":\"Success\",\"PostOffice\":[{\"Name\":\"Ernakulam\",\"State\":\"" + state + "\"}]}]"
-                        : "[{\"Status\":\"Error\",\"PostOffice\":null}]";
-                    byte[] bytes = Encoding.UTF8.GetBytes(body);
-                    context.Response.OutputStream.Write(bytes);
-                    context.Response.Close();
-                }
-            });
+            var server = PincodeServer.Program.Build(new[] { port.ToString() });
+            await server.StartAsync();
             var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             string saved = config.AppSettings.Settings["PincodeApiUrl"].Value;
             config.AppSettings.Settings["PincodeApiUrl"].Value = saved.Replace("5095", port.ToString());
@@ -41,11 +25,14 @@ namespace Aldavel.Tests
             ConfigurationManager.RefreshSection("appSettings");
             try
             {
-                Assert.Equal("Kerala", await PincodeService.GetStateFromPincode("682001"));
-                Assert.Equal("Invalid Pincode", await PincodeService.GetStateFromPincode("999999"));
+                string state = await PincodeService.GetStateFromPincode("682001");
+                Assert.Equal("Kerala", state);
+                Assert.Equal("32", CommonLib.CommonFunc.GetStateCodeByName(state));
+                Assert.Equal("Invalid Pincode", await PincodeService.GetStateFromPincode("123456"));
             }
             finally
             {
+                await server.StopAsync();
                 config.AppSettings.Settings["PincodeApiUrl"].Value = saved;
                 config.Save();
                 ConfigurationManager.RefreshSection("appSettings");
