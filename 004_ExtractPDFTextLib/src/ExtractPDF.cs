@@ -88,13 +88,13 @@ public class ExtractPDF
     private void ParseHeader(string text, Invoice invoice)
     {
         // The seller name must start the text and ends before the first of a short number with a
-        // slash, Phone, GSTIN or Party Name.
-        var nameMatch = Regex.Match(text, @"^([A-Z][A-Z0-9\s&.,-]+?)(?=\s+\d{1,3}/|\s+Phone|\s+GSTIN|Party Name)", RegexOptions.IgnoreCase);
+        // slash (a comma before it ends the name too), Phone, GSTIN or Party Name.
+        var nameMatch = Regex.Match(text, @"^([A-Z][A-Z0-9\s&.,-]+?)(?=,?\s+\d{1,3}/|\s+Phone|\s+GSTIN|Party Name)", RegexOptions.IgnoreCase);
         invoice.SellerName = nameMatch.Success ? nameMatch.Groups[1].Value.Trim() : "";
 
-        // The address is whatever follows the leading capitalised run up to the first of Phone,
-        // E-Mail, GSTIN or Party Name.
-        var addrMatch = Regex.Match(text, @"^[A-Z][A-Z0-9\s&.,-]+?\s+(.+?)(?=\s*Phone|\s*E-Mail|\s*GSTIN|Party Name)", RegexOptions.IgnoreCase);
+        // The address is whatever follows the seller name up to the first of Phone, E-Mail, GSTIN
+        // or Party Name.
+        var addrMatch = Regex.Match(text, @"^[A-Z][A-Z0-9\s&.,-]+?(?=,?\s+\d{1,3}/|\s+Phone|\s+GSTIN|Party Name),?\s*(.*?)(?=\s*Phone|\s*E-Mail|\s*GSTIN|Party Name)", RegexOptions.IgnoreCase);
         invoice.Address = addrMatch.Success ? addrMatch.Groups[1].Value.Trim() : "";
 
         var phoneMatch = Regex.Match(text, @"Phone\s*[:.]?\s*([0-9,\s]+)", RegexOptions.IgnoreCase);

@@ -13,11 +13,13 @@ namespace Aldavel.Tests
         {
             string template = Path.Combine(AppContext.BaseDirectory, "Templates", "InvoiceTemplates", "sample1", "invoice.html");
             string output = Path.Combine(Directory.CreateTempSubdirectory().FullName, "invoice.html");
+            // The tax totals as the print writes them: amounts with the currency symbol.
+            string Money(decimal amount) => new CommonLib.CommonFuncDI().ConvertNumberToCurrency(amount, CommonLib.CurrencyType.Rupees, 2);
             var model = new InvoiceModel
             {
                 TransactionType = "Sale", BillWithGST = "Yes",
                 StoreName = "Store & Sons", StoreGST = "27AAPFU0939F1ZV", InvoiceNumber = "INV-7", InvoiceDate = "10/03/2025",
-                ClientName = "Buyer Traders", ClientGST = "", CGST = "45.00", SGST = "45.00", IGST = "0.00", GrandTotal = "1090.00",
+                ClientName = "Buyer Traders", ClientGST = "", CGST = Money(45), SGST = Money(45), IGST = Money(0), CESS = Money(0), GrandTotal = "1090.00",
                 Products = new List<Product>
                 {
                     new Product { SNumber = "1", Name = "Rice", HSNCode = "1006", Quantity = "10", Unit = "KGS", UnitPrice = "50.00", Price = "500.00" },
@@ -39,6 +41,7 @@ namespace Aldavel.Tests
                 string text = page.DocumentElement.InnerText;
                 Assert.Contains("CGST", text);
                 Assert.DoesNotContain("IGST", text);
+                Assert.DoesNotContain("CESS", text);
                 Assert.Single(page.SelectNodes("//p[starts-with(., 'GSTIN')]"));
                 Assert.DoesNotContain("[", text);
             }

@@ -21,7 +21,7 @@ namespace Aldavel.Tests
             var page = builder.AddPage(PageSize.A4);
             var font = builder.AddStandard14Font(Standard14Font.Helvetica);
             double y = 800;
-            foreach (string line in new[] { "SHREE MEDICAL AGENCIES", "12/4 MG Road Kochi", "Phone: 9876543210 E-Mail: sales@shree.in",
+            foreach (string line in new[] { "SHREE MEDICAL AGENCIES, 12/4 MG Road Kochi", "Phone: 9876543210 E-Mail: sales@shree.in",
                                             "Invoice No: A25-0042 Invoice Date: 05-03-2025" })
             {
                 page.AddText(line, 10, new PdfPoint(40, y -= 14), font);
@@ -53,6 +53,7 @@ namespace Aldavel.Tests
                 Invoice invoice = new ExtractPDF().DoExtractText(pdfPath);
 
                 Assert.Equal("SHREE MEDICAL AGENCIES", invoice.SellerName);
+                Assert.Equal("12/4 MG Road Kochi", invoice.Address);
                 Assert.Equal("9876543210", invoice.Phone);
                 Assert.Equal("sales@shree.in", invoice.Email);
                 Assert.Equal("A25-0042", invoice.InvoiceNumber);

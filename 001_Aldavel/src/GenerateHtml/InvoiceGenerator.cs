@@ -388,9 +388,9 @@ namespace Aldavel.GenerateHtml
             // matches only values not starting with a sign.
             value = value.ToString().Trim('+').Trim('-');
             // After trimming signs, any value longer than one character whose tail after the first
-            // character is exactly "0" counts as zero, so a currency-prefixed "₹0" or "$0" is
-            // hidden, and "-1" is treated as empty too.
-            if (value.ToString() == string.Empty || value.ToString() == "₹0" || (value.ToString().Length > 1 && value.ToString().Substring(1, value.ToString().Length - 1) == "0") || value.ToString() == "-1" || value == null)
+            // character is a zero amount counts as zero, so a currency-prefixed "₹0", "₹0.00" or
+            // "$0" is hidden, and "-1" is treated as empty too.
+            if (value.ToString() == string.Empty || value.ToString() == "₹0" || (value.ToString().Length > 1 && decimal.TryParse(value.ToString().Substring(1, value.ToString().Length - 1), out decimal tail) && tail == decimal.Zero) || value.ToString() == "-1" || value == null)
             {
                 return true;
             }
