@@ -12,6 +12,7 @@ using GSTRAPI.Validations;
 using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
+using NPOI.XSSF.UserModel;
 using PagingControlProject;
 using TelveVex.Tables;
 using TelveVex.Tables.Interfaces;
@@ -200,6 +201,22 @@ namespace Aldavel.Tests
             Assert.Contains(Gstr1FileName, names);
             Assert.True(File.Exists(Path.Combine(result.Error, Gstr1FileName)));
             Assert.True(File.Exists(Path.Combine(result.Error, $"GSTR3B_{_date.Month}_{_date.Year}.json")));
+        }
+
+        [Fact]
+        public void Tally_sheet_has_a_row_per_item_of_the_registered_buyers_bills()
+        {
+            SaveMonth();
+
+            var result = Download(false, true, false);
+
+            Assert.True(result.Success, result.Error);
+            using var stream = File.OpenRead(Path.Combine(result.Error, "Sale_Report_B2BTally" + CommonInfo.TimePostFix + ".xlsx"));
+            var sheet = new XSSFWorkbook(stream).GetSheet("Sheet1");
+            var rows = Enumerable.Range(0, sheet.LastRowNum + 1).Select(i => sheet.GetRow(i))
+                .Select(row => string.Join("|", Enumerable.Range(2, 10).Select(c => row.GetCell(c)?.ToString()))).ToList();
+            Assert.Equal("Party Name|Sales Ledger|Item Name|Item Qty|Item Rate|Per|Item Basci Amt|SGST|CGST|Total Amount", rows[0]);
+            Assert.Equal("Buyer Traders|Sales AC|Rice|10.0|100.0|KGS|1000|25|25|1050", rows[1]);
         }
 
         [Fact]

@@ -689,6 +689,7 @@ namespace TelveVex.Tables
                         AddCellValue("Sales AC", row);
                         AddCellValue(body.Body.ProductName, row);
                         AddCellValue(body.Body.Quantity, row);
+                        AddCellValue(body.Body.Price, row);
                         AddCellValue(body.Body.Unit, row);
                         // A value that does not parse, including an unset one, leaves the divisor
                         // at 0.
@@ -707,7 +708,8 @@ namespace TelveVex.Tables
                         decimal temGST = (TemTotPrice * GSTRate) / 100; 
                         AddCellValue(temGST / 2, row);
                         AddCellValue(temGST / 2, row);
-                        AddCellValue(TemTotPrice, row);
+                        AddCellValue(TemTotPrice + temGST, row);
+                        bodyRows.AppendLine(row.ToString());
                     }
 
                 }
@@ -721,9 +723,7 @@ namespace TelveVex.Tables
             {
                 Directory.CreateDirectory(CommonInfo.ReportFolderPath);
             }
-            // The "B2B" name is also used by CreateB2BExcelFile, which runs after this in
-            // DownloadReportSale and writes to the same path.
-            string filePath = GetFilePathFor("B2B", transactionType);
+            string filePath = GetFilePathFor("B2BTally", transactionType);
             if (!WriteInExcel(headerRow, bodyRows, filePath))
             {
                 string result = headerRow.ToString() + bodyRows.ToString();
