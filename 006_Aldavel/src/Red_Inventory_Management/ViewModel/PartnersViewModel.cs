@@ -219,11 +219,11 @@ namespace Red_Inventory_Management.ViewModel
             string file = Path.Combine(Common.CommonInfo.ReportFolderPath, "ExportPartnerList.xlsx");
             var columns = new List<string>() { "Id", "Name", "LicenseNumber", "Phone", "Email", "Address", "Pincode", "GSTNumber", "OpeningBalance", "Closing Balance", "ReceivePayType", "Action", "State", "StateCode" };
             var writeExcel = new WriteExcel.WriteExcelUsingNPOI();
-            writeExcel.CreateFormattedExcel(file, columns, stringBuilder);
             if (!Directory.Exists(Common.CommonInfo.ReportFolderPath))
             {
                 Directory.CreateDirectory(Common.CommonInfo.ReportFolderPath);
             }
+            writeExcel.CreateFormattedExcel(file, columns, stringBuilder);
             NotificationProvider.Info(Common.CommonInfo.Caption, "Partner Exported at : " + file);
             return file;
         }

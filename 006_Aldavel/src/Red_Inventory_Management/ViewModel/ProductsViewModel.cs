@@ -548,14 +548,11 @@ namespace Red_Inventory_Management.ViewModel
                 };
                
                 var writeExcel = new WriteExcelUsingNPOI();
-                writeExcel.CreateFormattedExcel(destFile, columns, csv);
-            
-                // The folder is created only after the file is written, so on a first run with no
-                // report folder the write fails and the user sees the close-file message.
                 if (!Directory.Exists(Common.CommonInfo.ReportFolderPath))
                 {   
                     Directory.CreateDirectory(Common.CommonInfo.ReportFolderPath);
                 }
+                writeExcel.CreateFormattedExcel(destFile, columns, csv);
                
                 Notifications.NotificationProvider.Info(Common.CommonInfo.Caption, "Products Exported at : " + destFile);
             }
