@@ -167,6 +167,13 @@ namespace Red_Inventory_Management.ViewModel
         {
 
             Aldavel.Service.UiServices.SetBusyState();
+            // The size chosen ("50x25": width x height in mm) gives the label its sizes; the sheet
+            // is a roll one label wide and one label high a page, with no margins.
+            string[] size = this._selectedDimension.Split('x');
+            this.Item.LabelWidth = this.Item.PageWidth = size[0];
+            this.Item.LabelHeight = this.Item.PageHeight = size[1];
+            this.Item.NumberOfColumns = "1";
+            this.Item.PageTopMargin = this.Item.PageLeftMargin = this.Item.LabelRightMargin = this.Item.LabelBottomMargin = "0";
             // The save runs before the sheet is generated so that the stored barcode matches the
             // printed one. A failed save is reported but does not stop the print.
             Save("");
