@@ -210,9 +210,13 @@ namespace CommonLib
             return JsonConvert.DeserializeObject<T>(json);
         }
 
+        /// <summary>
+        /// The program's own Temp folder under SystemFilePath, created on use: the prints clear it,
+        /// so it must never be the system's temp folder.
+        /// </summary>
         public string GetTempPath()
         {
-            return Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
+            return Directory.CreateDirectory(Path.Combine(CommonInfo.SystemFilePath, "Temp")).FullName;
         }
 
         public string GetNodeName(TransactionSummaryType transactionType)
