@@ -513,11 +513,11 @@ namespace Red_Inventory_Management.ViewModel
             string nodeName = _commonFuncDI.GetNodeName(_transactionType);
 
             XmlNode node = doc.SelectSingleNode("//" + nodeName);
-            // If the node for this transaction type is missing, a new element is appended under
-            // the root so that the attribute writes below have a parent.
+            // If the node for this transaction type is missing, it is appended under the root so
+            // that the attribute writes below have a parent and the print reads them back.
             if (node == null)
             {
-                node = doc.CreateElement("Transactiondit");
+                node = doc.CreateElement(nodeName);
                 doc.DocumentElement.AppendChild(node);
             }
             string transactionTypeName = _commonFuncDI.GetTemplateFolderName(_transactionType);
