@@ -61,7 +61,7 @@ namespace WebApi
             void R(string name, Func<Req, object> handler) => routes.Add("/Transaction/" + name, handler);
 
             // receipt numbers
-            R("NextReceiptNumber", r => t.NextReceiptNumber(r.E<TransactionType>("transactionType")));
+            R("NextReceiptNumber", r => IsSummaryType(r) ? SummaryStore.NextReceiptNumber(r.E<TransactionSummaryType>("transactionType")) : t.NextReceiptNumber(r.E<TransactionType>("transactionType")));
             R("MaxInvoiceNumber", r => t.MaxInvoiceNumber(r.B("isGSTInvoice")));
             R("MaxQuotationNumber", r => t.MaxQuotationNumber());
             R("MaxSaleReturnNumber", r => t.MaxSaleReturnNumber());
@@ -81,10 +81,10 @@ namespace WebApi
             R("AddTransactionHead", r => t.AddOrModifyTransaction(r.J<TransactionHeadEntity>()));
             R("ModifyTransactionHead", r => t.AddOrModifyTransaction(r.J<TransactionHeadEntity>()));
             R("AddTransactionWithImages", r => IsSummary(r) ? SummaryStore.Add(r.J<DocumentIn<TransactionSummaryHeadEntity, TransactionSummaryBodyEntity>>()) : Save(t, r));
-            R("ModifyTransactionWithImages", r => Save(t, r));
+            R("ModifyTransactionWithImages", r => IsSummary(r) ? SummaryStore.Modify(r.J<DocumentIn<TransactionSummaryHeadEntity, TransactionSummaryBodyEntity>>()) : Save(t, r));
             R("AddTransactionForPayment", r => SavePayment(t, r));
             R("ModifyTransactionForPayment", r => SavePayment(t, r));
-            R("DeleteTransactionSoft", r => t.RemoveTransaction(t.GetHeadWithId(r.Q("transactionId"))));
+            R("DeleteTransactionSoft", r => SummaryStore.Remove(r.Q("transactionId")) ?? t.RemoveTransaction(t.GetHeadWithId(r.Q("transactionId"))));
 
             // heads
             R("ListHeadByTransactionTypeNReceiptNum", r => t.ListHead(r.Q("receiptNumber"), r.E<TransactionType>("transactionType")));
@@ -92,7 +92,7 @@ namespace WebApi
             R("ListHeadLedger", r => t.ListHead(r.Q("partnerId"), r.B("isCustomer"), r.B("isDealer"), r.E<AccountType>("accountType"), Sort(r), r.B("isLastPriceCall")));
             R("ListHeadByPartnerId", r => t.ListHead(r.Q("partnerId"), r.E<TransactionType>("transactionType"), Sort(r), r.B("getGSTInvoice")));
             R("ListHeadTransactionTypeByRange", r => t.ListHead(r.I("startingIndex"), r.I("numberOfRecords"), Sort(r), r.E<TransactionType>("transactionType")));
-            R("ListHeadAsync", r => Enum.IsDefined(typeof(TransactionSummaryType), r.Q("transactionType") ?? "")
+            R("ListHeadAsync", r => IsSummaryType(r)
                 ? SummaryStore.List(r.I("startingIndex"), r.I("numberOfRecords"), Sort(r), r.E<TransactionSummaryType>("transactionType"))
                 : t.ListHead<DateTime>(r.I("startingIndex"), r.I("numberOfRecords"), Sort(r), r.E<TransactionType>("transactionType")).Result);
             R("ListHeadCount", r => t.ListHeadCount(Sort(r), r.E<TransactionType>("transactionType")));
@@ -119,7 +119,7 @@ namespace WebApi
             R("ListHeadByDateAndTransactionType", r => t.ListHeadByDateAndTransactionType(r.D("fromDate"), r.D("toDate")));
 
             // rows
-            R("ListBody", r => t.ListBody(r.Q("transactionId")));
+            R("ListBody", r => (object)SummaryStore.Rows(r.Q("transactionId")) ?? t.ListBody(r.Q("transactionId")));
             R("ListBodyById", r => t.ListBodyById(r.Q("bodyId")));
             R("ListTransactionBodies", r => t.ListTransactionBodies(r.Q("transactionId")));
 
@@ -156,6 +156,11 @@ namespace WebApi
         /// </summary>
         private static bool IsSummary(Req r) =>
             JsonDocument.Parse(r.Body).RootElement.TryGetProperty("headPost", out var head) && head.TryGetProperty("noOfEntries", out _);
+
+        /// <summary>
+        /// A summary type is sent by its name (B2B, B2C, ...), which no TransactionType bears.
+        /// </summary>
+        private static bool IsSummaryType(Req r) => Enum.IsDefined(typeof(TransactionSummaryType), r.Q("transactionType") ?? "");
 
         /// <summary>
         /// Saves a document with its rows; the product codes, sent as one list on every row, go to the rows of

@@ -479,7 +479,7 @@ namespace BusinessLayer.API
         /// </summary>
         /// <param name="transactionId">Transaction id for which you want to retrieve body list</param>
         /// <returns>List of the body based on the transaction id.</returns>
-        public List<TransactionBodyListEntity> ListBody(Guid transactionId)
+        public List<TransactionSummaryBodyListEntity> ListBody(Guid transactionId)
         {
             var companyId = Convert.ToString(_commonFunc.GetSelectedCompanyId());
             var url = _fileConfig.BaseUrlAPI + _config.ListBody
@@ -488,7 +488,7 @@ namespace BusinessLayer.API
             // GetFromJsonAsync throws on a non-success status, so an HTTP error surfaces as an
             // AggregateException from .Result rather than an empty list. This holds for every
             // GetFromJsonAsync call in this class.
-            return _httpClient.GetFromJsonAsync<List<TransactionBodyListEntity>>(url).Result ?? new List<TransactionBodyListEntity>();
+            return _httpClient.GetFromJsonAsync<List<TransactionSummaryBodyListEntity>>(url).Result ?? new List<TransactionSummaryBodyListEntity>();
         }
 
         public List<TransactionBodyListEntity> ListBodyById(string Id)
@@ -685,7 +685,8 @@ namespace BusinessLayer.API
         {              
             var companyId = Convert.ToString(_commonFunc.GetSelectedCompanyId());
 
-            var url = _fileConfig.BaseUrlAPI + _config.NextReceiptNumber.Replace("{transactionType}", ((int)transactionType).ToString())
+            // The summary type goes by its name (as in ListHead<T>), so the server tells it from a TransactionType.
+            var url = _fileConfig.BaseUrlAPI + _config.NextReceiptNumber.Replace("{transactionType}", transactionType.ToString())
                 .Replace("{isGSTInvoice}", "true")
                 .Replace("{companyId}", Uri.EscapeDataString(companyId ?? string.Empty));
 
@@ -1013,26 +1014,25 @@ namespace BusinessLayer.API
         }
 
         /// <summary>
-        /// Summary-entity variant. It only creates transactions: a non-empty Guid id returns false
-        /// without calling the service. No product codes or images are sent.
+        /// Summary-entity variant. An empty Guid id posts a new document and writes back the
+        /// returned id; any other id posts a modification. No product codes or images are sent.
         /// </summary>
         public async Task<bool> AddOrModifyTransactionAsync(TransactionSummaryHeadEntity head, List<TransactionSummaryBodyListEntity> body, List<ImageModel> imageModels = null)
         {
             head.CompanyId = Common.CommonInfo.SelectedCompanyId;
 
+            TransactionSummaryRequestImageModel transactionRequestImageModel = new TransactionSummaryRequestImageModel
+            {
+                HeadPost = _commonFunc.Map<TransactionSummaryHeadPost>(head),
+                BodyPosts = body.Select(b => new TransactionSummaryBodyListPost
+                {
+                    Body = _commonFunc.Map<TransactionSummaryBodyPost>(b.Body),
+                }).ToList()
+            };
             if (head.Id == Guid.Empty)
             {
                 log.Info("New Transaction");
                 string url = _fileConfig.BaseUrlAPI + _config.AddTransactionWithImages;
-
-                TransactionSummaryRequestImageModel transactionRequestImageModel = new TransactionSummaryRequestImageModel
-                {
-                    HeadPost = _commonFunc.Map<TransactionSummaryHeadPost>(head),
-                    BodyPosts = body.Select(b => new TransactionSummaryBodyListPost
-                    {
-                        Body = _commonFunc.Map<TransactionSummaryBodyPost>(b.Body),
-                    }).ToList()
-                };
 
 
                 HttpResponseMessage result = await _httpClient.PostAsJsonAsync(url, transactionRequestImageModel);
@@ -1058,9 +1058,19 @@ namespace BusinessLayer.API
             }
             else
             {
-                return false;
+                var response = await _httpClient.PostAsJsonAsync(_fileConfig.BaseUrlAPI + _config.ModifyTransactionWithImages, transactionRequestImageModel);
+                if (!response.IsSuccessStatusCode)
+                {
+                    ErrorMessage = await response.Content.ReadAsStringAsync();
+                }
+                return response.IsSuccessStatusCode;
             }
         }
+
+        /// <summary>
+        /// Removes a summary document (head and rows) by its id.
+        /// </summary>
+        public bool RemoveTransaction(TransactionSummaryHeadEntity head) => RemoveTransaction(new TransactionHeadEntity { Id = head.Id.ToString() });
 
         class OpeningStockResponse
         {

@@ -40,7 +40,7 @@ namespace BusinessLayer.Interface
             SortData sortData = null, bool isLastPriceCall = false);
         List<TransactionHeadListEntity> ListHead(string partnerId, TransactionType transactionType, object sortData, bool getGSTInvoice);
 
-        List<TransactionBodyListEntity> ListBody(Guid transactionId);
+        List<TransactionSummaryBodyListEntity> ListBody(Guid transactionId);
         List<TransactionBodyListEntity> ListBodyById(string Id);
 
         /// <summary>
@@ -58,6 +58,7 @@ namespace BusinessLayer.Interface
         /// averagePrices is optional and may be left null.
         /// </summary>
         bool RemoveTransaction(TransactionHeadEntity head, Dictionary<string, decimal> averagePrices= null);
+        bool RemoveTransaction(TransactionSummaryHeadEntity head);
 
         int ListHeadCount(object sortData, TransactionType transactionType);
         List<TransactionHeadListEntity> TotalTransaction(SortData sortData, AccountType accountType);
