@@ -4310,7 +4310,9 @@ namespace  Red_Inventory_Management.ViewModel
                 foreach (var productEntity in invoice.Products)
                 {
 
-                    // A summary row holds the invoice it came from: its number, date and seller.
+                    // A summary row holds the invoice it came from: its number, date and seller, and the
+                    // row's value: cost price times quantity less the discount (a percentage).
+                    decimal value = productEntity.CostPrice * productEntity.Quantity * (100 - productEntity.Discount) / 100;
                     var transactionBody = new TransactionSummaryBodyListEntity(new TransactionSummaryBodyEntity()
                     {
                         InvoiceNumber = invoice.InvoiceNumber,
@@ -4318,6 +4320,9 @@ namespace  Red_Inventory_Management.ViewModel
                         PartyName = invoice.SellerName,
                         HSN = productEntity.HSNCode,
                         Quantity = productEntity.Quantity,
+                        TaxableValue = value,
+                        TotalValue = value,
+                        GSTTaxSlab = productEntity.GSTTaxSlab,
                     });
                     transactionBodyLists.Add(transactionBody);
                 }

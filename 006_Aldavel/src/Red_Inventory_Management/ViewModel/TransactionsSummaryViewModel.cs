@@ -296,7 +296,7 @@ namespace Red_Inventory_Management.ViewModel
         private String GetGSTTaxSlab(Guid headId)
         {
             var body = _manageTransactionsSummary.ListBody(headId);
-            var slab = body?.FirstOrDefault()?.Product.GSTTaxSlab;
+            var slab = body?.FirstOrDefault()?.Body.GSTTaxSlab;
 
             return slab.GetEnumDescription();
         }
@@ -532,10 +532,19 @@ namespace Red_Inventory_Management.ViewModel
                 // A row passed from the grid takes priority over the current selection.
                 if (parameter != null) SelectedItem = (TransactionSummaryHeadListEntity)parameter;
                 var receiptNumber = SelectedItem.Head.ReceiptNumber;
-                // Nothing continues past a "No" answer. Only "Yes" goes on to the log entry.
+                // Nothing continues past a "No" answer.
                 var result = MessageBox.Show($"Do You Want to Delete {receiptNumber}?", "Confirm Delete", MessageBoxButton.YesNo, MessageBoxImage.Warning);
                 if (result != MessageBoxResult.Yes) return;
                 log.Debug("Delete " + ItemName + " button");
+                if (_manageTransactionsSummary.RemoveTransaction(SelectedItem.Head))
+                {
+                    RefreshList(parameter);
+                    NotificationProvider.Info("Transaction deleted", string.Format("Receipt number: {0}\nDate: {1}", receiptNumber, SelectedItem.Head.Date.ToString("d")));
+                }
+                else
+                {
+                    NotificationProvider.Error("Delete transaction error", "Unknown reason.");
+                }
             }
             catch (Exception ex)
             {
