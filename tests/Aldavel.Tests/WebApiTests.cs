@@ -165,18 +165,38 @@ namespace Aldavel.Tests
         }
 
         [Fact]
-        public async Task A_summary_document_is_added_and_listed_under_its_own_type()
+        public async Task A_summary_document_is_numbered_in_its_type_s_series_reopened_with_its_rows_edited_and_deleted()
         {
             var summaries = new ManageTransactionsSummaryAPI(null, _fileConfig, null, _cache);
-            var head = new TransactionSummaryHeadEntity { TransactionType = TransactionSummaryType.B2B, Date = DateTime.Now, ReceiptNumber = "S-1", NoOfEntries = 1, TotalValue = 1180, TaxableValue = 1000 };
-            var body = new List<TransactionSummaryBodyListEntity> { new TransactionSummaryBodyListEntity(new TransactionSummaryBodyEntity
-                { GSTIN = "27AAAPL1234C1Z5", InvoiceNumber = "A-7", PartyName = "Ravi", TotalValue = 1180, TaxableValue = 1000, GSTTaxSlab = GSTTaxSlabEnum.Tax18 }) };
+            async Task<TransactionSummaryHeadEntity> Save(TransactionSummaryType type, string invoiceNumber)
+            {
+                var head = new TransactionSummaryHeadEntity { TransactionType = type, Date = DateTime.Now, ReceiptNumber = await summaries.NextReceiptNumberAsync(type), NoOfEntries = 1, TotalValue = 1180, TaxableValue = 1000 };
+                var body = new List<TransactionSummaryBodyListEntity> { new TransactionSummaryBodyListEntity(new TransactionSummaryBodyEntity
+                    { GSTIN = "27AAAPL1234C1Z5", InvoiceNumber = invoiceNumber, PartyName = "Ravi", TotalValue = 1180, TaxableValue = 1000, GSTTaxSlab = GSTTaxSlabEnum.Tax18 }) };
+                Assert.True(await summaries.AddOrModifyTransactionAsync(head, body), summaries.ErrorMessage);
+                return head;
+            }
+            var first = await Save(TransactionSummaryType.B2B, "A-7");
+            var second = await Save(TransactionSummaryType.B2B, "A-8");
+            var b2c = await Save(TransactionSummaryType.B2C, "C-1");
 
-            Assert.True(await summaries.AddOrModifyTransactionAsync(head, body), summaries.ErrorMessage);
+            Assert.Equal(CommonFunc.IncreamentReceiptNumber(TransactionSummaryType.B2B, first.ReceiptNumber), second.ReceiptNumber);
+            Assert.Equal(CommonFunc.IncreamentReceiptNumber(TransactionSummaryType.B2C, null), b2c.ReceiptNumber);
+            Assert.Equal(new[] { first.Id, second.Id }.Order(), (await summaries.ListHead<DateTime>(0, 10, new SortData(), TransactionSummaryType.B2B)).Select(x => x.Head.Id).Order());
 
-            var listed = await summaries.ListHead<DateTime>(0, 10, new SortData(), TransactionSummaryType.B2B);
-            Assert.Equal((head.Id, "S-1", 1000m, 1180m), (listed.Single().Head.Id, listed.Single().Head.ReceiptNumber, listed.Single().Head.TaxableValue, listed.Single().Amount.Value));
-            Assert.Empty(await summaries.ListHead<DateTime>(0, 10, new SortData(), TransactionSummaryType.B2C));
+            var rows = summaries.ListBody(first.Id);
+            Assert.Equal(("A-7", 1000m, GSTTaxSlabEnum.Tax18), (rows.Single().Body.InvoiceNumber, rows.Single().Body.TaxableValue, rows.Single().Body.GSTTaxSlab));
+
+            rows.Single().Body.TaxableValue = 1100;
+            rows.Add(new TransactionSummaryBodyListEntity(new TransactionSummaryBodyEntity { InvoiceNumber = "A-9", TaxableValue = 500, GSTTaxSlab = GSTTaxSlabEnum.Tax5 }));
+            first.TaxableValue = 1600;
+            Assert.True(await summaries.AddOrModifyTransactionAsync(first, rows), summaries.ErrorMessage);
+            Assert.Equal(new[] { ("A-7", 1100m), ("A-9", 500m) }, summaries.ListBody(first.Id).Select(x => (x.Body.InvoiceNumber, x.Body.TaxableValue.Value)).OrderBy(x => x.InvoiceNumber));
+            Assert.Equal(1600m, (await summaries.ListHead<DateTime>(0, 10, new SortData(), TransactionSummaryType.B2B)).Single(x => x.Head.Id == first.Id).Head.TaxableValue);
+
+            Assert.True(summaries.RemoveTransaction(first));
+            Assert.Equal(second.Id, (await summaries.ListHead<DateTime>(0, 10, new SortData(), TransactionSummaryType.B2B)).Single().Head.Id);
+            Assert.Empty(summaries.ListBody(first.Id));
         }
 
         [Fact]
