@@ -16,7 +16,7 @@ namespace BusinessLayer
         private static readonly ILog log = LogManager.GetLogger(typeof(DatabaseConnection));
 
         /// <summary>
-        /// Writes "Server=" (the system files folder) and "Database=" lines to this machine's
+        /// Writes "Server=" (the folder of the SQLite database) and "Database=" lines to this machine's
         /// database settings file beside the program. Other lines of the file stay.
         /// </summary>
         public static void WriteDbSettings(string systemFilesPath, string databaseName)

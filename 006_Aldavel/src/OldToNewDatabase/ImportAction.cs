@@ -50,12 +50,14 @@ namespace OldToNewDatabase
                             // Create the table in the new database
                             Console.WriteLine($"Creating table: {tableName}");
                             // The stored CREATE statement rebuilds each table with the old columns
-                            // and constraints; if the new file already has that table, this throws
-                            // and the catch ends the import.
-                            using (var createTableCommand = new SQLiteCommand(createTableSql, newDbConnection))
-                            {
-                                createTableCommand.ExecuteNonQuery();
-                            }
+                            // and constraints; a table the new file already has is kept.
+                            var existsCommand = new SQLiteCommand("SELECT COUNT(*) FROM main.sqlite_master WHERE type='table' AND name=@TableName;", newDbConnection);
+                            existsCommand.Parameters.AddWithValue("@TableName", tableName);
+                            if (Convert.ToInt64(existsCommand.ExecuteScalar()) == 0)
+                                using (var createTableCommand = new SQLiteCommand(createTableSql, newDbConnection))
+                                {
+                                    createTableCommand.ExecuteNonQuery();
+                                }
 
                             // Copy data from the old database to the new database
                             Console.WriteLine($"Copying data for table: {tableName}");
@@ -63,7 +65,7 @@ namespace OldToNewDatabase
                             // identifier, e.g. my"tbl becomes "my""tbl".
                             string quotedTableName = "\"" + tableName.Replace("\"", "\"\"") + "\"";
                             // SELECT * relies on matching column order, which holds because the
-                            // table was just created from the same SQL.
+                            // table was created from the same SQL or by the same program.
                             string copyDataSql = $@"
                                 INSERT INTO {quotedTableName} 
                                 SELECT * FROM oldDb.{quotedTableName};

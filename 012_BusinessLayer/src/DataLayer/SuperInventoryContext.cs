@@ -60,8 +60,8 @@ namespace DataLayer
     }
 
     /// <summary>
-    /// The database file is SystemFilesPath\(database name).db, the name coming from this
-    /// machine's database settings file or the DatabaseName setting.
+    /// The database file is (folder)\(database name).db: the folder of the "Server=" line and the
+    /// name of this machine's database settings file, else SystemFilesPath and the DatabaseName setting.
     /// </summary>
     public class SqlLiteInventoryContext : SuperInventoryContext
     {
@@ -69,7 +69,9 @@ namespace DataLayer
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
-            var connection = new SqliteConnectionStringBuilder(ConnectionString ?? "Data Source=" + Path.Combine(CommonInfo.SystemFilePath, CommonInfo.GetDatabaseName() + ".db"));
+            string folder = CommonInfo.SystemFilePath, databaseName = null;
+            CommonFunc.ReadDbSettings(ref folder, ref databaseName, CommonInfo.DB_SETTING_FILE_PATH);
+            var connection = new SqliteConnectionStringBuilder(ConnectionString ?? "Data Source=" + Path.Combine(folder, CommonInfo.GetDatabaseName() + ".db"));
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(connection.DataSource)));
             optionsBuilder.UseSqlite(connection.ConnectionString);
         }

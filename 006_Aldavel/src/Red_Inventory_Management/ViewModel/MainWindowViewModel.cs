@@ -372,6 +372,8 @@ namespace Red_Inventory_Management.ViewModel
                                 return;
                             }
                         }
+                        if (IsImportRequired())
+                            new Aldavel.Views.Login.ImportWindow().ShowDialog();
                         MainWindowViewModel.log.Debug(">>> Program 2. <<<");
                     }
 
