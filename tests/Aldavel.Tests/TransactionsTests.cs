@@ -182,5 +182,26 @@ namespace Aldavel.Tests
             Assert.Equal(190, ManageTransactionsMandi.GetPreviousBalance(today, "R1").Sum(x => x.ListVariable));
             Assert.Equal(190, ManageTransactionsMandi.ListPartnerTransactions("", 0, 10, today, AccountType.Both).Single().ListVariable);
         }
+
+        [Fact]
+        public void A_mandi_document_of_three_parties_numbers_each_head_after_the_one_before_it()
+        {
+            TableProvider<PartnerEntity>.Add(new PartnerEntity { Id = "R2", Name = "Anu", Customer = true, CompanyId = "C1" });
+            TableProvider<PartnerEntity>.Add(new PartnerEntity { Id = "R3", Name = "Mani", Customer = true, CompanyId = "C1" });
+            // As the mandi screen saves: the first party's head takes the screen's number, each further
+            // party's head the number after the head before it.
+            string number = CommonFunc.IncreamentReceiptNumberForSale(_transactions.MaxInvoiceNumber(false), true);
+            foreach (var partner in TableProvider<PartnerEntity>.List(x => true).OrderBy(x => x.Id))
+            {
+                var head = new TransactionHeadEntity { TransactionType = TransactionType.Sale, PartnerId = partner.Id, Date = DateTime.Now, ReceiptNumber = number, TotalPrice = 30 };
+                var row = new TransactionMandiBodyListEntity(new TransactionBodyEntity { ProductId = "P1", Quantity = 1, Price = 30 }, null, partner);
+                Assert.True(ManageTransactionsMandi.AddOrModifyTransaction(head, new List<TransactionMandiBodyListEntity> { row }));
+                number = CommonFunc.IncreamentReceiptNumber(TransactionType.Sale, head.ReceiptNumber);
+            }
+
+            var saved = TransactionProvider.ListHead(x => x.TransactionType == TransactionType.Sale).OrderBy(x => x.Head.PartnerId).Select(x => x.Head.ReceiptNumber);
+            Assert.Equal(new[] { "0001", "0002", "0003" }.Select(x => CommonInfo.INVOICE_PREFIX + x), saved);
+            Assert.Equal(CommonInfo.INVOICE_PREFIX + "0004", _transactions.NextReceiptNumber(TransactionType.Sale));
+        }
     }
 }

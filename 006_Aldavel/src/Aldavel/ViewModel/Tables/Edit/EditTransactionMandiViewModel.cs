@@ -747,7 +747,7 @@ namespace Aldavel.ViewModel.Tables.Edit
                 List<TransactionMandiBodyListEntity> entity = new List<TransactionMandiBodyListEntity>();
                 // The first group reuses the head being edited, so it keeps its Id and the receipt
                 // number chosen in the constructor. Every later group gets a fresh head from
-                // GetObject with a receipt number derived from _receiptNumber.
+                // GetObject with the number after the previous group's.
                 if (count > 0)
                     Item = GetObject();
                 else
@@ -803,9 +803,9 @@ namespace Aldavel.ViewModel.Tables.Edit
             item.Head.Date = TransactionDate;
             item.Head.InvoiceDate = DateTime.Now;
             item.Head.MarkForGST = _isMarkNShowGST;
-            // Heads created for additional parties get a number derived from the transaction type
-            // and _receiptNumber.
-            item.Head.ReceiptNumber = CommonFunc.IncreamentReceiptNumber(TransactionType, _receiptNumber);
+            // Heads created for additional parties take the number after the head before them
+            // (Item, still the previous party's).
+            item.Head.ReceiptNumber = CommonFunc.IncreamentReceiptNumber(TransactionType, Item.Head.ReceiptNumber);
 
             return item;
         }
