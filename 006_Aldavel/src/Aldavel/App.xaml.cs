@@ -109,7 +109,7 @@ namespace Aldavel
                     .Build();
                 log.Info("In App 4");
                 Task.Run(() => ZipBackupAsync());
-                Task.Run(() => SendEmailAsync(DateTime.Now, "Daily"));
+                Task.Run(() => SendEmailAsync(DateTime.Now, ConfigurationManager.AppSettings["BackupDay"]));
                 sw.Stop();
                 var elapsed = sw.ElapsedMilliseconds;
                 log.Info("In App 5");

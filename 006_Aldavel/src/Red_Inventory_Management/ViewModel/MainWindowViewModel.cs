@@ -5380,9 +5380,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 UiServices.SetBusyState();
 
-                string versionTextFileLocation = "YOUR_VERSION_FILE_ID";
-                String downloadLinkOfVersionTextFile = "https://drive.google.com/uc?export=download&id=VERSION_TXT_FILE_ID";
-                downloadLinkOfVersionTextFile = downloadLinkOfVersionTextFile.Replace("VERSION_TXT_FILE_ID", versionTextFileLocation);
+                String downloadLinkOfVersionTextFile = System.Configuration.ConfigurationManager.AppSettings["VersionFileUrl"];
 
                 string starterPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Updater.exe");
 
