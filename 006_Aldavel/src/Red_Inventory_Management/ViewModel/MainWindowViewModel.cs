@@ -372,6 +372,8 @@ namespace Red_Inventory_Management.ViewModel
                                 return;
                             }
                         }
+                        if (IsImportRequired())
+                            new Aldavel.Views.Login.ImportWindow().ShowDialog();
                         MainWindowViewModel.log.Debug(">>> Program 2. <<<");
                     }
 
@@ -5378,9 +5380,7 @@ namespace Red_Inventory_Management.ViewModel
             {
                 UiServices.SetBusyState();
 
-                string versionTextFileLocation = "YOUR_VERSION_FILE_ID";
-                String downloadLinkOfVersionTextFile = "https://drive.google.com/uc?export=download&id=VERSION_TXT_FILE_ID";
-                downloadLinkOfVersionTextFile = downloadLinkOfVersionTextFile.Replace("VERSION_TXT_FILE_ID", versionTextFileLocation);
+                String downloadLinkOfVersionTextFile = System.Configuration.ConfigurationManager.AppSettings["VersionFileUrl"];
 
                 string starterPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Updater.exe");
 
