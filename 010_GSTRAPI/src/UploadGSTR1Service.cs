@@ -1,3 +1,4 @@
+using Aldavel.GenerateHtml;
 using BusinessLayer.Interface;
 using Common;
 using CommonLib;
@@ -23,12 +24,10 @@ namespace GSTRAPI
             // The central share always equals the state share, because same-state tax is split
             // into two equal halves.
             decimal camt = samt;
-            decimal column1 = bodyItem.Body.Price * bodyItem.Body.Quantity;
-            // The taxable value is the gross price times quantity less whatever tax applies. With
-            // price 100, quantity 2 and a same-state buyer whose state share is 9, the central
-            // share is also 9 and txval is 200 - 9 - 9 = 182. For an out-of-state buyer with an
-            // inter-state share of 18, txval is 200 - 18 = 182.
-            decimal txval = partnerStateCode != CommonInfo.StoreStateCode ? column1 - iamt : column1 - camt - samt;
+            // The taxable value is the line's amount without tax, as the offline JSON has it: with
+            // price 100 without tax, quantity 2 and 18%, txval is 200 (and the tax 36 on top); with
+            // 118 including tax, quantity 1, txval is 100.
+            decimal txval = CommonCalucation.GetSumPrice(bodyItem, bodyItem.Body.Quantity.ToString(), true, true, bodyItem.Body.Discount.ToString(), TransactionType.Sale);
             return new ItemDetail()
             {
                 txval = Math.Round(txval, 2),
@@ -47,9 +46,8 @@ namespace GSTRAPI
             // and GetIAMT carries the whole tax.
             if (partnerStateCode != CommonInfo.StoreStateCode)
                 return decimal.Zero;
-            // The final argument is passed as true in both helpers, so the state half and the
-            // inter-state share go through the same call.
-            return CommonFunc.GetGSTPerItem(price, isTaxIncludedInPrice, quantity, gstTaxSlab, discount, discountTypeEnum, true);
+            // The state share is half the line's tax, rounded as the offline JSON rounds it.
+            return Math.Round(CommonFunc.GetGSTPerItem(price, isTaxIncludedInPrice, quantity, gstTaxSlab, discount, discountTypeEnum, true) / 2, 2, MidpointRounding.AwayFromZero);
         }
         private static decimal GetIAMT(decimal price, decimal quantity, decimal discount, DiscountTypeEnum discountTypeEnum, string partnerStateCode, GSTTaxSlabEnum gstTaxSlab, bool isTaxIncludedInPrice)
         {
@@ -75,16 +73,14 @@ namespace GSTRAPI
                 {
                     var iamt = GetIAMT(bodyItem.Body.Price, bodyItem.Body.Quantity, bodyItem.Body.Discount, bodyItem.Body.DiscountType, item.Partner.StateCode, bodyItem.Product.GSTTaxSlab, bodyItem.Product.IsTaxIncludedInSellPrice);
                     var samt = GetSAMT(bodyItem.Body.Price, bodyItem.Body.Quantity, bodyItem.Body.Discount, bodyItem.Body.DiscountType, item.Partner.StateCode, bodyItem.Product.GSTTaxSlab, bodyItem.Product.IsTaxIncludedInSellPrice);
-                    var priceQuantityCrossMultiplication = Math.Round(bodyItem.Body.Price * bodyItem.Body.Quantity, 2);
-                    // Each invoice line becomes its own entry. The gross value is rounded to two
-                    // places before tax is subtracted, and the state share is doubled to stand for
-                    // both halves.
+                    // Each invoice line becomes its own entry, its taxable value the line's amount
+                    // without tax.
                     var invoice = new B2CSInvoice()
                     {
                         pos = item.Partner.StateCode,
                         sply_ty = GetSupplyType(item.Partner.StateCode),
                         typ = "OE",
-                        txval = item.Partner.StateCode != CommonInfo.StoreStateCode ? priceQuantityCrossMultiplication - iamt : priceQuantityCrossMultiplication - 2 * samt,
+                        txval = CommonCalucation.GetSumPrice(bodyItem, bodyItem.Body.Quantity.ToString(), true, true, bodyItem.Body.Discount.ToString(), item.Head.TransactionType),
                         iamt = iamt,
                         camt = samt,
                         csamt = 0,
@@ -122,13 +118,12 @@ namespace GSTRAPI
                             bodyItem.Product.IsTaxIncludedInSellPrice
                             );
                         var samt = GetSAMT(bodyItem.Body.Price, bodyItem.Body.Quantity, bodyItem.Body.Discount, bodyItem.Body.DiscountType, stateCode, bodyItem.Product.GSTTaxSlab, bodyItem.Product.IsTaxIncludedInSellPrice);
-                        var priceQuantityCrossMultiplication = Math.Round(bodyItem.Body.Price * bodyItem.Body.Quantity, 2);
                         var invoice = new B2CSInvoiceForOfflineJSON()
                         {
                             pos = stateCode,
                             sply_ty = GetSupplyType(stateCode),
                             typ = "OE",
-                            txval = stateCode != CommonInfo.StoreStateCode ? priceQuantityCrossMultiplication - iamt : priceQuantityCrossMultiplication - 2 * samt,
+                            txval = CommonCalucation.GetSumPrice(bodyItem, bodyItem.Body.Quantity.ToString(), true, true, bodyItem.Body.Discount.ToString(), item.Head.TransactionType),
                             iamt = iamt,
                             camt = samt,
                             csamt = 0,
@@ -178,7 +173,7 @@ namespace GSTRAPI
         {
             return new InvoiceBase()
             {
-                val = item.Head.TotalPrice - item.Head.GST,
+                val = item.Head.TotalPrice,
                 inum = item.Head.ReceiptNumber,
                 idt = item.Head.Date,
                 items = GetItems(item.Head.Id, item.Partner.StateCode)
@@ -188,7 +183,7 @@ namespace GSTRAPI
         {
             return new Invoice()
             {
-                val = item.Head.TotalPrice - item.Head.GST,
+                val = item.Head.TotalPrice,
                 inv_typ = "R",
                 inum = item.Head.ReceiptNumber,
                 idt = item.Head.Date,

@@ -203,20 +203,29 @@ namespace Aldavel.Tests
         }
 
         [Fact]
-        public void GSTR1_upload_sends_the_month_to_the_provider()
+        public void GSTR1_upload_and_file_send_the_month_s_figures_to_the_provider()
         {
             SaveMonth();
             var from = new DateTime(_date.Year, _date.Month, 1);
             var api = (GSTR1API)_services.GetRequiredService<IGSTR1API>();
 
-            api.UploadGSTR1(_date.Month, _date.Year, _transactions.ListHeadByDateAndTransactionType(from, from.AddMonths(1).AddSeconds(-1))).Wait();
+            var list = _transactions.ListHeadByDateAndTransactionType(from, from.AddMonths(1).AddSeconds(-1));
+            api.UploadGSTR1(_date.Month, _date.Year, list).Wait();
+            api.FileGSTR1(_date.Month, _date.Year, list).Wait();
 
             Assert.Empty(api.ErrorMessages);
             var saved = _server.Store.Returns.Last(x => x.Form == "gstr1" && x.Action == "save").Body;
             Assert.Equal(("27AAPFU0939F1ZV", _date.ToString("MMyyyy")), ((string)saved["gstin"], (string)saved["fp"]));
             Assert.Equal("29AABCU9603R1ZJ", (string)saved["b2b"][0]["ctin"]);
+            var b2b = saved["b2b"][0]["b2b"][0];
+            Assert.Equal((1050m, 1000m, 50m), ((decimal)b2b["val"], (decimal)b2b["items"][0]["itm_det"][0]["txval"], (decimal)b2b["items"][0]["itm_det"][0]["iamt"]));
             Assert.Equal("07", (string)saved["b2cl"][0]["pos"]);
-            Assert.Equal("27", (string)saved["b2cs"][0]["pos"]);
+            Assert.Equal(354000m, (decimal)saved["b2cl"][0]["b2cl"][0]["val"]);
+            var b2cs = saved["b2cs"][0];
+            Assert.Equal(("27", 200m, 5m, 5m), ((string)b2cs["pos"], (decimal)b2cs["txval"], (decimal)b2cs["camt"], (decimal)b2cs["samt"]));
+            var filed = _server.Store.Returns.Last(x => x.Form == "gstr1" && x.Action == "file").Body["sec_sum"];
+            Assert.Equal(new[] { 1000m, 300000m, 200m }, filed.AsArray().Select(x => (decimal)x["ttl_val"]));
+            Assert.Equal((5m, 5m, 10m), ((decimal)filed[2]["ttl_cgst"], (decimal)filed[2]["ttl_sgst"], (decimal)filed[2]["ttl_tax"]));
         }
     }
 }
