@@ -32,7 +32,9 @@ namespace GSTRAPI
                     Directory.CreateDirectory(d);
                 }
                 var lstHeadList = list.Where(x => x.Head != null && x.Head.MarkForGST==true).ToList();
-                var itmTotal = lstHeadList.Sum(r => r.Head.TotalPrice);
+                // A credit note takes its value and tax off the month's supplies.
+                Func<TransactionHeadListEntity, decimal> sign = x => x.Head.TransactionType == TransactionType.CreditNote ? -1 : 1;
+                var itmTotal = lstHeadList.Sum(r => sign(r) * r.Head.TotalPrice);
                 decimal itmTotalGST = 0, itmTotalSGST = 0, itmTotalCGST = 0;
                 foreach (TransactionHeadListEntity head in lstHeadList)
                 {
@@ -47,15 +49,14 @@ namespace GSTRAPI
                     // matching or missing state adds CGST and SGST instead.
                     if (!string.IsNullOrEmpty(stateCode) && stateCode != global::Common.CommonInfo.StoreStateCode)
                     {
-                        itmTotalGST += head.Head.GST;
+                        itmTotalGST += sign(head) * head.Head.GST;
                     }
                     else
                     {
-                        itmTotalCGST += head.Head.CGST;
-                        itmTotalSGST += head.Head.SGST;
+                        itmTotalCGST += sign(head) * head.Head.CGST;
+                        itmTotalSGST += sign(head) * head.Head.SGST;
                     }
                 }
-                decimal total = itmTotalGST + itmTotalCGST + itmTotalSGST;
                 var newFile = JsonConvert.SerializeObject(new
                 {
                     gstin = global::Common.CommonInfo.GstNumber,
@@ -64,7 +65,8 @@ namespace GSTRAPI
                     iamt = Math.Round(itmTotalGST, 2),
                     camt = Math.Round(itmTotalCGST, 2),
                     samt = Math.Round(itmTotalSGST, 2),
-                    csamt =Math.Round(total,2)
+                    // No cess is computed, as in the GSTR-1 figures.
+                    csamt = 0
                 }, Formatting.Indented);
                 File.WriteAllText(Path.Combine(d, $"GSTR3B_{month}_{year}.json"), newFile);
             }
