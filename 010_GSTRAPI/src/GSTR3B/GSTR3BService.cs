@@ -36,11 +36,13 @@ namespace GSTRAPI.GSTR3B
         private Inter_Sup GetInterStateSupplyDetail(int month, int year, List<TransactionHeadListEntity> lst)
         {
             Inter_Sup inter_Sup = new Inter_Sup();
-            // The composition section is always sent as an empty array.
+            // Table 3.2 holds only supplies to unregistered buyers, composition dealers and UIN
+            // holders. No composition dealer or UIN holder is recorded, so those two sections are
+            // sent as empty arrays; sales to registered buyers stay out.
             inter_Sup.comp_details = new List<Comp_Details>().ToArray();
 
             inter_Sup.unreg_details = GetUnRegsisteredTaxDetails(month,year,lst).ToArray();
-            inter_Sup.uin_details = GetRegisteredTaxDetails(month, year, lst).ToArray();
+            inter_Sup.uin_details = new List<Uin_Details>().ToArray();
             return inter_Sup;
 
         }
