@@ -791,13 +791,13 @@ namespace Aldavel.ViewModel.Tables.Edit
                 {
                     if (!CommonBusniess.useWebDatabase)
                     {
-                        // The check is an exact match on the count, so the message shows only at
-                        // 180 and 600. Generation still continues after the message.
-                        if (_manageTransactions.ListHeadWithEWayBill().Count == 180)
+                        // From 180 e-way bills (600 for premium) on, no more is made, as the message says.
+                        if (_manageTransactions.ListHeadWithEWayBill().Count >= 180)
                         {
                             NotificationProvider.Error(CommonInfo.Caption,"You can not create more than 180 eWay Bill with standard version in a year.Please buy premium to create more.");
                             var generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml>(_serviceProvider);
                             generateHtml.OpenFile("https://vendor-site.example/pricing");
+                            return false;
                         }
                     }
                 }
@@ -805,11 +805,12 @@ namespace Aldavel.ViewModel.Tables.Edit
                 {
                     if (!CommonBusniess.useWebDatabase)
                     {
-                        if (_manageTransactions.ListHeadWithEWayBill().Count == 600)
+                        if (_manageTransactions.ListHeadWithEWayBill().Count >= 600)
                         {
                             NotificationProvider.Error(CommonInfo.Caption,"You can not create more than 600 eWay Bill with premium version in a year.Please contact aldavel.");
                             var generateHtml = ActivatorUtilities.CreateInstance<GenerateHtml>(_serviceProvider);
                             generateHtml.OpenFile("https://vendor-site.example/contact");
+                            return false;
                         }
                     }
                 }
@@ -1384,8 +1385,9 @@ namespace Aldavel.ViewModel.Tables.Edit
                 generateHtml.OpenFile(AppDomain.CurrentDomain.BaseDirectory + "Unit.pdf");
                 flagValidation = false;
             }
-            // A missing HSN code becomes 0 and is still looked up through the API.
-            var hsnError = GetInvalidHSN(eWayBill.itemList.Select(x => x.hsnCode ?? 0).ToArray());
+            // Each row's HSN text is looked up as it is stored, so a leading zero (04021010) stays;
+            // a missing HSN code becomes 0 and is still looked up through the API.
+            var hsnError = GetInvalidHSN(TransactionBody.Where(x => !string.IsNullOrEmpty(x.ProductName)).Select(x => x.HSNCode ?? "0").ToArray());
             if (hsnError != null)
             {
                 NotificationProvider.Error(CommonInfo.Caption,"Invalid HSNCode for eWaybill-->" + hsnError.TrimEnd(','));
@@ -1398,7 +1400,7 @@ namespace Aldavel.ViewModel.Tables.Edit
         /// Returns the rejected codes as a comma-ended list, or null when all are valid. A code
         /// cached earlier, even as an error, is not reported again within this view model.
         /// </summary>
-        private string GetInvalidHSN(IEnumerable<int> hsnCodes)
+        private string GetInvalidHSN(IEnumerable<string> hsnCodes)
         {
             if (_hsnDescriptions == null)
             {
