@@ -1,12 +1,14 @@
 // Stand-in for the web API server's Party and Product routes (ConfigReadParty, ConfigReadProduct keys, and
 // Transaction/ListProductsWithOutQuantity): parties through the local ManagePartners, products with their
 // categories, codes and batch numbers through the local ManageProducts.
+using System.Text.Json;
 using BusinessLayer;
 using BusinessLayer.Interface;
 using CommonLib;
 using DataLayer;
 using EntityLayer;
 using EntityLayer.TableEntity;
+using UnitOfWorkDemo.Core.Models.Product;
 
 namespace WebApi
 {
@@ -27,7 +29,7 @@ namespace WebApi
         public class ProductIn
         {
             public ProductListEntity ProductNewDTO { get; set; }
-            public ProductListEntity ProductUpdateDTO { get; set; }
+            public ProductUpdateDTO ProductUpdateDTO { get; set; }
             public ProductCategoryEntity ProductCategoryNewDTO { get; set; }
             public ProductCategoryEntity ProductCategoryUpdateDTO { get; set; }
             public ProductSubCategoryEntity ProductSubCategoryNewDTO { get; set; }
@@ -68,9 +70,9 @@ namespace WebApi
             P("AddProduct", r => Done(m.NewProduct(r.J<ProductListEntity>())));
             P("AddProductWithCategory", r => Done(m.NewProduct(r.J<ProductIn>().ProductNewDTO, r.J<ProductIn>().ProductCategoryNewDTO, r.J<ProductIn>().ProductSubCategoryNewDTO)));
             P("AddProductWithCodesNBatch", r => { var x = r.J<ProductIn>(); return Done(m.NewProduct(x.ProductNewDTO, x.ProductCodeNewDTO, x.BatchNumbers, x.ProductCategoryNewDTO, x.ProductSubCategoryNewDTO)); });
-            P("ModifyProduct", r => Done(m.ModifyProduct(r.J<ProductListEntity>())));
-            P("ModifyProductWithCategory", r => Done(m.ModifyProduct(r.J<ProductIn>().ProductUpdateDTO, r.J<ProductIn>().ProductCategoryUpdateDTO, r.J<ProductIn>().ProductSubCategoryUpdateDTO)));
-            P("ModifyProductWithCodesNBatch", r => { var x = r.J<ProductIn>(); return Done(m.ModifyProduct(x.ProductUpdateDTO, x.ProductCodeUpdateDTO, x.ProductBatchUpdateDTO, x.ProductCategoryUpdateDTO, x.ProductSubCategoryUpdateDTO)); });
+            P("ModifyProduct", r => Done(m.ModifyProduct(Stored(m, r.J<ProductUpdateDTO>()))));
+            P("ModifyProductWithCategory", r => Done(m.ModifyProduct(Stored(m, r.J<ProductIn>().ProductUpdateDTO), r.J<ProductIn>().ProductCategoryUpdateDTO, r.J<ProductIn>().ProductSubCategoryUpdateDTO)));
+            P("ModifyProductWithCodesNBatch", r => { var x = r.J<ProductIn>(); return Done(m.ModifyProduct(Stored(m, x.ProductUpdateDTO), x.ProductCodeUpdateDTO, x.ProductBatchUpdateDTO, x.ProductCategoryUpdateDTO, x.ProductSubCategoryUpdateDTO)); });
             P("RemoveProduct", r => Done(m.DeleteProduct(m.GetProductById(r.Q("productId")).FirstOrDefault())));
             P("ProductById", r => m.GetProductById(r.Q("productId")).FirstOrDefault());
             P("ProductByName", r => m.GetProductByName(r.Q("name"), r.I("startingIndex"), r.I("numberOfRecords"), TransactionRoutes.Sort(r)));
@@ -96,6 +98,19 @@ namespace WebApi
         /// A save the caller reads only by its status.
         /// </summary>
         private static object Done(bool saved) => saved ? true : Results.BadRequest("Not saved.");
+
+        /// <summary>
+        /// The stored product with what the client sends: its values where it sends one (a null leaves the stored
+        /// value), but its int CategoryId, which cannot name a category here (a category comes with its own DTO).
+        /// </summary>
+        private static ProductListEntity Stored(IManageProducts m, ProductUpdateDTO sent)
+        {
+            var product = JsonSerializer.SerializeToNode(m.GetProductById(sent.Id).FirstOrDefault() ?? new ProductListEntity(), Routes.Json).AsObject();
+            foreach (var (name, value) in JsonSerializer.SerializeToNode(sent, Routes.Json).AsObject())
+                if (value != null && name != "categoryId")
+                    product[name] = value.DeepClone();
+            return product.Deserialize<ProductListEntity>(Routes.Json);
+        }
 
         private static decimal Dec(Req r, string name) => decimal.TryParse(r.Q(name), out decimal value) ? value : 0;
 

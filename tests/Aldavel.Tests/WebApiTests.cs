@@ -149,6 +149,23 @@ namespace Aldavel.Tests
         }
 
         [Fact]
+        public void A_product_edited_on_the_product_screen_keeps_the_new_price_and_its_category_and_tax()
+        {
+            var products = new ManageProductsAPI(null, _fileConfig, new APIPath(_fileConfig), _cache);
+            var category = new ProductCategoryEntity { Id = "K1", Category = "Rice" };
+            Assert.True(products.NewProduct(new ProductListEntity { Name = "Basmati Rice 5kg", SellPriceA = 450, GSTTaxSlab = GSTTaxSlabEnum.Tax5 }, category, null));
+            var product = products.ListProducts("basmati").Single();
+
+            product.SellPriceA = 480;
+            Assert.True(products.ModifyProduct(product, category, null));
+            product.MRP = 520;
+            Assert.True(products.ModifyProduct(product));
+
+            var saved = products.GetProductById(product.Id).Single();
+            Assert.Equal((480m, 520m, "K1", GSTTaxSlabEnum.Tax5), (saved.SellPriceA, saved.MRP, saved.CategoryId, saved.GSTTaxSlab));
+        }
+
+        [Fact]
         public void A_sale_saved_through_the_server_keeps_its_rows_and_the_next_number_follows_it()
         {
             TableProvider<ProductEntity>.Add(new ProductEntity { Id = "P1", Name = "Rice 5kg", OpeningStock = 5, SellPriceA = 300, CompanyId = "C1" });
