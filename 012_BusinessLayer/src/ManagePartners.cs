@@ -9,7 +9,8 @@ namespace BusinessLayer
 {
     /// <summary>
     /// Parties in the local database. With IsSeparatePartyForEveryCompany each company sees its own
-    /// parties and the shared ones (empty CompanyId); without it, every party. Search matches the
+    /// parties and the shared ones (empty CompanyId); without it, every party. With a client selected
+    /// (CommonInfo.ClientId), only its parties and those of no client. Search matches the
     /// name, ignoring case. A party's name is unique among the parties the company sees, so a save
     /// that would repeat one gives false.
     /// </summary>
@@ -21,12 +22,14 @@ namespace BusinessLayer
         private static Expression<Func<PartnerEntity, bool>> Visible(Expression<Func<PartnerEntity, bool>> where)
         {
             string companyId = Common.CommonInfo.IsSeparatePartyForEveryCompany ? Convert.ToString(new CommonFuncDI().GetSelectedCompanyId()) : null;
-            Expression<Func<PartnerEntity, bool>> company = p => companyId == null || p.CompanyId == companyId || p.CompanyId == null || p.CompanyId == "";
+            Guid? clientId = Common.CommonInfo.ClientId == Guid.Empty ? null : Common.CommonInfo.ClientId;
+            Expression<Func<PartnerEntity, bool>> company = p => (companyId == null || p.CompanyId == companyId || p.CompanyId == null || p.CompanyId == "")
+                && (clientId == null || p.ClientId == null || p.ClientId == Guid.Empty || p.ClientId == clientId);
             var party = where.Parameters[0];
             return Expression.Lambda<Func<PartnerEntity, bool>>(Expression.AndAlso(Expression.Invoke(company, party), where.Body), party);
         }
 
-        private static List<PartnerEntity> List(Expression<Func<PartnerEntity, bool>> where) => PartnerProvider.List(Visible(where));
+        internal static List<PartnerEntity> List(Expression<Func<PartnerEntity, bool>> where) => PartnerProvider.List(Visible(where));
 
         /// <summary>
         /// One page of the parties whose name holds the search text (else the SortData's), of the

@@ -13,16 +13,19 @@ namespace BusinessLayer
     /// Products in the local database. A product row may carry one batch of its own (BatchNumber)
     /// and more batches and product codes in their tables, tied by ProductId. With
     /// IsSeparateProductsForEveryCompany a company sees its own products and the shared ones (empty
-    /// CompanyId); without, every product. Names and search text match ignoring case.
+    /// CompanyId); without, every product. With a client selected (CommonInfo.ClientId), only its
+    /// products and those of no client. Names and search text match ignoring case.
     /// </summary>
     public class ManageProducts : IManageProducts
     {
         private readonly ManageProductsCategories _categories = new ManageProductsCategories();
 
-        private static List<ProductEntity> Rows(Expression<Func<ProductEntity, bool>> where)
+        internal static List<ProductEntity> Rows(Expression<Func<ProductEntity, bool>> where)
         {
             string companyId = Common.CommonInfo.IsSeparateProductsForEveryCompany ? Convert.ToString(new CommonFuncDI().GetSelectedCompanyId()) : null;
-            Expression<Func<ProductEntity, bool>> company = p => companyId == null || p.CompanyId == companyId || p.CompanyId == null || p.CompanyId == "";
+            Guid? clientId = Common.CommonInfo.ClientId == Guid.Empty ? null : Common.CommonInfo.ClientId;
+            Expression<Func<ProductEntity, bool>> company = p => (companyId == null || p.CompanyId == companyId || p.CompanyId == null || p.CompanyId == "")
+                && (clientId == null || p.ClientId == null || p.ClientId == Guid.Empty || p.ClientId == clientId);
             var product = where.Parameters[0];
             return ProductProvider.List(Expression.Lambda<Func<ProductEntity, bool>>(Expression.AndAlso(Expression.Invoke(company, product), where.Body), product));
         }

@@ -467,10 +467,9 @@ namespace BusinessLayer
         /// </summary>
         private static List<TransactionBodyListEntity> Inventory(string searchText, Func<ProductEntity, bool> where, object sortData)
         {
-            string companyId = CompanyId;
             var moves = StockMoves(x => true).ToLookup(x => x.Body.ProductId, x => x.Quantity);
-            var rows = TableProvider<ProductEntity>.List(x => true)
-                .Where(x => (!Common.CommonInfo.IsSeparateProductsForEveryCompany || string.IsNullOrEmpty(x.CompanyId) || x.CompanyId == companyId) && where(x)
+            var rows = ManageProducts.Rows(x => true)
+                .Where(x => where(x)
                     && (string.IsNullOrEmpty(searchText) || (x.Name ?? "").Contains(searchText, StringComparison.OrdinalIgnoreCase) || (x.Code ?? "") == searchText))
                 .Select(x =>
                 {
@@ -646,10 +645,9 @@ namespace BusinessLayer
         /// </summary>
         internal static List<TransactionHeadListEntity> PartnerBalances(string searchText, SortData sortData, AccountType accountType)
         {
-            string companyId = CompanyId;
             var toDate = sortData == null || sortData.IsDateEnable == false || sortData.ToDate == default ? DateTime.MaxValue : sortData.ToDate;
             var heads = Heads(x => true).Where(x => x.Head.PartnerId != null && x.Head.Date <= toDate && IsOfAccount(x.Head, accountType)).ToLookup(x => x.Head.PartnerId);
-            var partners = TableProvider<PartnerEntity>.List(x => true).Where(x => !Common.CommonInfo.IsSeparatePartyForEveryCompany || string.IsNullOrEmpty(x.CompanyId) || x.CompanyId == companyId).ToList();
+            var partners = ManagePartners.List(x => true);
             partners.AddRange(heads.Select(x => x.Key).Except(partners.Select(x => x.Id)).Select(x => new PartnerEntity { Id = x, Name = heads[x].First().Head.PartyName }));
             var rows = partners.Where(x => string.IsNullOrEmpty(searchText) || (x.Name ?? "").Contains(searchText, StringComparison.OrdinalIgnoreCase))
                 .Select(x => new TransactionHeadListEntity(heads[x.Id].OrderBy(h => h.Head.Date).LastOrDefault()?.Head, x, OpeningBalance(x) + Balance(heads[x.Id]), x.Name))

@@ -7,6 +7,8 @@ using System.Text.Json;
 using BusinessLayer;
 using Common;
 using CommonLib;
+using DataLayer;
+using EntityLayer;
 
 namespace WebApi
 {
@@ -61,12 +63,37 @@ namespace WebApi
         /// </summary>
         public T E<T>(string name) where T : struct, Enum => Enum.TryParse(Q(name), true, out T value) ? value : default;
         public T J<T>() => string.IsNullOrEmpty(Body) ? default : JsonSerializer.Deserialize<T>(Body, Routes.Json);
+
+        /// <summary>
+        /// A flag sent in the query or anywhere in the JSON body under one of these names (any case), else null.
+        /// </summary>
+        public bool? Flag(params string[] names)
+        {
+            foreach (string name in names)
+                if (bool.TryParse(Q(name), out bool value))
+                    return value;
+            return string.IsNullOrEmpty(Body) || (Body[0] != '{' && Body[0] != '[') ? null : Flag(JsonDocument.Parse(Body).RootElement, names);
+        }
+
+        private static bool? Flag(JsonElement json, string[] names)
+        {
+            var children = json.ValueKind == JsonValueKind.Object ? json.EnumerateObject().Select(x => (x.Name, x.Value))
+                : json.ValueKind == JsonValueKind.Array ? json.EnumerateArray().Select(x => ("", x)) : Enumerable.Empty<(string, JsonElement)>();
+            foreach (var (name, value) in children)
+            {
+                bool? found = names.Contains(name, StringComparer.OrdinalIgnoreCase) && value.ValueKind is JsonValueKind.True or JsonValueKind.False
+                    ? value.GetBoolean() : Flag(value, names);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
     }
 
     /// <summary>
-    /// Maps each route to a handler. Requests run one at a time, as the local managers read the selected company
-    /// from CommonInfo: the request's companyId (query or body) is selected first. A string result is sent as
-    /// plain text (receipt numbers, new ids), anything else as JSON.
+    /// Maps each route to a handler. Requests run one at a time, as the local managers read the selected company,
+    /// its client and that client's flags from CommonInfo: the request's companyId (query, body or path) is selected
+    /// first (ClientScope). A string result is sent as plain text (receipt numbers, new ids), anything else as JSON.
     /// </summary>
     public class Routes
     {
@@ -86,9 +113,9 @@ namespace WebApi
                 await OneAtATime.WaitAsync();
                 try
                 {
-                    string companyId = req.Q("companyId") ?? BodyCompanyId(body);
+                    string companyId = req.Q("companyId") ?? BodyCompanyId(body) ?? context.Request.RouteValues["companyId"] as string;
                     if (!string.IsNullOrEmpty(companyId))
-                        CommonInfo.SelectedCompanyId = companyId;
+                        ClientScope.Select(companyId, req);
                     result = handler(req);
                 }
                 catch (Exception ex)
@@ -119,6 +146,33 @@ namespace WebApi
                 if (property.NameEquals("companyId") && property.Value.ValueKind == JsonValueKind.String)
                     return property.Value.GetString();
             return null;
+        }
+    }
+
+    /// <summary>
+    /// The client of the selected company and its flags (IsSeparatePartyForEveryCompany,
+    /// IsSeparateProductsForEveryCompany), set in CommonInfo for each request: the local managers then show a client
+    /// only its own parties and products, and each company only its own when the flags say so. The flags are kept per
+    /// client as its requests send them (AddParty, the lists, ProductById, ...); a client that has sent none has
+    /// CommonInfo's defaults.
+    /// </summary>
+    public static class ClientScope
+    {
+        private static readonly Dictionary<Guid, bool[]> Flags = new();
+
+        public static void Select(string companyId, Req req)
+        {
+            CommonInfo.SelectedCompanyId = companyId;
+            var company = TableProvider<CompanyInformationEntity>.List(x => x.Id == companyId).FirstOrDefault();
+            if (company == null)
+                return;
+            CommonInfo.ClientId = company.ClientId;
+            if (!Flags.TryGetValue(company.ClientId, out bool[] flags))
+                Flags[company.ClientId] = flags = new bool[2];
+            flags[0] = req.Flag("isSeparatePartyForEveryCompany") ?? flags[0];
+            flags[1] = req.Flag("isSeparateProductsForEveryCompany", "isSeparateProductForEveryCompany", "isEveryCompanyHasSeparteProduct") ?? flags[1];
+            CommonInfo.IsSeparatePartyForEveryCompany = flags[0];
+            CommonInfo.IsSeparateProductsForEveryCompany = flags[1];
         }
     }
 }

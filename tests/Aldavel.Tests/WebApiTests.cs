@@ -52,6 +52,7 @@ namespace Aldavel.Tests
             File.Delete(CommonInfo.DB_SETTING_FILE_PATH);
             CommonInfo.SystemFilePath = _systemFilePath;
             CommonInfo.ClientId = null;
+            CommonInfo.IsSeparatePartyForEveryCompany = CommonInfo.IsSeparateProductsForEveryCompany = false;
             SqliteConnection.ClearAllPools();
             Directory.Delete(_folder, true);
         }
@@ -163,6 +164,36 @@ namespace Aldavel.Tests
 
             var saved = products.GetProductById(product.Id).Single();
             Assert.Equal((480m, 520m, "K1", GSTTaxSlabEnum.Tax5), (saved.SellPriceA, saved.MRP, saved.CategoryId, saved.GSTTaxSlab));
+        }
+
+        [Fact]
+        public async Task Each_company_of_a_client_with_separate_parties_lists_its_own_and_another_client_only_its_own()
+        {
+            var login = new ManageLoginAPI(null, _fileConfig, _cache);
+            var companies = new ManageCompanyInformationAPI(null, _fileConfig, null, _cache);
+            var partners = new ManagePartnersAPI(null, _fileConfig);
+            string Company(string name, string mobile, bool newClient, bool separateParties)
+            {
+                if (newClient)
+                    CommonInfo.ClientId = login.AddClient(new ClientPost { MobileNumber = mobile, Password = "owner", Name = name, UserId = mobile,
+                        SoftwareType = SoftwareType.Standarad, StartDateForDesktopSoft = DateTime.Today, ExpiryDateForDesktopSoft = DateTime.Today.AddDays(365) }).ClientId;
+                Assert.True(companies.NewCompany(new CompanyInformationEntity { Name = name, Mobile = mobile }));
+                new CommonFuncDI().SetSelectedCompanyId(TableProvider<CompanyInformationEntity>.List(x => x.Name == name).Single().Id);
+                CommonInfo.IsSeparatePartyForEveryCompany = separateParties;
+                return CommonInfo.SelectedCompanyId;
+            }
+            Company("Shree Nashik", "9876543210", true, true);
+            Assert.True(partners.NewPartner(new PartnerEntity { Name = "Nashik Party", Customer = true }));
+            string pune = Company("Shree Pune", "9876543210", false, true);
+            Assert.True(partners.NewPartner(new PartnerEntity { Name = "Pune Party", Customer = true }));
+            Assert.Equal(new[] { "Pune Party" }, (await partners.ListPartners("", 0, 10, new SortData())).Select(x => x.Name));
+
+            Company("Other Stores", "9000000001", true, false);
+            Assert.True(partners.NewPartner(new PartnerEntity { Name = "Other Party", Customer = true }));
+            Assert.Equal(new[] { "Other Party" }, partners.ListPartners("").Select(x => x.Name));
+
+            new CommonFuncDI().SetSelectedCompanyId(pune);
+            Assert.Equal(new[] { "Pune Party" }, partners.ListCustomers().Select(x => x.Name));
         }
 
         [Fact]
