@@ -49,7 +49,7 @@ namespace WebApi
             R("AddPartnerWithDocuments", r => Done(p.NewPartner(r.J<PartyIn>().Partner, r.J<PartyIn>().Images)));
             R("ModifyParty", r => p.ModifyPartner(r.J<PartnerEntity>()));
             R("ModifyPartnerWithDocuments", r => Done(p.ModifyPartner(r.J<PartyIn>().Partner, r.J<PartyIn>().Images)));
-            R("RemoveParty", r => p.DeletePartner(p.GetParty(r.Q("id")).FirstOrDefault()));
+            R("RemoveParty", r => Done(p.DeletePartner(p.GetParty(r.Q("id")).FirstOrDefault())));
             R("PartyById", r => p.GetParty(r.Q("id")).FirstOrDefault());
             R("PartyByName", r => p.GetPartyByName(r.Q("name")).FirstOrDefault());
             R("PartiesIQueryable", r => new[] { p.IsDuplicateGSTNumber(r.Q("gstNumber"), r.Q("id")) }.Where(x => x != null).ToList());

@@ -84,7 +84,7 @@ namespace WebApi
             R("ModifyTransactionWithImages", r => Save(t, r));
             R("AddTransactionForPayment", r => SavePayment(t, r));
             R("ModifyTransactionForPayment", r => SavePayment(t, r));
-            R("DeleteTransactionSoft", r => t.RemoveTransaction(t.GetHeadWithId(r.Q("transactionId"))));
+            R("DeleteTransactionSoft", r => t.GetSingleHeadById(r.Q("transactionId")).Head is { } head && t.RemoveTransaction(head));
 
             // heads
             R("ListHeadByTransactionTypeNReceiptNum", r => t.ListHead(r.Q("receiptNumber"), r.E<TransactionType>("transactionType")));
@@ -171,11 +171,16 @@ namespace WebApi
             return head.Id;
         }
 
+        /// <summary>
+        /// Saves a payment with the head of the invoice it settles; a modify sends no invoice head, and saves only
+        /// the payment.
+        /// </summary>
         private static object SavePayment(IManageTransactions t, Req r)
         {
             var document = r.J<DocumentIn<TransactionHeadEntity, TransactionBodyEntity>>();
             var head = document.HeadPost ?? document.Head;
-            return t.AddOrModifyTransaction(head, Rows(document), document.InvoiceHead ?? new TransactionHeadEntity());
+            bool saved = document.InvoiceHead == null ? t.AddOrModifyTransaction(head, Rows(document), document.Images) : t.AddOrModifyTransaction(head, Rows(document), document.InvoiceHead);
+            return saved ? true : Results.BadRequest(t.ErrorMessage);
         }
 
         private static List<TransactionBodyListEntity> Rows(DocumentIn<TransactionHeadEntity, TransactionBodyEntity> document)

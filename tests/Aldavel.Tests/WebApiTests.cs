@@ -213,6 +213,26 @@ namespace Aldavel.Tests
         }
 
         [Fact]
+        public void A_payment_against_a_sale_edited_through_the_server_saves_only_the_payment_and_an_unknown_delete_is_refused()
+        {
+            TableProvider<ProductEntity>.Add(new ProductEntity { Id = "P1", Name = "Rice 5kg", OpeningStock = 5, SellPriceA = 300, CompanyId = "C1" });
+            var transactions = Transactions();
+            var sale = SaveSale(transactions, 1);
+            var payment = new TransactionHeadEntity { TransactionType = TransactionType.Payment, PartnerId = "R1", PartyName = "Ravi", Date = DateTime.Now, TotalPrice = 100,
+                ReceiptNumber = transactions.NextPaymentNumber(true), ReferenceReceiptNumber = sale.ReceiptNumber, ReferenceTransactionType = TransactionType.Sale };
+            var row = new List<TransactionBodyListEntity> { new TransactionBodyListEntity { Body = new TransactionBodyEntity(), Product = new ProductEntity() } };
+            Assert.True(transactions.AddOrModifyTransaction(payment, row, transactions.GetHeadWithId(sale.Id)));
+
+            payment = transactions.ListHead(TransactionType.Payment).Single().Head;
+            payment.TotalPrice = 150;
+            Assert.True(transactions.AddOrModifyTransaction(payment, row, transactions.GetHeadWithId(sale.Id)));
+
+            Assert.Equal(150, transactions.ListHead(TransactionType.Payment).Single().Head.TotalPrice);
+            Assert.Equal(new[] { sale.Id, payment.Id }.Order(), transactions.ListHeadAll().Select(x => x.Head.Id).Order());
+            Assert.False(transactions.RemoveTransaction(new TransactionHeadEntity { Id = "none" }));
+        }
+
+        [Fact]
         public async Task A_summary_document_is_added_and_listed_under_its_own_type()
         {
             var summaries = new ManageTransactionsSummaryAPI(null, _fileConfig, null, _cache);
