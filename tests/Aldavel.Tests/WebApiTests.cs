@@ -52,6 +52,7 @@ namespace Aldavel.Tests
             File.Delete(CommonInfo.DB_SETTING_FILE_PATH);
             CommonInfo.SystemFilePath = _systemFilePath;
             CommonInfo.ClientId = null;
+            CommonInfo.IsSeparatePartyForEveryCompany = CommonInfo.IsSeparateProductsForEveryCompany = false;
             SqliteConnection.ClearAllPools();
             Directory.Delete(_folder, true);
         }
@@ -149,6 +150,53 @@ namespace Aldavel.Tests
         }
 
         [Fact]
+        public void A_product_edited_on_the_product_screen_keeps_the_new_price_and_its_category_and_tax()
+        {
+            var products = new ManageProductsAPI(null, _fileConfig, new APIPath(_fileConfig), _cache);
+            var category = new ProductCategoryEntity { Id = "K1", Category = "Rice" };
+            Assert.True(products.NewProduct(new ProductListEntity { Name = "Basmati Rice 5kg", SellPriceA = 450, GSTTaxSlab = GSTTaxSlabEnum.Tax5 }, category, null));
+            var product = products.ListProducts("basmati").Single();
+
+            product.SellPriceA = 480;
+            Assert.True(products.ModifyProduct(product, category, null));
+            product.MRP = 520;
+            Assert.True(products.ModifyProduct(product));
+
+            var saved = products.GetProductById(product.Id).Single();
+            Assert.Equal((480m, 520m, "K1", GSTTaxSlabEnum.Tax5), (saved.SellPriceA, saved.MRP, saved.CategoryId, saved.GSTTaxSlab));
+        }
+
+        [Fact]
+        public async Task Each_company_of_a_client_with_separate_parties_lists_its_own_and_another_client_only_its_own()
+        {
+            var login = new ManageLoginAPI(null, _fileConfig, _cache);
+            var companies = new ManageCompanyInformationAPI(null, _fileConfig, null, _cache);
+            var partners = new ManagePartnersAPI(null, _fileConfig);
+            string Company(string name, string mobile, bool newClient, bool separateParties)
+            {
+                if (newClient)
+                    CommonInfo.ClientId = login.AddClient(new ClientPost { MobileNumber = mobile, Password = "owner", Name = name, UserId = mobile,
+                        SoftwareType = SoftwareType.Standarad, StartDateForDesktopSoft = DateTime.Today, ExpiryDateForDesktopSoft = DateTime.Today.AddDays(365) }).ClientId;
+                Assert.True(companies.NewCompany(new CompanyInformationEntity { Name = name, Mobile = mobile }));
+                new CommonFuncDI().SetSelectedCompanyId(TableProvider<CompanyInformationEntity>.List(x => x.Name == name).Single().Id);
+                CommonInfo.IsSeparatePartyForEveryCompany = separateParties;
+                return CommonInfo.SelectedCompanyId;
+            }
+            Company("Shree Nashik", "9876543210", true, true);
+            Assert.True(partners.NewPartner(new PartnerEntity { Name = "Nashik Party", Customer = true }));
+            string pune = Company("Shree Pune", "9876543210", false, true);
+            Assert.True(partners.NewPartner(new PartnerEntity { Name = "Pune Party", Customer = true }));
+            Assert.Equal(new[] { "Pune Party" }, (await partners.ListPartners("", 0, 10, new SortData())).Select(x => x.Name));
+
+            Company("Other Stores", "9000000001", true, false);
+            Assert.True(partners.NewPartner(new PartnerEntity { Name = "Other Party", Customer = true }));
+            Assert.Equal(new[] { "Other Party" }, partners.ListPartners("").Select(x => x.Name));
+
+            new CommonFuncDI().SetSelectedCompanyId(pune);
+            Assert.Equal(new[] { "Pune Party" }, partners.ListCustomers().Select(x => x.Name));
+        }
+
+        [Fact]
         public void A_sale_saved_through_the_server_keeps_its_rows_and_the_next_number_follows_it()
         {
             TableProvider<ProductEntity>.Add(new ProductEntity { Id = "P1", Name = "Rice 5kg", OpeningStock = 5, SellPriceA = 300, CompanyId = "C1" });
@@ -162,6 +210,26 @@ namespace Aldavel.Tests
             Assert.Equal(2, transactions.ListBody(sale.Id).Single().Body.Quantity);
             Assert.Equal(CommonFunc.GetPrefix(TransactionType.Sale) + "0002", transactions.NextReceiptNumber(TransactionType.Sale));
             Assert.Equal(3, transactions.GetRemainingQuantity("P1"));
+        }
+
+        [Fact]
+        public void A_payment_against_a_sale_edited_through_the_server_saves_only_the_payment_and_an_unknown_delete_is_refused()
+        {
+            TableProvider<ProductEntity>.Add(new ProductEntity { Id = "P1", Name = "Rice 5kg", OpeningStock = 5, SellPriceA = 300, CompanyId = "C1" });
+            var transactions = Transactions();
+            var sale = SaveSale(transactions, 1);
+            var payment = new TransactionHeadEntity { TransactionType = TransactionType.Payment, PartnerId = "R1", PartyName = "Ravi", Date = DateTime.Now, TotalPrice = 100,
+                ReceiptNumber = transactions.NextPaymentNumber(true), ReferenceReceiptNumber = sale.ReceiptNumber, ReferenceTransactionType = TransactionType.Sale };
+            var row = new List<TransactionBodyListEntity> { new TransactionBodyListEntity { Body = new TransactionBodyEntity(), Product = new ProductEntity() } };
+            Assert.True(transactions.AddOrModifyTransaction(payment, row, transactions.GetHeadWithId(sale.Id)));
+
+            payment = transactions.ListHead(TransactionType.Payment).Single().Head;
+            payment.TotalPrice = 150;
+            Assert.True(transactions.AddOrModifyTransaction(payment, row, transactions.GetHeadWithId(sale.Id)));
+
+            Assert.Equal(150, transactions.ListHead(TransactionType.Payment).Single().Head.TotalPrice);
+            Assert.Equal(new[] { sale.Id, payment.Id }.Order(), transactions.ListHeadAll().Select(x => x.Head.Id).Order());
+            Assert.False(transactions.RemoveTransaction(new TransactionHeadEntity { Id = "none" }));
         }
 
         [Fact]
