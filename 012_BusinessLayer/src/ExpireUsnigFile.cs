@@ -1,4 +1,6 @@
 using System.Globalization;
+using System.Security.Cryptography;
+using System.Text;
 using Common;
 using CommonLib;
 using QuaraLix;
@@ -9,13 +11,16 @@ namespace BusinessLayer
 {
     /// <summary>
     /// The licence of this machine, kept in the expire settings file: one "Name=value" line each for
-    /// StartDate, SoftwareType, Key, Mobile and IsPaymentReceived. A trial runs
-    /// Constant.TrialVersionDuration days from its start date, the other types
-    /// Constant.LicensedVersionDuration days. No file means no licence, so expired.
+    /// StartDate, SoftwareType, Key, Mobile and IsPaymentReceived, and a seal of those lines made with this
+    /// machine's PermanentHardwareId. A trial runs Constant.TrialVersionDuration days from its start date, the
+    /// other types Constant.LicensedVersionDuration days. No file, a file whose seal does not match this
+    /// machine, or a start date after the day asked about means no licence, so expired.
     /// </summary>
     public class ExpireUsnigFile : IExpire
     {
         private const string DATE_FORMAT = "yyyy-MM-dd";
+        private const string SEAL = "Seal=";
+        private static readonly Lazy<string> MachineId = new(PermanentHardwareId.GetPermanentHardwareId);
         private readonly IInventoryKeyRepository _inventoryKeyRepository;
         private readonly SheetDetail _sheetDetail;
 
@@ -51,7 +56,7 @@ namespace BusinessLayer
         public bool IsExpired(DateTime currentDate)
         {
             var settings = ReadSettings(_settingFile);
-            if (settings == null)
+            if (settings == null || settings.GetValueOrDefault("Seal") != Seal(File.ReadAllLines(_settingFile).Where(x => !x.StartsWith(SEAL))))
             {
                 RemainingDays = 0;
                 return true;
@@ -62,7 +67,7 @@ namespace BusinessLayer
             Mobile = settings.GetValueOrDefault("Mobile");
             IsPaymentReceived = settings.GetValueOrDefault("IsPaymentReceived") == bool.TrueString;
             int duration = SoftwareType == SoftwareType.Trial ? Constant.TrialVersionDuration : Constant.LicensedVersionDuration;
-            RemainingDays = duration - (currentDate.Date - StartDate.Date).Days;
+            RemainingDays = StartDate.Date > currentDate.Date ? 0 : duration - (currentDate.Date - StartDate.Date).Days;
             return RemainingDays <= 0;
         }
 
@@ -93,14 +98,15 @@ namespace BusinessLayer
         public void WriteExpireSettings(DateTime startingDate = default)
         {
             StartDate = startingDate == default ? DateTime.Today : startingDate;
-            File.WriteAllLines(_settingFile, new[]
+            var expire = new[]
             {
                 "StartDate=" + StartDate.ToString(DATE_FORMAT, CultureInfo.InvariantCulture),
                 "SoftwareType=" + SoftwareType,
                 "Key=" + Key,
                 "Mobile=" + Mobile,
                 "IsPaymentReceived=" + IsPaymentReceived,
-            });
+            };
+            File.WriteAllLines(_settingFile, expire.Append(SEAL + Seal(expire)));
             if (!string.IsNullOrEmpty(Key))
             {
                 var lines = File.Exists(CommonInfo.DB_SETTING_FILE_PATH) ? File.ReadAllLines(CommonInfo.DB_SETTING_FILE_PATH).ToList() : new List<string>();
@@ -122,6 +128,15 @@ namespace BusinessLayer
             var settings = ReadSettings(CommonInfo.DB_SETTING_FILE_PATH);
             if (settings != null && settings.TryGetValue(name, out var found))
                 value = found;
+        }
+
+        /// <summary>
+        /// The seal of the expire file's lines on this machine: their HMAC-SHA256 keyed with its hardware id.
+        /// </summary>
+        private static string Seal(IEnumerable<string> lines)
+        {
+            using var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(MachineId.Value));
+            return Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(string.Join("\n", lines))));
         }
 
         /// <summary>

@@ -161,5 +161,26 @@ namespace Aldavel.Tests
             Assert.True(expire.DelteExpireSettingsFile());
             Assert.True(new ExpireUsnigFile(keys, new SheetDetail("InventoryKey", "Trial", "sheet")).IsExpired(DateTime.Now));
         }
+
+        [Fact]
+        public void A_hand_written_edited_or_future_dated_expire_file_is_expired()
+        {
+            var expire = new ExpireUsnigFile(new InventoryKeyRepository(new GoogleSheetsHelper()), new SheetDetail("InventoryKey", "Trial", "sheet"));
+            string today = "StartDate=" + DateTime.Today.ToString("yyyy-MM-dd");
+            File.WriteAllLines(expire._settingFile, new[] { today, "SoftwareType=License" });
+            Assert.True(expire.IsExpired(DateTime.Now));
+            Assert.Equal(0, expire.RemainingDays);
+
+            expire.SoftwareType = SoftwareType.Trial;
+            expire.WriteExpireSettings(DateTime.Today.AddYears(5));
+            Assert.True(expire.IsExpired(DateTime.Now));
+            Assert.Equal(0, expire.RemainingDays);
+
+            // A lapsed trial the program wrote, its start date moved to today by hand.
+            expire.WriteExpireSettings(DateTime.Today.AddDays(-20));
+            File.WriteAllLines(expire._settingFile, File.ReadAllLines(expire._settingFile).Select(x => x.StartsWith("StartDate=") ? today : x));
+            Assert.True(expire.IsExpired(DateTime.Now));
+            Assert.Equal(0, expire.RemainingDays);
+        }
     }
 }
