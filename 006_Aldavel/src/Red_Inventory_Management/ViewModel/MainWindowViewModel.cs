@@ -328,7 +328,7 @@ namespace Red_Inventory_Management.ViewModel
                 log.Info("databasePath " + databasePath);
 
 
-                if (_fileConfig.IsMultiUser == "false")
+                if (!CommonBusniess.useWebDatabase)
                 {
                     if (System.IO.File.Exists(databasePath) == false || DatabaseConnection.IsSoftwareRunningFirstTime())
                     {
@@ -357,7 +357,7 @@ namespace Red_Inventory_Management.ViewModel
                     {
                         Common.CommonInfo.StoreMobileNumberForDatabase = _expire.Mobile;
                     }
-                    if (_fileConfig.IsMultiUser == "false")
+                    if (!CommonBusniess.useWebDatabase)
                     {
                         if (!DatabaseConnection.CreateDatabase())
                         {
