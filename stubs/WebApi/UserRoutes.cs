@@ -1,7 +1,8 @@
 // Stand-in for the web API server's client, user and company routes (ConfigReadClient, ConfigReadCompany, the user
 // keys of ConfigReadParty and the User/* literal paths of ManageLoginAPI): clients and users through the local
 // UserLogin and the DataLayer's Clients and Users tables, sign-in answered with the client's users, companies and
-// licence state as its dates give it; companies through the local ManageCompanyInformation, each kept to its client.
+// licence state as its dates give it (no route gives a client licence dates: only the store does); companies through
+// the local ManageCompanyInformation, each kept to its client.
 using BusinessLayer;
 using BusinessLayer.Interface;
 using CommonLib;
@@ -15,11 +16,13 @@ namespace WebApi
 {
     public static class UserRoutes
     {
+        private const string NoLicenceDate = "No caller starts, sets or extends a client's licence date.";
+
         public static void Map(Routes routes)
         {
             var login = new UserLogin();
             routes.Add("/Client/AddClient", r => AddClient(login, r.J<ClientPost>()));
-            routes.Add("/Client/UpdateClient", r => login.UpdateClient(r.J<ClientUpdate>()));
+            routes.Add("/Client/UpdateClient", r => UpdateClient(login, r.J<ClientUpdate>()));
             routes.Add("/Client/ClientGetByMobile", r => ClientProvider.List(x => x.MobileNumber == r.Q("mobileNumber")).Select(x => Dto(login, x)).ToList());
             routes.Add("/User/AddUser", r => AddUser(login, r.J<UserPost>()));
             routes.Add("/User/ModifyUser", r => ModifyUser(login, r.J<UpdateUser>()));
@@ -67,7 +70,22 @@ namespace WebApi
         {
             if (ClientProvider.List(x => x.MobileNumber == post.MobileNumber).Any())
                 return Results.BadRequest("A client with mobile number " + post.MobileNumber + " exists.");
+            if ((post.StartDateForDesktopSoft ?? post.ExpiryDateForDesktopSoft ?? post.StartDateForMobileApp ?? post.ExpiryDateForMobileApp) != null)
+                return Results.BadRequest(NoLicenceDate);
             return login.AddClient(post) ?? (object)Results.BadRequest("The client was not saved.");
+        }
+
+        /// <summary>
+        /// A caller changes a client's details but never its licence dates: an update naming other dates than the
+        /// client has is refused.
+        /// </summary>
+        private static object UpdateClient(UserLogin login, ClientUpdate update)
+        {
+            var client = ClientProvider.List(x => x.Id == update.Id).FirstOrDefault();
+            if (client != null && (client.StartDateForDesktopSoft, client.ExpiryDateForDesktopSoft, client.StartDateForMobileApp, client.ExpiryDateForMobileApp)
+                != (update.StartDateForDesktopSoft, update.ExpiryDateForDesktopSoft, update.StartDateForMobileApp, update.ExpiryDateForMobileApp))
+                return Results.BadRequest(NoLicenceDate);
+            return login.UpdateClient(update);
         }
 
         /// <summary>

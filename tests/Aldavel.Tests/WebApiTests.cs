@@ -109,8 +109,10 @@ namespace Aldavel.Tests
         public void A_client_adds_a_user_who_then_logs_in_and_a_wrong_password_is_refused()
         {
             var login = new ManageLoginAPI(null, _fileConfig, _cache);
-            var client = login.AddClient(new ClientPost { MobileNumber = "9876543210", Password = "owner", Name = "Shree Stores", UserId = "shree",
-                SoftwareType = SoftwareType.Standarad, StartDateForDesktopSoft = DateTime.Today, ExpiryDateForDesktopSoft = DateTime.Today.AddDays(365) });
+            var client = login.AddClient(new ClientPost { MobileNumber = "9876543210", Password = "owner", Name = "Shree Stores", UserId = "shree", SoftwareType = SoftwareType.Standarad });
+            var stored = ClientProvider.List(x => x.Id == client.ClientId).Single();
+            (stored.StartDateForDesktopSoft, stored.ExpiryDateForDesktopSoft) = (DateTime.Today, DateTime.Today.AddDays(365));
+            Assert.True(ClientProvider.Modify(stored));
             CommonInfo.ClientId = client.ClientId;
             Assert.True(login.AddUser("ravi", "secret", RoleEnum.User));
             Assert.True(new ManageCompanyInformationAPI(null, _fileConfig, null, _cache).NewCompany(new CompanyInformationEntity { Name = "Shree Stores Pune", Mobile = "9876543210" }));
@@ -121,6 +123,24 @@ namespace Aldavel.Tests
             Assert.Equal("Shree Stores Pune", logged.CompanyDTOs.Single().Name);
             Assert.Equal("ravi", login.LoginedUser);
             Assert.Equal(new[] { "ravi" }, login.ListUsers(true).Select(x => x.Username));
+        }
+
+        [Fact]
+        public void The_server_refuses_a_licence_date_from_a_caller()
+        {
+            var login = new ManageLoginAPI(null, _fileConfig, _cache);
+            var post = new ClientPost { MobileNumber = "9876543210", Password = "owner", Name = "Shree Stores", UserId = "shree", SoftwareType = SoftwareType.Standarad };
+            Assert.Throws<Exception>(() => login.AddClient(new ClientPost { MobileNumber = post.MobileNumber, ExpiryDateForDesktopSoft = DateTime.Today.AddDays(365) }));
+            var client = login.AddClient(post);
+            CommonInfo.ClientId = client.ClientId;
+            Assert.True(login.AddUser("ravi", "secret", RoleEnum.User));
+
+            Assert.Throws<Exception>(() => login.UpdateClient(new ClientUpdate { Id = client.ClientId.Value, MobileNumber = post.MobileNumber, Password = post.Password,
+                Name = post.Name, Key = "MADE-UP", KeyForDesktop = "MADE-UP", StartDateForDesktopSoft = DateTime.Today, ExpiryDateForDesktopSoft = DateTime.Today.AddDays(365) }));
+            Assert.True(login.UpdateClient(new ClientUpdate { Id = client.ClientId.Value, MobileNumber = post.MobileNumber, Password = "new", Name = post.Name }));
+
+            ClientDTO logged = login.Login("ravi", "secret", out _);
+            Assert.Equal((client.ClientId, true, 0), (logged.Id, logged.IsExpired, logged.RemainingDays));
         }
 
         [Fact]
