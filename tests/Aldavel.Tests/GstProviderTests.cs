@@ -34,6 +34,12 @@ namespace Aldavel.Tests
         };
 
         [Fact]
+        public void The_net_check_asks_the_address_the_settings_name()
+        {
+            Assert.True(CommonFunc.CheckNet());
+        }
+
+        [Fact]
         public void EWayBill_is_generated_read_back_and_cancelled()
         {
             var eWayBillUsingMaster = new EWayBillUsingMaster(fileConfigGst, authentication);

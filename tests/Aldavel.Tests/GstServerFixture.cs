@@ -34,7 +34,7 @@ namespace Aldavel.Tests
                 $"--Users:{settings["UserIDForHSNDetail"]}={settings["PasswordForHSNDetail"]}" }, Store);
             app.StartAsync().GetAwaiter().GetResult();
             var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            foreach (var key in new[] { "BaseUrl", "BaseURLFynamics", "PublicIPAddressUrl" })
+            foreach (var key in new[] { "BaseUrl", "BaseURLFynamics", "PublicIPAddressUrl", "CheckNetUrl" })
                 config.AppSettings.Settings[key].Value = Regex.Replace(config.AppSettings.Settings[key].Value, @"127\.0\.0\.1:\d+", "127.0.0.1:" + Port);
             config.Save();
             ConfigurationManager.RefreshSection("appSettings");

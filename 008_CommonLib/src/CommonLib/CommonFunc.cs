@@ -644,14 +644,14 @@ namespace CommonLib
         }
 
         /// <summary>
-        /// True when a web page can be fetched within five seconds.
+        /// True when the page the CheckNetUrl setting names can be fetched within five seconds.
         /// </summary>
         public static bool CheckNet()
         {
             try
             {
                 using var client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
-                return client.GetAsync("http://www.google.com").Result.IsSuccessStatusCode;
+                return client.GetAsync(System.Configuration.ConfigurationManager.AppSettings["CheckNetUrl"]).Result.IsSuccessStatusCode;
             }
             catch (Exception)
             {
