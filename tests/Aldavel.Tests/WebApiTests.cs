@@ -196,7 +196,7 @@ namespace Aldavel.Tests
             {
                 if (newClient)
                     CommonInfo.ClientId = login.AddClient(new ClientPost { MobileNumber = mobile, Password = "owner", Name = name, UserId = mobile,
-                        SoftwareType = SoftwareType.Standarad, StartDateForDesktopSoft = DateTime.Today, ExpiryDateForDesktopSoft = DateTime.Today.AddDays(365) }).ClientId;
+                        SoftwareType = SoftwareType.Standarad }).ClientId;
                 Assert.True(companies.NewCompany(new CompanyInformationEntity { Name = name, Mobile = mobile }));
                 new CommonFuncDI().SetSelectedCompanyId(TableProvider<CompanyInformationEntity>.List(x => x.Name == name).Single().Id);
                 CommonInfo.IsSeparatePartyForEveryCompany = separateParties;
