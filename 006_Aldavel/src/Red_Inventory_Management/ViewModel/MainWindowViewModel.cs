@@ -317,7 +317,8 @@ namespace Red_Inventory_Management.ViewModel
                 }
 
                 MainWindowViewModel.log.Info("MainWindowViewModel constructor 2");
-                var pathDir = Common.CommonInfo.SystemFilePath;
+                string pathDir = Common.CommonInfo.SystemFilePath, settingsDatabaseName = null;
+                CommonFunc.ReadDbSettings(ref pathDir, ref settingsDatabaseName, Common.CommonInfo.DB_SETTING_FILE_PATH);
                 String databasePath = System.IO.Path.Combine(pathDir, Common.CommonInfo.GetDatabaseName() + ".db");
 
                 if (Common.CommonInfo.GetDatabaseName() == "")
