@@ -78,7 +78,7 @@ namespace TelveVex.GSTR1
             // Throws FormatException unless the name is a full month name in the current culture.
             int month = GetMonthNumber(monthName);
             monthl = new() { month };
-            int day = DateTime.DaysInMonth(yearFull, month);
+            int day = DateTime.DaysInMonth(month > 3 ? yearFull : yearFull + 1, month);
 
             if (month > 3)
             {
