@@ -157,6 +157,7 @@ namespace Aldavel.Model
             get { return _isEditingEnabled; }
             set
             {
+                _isEditingEnabled = value;
                 OnPropertyChanged(nameof(IsEditingEnabled));
             }
         }
