@@ -101,6 +101,7 @@ namespace Aldavel.Model
             get { return _isEditingEnabled;}
             set
             {
+                _isEditingEnabled = value;
                 OnPropertyChanged(nameof(IsEditingEnabled));
             }
         }
