@@ -46,7 +46,7 @@ namespace Aldavel.Model.ViewModelBase
             tp.FontSize = 36;
             document.Blocks.Add(tp);
 
-            tp = new Paragraph(new Run("Client Name : Jane Doe"));
+            tp = new Paragraph(new Run("Client Name : " + CustomerName));
             tp.FontSize = 14;
             tp.FontStyle = FontStyles.Italic;
             tp.TextAlignment = TextAlignment.Left;
