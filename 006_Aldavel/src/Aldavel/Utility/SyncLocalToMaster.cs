@@ -184,8 +184,8 @@ namespace Aldavel.Utility
             var backUpFilePath = CommonInfo.BackupFilePath;
 
             //create master database
-            var masterDatabaseFilePath = CommonInfo.BackupFilePath + "\\Temp\\Master";
-            BusinessLayer.DatabaseConnection.CreateDatabase(CommonLib.CommonFunc.GetConnectionString(null, CommonInfo.GetDatabaseName(), masterDatabaseFilePath));
+            var masterDatabaseFilePath = _fileConfig.SystemFilePath + "\\Temp\\Master";
+            BusinessLayer.DatabaseConnection.CreateDatabase(CommonLib.CommonFunc.GetConnectionString(null, CommonInfo.StoreMobileNumberForDatabase, masterDatabaseFilePath));
         }
         private void UpdateLocalDatabseToMarkUpdate()
         {
@@ -348,8 +348,8 @@ namespace Aldavel.Utility
             foreach (var user in users)
             {
                 user.Guid = Guid.NewGuid();
-                // Users are saved through AddUser, not a modify call, when they are given a Guid.
-                _manageLogin.AddUser(user.Username, user.Password, user.Role, user.Guid);
+                // Users are saved through ModifyUser, keeping username and password, when they are given a Guid.
+                _manageLogin.ModifyUser(user.Username, user.Password, user.Username, user.Password, user.Password, user.Role.ToString(), user.Guid);
             }
             guids.AddRange(userList.Where(x => x.IsUpdated == true || x.IsUpdated == null).Select(x => x.Guid).ToList());
             return guids;
@@ -566,12 +566,12 @@ namespace Aldavel.Utility
 
                     command.CommandText = commandText;
                     command.ExecuteNonQuery();
+                    transaction.Commit();
 
-                    if (tableName == nameof(TransactionBodyEntity))
+                    if (tableName == GetTableName(nameof(TransactionHeadEntity)))
                     {
                         InertIntoTransactionBody(newDatabasePath, tableName, connection, headerId, values);
                     }
-                    transaction.Commit();
                 }
             }
         }
@@ -649,6 +649,7 @@ namespace Aldavel.Utility
             if (tableName == GetTableName(nameof(TransactionHeadEntity)))
             {
                 var commandText = "Select Id from " + tableName + " order by id desc limit 1;";
+                cmd.CommandText = commandText;
 
                 var lastInsertedHeaderId = Convert.ToString(cmd.ExecuteScalar());
 
