@@ -39,6 +39,7 @@ namespace Aldavel.Utility
             IPEndPoint ipEndPoint = new IPEndPoint(Dns.GetHostEntry(ntpServer).AddressList[0], 123);
             using (var client = new UdpClient())
             {
+                client.Client.ReceiveTimeout = 3000;
                 client.Connect(ipEndPoint);
                 client.Send(ntpData, ntpData.Length);
                 ntpData = client.Receive(ref ipEndPoint);
