@@ -84,7 +84,6 @@ namespace Aldavel.ViewModel.BalanceSheet
             get { return _selectedSubCategory; }
             set
             {
-                _selectedSubCategory = value;
                 SetProperty(ref _selectedSubCategory, value);
             }
         }
@@ -114,7 +113,6 @@ namespace Aldavel.ViewModel.BalanceSheet
             get { return _amount; }
             set
             {
-                _amount = value;
                 SetProperty(ref _amount, value);
                 // Validation runs on every set, including the empty string assigned when loading a
                 // zero amount, so an error can be raised while the item is being loaded.
@@ -200,9 +198,8 @@ namespace Aldavel.ViewModel.BalanceSheet
                 NotificationProvider.Error(Common.CommonInfo.Caption, "Please enter an account name");
                 return;
             }
-            // Only an empty amount is caught here; a non-numeric string passes and ends up stored
-            // as zero by the decimal.TryParse below.
-            if (string.IsNullOrEmpty(Amount))
+            // An empty amount or one that does not parse as a decimal is rejected here.
+            if (string.IsNullOrEmpty(Amount) || !decimal.TryParse(Amount, out _))
             {
                 NotificationProvider.Error(Common.CommonInfo.Caption, "Amount must be greater than zero");
                 return;
