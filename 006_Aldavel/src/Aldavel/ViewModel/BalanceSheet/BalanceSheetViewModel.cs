@@ -144,8 +144,8 @@ namespace Aldavel.ViewModel.BalanceSheet
                 return;
             }
 
-            // Payable is the sum of the negative balances only, so it is zero or below. Adding it
-            // in CalculateTotal therefore lowers TotalLiabilities by its size.
+            // Payable is the sum of the negative balances only, so it is zero or below.
+            // CalculateTotal therefore subtracts it, so TotalLiabilities rises by its size.
             if (sortData.ColumnName == "Payable")
             {
                 Payable = list.Where(x => x.ListVariable < 0).Sum(x=>x.ListVariable);
@@ -218,7 +218,7 @@ namespace Aldavel.ViewModel.BalanceSheet
         private void CalculateTotal()
         {
             TotalAssets = CalculateTotal(CurrentAssets) + CalculateTotal(FixedAssets)+Receivable;
-            TotalLiabilities = CalculateTotal(CurrentLiabilities) + CalculateTotal(LongTermLiabilities)+Payable;
+            TotalLiabilities = CalculateTotal(CurrentLiabilities) + CalculateTotal(LongTermLiabilities)-Payable;
 
             // The decimal comparison is exact, so a difference of 0.01 already shows "Not
             // Balanced" in red.
@@ -238,7 +238,7 @@ namespace Aldavel.ViewModel.BalanceSheet
 
         /// <summary>
         /// Recomputed from Equity on every read. It raises no change notification of its own, so
-        /// the screen only picks up a new value when UpdateTotals raises it.
+        /// the screen only picks up a new value when CalculateTotal or UpdateTotals raises it.
         /// </summary>
         public decimal TotalEquity
         {
@@ -760,6 +760,7 @@ namespace Aldavel.ViewModel.BalanceSheet
             if (string.IsNullOrEmpty(balanceSheetEntryViewModel.BalanceSheetItem.Id))
             {
                 SaveNew(balanceSheetEntryViewModel);
+                balanceSheetEntryViewModel.BalanceSheetItem.Id = Guid.NewGuid().ToString();
                 Save("Saved");
             }
             else
@@ -797,9 +798,9 @@ namespace Aldavel.ViewModel.BalanceSheet
         }
 
         /// <summary>
-        /// Expects a row with the same Id in the section matching the item's current type and sub
-        /// category. The edited item is added again at the end, so its position in the list
-        /// changes.
+        /// Removes the row with the same Id from whichever section holds it, then adds the edited
+        /// item at the end of the section matching its current type and sub category, so its
+        /// position in the list changes.
         /// </summary>
         private void Update(BalanceSheetEntryViewModel balanceSheetEntryViewModel)
         {
@@ -807,14 +808,12 @@ namespace Aldavel.ViewModel.BalanceSheet
             {
                 if (balanceSheetEntryViewModel.BalanceSheetItem.SubCategory == SubCategry.Current.ToString())
                 {
-                    var index = CurrentAssets.IndexOf(x => x.Id == balanceSheetEntryViewModel.BalanceSheetItem.Id);
-                    CurrentAssets.RemoveAt(index);
+                    RemoveFromSections(balanceSheetEntryViewModel.BalanceSheetItem.Id);
                     CurrentAssets.Add(balanceSheetEntryViewModel.BalanceSheetItem);
                 }
                 else if (balanceSheetEntryViewModel.BalanceSheetItem.SubCategory == SubCategry.Fixed.ToString())
                 {
-                    var index = FixedAssets.IndexOf(x => x.Id == balanceSheetEntryViewModel.BalanceSheetItem.Id);
-                    FixedAssets.RemoveAt(index);
+                    RemoveFromSections(balanceSheetEntryViewModel.BalanceSheetItem.Id);
                     FixedAssets.Add(balanceSheetEntryViewModel.BalanceSheetItem);
                 }
             }
@@ -823,16 +822,24 @@ namespace Aldavel.ViewModel.BalanceSheet
             {
                 if (balanceSheetEntryViewModel.BalanceSheetItem.SubCategory == SubCategry.Current.ToString())
                 {
-                    var index = CurrentLiabilities.IndexOf(x => x.Id == balanceSheetEntryViewModel.BalanceSheetItem.Id);
-                    CurrentLiabilities.RemoveAt(index);
+                    RemoveFromSections(balanceSheetEntryViewModel.BalanceSheetItem.Id);
                     CurrentLiabilities.Add(balanceSheetEntryViewModel.BalanceSheetItem);
                 }
                 else if (balanceSheetEntryViewModel.BalanceSheetItem.SubCategory == SubCategry.LongTerm.ToString())
                 {
-                    var index = LongTermLiabilities.IndexOf(x => x.Id == balanceSheetEntryViewModel.BalanceSheetItem.Id);
-                    LongTermLiabilities.RemoveAt(index);
+                    RemoveFromSections(balanceSheetEntryViewModel.BalanceSheetItem.Id);
                     LongTermLiabilities.Add(balanceSheetEntryViewModel.BalanceSheetItem);
                 }
+            }
+        }
+
+        private void RemoveFromSections(string id)
+        {
+            foreach (var section in new[] { CurrentAssets, FixedAssets, CurrentLiabilities, LongTermLiabilities })
+            {
+                var index = section.IndexOf(x => x.Id == id);
+                if (index >= 0)
+                    section.RemoveAt(index);
             }
         }
 
