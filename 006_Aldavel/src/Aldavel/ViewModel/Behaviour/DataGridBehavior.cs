@@ -151,8 +151,8 @@ namespace Aldavel.ViewModel.Behaviour
 
         /// <summary>
         /// A reorder snapshots every column, not only the moved one, so stored DisplayIndex values
-        /// stay a consistent set. Here OrigianalName is taken from SortMemberPath as it stands,
-        /// with no header fallback.
+        /// stay a consistent set. OrigianalName falls back to the header text when SortMemberPath
+        /// is empty, as in SaveSetting.
         /// </summary>
         private static void DataGrid_ColumnReordered(object sender, DataGridColumnEventArgs e)
         {
@@ -172,7 +172,7 @@ namespace Aldavel.ViewModel.Behaviour
                     viewModel.ColumnSettings.Add(new ColumnSetting
                     {
                         Name = dataGridColumn.Header.ToString(),
-                        OrigianalName = dataGridColumn.SortMemberPath,
+                        OrigianalName = string.IsNullOrEmpty(dataGridColumn.SortMemberPath) ? dataGridColumn.Header.ToString() : dataGridColumn.SortMemberPath,
                         DisplayIndex = dataGridColumn.DisplayIndex,
                         Width = dataGridColumn.Width.Value,
                         WidthUnitType = dataGridColumn.Width.UnitType,
