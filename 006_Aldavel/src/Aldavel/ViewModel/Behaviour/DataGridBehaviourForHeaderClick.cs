@@ -43,8 +43,8 @@ namespace Aldavel.ViewModel.Behaviour
         }
 
         /// <summary>
-        /// Loaded can fire again when the grid is shown again, and each time another Click handler
-        /// is attached to the same header.
+        /// Loaded can fire again when the grid is shown again, so the Click handler is detached
+        /// before it is attached and each header keeps a single handler.
         /// </summary>
         private static void DataGrid_Loaded(object sender, RoutedEventArgs e)
         {
@@ -57,19 +57,22 @@ namespace Aldavel.ViewModel.Behaviour
                 var header = column.Header as DataGridColumnHeader;
                 if (header != null)
                 {
-                    header.Click +=   (s,args) =>
-                                      {
-                                          // Each click creates a new view model and window.
-                                          // Nothing passes the clicked column to them.
-                                          var viewModel = new FieldPropertiesViewModel();
-                                          viewModel.IsVisible = true;
-                                          viewModel.WindowState = WindowState.Normal;
-                                          viewModel.OnSave += new FieldPropertiesViewModel.SaveDlg(FieldPropertiesViewModel_OnSave);
-                                          var view = new EditItemWindow() { DataContext = viewModel };
-                                          view.Show();
-                                      } ;
+                    header.Click -= Header_Click;
+                    header.Click += Header_Click;
                 }
             }
+        }
+
+        private static void Header_Click(object s, RoutedEventArgs args)
+        {
+            // Each click creates a new view model and window.
+            // Nothing passes the clicked column to them.
+            var viewModel = new FieldPropertiesViewModel();
+            viewModel.IsVisible = true;
+            viewModel.WindowState = WindowState.Normal;
+            viewModel.OnSave += new FieldPropertiesViewModel.SaveDlg(FieldPropertiesViewModel_OnSave);
+            var view = new EditItemWindow() { DataContext = viewModel };
+            view.Show();
         }
 
         private static void FieldPropertiesViewModel_OnSave(FieldPropertiesViewModel fieldPropertiesViewModel)
