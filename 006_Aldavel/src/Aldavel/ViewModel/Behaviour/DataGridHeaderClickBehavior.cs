@@ -33,6 +33,7 @@ namespace Aldavel.ViewModel.Behaviour
             {
                 if (e.NewValue != null)
                 {
+                    header.Click -= Header_Click;
                     header.Click += Header_Click;
                 }
                 else
