@@ -35,7 +35,7 @@ public partial class DocumentViewerViewModel : ObservableObject
 	public DocumentType _documentType;
 	public string _refrenceId;
 	/// <summary>
-	/// Loads existing attachments synchronously, so the dialog opens with them already listed.
+	/// Starts loading existing attachments; they are listed once the load completes.
 	/// </summary>
 	public DocumentViewerViewModel(DocumentType documentType, string refrenceInd)
 	{
@@ -43,7 +43,7 @@ public partial class DocumentViewerViewModel : ObservableObject
 		_refrenceId = refrenceInd;
 		UiServices.SetBusyState();
 		//Load attachments...		
-		LoadImages().Wait();
+		_ = LoadImages();
 	}
 
 	// Properties
