@@ -186,7 +186,7 @@ namespace Aldavel.ViewModel.GST
                     string currentScreen = GetPreviousScreen();
                     SetActiveButton(_mainMenu, currentScreen);
                     GridType currentGridType;
-                    if (currentScreen == B2B)
+                    if (currentScreen == B2B && _gstr1B2BViewModel != null)
                     {
                         currentGridType =  _gstr1B2BViewModel.GridType;
                         currentGridType = _gstr1B2BViewModel.GetPreviousGrid(currentGridType);
@@ -306,10 +306,12 @@ namespace Aldavel.ViewModel.GST
             get { return _selectedFinancialYear; }
             set
             {
-                // Choosing a year does not recompute the dates; that happens only when a quarter
-                // or month is picked.
+                // Choosing a year recomputes the dates only when a quarter or month is already
+                // picked.
                 SetProperty(ref _selectedFinancialYear, value);
                 IsQuarterComboEnable = true;
+                if (IsGSTReturnFrequencyQuartery ? _selectedQuarter != null : _selectedPeriod != null)
+                    SetDate();
             }
         }
         private bool _isQuarterComboEnable ;
@@ -375,6 +377,7 @@ namespace Aldavel.ViewModel.GST
                 if (_selectedQuarter.Id == 4)
                 {
                     selectedMonths = _gstr1ViewModelHelper.FourthQuarter(year, out fromDate, out toDate);
+                    selectedYear = year + 1;
                 }
                 FromDate = fromDate;
                 ToDate = toDate;
@@ -383,6 +386,7 @@ namespace Aldavel.ViewModel.GST
             {
                 string selectedMonth = _selectedPeriod.DisplayName;
                 selectedMonths = _gstr1ViewModelHelper.SelectSingleMonth(financialYear, selectedMonth,out fromDate, out toDate);
+                selectedYear = fromDate.Year;
                 FromDate = fromDate;
                 ToDate = toDate;
             }
