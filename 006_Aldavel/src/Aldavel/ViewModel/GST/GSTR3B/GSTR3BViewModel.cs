@@ -202,12 +202,14 @@ public partial class GSTR3BViewModel : BindableBase
 			if (_selectedQuarter?.Id == 4)
 			{
 				selectedMonths = _gstr1ViewModelHelper.FourthQuarter(year, out fromDate, out toDate);
+				selectedYear = year + 1;
 			}
 		}
 		else
 		{
 			var displayMonth = _selectedPeriod?.DisplayName;
 			selectedMonths = _gstr1ViewModelHelper.SelectSingleMonth(displayYear, displayMonth, out fromDate, out toDate);
+			selectedYear = toDate.Year;
 		}
 		return selectedMonths;
 	}
