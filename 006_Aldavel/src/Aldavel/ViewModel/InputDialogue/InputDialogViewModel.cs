@@ -63,9 +63,10 @@ namespace Aldavel.ViewModel.InputDialogue
                 // OK is used.
                 if (_input != OriginalOTP)
                 {
-                    // Title has no change notification, so a bound title may not show this
-                    // message.
+                    // Title is an auto-property, so its change is raised here, through BindableBase,
+                    // for a bound title.
                     Title = "Wrong OTP, Please enter again." + (3 - counter) + " more attempt.";
+                    RaisePropertyChanged(nameof(Title));
                     counter = counter + 1;
                     return;
                 }
