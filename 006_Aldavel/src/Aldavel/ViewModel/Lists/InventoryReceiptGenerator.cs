@@ -20,7 +20,7 @@ namespace Aldavel.ViewModel.Lists
                 Console.WriteLine("{0}={1}", propInvoiceModel.Name, propInvoiceModel.GetValue(invoiceModel, null));
                 var value = propInvoiceModel.GetValue(invoiceModel, null);
 
-                text = text.Replace("[" + propInvoiceModel.Name + "]", value.ToString());
+                text = text.Replace("[" + propInvoiceModel.Name + "]", Convert.ToString(value));
             }
 
             File.WriteAllText(invoicePath, text);
