@@ -78,13 +78,16 @@ namespace Aldavel.ViewModel.Lists
         static string HideColumns<T>(string text, List<T> products)
         {
             List<string> hideCols = new List<string>();
+            bool hideColsFilled = false;
             foreach (T item in products)
             {
                 var props = item.GetType().GetProperties();
-                // The candidate list is built from the first item's properties only; a later
-                // refill after all columns were removed restarts from that item's type.
-                if (hideCols == null || hideCols.Count == 0)
+                // The candidate list is built from the first item's properties only.
+                if (!hideColsFilled)
+                {
                     hideCols = props.Where<PropertyInfo>((x) => IsValidProductPropertyForHide(x.Name)).Select<PropertyInfo, string>((x) => x.Name).ToList();
+                    hideColsFilled = true;
+                }
                 foreach (PropertyInfo prop in props)
                 {
                     string propName = prop.Name;
