@@ -45,6 +45,7 @@ namespace Aldavel.ViewModel.Tables.Edit
         /// model, so each code is looked up through the API at most once per window.
         /// </summary>
         private Dictionary<string, string> _hsnDescriptions = new Dictionary<string, string>();
+        private HashSet<string> _invalidHsnCodes = new HashSet<string>();
         private IFileConfigGst _fileConfigGst;
         private IFileConfig _fileConfig;
         private ICommonFuncDI _commonFuncDI;
@@ -250,14 +251,15 @@ namespace Aldavel.ViewModel.Tables.Edit
 
         /// <summary>
         /// The getter formats the value on every read, and it may show a Yes/No message box each
-        /// time the binding reads an invalid number. The stored field is not rewritten by the
-        /// getter.
+        /// time the binding reads an invalid number. The getter stores the formatted value back
+        /// into the field.
         /// </summary>
         public string VehicleNumber
         {
             get
             {
                 var vehicleNumber = FormatVehicleNumber(_vehicleNumber);
+                _vehicleNumber = vehicleNumber;
                 return vehicleNumber;
             }
             set { SetProperty(ref _vehicleNumber, value); }
@@ -1002,9 +1004,9 @@ namespace Aldavel.ViewModel.Tables.Edit
             }
             var isIGST = _commonFuncDI.IsIGSTVisible(stateCode, CommonInfo.StoreStateCode);
             var dateTime = Item.Head.InvoiceDate;
-            // This depends on the current culture's date format. For example, "05-03-2024
-            // 10:00:00" becomes "05/03/2024". Validation rejects anything that is not dd/MM/yyyy.
-            invoiceDate = Item.Head.InvoiceDate.ToString().Replace("-", "/").Split(' ')[0];
+            // The date is written as dd/MM/yyyy whatever the current culture. Validation rejects
+            // anything that is not dd/MM/yyyy.
+            invoiceDate = ((DateTime?)Item.Head.InvoiceDate)?.ToString(EWAY_BILL_DATE_FORMAT, CultureInfo.InvariantCulture);
             var itemList = GetItemList();
 
             var eWayBill = new GSTRAPI.EWayBill.EWayBill
@@ -1013,8 +1015,8 @@ namespace Aldavel.ViewModel.Tables.Edit
                 subSupplyType = "1",
                 fromStateCode = Convert.ToInt32(CommonInfo.StoreStateCode),
                 actFromStateCode = Convert.ToInt32(CommonInfo.StoreStateCode),
-                actToStateCode = Convert.ToInt32(SelectedPartner.StateCode),
-                toStateCode = GetStateCode(Convert.ToInt32(SelectedPartner.StateCode), shipToParty),
+                actToStateCode = Convert.ToInt32(GetStateCode(Convert.ToInt32(SelectedPartner.StateCode), shipToParty)),
+                toStateCode = Convert.ToInt32(SelectedPartner.StateCode),
                 cessNonAdvolValue = 0,
                 cessValue = CESS,
                 fromAddr1 = CommonInfo.StoreAddress,
@@ -1207,7 +1209,7 @@ namespace Aldavel.ViewModel.Tables.Edit
             }
             string invoiceDate = null;
             var dateTime = Item.Head.InvoiceDate;
-            invoiceDate = Item.Head.InvoiceDate.ToString().Replace("-", "/").Split(' ')[0];
+            invoiceDate = ((DateTime?)Item.Head.InvoiceDate)?.ToString(EWAY_BILL_DATE_FORMAT, CultureInfo.InvariantCulture);
             var itemList = GetItemList();
             var eWayBill = new GSTRAPI.EWayBill.EWayBill
             {
@@ -1398,7 +1400,7 @@ namespace Aldavel.ViewModel.Tables.Edit
 
         /// <summary>
         /// Returns the rejected codes as a comma-ended list, or null when all are valid. A code
-        /// cached earlier, even as an error, is not reported again within this view model.
+        /// cached earlier as an error is reported again without a new lookup.
         /// </summary>
         private string GetInvalidHSN(IEnumerable<string> hsnCodes)
         {
@@ -1421,12 +1423,17 @@ namespace Aldavel.ViewModel.Tables.Edit
                     {
                         errors = errorCodes.GetErrorDescription(hsn?.Error?.Message);
                         _hsnDescriptions.Add(hsnCode.ToString(), errors);
+                        _invalidHsnCodes.Add(hsnCode.ToString());
                         hSNError += hsnCode.ToString() + ",";
                         continue;
                     }
                     // This assumes Data is present whenever Error is absent.
                     var product = hsn.Data.hsnDesc.Trim();
                     _hsnDescriptions.Add(hsnCode.ToString(), product);
+                }
+                else if (_invalidHsnCodes.Contains(hsnCode.ToString()))
+                {
+                    hSNError += hsnCode.ToString() + ",";
                 }
             }
             return hSNError;
