@@ -4,6 +4,7 @@ using EntityLayer;
 using EntityLayer.TableEntity;
 using Red_Inventory_Management.Model;
 using Red_Inventory_Management.Notifications;
+using RelayCommand = CommunityToolkit.Mvvm.Input.RelayCommand;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -91,6 +92,10 @@ namespace Aldavel.ViewModel.Tables.Edit
         /// </summary>
         public EditBatchNumberViewModel() : base(null)
         {
+            _enteredBatchNumbers = new ObservableCollection<BatchNumberItem>();
+            SubmitCommand = new RelayCommand(AddBatchNumbers);
+            ToggleEditCommand = new RelayCommand(() => IsEditing = !IsEditing);
+            SaveAllCommand = new RelayCommand(() => SaveAllBatchNumbers());
         }
 
         protected override bool OpenSetting(object parameter)
