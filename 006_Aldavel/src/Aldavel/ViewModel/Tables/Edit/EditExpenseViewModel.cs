@@ -157,7 +157,7 @@ namespace Aldavel.ViewModel.Tables.Edit
             // The partner is looked up by the typed name, not by SelectedParty; the first match
             // wins when several vendors share a name.
             PartnerEntity partnerEntity = _managePartner.GetPartyByName(_partyText).FirstOrDefault();
-            Item.Head.PartnerId = partnerEntity.Id;
+            Item.Head.PartnerId = partnerEntity?.Id;
             // The save is not awaited: this method returns true at once, and the edited flag is
             // cleared only when the save later succeeds.
             _manageTransactions.AddOrModifyTransactionAsync(Item.Head, records, null).FireAndForget(
