@@ -56,9 +56,9 @@ namespace Aldavel.ViewModel.Tables.Edit
             get { return _searchText; }
             set
             {
-                // Each keystroke makes a new one-shot timer that calls FilterItems one second
-                // later with the value at that time; earlier timers are not cancelled, so every
-                // keystroke still fires its own filter.
+                // Each keystroke replaces the pending one-shot timer, so only the value left
+                // unchanged for one second reaches FilterItems.
+                _timerSearch?.Dispose();
                 _timerSearch = new Timer(FilterItems, value, Timeout.Infinite, Timeout.Infinite);
                 _timerSearch.Change(1000, Timeout.Infinite);
                 SetProperty(ref _searchText, value);
@@ -196,9 +196,10 @@ namespace Aldavel.ViewModel.Tables.Edit
         {
             if (item != null && EnteredProductCodes.Contains(item))
             {
-                // Removed from the shown list only; _fullList keeps the item, so it comes back
-                // after the next in-memory filter.
+                // Removed from the shown list and from _fullList, so it stays gone after the next
+                // in-memory filter.
                 EnteredProductCodes.Remove(item);
+                _fullList?.Remove(item);
             }
         }
 
