@@ -188,7 +188,7 @@ namespace Aldavel.ViewModel.Tables.Edit.GSTRReader
                         TaxableValue = GetDecimal(GetVal("Taxable Value")),
                         IntegratedTaxAmount = GetDecimal(GetVal("Integrated Tax Amount")),
                         CentralTaxAmount = GetDecimal(GetVal("Central Tax Amount")),
-                        StateTaxAmount = GetDecimal(GetVal("Central Tax Amount"))
+                        StateTaxAmount = GetDecimal(GetVal("State/UT Tax Amount"))
                     });
                 }
                 catch (Exception ex)
@@ -230,7 +230,7 @@ namespace Aldavel.ViewModel.Tables.Edit.GSTRReader
                         TaxableValue = GetDecimal(GetVal("Taxable Value")),
                         IntegratedTaxAmount = GetDecimal(GetVal("Integrated Tax Amount")),
                         CentralTaxAmount = GetDecimal(GetVal("Central Tax Amount")),
-                        StateTaxAmount = GetDecimal(GetVal("Central Tax Amount"))
+                        StateTaxAmount = GetDecimal(GetVal("State/UT Tax Amount"))
                     });
                 }
                 catch (Exception ex)
@@ -272,7 +272,7 @@ namespace Aldavel.ViewModel.Tables.Edit.GSTRReader
                         NoteDate = ParseDate(GetVal("Note date")),
                         NoteType = GetVal("Note Type"),
                         PlaceOfSupply = GetVal("Place Of Supply"),
-                        ReverseCharge = GetVal("Note Supply Type"),
+                        ReverseCharge = GetVal("Reverse Charge"),
                         NoteSupplyType = GetVal("Note Supply Type"),
                         NoteValue = GetDecimal(GetVal("Note Value")),
                         Rate = GetDecimal(GetVal("Rate")),
