@@ -179,7 +179,7 @@ public class ReminderViewModel: BindableBase
 	}
 
 	/// <summary>
-	/// Returns how many anniversary sends were started and, through alreadySent, how many selected
+	/// Returns how many anniversary messages were sent and, through alreadySent, how many selected
 	/// parties already had one this year. A party with no phone is listed and skipped before the
 	/// date check.
 	/// </summary>
@@ -206,13 +206,22 @@ public class ReminderViewModel: BindableBase
 			// date from last year is still checked against this year's record.
 			if (!IsAlreadySent(item.Id, DateTime.Now.Year, MessageType.Anniversary))
 			{
-				// The send runs in the background and is not awaited, so the count goes up before
-				// it is known whether delivery worked.
-				Task.Run(async () =>
+				// The send runs on a worker thread and is waited for, so the count goes up only
+				// when delivery worked.
+				bool sent = false;
+				try
 				{
-					await SendMessage("oneness_anniversary_reminder", party.Phone, item.Name, MessageType.Anniversary, item.Id);
-					});
-				sentMessageCount++;
+					sent = Task.Run(async () =>
+					{
+						return await SendMessage("oneness_anniversary_reminder", party.Phone, item.Name, MessageType.Anniversary, item.Id);
+					}).GetAwaiter().GetResult();
+				}
+				catch (Exception ex)
+				{
+					NotificationProvider.Info(CommonInfo.Caption, "Anniversary message could not be sent to " + item.Name + ". " + ex.Message);
+				}
+				if (sent)
+					sentMessageCount++;
 			}
 			else {
 				alreadySent++;
@@ -250,11 +259,20 @@ public class ReminderViewModel: BindableBase
 			if (party.DateOfBirth.GetValueOrDefault().Month != dateTime.Month) continue;
 			if (!IsAlreadySent(item.Id, DateTime.Now.Year, MessageType.Birthday))
 			{
-				Task.Run(async () =>
+				bool sent = false;
+				try
 				{
-					await SendMessage("oneness_birthday_reminder", party.Phone, item.Name, MessageType.Birthday, item.Id);
-				});
-				sentMessageCount++;
+					sent = Task.Run(async () =>
+					{
+						return await SendMessage("oneness_birthday_reminder", party.Phone, item.Name, MessageType.Birthday, item.Id);
+					}).GetAwaiter().GetResult();
+				}
+				catch (Exception ex)
+				{
+					NotificationProvider.Info(CommonInfo.Caption, "Birthday message could not be sent to " + item.Name + ". " + ex.Message);
+				}
+				if (sent)
+					sentMessageCount++;
 			}
 			else
 			{
@@ -338,7 +356,7 @@ public class ReminderViewModel: BindableBase
 				SentDate = DateTime.Now
 			});
 		}
-		return true;
+		return site;
 
 	}
 
