@@ -23,15 +23,16 @@ namespace Aldavel.ViewModel.Tables.Edit
         }
 
         /// <summary>
-        /// Objects that are not WebBrowser controls are ignored. The new value must be an absolute
-        /// URI string; null or a relative path throws from the Uri constructor.
+        /// Objects that are not WebBrowser controls are ignored. The new value should be an absolute
+        /// URI string; null or a relative path clears the browser's Source.
         /// </summary>
         private static void SourceChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             var wb = obj as WebBrowser;
             if (wb != null)
             {
-                wb.Source = new System.Uri((string)e.NewValue);
+                System.Uri uri;
+                wb.Source = System.Uri.TryCreate(e.NewValue as string, System.UriKind.Absolute, out uri) ? uri : null;
             }
         }
     }
