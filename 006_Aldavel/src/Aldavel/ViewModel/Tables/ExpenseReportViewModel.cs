@@ -268,7 +268,7 @@ namespace Aldavel.ViewModel.Tables
 
         /// <summary>
         /// Fills the report model from the current state. For Daily, FromDate repeats ToDate, so
-        /// the header shows a single day even though the query window starts two days earlier.
+        /// the header shows the single day that the query window covers.
         /// </summary>
         private ExpenseReportModel GetExpenseReportModel()
         {
@@ -623,35 +623,34 @@ namespace Aldavel.ViewModel.Tables
         {
             intiZero();
             var yearnow = SelectYear;
-            var monthnow = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.InvariantCulture).Month;
+            var monthnow = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.CurrentCulture).Month;
             int daysCount = DateTime.DaysInMonth(yearnow, monthnow);
 
-            // The first window starts two days before the 1st. With the setter times, March 2024
-            // runs from 28 Feb 12:01 AM to 7 Mar 11:59 PM.
+            // The first window starts on the 1st. With the setter times, March 2024
+            // runs from 1 Mar 12:01 AM to 7 Mar 11:59 PM.
             SFromDate = new DateTime(yearnow, monthnow, 1);
-            SFromDate = SFromDate.AddDays(-2);
             SToDate = new DateTime(yearnow, monthnow, 7);
             GetSumAndTotal();
             Week1Sum = Sum;
             Week1Total = Total;
 
             // Each window ends at 11:59 PM of day 7, 14 or 21, and the next one starts at 12:01 AM
-            // of that same day. So days 7, 14 and 21 are counted in both neighbouring weeks.
-            SFromDate = new DateTime(yearnow, monthnow, 7);
+            // of the following day.
+            SFromDate = new DateTime(yearnow, monthnow, 8);
             SToDate = new DateTime(yearnow, monthnow, 14);
             GetSumAndTotal();
 
             Week2Sum = Sum;
             Week2Total = Total;
 
-            SFromDate = new DateTime(yearnow, monthnow, 14);
+            SFromDate = new DateTime(yearnow, monthnow, 15);
             SToDate = new DateTime(yearnow, monthnow, 21);
             GetSumAndTotal();
             Week3Sum = Sum;
             Week3Total = Total;
 
-            SFromDate = new DateTime(yearnow, monthnow, 21);
-            // The last window runs to the final day of the month, so "Last Week" covers 8 to 11
+            SFromDate = new DateTime(yearnow, monthnow, 22);
+            // The last window runs to the final day of the month, so "Last Week" covers 7 to 10
             // days depending on the month.
             SToDate = new DateTime(yearnow, monthnow, daysCount);
             GetSumAndTotal();
@@ -659,7 +658,6 @@ namespace Aldavel.ViewModel.Tables
             Week4Total = Total;
 
             SFromDate = new DateTime(yearnow, monthnow, 1);
-            SFromDate = SFromDate.AddDays(-2);
             SToDate = new DateTime(yearnow, monthnow, daysCount);
             GetSumAndTotal();
 
@@ -682,13 +680,13 @@ namespace Aldavel.ViewModel.Tables
         }
         /// <summary>
         /// Plots one column per day for the selected week of SelectMonth/SelectYear. Each day's
-        /// window runs from 12:01 AM of day i to 11:59 PM of day i+1.
+        /// window runs from 12:01 AM of day i to 11:59 PM of the same day.
         /// </summary>
         public void SetGraphWeekly()
         {
             intiZero();
             var yearnow = SelectYear;
-            var monthnow = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.InvariantCulture).Month;
+            var monthnow = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.CurrentCulture).Month;
             int daysCount = DateTime.DaysInMonth(yearnow, monthnow);
 
             List<decimal> daySaleSumList = new List<decimal>();
@@ -696,28 +694,16 @@ namespace Aldavel.ViewModel.Tables
             List<string> daymonth = new List<string>();
 
 
-            // Loops from start up to end - 1. The upper bound is exclusive, so the 4th week stops
-            // at daysCount - 1 and its last window ends on daysCount.
+            // Loops from start up to end - 1. The weeks are days 1-7, 8-14, 15-21 and 22 to the
+            // last day, the same as the Monthly buckets.
             void GetWeekDay(int start, int end)
             {
-                var isFirstDay = false;
                 for (int i = start; i < end; i++)
                 {
                     SFromDate = new DateTime(yearnow, monthnow, i);
-                    SToDate = new DateTime(yearnow, monthnow, i + 1);
-                    // On the first pass at i == 1, the window is shifted back two days and i is
-                    // reset to 0. The loop then runs day 1 again unshifted, so the 1st week gets
-                    // one extra leading column: GetWeekDay(1, 7) yields 7 columns, not 6.
-                    if (i == 1 && !isFirstDay)
-                    {
-                        SFromDate = SFromDate.AddDays(-2);
-                        SToDate = SToDate.AddDays(-2);
-                        isFirstDay = true;
-                        i = 0;
-                    }
+                    SToDate = new DateTime(yearnow, monthnow, i);
                     GetSumAndTotal();
-                    // The label is the window's end date, so the shifted first column is labelled
-                    // with a date before the 1st of the month.
+                    // The label is the window's end date.
                     daymonth.Add((SToDate).ToString("dd/MM"));
                     daySaleSumList.Add(Sum);
                     dayProfit.Add(Total);
@@ -731,21 +717,21 @@ namespace Aldavel.ViewModel.Tables
             // value leaves an empty chart.
             if (IsFirstWeek())
             {
-                GetWeekDay(1, 7);
+                GetWeekDay(1, 8);
             }
             if (SelectWeek == "2nd Week")
             {
-                GetWeekDay(7, 14);
+                GetWeekDay(8, 15);
             }
 
             if (SelectWeek == "3rd Week")
             {
-                GetWeekDay(14, 21);
+                GetWeekDay(15, 22);
             }
 
             if (SelectWeek == "4th Week")
             {
-                GetWeekDay(21, daysCount);
+                GetWeekDay(22, daysCount + 1);
             }
 
 
@@ -796,22 +782,13 @@ namespace Aldavel.ViewModel.Tables
         }
 
         /// <summary>
-        /// Sets the query type to Expense, then starts the count asynchronously. The totals are
-        /// only written when the count task finishes, so Sum, Total and Cost read straight after
-        /// this call may still hold earlier values. A failed task is ignored, and the earlier
-        /// values stay.
+        /// Sets the query type to Expense, then counts synchronously, so Sum, Total and Cost hold
+        /// the current window's figures when this call returns.
         /// </summary>
         public void GetSumAndTotal()
         {
             _transactionType = TransactionType.Expense;
-
-            Aldavel.Utility.TaskExtensions.FireAndForget(GetTotalCount(), result =>
-                                                       {
-                                                           GetSumAndTotal(result);
-                                                       }, error =>
-                                                       {
-                                                           return;
-                                                       });
+            GetSumAndTotal(GetTotalCountSync());
         }
 
         /// <summary>
@@ -856,14 +833,14 @@ namespace Aldavel.ViewModel.Tables
         }
 
         /// <summary>
-        /// Daily covers the two days before the selected to-date plus that day itself, and plots
-        /// the total as one truncated column labelled with the weekday.
+        /// Daily covers the selected to-date only, and plots the total as one truncated column
+        /// labelled with the weekday.
         /// </summary>
         public void SetGraphDaily()
         {
             // Writing SFromDate here cannot re-enter RefreshList while in Daily mode. See the
             // SFromDate setter.
-            SFromDate = SToDate.AddDays(-2);
+            SFromDate = SToDate;
             GetSumAndTotal();
             SeriesCollection seriesCollection = new()
             {
@@ -913,8 +890,8 @@ namespace Aldavel.ViewModel.Tables
         }
 
         /// <summary>
-        /// Month names come from the current culture. SetGraphMonthly and SetGraphWeekly parse
-        /// SelectMonth with the invariant culture, so the two only line up when those names match.
+        /// Month names come from the current culture, the culture SetGraphMonthly and
+        /// SetGraphWeekly parse SelectMonth with.
         /// </summary>
         public void AllMonth()
         {
@@ -1159,7 +1136,7 @@ namespace Aldavel.ViewModel.Tables
 
         /// <summary>
         /// Paging callback. It updates List, Sum and Cost as side effects and always returns an
-        /// empty collection. Cost is added to the current value here and is not reset first.
+        /// empty collection. Cost is reset before each page.
         /// </summary>
         public ICollection<object> GetRecordsBy(int startingIndex, int numberOfRecords, object sortData)
         {
@@ -1170,9 +1147,10 @@ namespace Aldavel.ViewModel.Tables
                 List = _manageTransactions.ListHead(startingIndex, numberOfRecords, sortData, TransactionType);
                 Sum = CaluclateSum();
                 ints = List.Select(x => x.Head.Id);
+                Cost = 0;
                 foreach (var item in ints)
                 {
-                    var result = _manageTransactions.ListBody(item).Select(x => x.Body.Id).ToList();
+                    var result = _manageTransactions.ListBody(item).Select(x => x.Body.ProductId).ToList();
                     foreach (var item2 in result)
                     {
                         var CostPrice = _manageProducts.GetProductById(item2).Select(x => x.CostPrice).FirstOrDefault();
