@@ -28,9 +28,9 @@ namespace Aldavel.ViewModel.Tables
             // Aadhaar number; with a null partner only the head's own numbers count.
             foreach (var t in List.Where(x => !((x.Partner == null || string.IsNullOrEmpty(x.Partner.GSTNumber) && string.IsNullOrEmpty(x.Partner.AdhaarNumber)) && string.IsNullOrEmpty(x.Head.GSTNumber) && string.IsNullOrEmpty(x.Head.AdhaarNumber))).ToList())
             {
-                // The party is looked up by the head's Id, not by PartnerId; if none is found,
-                // supplier is null and the StateCode reads below throw.
-                PartnerEntity supplier=_managePartners.GetParty(t.Head.Id).FirstOrDefault();
+                // The party is looked up by the head's PartnerId; if none is found,
+                // supplier is null and the StateCode reads below see no state code.
+                PartnerEntity supplier=_managePartners.GetParty(t.Head.PartnerId).FirstOrDefault();
                 invoiceList.Add(new InvoiceItem
                 {
                     InvoiceNumber = t.Head.InvoiceNumber,
@@ -39,9 +39,9 @@ namespace Aldavel.ViewModel.Tables
                     GSTIN = GetGSTNumber(t.Head),
                     PlaceOfSupply = t.Head.PlaceOfSupply,
                     TaxableValue = t.Head.TotalPrice,
-                    IGST = supplier.StateCode != CommonInfo.StoreStateCode ? t.Head.GST : 0,
-                    CGST = supplier.StateCode == CommonInfo.StoreStateCode ? t.Head.CGST : 0,
-                    SGST = supplier.StateCode == CommonInfo.StoreStateCode  ? t.Head.SGST : 0,
+                    IGST = supplier?.StateCode != CommonInfo.StoreStateCode ? t.Head.GST : 0,
+                    CGST = supplier?.StateCode == CommonInfo.StoreStateCode ? t.Head.CGST : 0,
+                    SGST = supplier?.StateCode == CommonInfo.StoreStateCode  ? t.Head.SGST : 0,
                     TotalValue = t.Head.TotalPrice + t.Head.GST
                 });
             }
