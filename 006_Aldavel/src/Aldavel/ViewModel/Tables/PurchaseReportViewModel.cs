@@ -128,8 +128,8 @@ namespace Aldavel.ViewModel.Tables
             SelTransactionStatus = CommonFunc.GetEnumDescription(TransactionStatus.All);
             SelectYear = DateTime.Now.Year;
             AllMonth();
-            // The month name is formatted in the current culture, but SetGraphMonthly and
-            // SetGraphWeekly parse it with the invariant culture.
+            // The month name is formatted in the current culture, and SetGraphMonthly and
+            // SetGraphWeekly parse it with the current culture.
             SelectMonth = string.Format("{0:MMMM}", DateTime.Now);
             ReportType = "Daily";
             SelectWeek = "1st Week";
@@ -480,7 +480,7 @@ namespace Aldavel.ViewModel.Tables
             set
             {
                 // The start date is also pushed to 11:59 PM, so the start day itself is mostly
-                // excluded. This is why the report methods step the start back one or two days.
+                // excluded. This is why the report methods step the start back one day.
                 value = value.GetDateTime1159PM();
                 SetProperty(ref _sfromDate, value);
                 if (ReportType == "Custom")
@@ -601,22 +601,21 @@ namespace Aldavel.ViewModel.Tables
         {
             intiZero();
             int yearnow = SelectYear;
-            // SelectMonth is parsed as an invariant-culture month name. AllMonth fills the list
+            // SelectMonth is parsed as a current-culture month name. AllMonth fills the list
             // from the current culture, so the two must match for the parse to succeed.
-            DateTime date = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.InvariantCulture);
+            DateTime date = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.CurrentCulture);
             int monthnow = date.Month;
             int totaldaysinmonth = DateTime.DaysInMonth(yearnow, monthnow);
             // Setting SFromDate or SToDate runs RefreshList in Custom mode, and setting SToDate
             // also runs it in Daily mode. In Monthly mode these assignments only move the date
             // range.
             SFromDate = new DateTime(yearnow, monthnow, 1);
-            // The start is moved back two days, matching the two-day shift used for day 1 in the
+            // The start is moved back one day, matching the one-day shift used for day 1 in the
             // weekly view.
-            SFromDate = SFromDate.AddDays(-2);
+            SFromDate = SFromDate.AddDays(-1);
             SToDate = new DateTime(yearnow, monthnow, 7);
             GetSumAndTotal();
-            // Sum is only copied once the asynchronous computation has finished. When it has not
-            // finished, the previous value is stored.
+            // GetSumAndTotal waits for the computation, so Sum holds this bucket's value.
             Week1Sum = Sum;
             Week1Total = Total;
             // Bucket boundaries repeat on days 7, 14 and 21. Both date setters push the time to
@@ -638,7 +637,7 @@ namespace Aldavel.ViewModel.Tables
             Week4Total = Total;
 
             SFromDate = new DateTime(yearnow, monthnow, 1);
-            SFromDate = SFromDate.AddDays(-2);
+            SFromDate = SFromDate.AddDays(-1);
             SToDate = new DateTime(yearnow, monthnow, totaldaysinmonth);
             GetSumAndTotal();
 
@@ -658,15 +657,15 @@ namespace Aldavel.ViewModel.Tables
         }
 
         /// <summary>
-        /// Builds one column per day of the selected week. Weeks 1 to 3 cover days 1–6, 7–13 and
-        /// 14–20. Week 4 runs from day 21 up to, but not including, the month's last day, because
-        /// the loop end is exclusive.
+        /// Builds one column per day of the selected week. Each window runs from 11:59 PM of day
+        /// inc to 11:59 PM of day inc + 1, so weeks 1 to 4 cover days 1–7, 8–14, 15–21 and 22 to
+        /// the month's last day.
         /// </summary>
         public void SetGraphWeekly()
         {
             intiZero();
             int yearnow = SelectYear;
-            DateTime date = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.InvariantCulture);
+            DateTime date = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.CurrentCulture);
             int monthnow = date.Month;
 
             int totaldaysinmonth = DateTime.DaysInMonth(yearnow, monthnow);
@@ -682,14 +681,13 @@ namespace Aldavel.ViewModel.Tables
                     SFromDate = new DateTime(yearnow, monthnow, inc);
                     SToDate = new DateTime(yearnow, monthnow, inc + 1);
 
-                    // The first pass of week 1 shifts the window back two days and resets inc to
-                    // 0. The loop increment then brings it back to day 1, so day 1 is processed
-                    // twice: once shifted and once normally. The isFirst flag stops this from
-                    // repeating.
+                    // The first pass of week 1 shifts the window back one day, to day 1 itself, and
+                    // resets inc to 0. The loop increment then brings it back to 1 for day 2. The
+                    // isFirst flag stops this from repeating.
                     if (inc == 1 && !isFirst)
                     {
-                        SFromDate = SFromDate.AddDays(-2);
-                        SToDate = SToDate.AddDays(-2);
+                        SFromDate = SFromDate.AddDays(-1);
+                        SToDate = SToDate.AddDays(-1);
                         isFirst = true;
                         inc = 0;
                     }
@@ -759,22 +757,13 @@ namespace Aldavel.ViewModel.Tables
         public decimal TotalDiscount;
 
         /// <summary>
-        /// Runs the count query, then computes totals from its result in a continuation. The caller
-        /// does not wait for it, so any code after this call reads Sum and Total before they are
-        /// recomputed.
+        /// Runs the count query, waits for it, then computes totals from its result before
+        /// returning, so code after this call reads the recomputed Sum and Total.
         /// </summary>
         public void GetSumAndTotal()
         {
             _transactionType = TransactionType.Sale;
-            GetTotalCount().FireAndForget((result) =>
-           {
-               GetSumAndTotal(result);
-
-           },
-
-                     (error) =>
-                     { }
-                 );
+            GetSumAndTotal(Task.Run(() => GetTotalCount()).GetAwaiter().GetResult());
         }
         /// <summary>
         /// Loads every header in the current filter and derives totals from it. Cost is product
@@ -830,10 +819,10 @@ namespace Aldavel.ViewModel.Tables
 
         public void SetGraphDaily()
         {
-            // The window runs from two days before the end date up to the end date. Setting
+            // The window runs from 11:59 PM of the day before the end date to the end date. Setting
             // SFromDate in Daily mode does not trigger a refresh, but the GetSumAndTotal call
             // below still does.
-            SFromDate = SToDate.AddDays(-2);
+            SFromDate = SToDate.AddDays(-1);
             GetSumAndTotal();
             //graph
             DailySeriesCollection = new SeriesCollection
@@ -1074,8 +1063,8 @@ namespace Aldavel.ViewModel.Tables
         }
 
         /// <summary>
-        /// Paging callback. It updates Sum and keeps adding to Cost without clearing it first, and
-        /// it always returns an empty list.
+        /// Paging callback. It updates Sum and recomputes Cost from zero, and it always returns an
+        /// empty list.
         /// </summary>
         public ICollection<object> GetRecordsBy(int startingIndex, int numberOfRecords, object sortData)
         {
@@ -1087,12 +1076,13 @@ namespace Aldavel.ViewModel.Tables
                 Sum = CaluclateSum();
 
                 ints = List.Select(x => x.Head.Id);
+                Cost = 0;
 
                 foreach (var transaction in ints)
                 {
                     var getProductsBody = _manageTransactions.ListBody(transaction);
-                    // This passes body Id values, not ProductId, to GetProductById.
-                    var productId = getProductsBody.Select(x => x.Body.Id).ToList();
+                    // This passes ProductId values to GetProductById.
+                    var productId = getProductsBody.Select(x => x.Body.ProductId).ToList();
                     foreach (var prod in productId)
                     {
                         var ff = _manageProducts.GetProductById(prod);
