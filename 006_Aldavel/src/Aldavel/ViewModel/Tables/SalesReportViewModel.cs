@@ -969,44 +969,39 @@ public class SalesReportViewModel : Red_Inventory_Management.Model.TableModel<Tr
 
 	/// <summary>
 	/// Builds four buckets for the selected month, then runs a last pass over the whole month so
-	/// Sum and Total end up holding the month's figures. Week boundaries reuse the 7th, 14th and
-	/// 21st as both end and start. The from-date setter snaps to the start of the day and the
-	/// to-date setter to 11:59 PM, so each boundary day falls inside two adjacent windows.
+	/// Sum and Total end up holding the month's figures. The weeks are days 1-7, 8-14, 15-21 and
+	/// 22 to the last day; the from-date setter snaps to the start of the day and the to-date
+	/// setter to 11:59 PM, so each day falls inside one window.
 	/// </summary>
 	public void SetGraphMonthly()
 	{
 		intiZero();
 		int yearnow = SelectYear;
-		// SelectMonth is parsed with the invariant culture, but AllMonth fills the list from the
-		// current culture. On a non-English culture the month names will not parse and this
-		// throws.
-		int monthnow = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.InvariantCulture).Month;
+		// SelectMonth is parsed with the current culture, the same culture AllMonth uses to fill
+		// the list.
+		int monthnow = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.CurrentCulture).Month;
 		int daysInMonth = DateTime.DaysInMonth(yearnow, monthnow);
 		SFromDate = new DateTime(yearnow, monthnow, 1);
-		// The month window opens two days before the 1st. The same two-day shift appears in the
-		// first day of the weekly view.
-		SFromDate = SFromDate.AddDays(-2.0);
 		SToDate = new DateTime(yearnow, monthnow, 7);
 		GetSumAndTotal();
 		Week1Sum = Sum;
 		Week1Total = Total;
-		SFromDate = new DateTime(yearnow, monthnow, 7);
+		SFromDate = new DateTime(yearnow, monthnow, 8);
 		SToDate = new DateTime(yearnow, monthnow, 14);
 		GetSumAndTotal();
 		Week2Sum = Sum;
 		Week2Total = Total;
-		SFromDate = new DateTime(yearnow, monthnow, 14);
+		SFromDate = new DateTime(yearnow, monthnow, 15);
 		SToDate = new DateTime(yearnow, monthnow, 21);
 		GetSumAndTotal();
 		Week3Sum = Sum;
 		Week3Total = Total;
-		SFromDate = new DateTime(yearnow, monthnow, 21);
+		SFromDate = new DateTime(yearnow, monthnow, 22);
 		SToDate = new DateTime(yearnow, monthnow, daysInMonth);
 		GetSumAndTotal();
 		Week4Sum = Sum;
 		Week4Total = Total;
 		SFromDate = new DateTime(yearnow, monthnow, 1);
-		SFromDate = SFromDate.AddDays(-2.0);
 		SToDate = new DateTime(yearnow, monthnow, daysInMonth);
 		GetSumAndTotal();
 		MonthlySeriesCollection = new SeriesCollection
@@ -1032,56 +1027,45 @@ public class SalesReportViewModel : Red_Inventory_Management.Model.TableModel<Tr
 	{
 		intiZero();
 		int yearnow = SelectYear;
-		int monthnow = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.InvariantCulture).Month;
+		int monthnow = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.CurrentCulture).Month;
 		int daysInMonth = DateTime.DaysInMonth(yearnow, monthnow);
 		List<decimal> daySaleSumList = new List<decimal>();
 		List<decimal> dayProfit = new List<decimal>();
 		List<string> daymonth = new List<string>();
-		// Charts one bar per day from start up to end - 1. On the first pass of day 1 the window
-		// is moved back two days and i is reset to 0. The loop then increments i back to 1, so day
-		// 1 is also charted at its own date and the 1st week gives seven bars. Example: a 4th week
-		// of a 30-day month covers days 21..29 only.
+		// Charts one bar per day from start up to end - 1. The weeks are days 1-7, 8-14, 15-21 and
+		// 22 to the last day, the same as the Monthly buckets.
 		void GetWeekDay(int start, int end)
 		{
-			bool flag = false;
 			for (int i = start; i < end; i++)
 			{
 				SFromDate = new DateTime(yearnow, monthnow, i);
-				SToDate = new DateTime(yearnow, monthnow, i + 1);
-				if (i == 1 && !flag)
-				{
-					SFromDate = SFromDate.AddDays(-2.0);
-					SToDate = SToDate.AddDays(-2.0);
-					flag = true;
-					i = 0;
-				}
+				SToDate = new DateTime(yearnow, monthnow, i);
 				GetSumAndTotal();
 				// The label uses the to-date, which the to-date setter has moved to 11:59 PM of
-				// the next day, so each label names the day after the window's start.
+				// the same day, so each label names the window's day.
 				daymonth.Add(SToDate.ToString("dd/MM"));
 				daySaleSumList.Add(Sum);
 				dayProfit.Add(Total);
 			}
-			// The week totals are summed from the per-day figures, which the async callbacks may
-			// not have filled in yet.
+			// The week totals are summed from the per-day figures.
 			Sum = daySaleSumList.Sum();
 			Total = dayProfit.Sum();
 		}
 		if (IsFirstWeek())
 		{
-			GetWeekDay(1, 7);
+			GetWeekDay(1, 8);
 		}
 		if (SelectWeek == "2nd Week")
 		{
-			GetWeekDay(7, 14);
+			GetWeekDay(8, 15);
 		}
 		if (SelectWeek == "3rd Week")
 		{
-			GetWeekDay(14, 21);
+			GetWeekDay(15, 22);
 		}
 		if (SelectWeek == "4th Week")
 		{
-			GetWeekDay(21, daysInMonth);
+			GetWeekDay(22, daysInMonth + 1);
 		}
 		IList<int> saleValues = new List<int>();
 		for (int j = 0; j < daySaleSumList.Count; j++)
@@ -1126,16 +1110,9 @@ public class SalesReportViewModel : Red_Inventory_Management.Model.TableModel<Tr
 		// Sets the backing field directly, so the count query and the head list are always
 		// restricted to sales.
 		_transactionType = TransactionType.Sale;
-		// The count is fetched asynchronously and the figures are computed in the callback, so
-		// Sum, Cost and Total are not yet updated when this method returns. Callers that copy Sum
-		// or Total straight after the call read the values that were there before. Errors in the
-		// callback are swallowed by the empty handler.
-		GetTotalCountAsync().FireAndForget(delegate(int result)
-		{
-			GetSumAndTotal(result);
-		}, delegate(Exception error)
-		{
-		});
+		// The count is fetched synchronously, so Sum, Cost and Total are updated for the current
+		// window when this method returns.
+		GetSumAndTotal(GetTotalCountSync());
 	}
 
 	/// <summary>
@@ -1146,7 +1123,7 @@ public class SalesReportViewModel : Red_Inventory_Management.Model.TableModel<Tr
 	/// </summary>
 	private void GetSumAndTotal(int result)
 	{
-		// The count from the async query becomes the page size, so ListHead below fetches every
+		// The count from the query becomes the page size, so ListHead below fetches every
 		// matching head in one page instead of the default of 3.
 		_numberOfRecords = result;
 		List = _manageTransactions.ListHead(_startingIndex, _numberOfRecords, Filter, TransactionType);
@@ -1353,15 +1330,16 @@ public class SalesReportViewModel : Red_Inventory_Management.Model.TableModel<Tr
 			// This projection is lazy, so ints is re-evaluated against List each time it is
 			// enumerated.
 			ints = List.Select((TransactionHeadListEntity x) => x.Head.Id);
+			Cost = 0m;
 			foreach (string item in ints)
 			{
 				List<TransactionBodyListEntity> bodyList = _manageTransactions.ListBody(item);
-				IEnumerable<string> bodyIds = bodyList.Select((TransactionBodyListEntity x) => x.Body.Id).ToList();
+				IEnumerable<string> bodyIds = bodyList.Select((TransactionBodyListEntity x) => x.Body.ProductId).ToList();
 				foreach (string item2 in bodyIds)
 				{
-					// The product is looked up by the body row's own Id, unlike GetSumAndTotal
-					// which uses ProductId. Cost also accumulates here without being reset. This
-					// method always returns an empty collection.
+					// The product is looked up by the body row's ProductId, as in GetSumAndTotal.
+					// Cost is reset before each page. This method always returns an empty
+					// collection.
 					decimal costPrice = _manageProducts.GetProductById(item2).Select((ProductListEntity x) => x.CostPrice).FirstOrDefault();
 					Cost += costPrice;
 				}
