@@ -49,6 +49,7 @@ namespace Aldavel.ViewModel.Tables.Search
         private Visibility _showBatchNumberList = Visibility.Collapsed;
         private string _productName;
         object _paramter;
+        private string _productParam;
         int index = 0;
         private object filter = new SortData("Name", System.ComponentModel.ListSortDirection.Ascending, null);
         #endregion Variables
@@ -77,7 +78,8 @@ namespace Aldavel.ViewModel.Tables.Search
                 // 180 is the width given to the medical-only columns, and 0 hides them for every
                 // other store type.
                 ShowColumnForMedicalOnly = Common.CommonInfo.StoreType == CommonFunc.GetEnumDescription(Common.CommonInfo.StoreTypes.Medical_Store) ? 180 : 0;
-                RefreshList(productName+"|"+ productId);
+                _productParam = productName+"|"+ productId;
+                RefreshList(_productParam);
             }
             catch (Exception exp)
             {
@@ -353,9 +355,9 @@ namespace Aldavel.ViewModel.Tables.Search
                 string searchText = parameter?.ToString();
                 _searchText = searchText;
                 // The Filter setter calls GetRecordsBy with an empty param, and that returns
-                // before querying. Typed search text is only stored here and takes effect on the
-                // next RefreshList with a product param.
+                // before querying, so the list is reloaded here with the product param.
                 Filter = GetSortData();
+                GetRecordsBy(0, 20, Filter, _productParam);
             }
             catch (Exception exp)
             {
@@ -392,7 +394,7 @@ namespace Aldavel.ViewModel.Tables.Search
                         Red_Inventory_Management.Notifications.NotificationProvider.Info("Product saved", $"Product name:{Item.Name}");
                         // After the refresh, the saved product's row is reselected. If the product
                         // has several batches, the last matching row wins.
-                        RefreshList(parameter);
+                        RefreshList(_productParam);
                         foreach (var record in List)
                         {
                             if (Item.Id == record.ProductId)
@@ -422,7 +424,7 @@ namespace Aldavel.ViewModel.Tables.Search
                     {
                         Item = vm.Item;
                         Red_Inventory_Management.Notifications.NotificationProvider.Info("Product saved", $"Product name:{Item.Name}");
-                        RefreshList(parameter);
+                        RefreshList(_productParam);
                         foreach (var record in List)
                         {
                             if (Item.Id == record.ProductId)
@@ -492,9 +494,9 @@ namespace Aldavel.ViewModel.Tables.Search
             {
                 try
                 {
-                    // Each keystroke creates a new one-shot timer that fires after 1000 ms.
-                    // Earlier timers are not cancelled, so every keystroke still triggers its own
-                    // FilterItems call with the value typed at that moment.
+                    // Each keystroke replaces the pending one-shot timer, so only the value left
+                    // unchanged for 1000 ms reaches FilterItems.
+                    _timerSearch?.Dispose();
                     _timerSearch = new Timer(FilterItems, value, Timeout.Infinite, Timeout.Infinite);
                     _timerSearch.Change(1000, Timeout.Infinite);
                     SetProperty(ref _searchText, value);
