@@ -82,6 +82,7 @@ namespace Aldavel.ViewModel.Tables.Search
                 _commonFuncDI = commonFuncDI;
                 _manageLogin = manageLogin;
                 _manageTransactionSetting = manageTransactionSetting;
+                _manageBatchNumbers = manageBatchNumbers;
                 _fileConfigGst = fileConfigGst;
                 ItemName = "product";
                 TableName = "InvoiceSearch";
@@ -319,9 +320,9 @@ namespace Aldavel.ViewModel.Tables.Search
                 // ListHead looks up the receipt number under that type.
                 TransactionType _transactionTypeCurrent = (TransactionType)Enum.Parse(typeof(TransactionType), _selRefReceiptType);
                 var Item = new TransactionHeadListEntity();
-                // Selecting the "None" row gives no head. Item is then null, the next line throws,
-                // and the user sees the restart notice.
+                // Selecting the "None" row gives no head. Item is then null, and nothing is opened.
                 Item = _manageTransactions.ListHead(SelectedItem.ReceiptNumber, _transactionTypeCurrent).FirstOrDefault();
+                if (Item == null) return;
                 // Sales and purchases open the full transaction editor. Payments that reference a
                 // receipt use the payment editor. Any other type uses the party-payment editor.
                 if (Item.Head.TransactionType == TransactionType.Sale ||
@@ -332,8 +333,8 @@ namespace Aldavel.ViewModel.Tables.Search
                 else if (Item.Head.ReferenceReceiptNumber != null)
                 {
                     // This view model is built directly, not through the service provider, so its
-                    // dependencies are passed in by hand. _manageBatchNumbers is never assigned in
-                    // this class and reaches it as null.
+                    // dependencies are passed in by hand. _manageBatchNumbers is the one injected
+                    // through this class's constructor.
                     ETVM = new EditPaymentTransactionViewModel(Item,
                    false,
                    ItemName, Item.Head.TransactionType, _managePartner,
@@ -402,6 +403,7 @@ namespace Aldavel.ViewModel.Tables.Search
             {
                 try
                 {
+                    _timerSearch?.Dispose();
                     _timerSearch = new Timer(FilterItems, value, Timeout.Infinite, Timeout.Infinite);
                     _timerSearch.Change(1000, Timeout.Infinite);
                     SetProperty(ref _searchText, value);
