@@ -392,10 +392,10 @@ namespace Aldavel.ViewModel.Tables.Search
                 else
                 {
                     _paramter = parameter;
-                    if (List.Count > index)
+                    if (index >= 0 && List.Count > index)
                     {
-                        // Same upward walk as AddNew; when index is negative the List.Count >
-                        // index test still passes and List[-1] throws, which is caught and logged.
+                        // Same upward walk as AddNew; once index goes negative the else branch
+                        // resets it and selects the first item.
                         SelectedItem = List[index--];
                     }
                     else
@@ -467,8 +467,9 @@ namespace Aldavel.ViewModel.Tables.Search
                 try
                 {
 
-                    // Each keystroke creates a fresh one-shot timer; the list is filtered 500 ms
+                    // Each keystroke replaces the pending one-shot timer; the list is filtered 500 ms
                     // after the value is set, passing the typed text to FilterItems as its state.
+                    _timerSearch?.Dispose();
                     _timerSearch = new Timer(FilterItems, value, Timeout.Infinite, Timeout.Infinite);
                     // Due time 500 ms with an infinite period, so the callback runs once per timer
                     // and on a thread-pool thread, not the UI thread.
