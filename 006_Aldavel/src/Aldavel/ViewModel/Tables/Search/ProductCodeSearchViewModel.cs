@@ -54,9 +54,9 @@ namespace Aldavel.ViewModel.Tables.Search
         private bool _isProductListFocused;
         private Visibility _showProductNameList = Visibility.Hidden;
         /// <summary>
-        /// Setting Filter reloads the first 20 records, but with an empty product id. GetRecordsBy
-        /// only refills List when it gets a product id, so this setter alone leaves the list as it
-        /// is.
+        /// Setting Filter reloads the first 20 records for the current product id. GetRecordsBy
+        /// only refills List when it gets a product id, so with none this setter leaves the list
+        /// as it is.
         /// </summary>
         public object Filter
         {
@@ -65,7 +65,7 @@ namespace Aldavel.ViewModel.Tables.Search
             {
                 SetProperty(ref filter, value, "Filter");
                 SortData sortData = GetSortData();
-                GetRecordsBy(0, 20, sortData, "");
+                GetRecordsBy(0, 20, sortData, _productId);
             }
         }
 
@@ -410,8 +410,8 @@ namespace Aldavel.ViewModel.Tables.Search
         }
 
         /// <summary>
-        /// An empty string or null parameter means no product id. In that case only the filter is
-        /// rebuilt and the list is not reloaded.
+        /// An empty string or null parameter means no product id. In that case the explicit load
+        /// is skipped and only the Filter setter reloads, for the stored product id.
         /// </summary>
         protected override void RefreshList(object parameter)
         {
@@ -424,8 +424,8 @@ namespace Aldavel.ViewModel.Tables.Search
                 }
                 log.Debug("Refresh " + ItemName + " list");
                 Service = this;
-                // Setting Filter already triggers a load, with no product id. The explicit call
-                // after it is the one that uses the product id.
+                // Setting Filter already triggers a load, with the stored product id. The explicit
+                // call after it uses the product id passed in.
                 Filter = GetSortData();
                 GetRecordsBy(startingIndex: 0, 20, Filter, productId);
             }
@@ -562,7 +562,7 @@ namespace Aldavel.ViewModel.Tables.Search
                 codeItems.Add(commonFunc.Map<ProductCodeItem>(productCode));
             }
 
-            List = codeItems;
+            List = codeItems.Where(x => _transactionTypes == TransactionType.Sale ? x.IsSoldOut == true : x.IsSoldOut != true).ToList();
             var products = _manageProducts.GetProductById(_productId);
             // This throws if no product matches the id. The caller's catch in OpenEditWindow logs
             // it.
@@ -586,6 +586,7 @@ namespace Aldavel.ViewModel.Tables.Search
             {
                 try
                 {
+                    _timerSearch?.Dispose();
                     _timerSearch = new Timer(FilterItems, value, -1, -1);
                     _timerSearch.Change(1000, -1);
                     this.SetProperty<string>(ref _searchText, value, "SearchText");
@@ -691,7 +692,8 @@ namespace Aldavel.ViewModel.Tables.Search
                         productCodes = _manageProductCodes.GetUnsoldProductCodeByProductId(productId);
                     }
                     List = new List<ProductCodeItem>();
-                    foreach (var productCode in productCodes)
+                    // Only codes holding the search text are listed, ignoring case.
+                    foreach (var productCode in productCodes.Where(x => x.Code.Contains(((SortData)sortData).SearchText ?? "", StringComparison.OrdinalIgnoreCase)))
                     {
                         List.Add(new ProductCodeItem()
                         {
