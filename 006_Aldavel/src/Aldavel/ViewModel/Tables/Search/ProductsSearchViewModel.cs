@@ -90,6 +90,7 @@ namespace Aldavel.ViewModel.Tables.Search
         }
 
         public string _subcategoryText;
+        private bool _isClearingCategory;
         private CustomList<string, string> _selectedCategory;
         /// <summary>
         /// Typing a subcategory rebuilds the subcategory choices for the current category and then
@@ -108,9 +109,8 @@ namespace Aldavel.ViewModel.Tables.Search
 
         public ObservableCollection<CustomList<string, string>> Categories { get; set; }
         /// <summary>
-        /// The inequality check stops repeated refreshes when the same item is set again. The field
-        /// is assigned before SetProperty is called, so SetProperty sees no change and may raise no
-        /// notification.
+        /// The inequality check stops repeated refreshes when the same item is set again. SetProperty
+        /// assigns the field and raises the change notification.
         /// </summary>
         public CustomList<string, string> SelectedCategory
         {
@@ -119,7 +119,6 @@ namespace Aldavel.ViewModel.Tables.Search
             {
                 if (_selectedCategory != value)
                 {
-                    _selectedCategory = value;
                     SetProperty(ref _selectedCategory, value);
                     // The subcategory list is rebuilt with the whole typed subcategory text as the
                     // filter.
@@ -155,6 +154,8 @@ namespace Aldavel.ViewModel.Tables.Search
         /// </summary>
         private void FillSubCategoryList(string searchText, bool isCompleteName)
         {
+            if (_isClearingCategory)
+                return;
             SortData sortData;
             if (_selectedCategory == null && !string.IsNullOrEmpty(_categoryText))
             {
@@ -199,11 +200,18 @@ namespace Aldavel.ViewModel.Tables.Search
             }
 
             // When the query returns no subcategories, the category selection is cleared. This
-            // re-enters this method through the SelectedCategory setter, which then returns early
-            // if no category name is typed.
+            // re-enters this method through the SelectedCategory setter, which then returns early.
             if (subcategories.Count() == 0)
             {
-                SelectedCategory = null;
+                _isClearingCategory = true;
+                try
+                {
+                    SelectedCategory = null;
+                }
+                finally
+                {
+                    _isClearingCategory = false;
+                }
             }
         }
 
@@ -223,7 +231,6 @@ namespace Aldavel.ViewModel.Tables.Search
             {
                 if (_selectedSubCategory != value)
                 {
-                    _selectedSubCategory = value;
                     SetProperty(ref _selectedSubCategory, value);
                     RefreshList("");
                 }
@@ -562,6 +569,7 @@ namespace Aldavel.ViewModel.Tables.Search
 
         private string _productName;
         private object _paramter;
+        private ProductBatchNumberListEntity _productCodeItem;
         /// <summary>
         /// Handles Enter. Ticked rows, in the order they were ticked, take priority over the
         /// highlighted row. When exactly one row is ticked it goes through the same batch and
@@ -689,6 +697,7 @@ namespace Aldavel.ViewModel.Tables.Search
 
             if (productCodes?.Count > 1)
             {
+                _productCodeItem = item;
                 ShowProductCodeWindow(parameter);
             }
             else
@@ -718,7 +727,7 @@ namespace Aldavel.ViewModel.Tables.Search
             ShowProductCodeList = Visibility.Visible;
             ShowProductNameList = Visibility.Hidden;
             // ActivatorUtilities is a part of the Microsoft.Extensions.DependencyInjection namespace
-            ProductCodeSearchViewModel _productCodeSearchViewModel = ActivatorUtilities.CreateInstance<ProductCodeSearchViewModel>(_serviceProvider, SelectedItem.ProductId, _transactionTypes);
+            ProductCodeSearchViewModel _productCodeSearchViewModel = ActivatorUtilities.CreateInstance<ProductCodeSearchViewModel>(_serviceProvider, _productCodeItem.ProductId, _transactionTypes);
             SearchableItemWindow _addSearchableItemWindow = new SearchableItemWindow
             {
                 DataContext = _productCodeSearchViewModel,
@@ -1095,9 +1104,10 @@ namespace Aldavel.ViewModel.Tables.Search
             {
                 try
                 {
-                    // A new timer is made for each keystroke and the old one is not cancelled, so
-                    // every value typed still filters, each about 1 s after it was typed.
-                    // FilterItems runs on a thread-pool thread and not on the UI thread.
+                    // Each keystroke replaces the pending timer, so only the last value typed
+                    // filters, about 1 s after it was typed. FilterItems runs on a thread-pool
+                    // thread and not on the UI thread.
+                    _timerSearch?.Dispose();
                     _timerSearch = new System.Threading.Timer(FilterItems, value, Timeout.Infinite, Timeout.Infinite);
                     _timerSearch.Change(1000, Timeout.Infinite);
                     SetProperty(ref _searchText, value);
@@ -1372,16 +1382,19 @@ namespace Aldavel.ViewModel.Tables.Search
                 // The count is taken before the carried-over selected rows are added, so it counts
                 // only rows returned by the query.
                 var count = List.Count;
-                // Selected rows are put at the top. A selected row that also comes back from the
-                // query appears twice in List, for example 2 ticked rows plus 20 fetched rows
-                // gives 22.
+                // Selected rows are put at the top. A fetched row with the product and batch of a
+                // selected row is dropped so it does not appear twice.
                 if (_alreadySelectedItems != null)
+                {
+                    List.RemoveAll(x => _alreadySelectedItems.Any(s => s.ProductId == x.ProductId && s.BatchNumber == x.BatchNumber));
                     List.InsertRange(0, _alreadySelectedItems);
+                }
                 // Only a first page (start 0) replaces the bound collection. Later pages leave it
                 // for LoadMoreAsync to merge.
                 if (startingIndex == 0)
                 {
                     ProductBatchNumberList = CommonFunc.ConvertListToObservableCollection(List);
+                    _page = 1;
                 }
                 var entities = new List<Object>();
                 return entities;
