@@ -379,9 +379,10 @@ namespace Aldavel.ViewModel.Tables
             tempValue = _isEveryCompanyHasSeparateProduct != null && _isEveryCompanyHasSeparateProduct.ToString() != "" && (bool)_isEveryCompanyHasSeparateProduct;
             _commonFuncDI.SetAttributeValue(xmlSetting, tagNode, "IsSeparateProductForEveryCompany", tempValue.ToString(), "value");
 
-            // A null here is written as an empty string, because Nullable<bool>.ToString returns
-            // "" when there is no value.
-            _commonFuncDI.SetAttributeValue(xmlSetting, tagNode, "ShowBottomAD", _isRemoveAd.ToString(), "value");
+            // ShowBottomAD is written only when a value was loaded or set, so a null never
+            // replaces the stored one.
+            if (_isRemoveAd is bool)
+                _commonFuncDI.SetAttributeValue(xmlSetting, tagNode, "ShowBottomAD", _isRemoveAd.ToString(), "value");
             // This overwrites the Online attribute from two lines above with the raw nullable
             // text, which can be "" when the value is null.
             _commonFuncDI.SetAttributeValue(xmlSetting, tagNode, "Online", _selOnline.ToString(), "value");
