@@ -29,7 +29,8 @@ namespace Aldavel.Views.Behavior
         private static void OnChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var webBrowser = (WebBrowser)d;
-            webBrowser.NavigateToString((string)e.NewValue);
+            var body = (string)e.NewValue;
+            webBrowser.NavigateToString(string.IsNullOrEmpty(body) ? " " : body);
         }
     }
 }
