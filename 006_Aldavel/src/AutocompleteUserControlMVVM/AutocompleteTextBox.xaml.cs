@@ -210,8 +210,16 @@ namespace AutocompleteUserControlMVVM
                 }
                 else if (PART_ListBox.Items.Count == 1)
                 {
-                    var obj = (Aldavel.Model.CustomList<string, string>)(PART_ListBox.Items.GetItemAt(0));
-                    Text = obj.DisplayName;
+                    SelectedItem = PART_ListBox.Items.GetItemAt(0);
+                    if (SelectedItem is string)
+                    {
+                        Text = SelectedItem.ToString();
+                    }
+                    else
+                    {
+                        var obj = (Aldavel.Model.CustomList<string, string>)(SelectedItem);
+                        Text = obj.DisplayName;
+                    }
                     IsPopupOpen = false;
                 }
             }
@@ -225,10 +233,17 @@ namespace AutocompleteUserControlMVVM
             if (PART_ListBox.SelectedItem != null)
             {
                 SelectedItem = PART_ListBox.SelectedItem;
-                // Unlike Enter, a click has no string branch, so a list of plain strings would
-                // fail this cast.
-                var obj = (Aldavel.Model.CustomList<string, string>)(PART_ListBox.SelectedItem);
-                Text = obj.DisplayName;
+                // As with Enter, string items show as-is and any other item must be a
+                // CustomList<string, string>.
+                if (SelectedItem is string)
+                {
+                    Text = PART_ListBox.SelectedItem.ToString();
+                }
+                else
+                {
+                    var obj = (Aldavel.Model.CustomList<string, string>)(PART_ListBox.SelectedItem);
+                    Text = obj.DisplayName;
+                }
                 IsPopupOpen = false;
             }
 
