@@ -448,12 +448,14 @@ namespace Red_Inventory_Management.Model
         }
         #region to get last price
         /// <summary>
-        /// Passes a null product; in a category or cost-price branch this causes a
-        /// NullReferenceException inside the fire-and-forget task, and that error is dropped.
+        /// Looks up the row's product by its id; a row with no product keeps its current price.
         /// </summary>
         async Task<LastPriceReturn> GetPrice(bool IsFromCategory = false)
         {
-            return await GetPrice(null, IsFromCategory);
+            List<ProductListEntity> products = string.IsNullOrEmpty(Item.Body.ProductId) ? null : await _manageProducts.GetProductByIdAsync(Item.Body.ProductId);
+            var product = products?.FirstOrDefault();
+            if (product == null) return new LastPriceReturn { Price = Item.Body.Price };
+            return await GetPrice(ProductProvider.ConvertToProduct(product), IsFromCategory);
         }
 
         /// <summary>
@@ -698,16 +700,15 @@ namespace Red_Inventory_Management.Model
         private Decimal GetSumPrice()
         {
             if (Item.Body == null) return 0;
-            // The zero check reads Body.Quantity and Body.Weight, but the tax-included branch
-            // multiplies by the _quantity text, so a weight-only row there hits Convert.ToDecimal
-            // on an empty or null string.
+            // The zero check reads Body.Quantity and Body.Weight, and the tax-included branch
+            // multiplies by the quantity, falling back to the weight when there is none.
             if ((this.Item.Body.Price == 0) || IsQuantityEqualToZero()) return 0;
 
             decimal Result;
             if (IsTaxIncludeInPrice())
             {
                 decimal price = 0;
-                price = this.Item.Body.Price * Convert.ToDecimal(this._quantity);
+                price = this.Item.Body.Price * GetQuantity();
                 if (_showGST)
                 {
                     decimal gstTaxSlab = Convert.ToDecimal(CommonFunc.GetEnumDescription(this.Item.Product.GSTTaxSlab));
@@ -971,9 +972,8 @@ namespace Red_Inventory_Management.Model
                         this._commissionAmount = commissionAmount;
                         return this._commissionAmount;
                     }
-                    // Commission text that is not a valid number yields 2 here, and that value
-                    // flows into SumPrice.
-                    return 2;
+                    // Commission text that is not a valid number yields no commission amount.
+                    return 0;
                 }
                 return 0;
             }
