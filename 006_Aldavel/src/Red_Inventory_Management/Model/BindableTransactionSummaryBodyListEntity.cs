@@ -470,13 +470,17 @@ namespace Red_Inventory_Management.Model
                         productCodeItems = viewModel.SelectedProductCodesIds;
                     }
                     string batch = viewModel.SelectedBatchNumber;
-                    // Only a dialog closed with true assigns the first selection; the rest are
-                    // handed back either way.
+                    // Only a dialog closed with true assigns the first selection and hands back
+                    // the rest.
                     if (result == true)
                     {
                         // More than one selected item counts as multi selection, which holds back
                         // the row's own recalculation and save.
                         AssignProduct(lastDiscount, viewModel.SelectedItems.FirstOrDefault().ProductId, viewModel?.SelectedItems?.Count > 1, productCodeItems, batch);
+                    }
+                    if (result != true)
+                    {
+                        return null;
                     }
                     // The first item belongs to this row; the remaining items are returned for the
                     // caller to place in following rows.
