@@ -97,8 +97,8 @@ namespace Red_Inventory_Management.Model
 
                 // transactionTypeText is "Bill ", "Invoice " or "Payment", so this is false only
                 // for the fallback text, which covers every type other than Purchase and Sale, not
-                // only Payment. For those, ItemName is left out of the title; on edit the enum
-                // name is used instead, e.g. "Edit Quotation".
+                // only Payment. For those, ItemName is left out of the title; the enum name is
+                // used instead, e.g. "Edit Quotation".
                 if (transactionTypeText != TransactionType.Payment.ToString())
                 {
                     // Example: a new Sale with ItemName "Invoice" gives "New Invoice Invoice";
@@ -107,7 +107,7 @@ namespace Red_Inventory_Management.Model
                 }
                 else
                 {
-                    _titleText = (NewRecord ? "New " + transactionTypeText : "Edit " + transactionType.ToString());
+                    _titleText = (NewRecord ? "New " : "Edit ") + transactionType.ToString();
                 }
             }
 
