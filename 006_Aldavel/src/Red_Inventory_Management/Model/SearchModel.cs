@@ -418,8 +418,8 @@ namespace Red_Inventory_Management.Model
         }
 
         /// <summary>
-        /// The starting value (now minus one month) is not passed through GetDateTime1159PM either.
-        /// FromDate and ToDate both go through the same function when set.
+        /// The starting value (now minus one month) keeps its time of day. When set, FromDate is
+        /// moved to the start of its day.
         /// </summary>
         public DateTime _fromDate = DateTime.Now.AddMonths(-1);
 
@@ -428,7 +428,7 @@ namespace Red_Inventory_Management.Model
             get { return _fromDate; }
             set
             {
-                value = CommonFunc.GetDateTime1159PM(value);
+                value = value.Date;
                 SetProperty(ref _fromDate, value);
             }
 
