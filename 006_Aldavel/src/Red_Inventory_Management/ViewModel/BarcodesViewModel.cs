@@ -103,9 +103,8 @@ namespace Red_Inventory_Management.ViewModel
         private void ReadVisibility()
         {
             // _commonFuncDI is assigned only by the injection constructor. Through the
-            // parameterless constructor it is null here, and the exception is caught by that
-            // constructor.
-            string settingFileName = _commonFuncDI.GetSettingFileName(CommonInfo.StoreType);
+            // parameterless constructor it is null here, so the initialized commonFuncDI is used.
+            string settingFileName = (_commonFuncDI ?? commonFuncDI).GetSettingFileName(CommonInfo.StoreType);
             string fullFilePath = CommonInfo.SystemFilePath + @"//" + settingFileName;
             // With no settings file present, the visibility defaults are kept.
             if (!File.Exists(fullFilePath))
