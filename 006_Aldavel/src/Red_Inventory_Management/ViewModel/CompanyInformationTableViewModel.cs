@@ -114,9 +114,6 @@ namespace Red_Inventory_Management.ViewModel
                 {
                     SelectedItem = (CompanyInformationEntity)parameter;
                 }
-                // This runs even for a null parameter, and the null then fails on Name inside the
-                // try.
-                SelectedItem = (CompanyInformationEntity)parameter;
                 string name = SelectedItem.Name;
                 if (MessageBox.Show("Do You Want to Delete " + name + "?", "Confirm Delete", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
                 {
@@ -310,9 +307,8 @@ namespace Red_Inventory_Management.ViewModel
             {
                 await Task.Delay(100);
                 SortData sort = GetSortData();
-                // The total comes from the product category count, not from the companies being
-                // listed.
-                int count = _manageProductCategory.GetTotalProductsCategoryCount(sort);
+                // The total comes from the companies being listed.
+                int count = _manageCompanyInformation.ListCompanies(0, int.MaxValue, sort.SearchText).Count;
                 return count;
             }
             catch (Exception ex)
