@@ -267,9 +267,9 @@ namespace Red_Inventory_Management.ViewModel
 
                 result = BusinessLayer.ManageBarcodes.NewBarcode(this.Item);
                 // After a plain insert, the screen switches to edit mode so that a second Save or
-                // Print modifies the same row instead of adding a duplicate. A copy leaves
-                // NewRecord set to true.
-                if (!copy)
+                // Print modifies the same row instead of adding a duplicate. A copy switches
+                // as well once its insert succeeds.
+                if (!copy || result)
                 {
                     NewRecord = false;
                 }
