@@ -109,8 +109,13 @@ namespace Red_Inventory_Management.ViewModel
             CommonInfo.GSPPasswordForEWayBill = GSPPasswordForEWayBill;
             var AuthenticateModel = _authenticationAPI.Authenticate();
 
-            // A status code of "0" is treated as failure. A null response skips this branch,
-            // reaches the success path, and then fails when reading Error.
+            if (AuthenticateModel == null)
+            {
+                NotificationProvider.Error(CommonInfo.Caption, "Authentication failed.");
+                return;
+            }
+
+            // A status code of "0" is treated as failure. A null response is reported above.
             if (AuthenticateModel?.status_cd == "0")
             {
                 ewayBillResponses = new GSTRAPI.Models.EWayBillResponse();
@@ -1287,6 +1292,11 @@ namespace Red_Inventory_Management.ViewModel
                             OnSaveCompany.Invoke(company);
                         }
                     }
+                    else
+                    {
+                        NotificationProvider.Error(CommonInfo.Caption, "Company information could not be saved.");
+                        return false;
+                    }
                 }
                 else
                 {
@@ -1299,6 +1309,11 @@ namespace Red_Inventory_Management.ViewModel
                             company.IsPrimaryCompany = IsPrimaryCompany == "Yes" ? true : false;
                             OnUpdateCompany.Invoke(company);
                         }
+                    }
+                    else
+                    {
+                        NotificationProvider.Error(CommonInfo.Caption, "Company information could not be saved.");
+                        return false;
                     }
                 }
 
@@ -1314,7 +1329,7 @@ namespace Red_Inventory_Management.ViewModel
                     }
                 }
 
-                // This runs whether or not NewCompany or ModifyCompany reported success, as do the
+                // This runs only after NewCompany or ModifyCompany reported success, as do the
                 // global values and the login record below.
                 SetSettingXml(isPrimaryCompanyId);
 
@@ -1327,6 +1342,8 @@ namespace Red_Inventory_Management.ViewModel
                 if (NewRecord)
                 {
                     AddLoginAccessDetail(company);
+                    NewRecord = false;
+                    _companyId = company.Id;
                 }
 
                 NotificationProvider.Info("Restart", "Please restart application to apply changes.");
