@@ -544,8 +544,8 @@ namespace Red_Inventory_Management.ViewModel
             
             var saveResult = false;
             decimal val;
-            // A blank or non-numeric balance stops the save. A valid negative value passes this
-            // check, but it leaves Item.OpeningBalance and ReceivePay unchanged.
+            // A blank or non-numeric balance stops the save. A negative value is reported and
+            // also stops the save.
             if (CommonFunc.IsValidDecimal(_openingBalance, out val))
             {
                 if (val >= 0)
@@ -558,6 +558,11 @@ namespace Red_Inventory_Management.ViewModel
                         Item.ReceivePay =
                             (ReceivePayType) Enum.Parse(typeof(ReceivePayType), SelectedReceivePay.ToString());
                     }
+                }
+                else
+                {
+                    NotificationProvider.Error("Opening Balance", "Opening Balance should not be negative");
+                    return false;
                 }
             }
             else
