@@ -186,7 +186,13 @@ namespace Red_Inventory_Management.ViewModel
             Aldavel.ViewModel.GenerateHtml generateHtml = ActivatorUtilities.CreateInstance<Aldavel.ViewModel.GenerateHtml>(_serviceProvider);
             // The cheque uses the amount typed in Deposit, not the saved amount, and an empty
             // body.
-            generateHtml.TotalPrice = Convert.ToDecimal(Deposit);
+            decimal chequeAmount;
+            if (!decimal.TryParse(Deposit, out chequeAmount))
+            {
+                NotificationProvider.Error(CommonInfo.Caption, "Deposit value is not valid.");
+                return;
+            }
+            generateHtml.TotalPrice = chequeAmount;
             generateHtml.TransactionBody = new ObservableCollection<BindableTransactionBodyListEntity>();
             generateHtml.Item = this.Item;
             generateHtml.SelectedPartner = this.SelectedPartner;
@@ -543,9 +549,9 @@ namespace Red_Inventory_Management.ViewModel
                         // bill 1000 with a sum of 700 gives 300.
                         TotalPrice = TotalPrice - FetchPreviousDepositSum();
                     }
-                    // Deposited excludes the current payment, so depositValue is taken off the
-                    // sum.
-                    this.Deposited = FetchPreviousDepositSum() - depositValue;
+                    // Deposited excludes the current payment, so in edit mode depositValue is
+                    // taken off the sum.
+                    this.Deposited = IsEditMode ? FetchPreviousDepositSum() - depositValue : FetchPreviousDepositSum();
                     // The partner always follows the chosen bill.
                     SelectedPartner = _transactionHeadList.Where(x => x.Head.ReceiptNumber == value)
                         .Select(x => x.Partner).FirstOrDefault();
@@ -621,9 +627,10 @@ namespace Red_Inventory_Management.ViewModel
 
         private decimal FetchPreviousDepositSum()
         {
-            var data = _manageTransactions.ListHead(_selRefReceiptNumber, GetRefTransactionType());
-            // Sums TotalPrice over every head returned for the selected bill number and reference
-            // type. Each call queries again.
+            var data = _manageTransactions.ListHead(_transactionTypes)
+                .Where(x => x.Head.ReferenceReceiptNumber == _selRefReceiptNumber && x.Head.ReferenceTransactionType == GetRefTransactionType());
+            // Sums TotalPrice over every payment head that references the selected bill number and
+            // reference type. Each call queries again.
             var value = data.Select(x => x.Head.TotalPrice).Sum();
             return value;
         }
@@ -685,6 +692,11 @@ namespace Red_Inventory_Management.ViewModel
                 return false;
             }
 
+            if (this.SelectedPartner == null)
+            {
+                NotificationProvider.Error(CommonInfo.Caption, "Please select a bill.");
+                return false;
+            }
             Item.Head.PartnerId = this.SelectedPartner.Id;
 
             Item.Head.TotalPrice = this.depositValue;
