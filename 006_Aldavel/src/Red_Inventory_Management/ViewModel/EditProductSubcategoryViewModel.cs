@@ -211,7 +211,19 @@ namespace Red_Inventory_Management.ViewModel
             if (_selectedCategory.DisplayName.ToLower() != _categoryText.ToLower())
             {
                 ProductCategoryEntity productCategoryEntity = _manageProductCategory.GetCategoryByName(_categoryText);
-                _selectedCategory = new CustomList<string, string>() { DisplayName = productCategoryEntity.Category, Value = productCategoryEntity.Id };
+                if (productCategoryEntity != null)
+                {
+                    _selectedCategory = new CustomList<string, string>() { DisplayName = productCategoryEntity.Category, Value = productCategoryEntity.Id };
+                }
+                else if (!string.IsNullOrEmpty(_categoryText))
+                {
+                    var productcategory = Guid.NewGuid().ToString();
+                    _manageProductCategory.NewProductCategory(new ProductCategoryEntity()
+                    {
+                        Category = _categoryText, Id = productcategory
+                    });
+                    _selectedCategory = new CustomList<string, string>() { DisplayName = _categoryText, Value = productcategory };
+                }
             }
 
             Item.CategoryId = _selectedCategory.Value;
