@@ -296,7 +296,7 @@ namespace Red_Inventory_Management.ViewModel
       // shown instead of the plain total.
       if (_servicesTotal == decimal.Zero)
       {
-        TotalPrice = totalsum;
+        TotalPrice = _isMarkNShowGST ? totalsum : Math.Round(totalsum, MidpointRounding.AwayFromZero);
         ShowTotal = true;
         ShowServicesTotal = false;
       }
@@ -412,7 +412,7 @@ namespace Red_Inventory_Management.ViewModel
         var result = gstinSearch.GetGSTUserDetail(gSTNumber);
         string stateCode = result.PRADR.addr.stcd;
         string state = null;
-        // The returned state code is mapped to a state name; an unknown code gives null, which
+        // The returned state name is mapped to its state code; an unknown name gives null, which
         // callers treat as no result.
         if (CommonFunc.GetAllStates().Keys.Contains(stateCode))
           state = CommonFunc.GetAllStates()[stateCode];
