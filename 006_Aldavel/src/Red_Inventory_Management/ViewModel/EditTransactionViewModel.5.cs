@@ -102,7 +102,11 @@ namespace Red_Inventory_Management.ViewModel
             
             // Each rename opens a new window with its own handler, and the window is not modal, so
             // several renames can be open at once.
-            fieldPropertiesViewModel.OnSaveGrid += FieldPropertiesViewModel_OnSaveGrid;
+            fieldPropertiesViewModel.OnSaveGrid += vm =>
+            {
+                vm.DisplayIndex = dataGridColumn.DisplayIndex;
+                FieldPropertiesViewModel_OnSaveGrid(vm);
+            };
             EditItemWindow window = new EditItemWindow
             {
                 DataContext = fieldPropertiesViewModel
@@ -112,10 +116,10 @@ namespace Red_Inventory_Management.ViewModel
 
         private void FieldPropertiesViewModel_OnSaveGrid(FieldPropertiesViewModel fieldPropertiesViewModel)
         {
-            // The column setting is matched by DisplayIndex captured when the rename window
-            // opened. A column moved in between would match a different setting, and no match
-            // leaves columnSetting null.
+            // The column setting is matched by the column's DisplayIndex when the rename is
+            // saved. No match leaves nothing to rename.
             ColumnSetting columnSetting = ColumnSettings.Where(x => x.DisplayIndex == fieldPropertiesViewModel.DisplayIndex).FirstOrDefault();
+            if (columnSetting == null) return;
             columnSetting.Name = fieldPropertiesViewModel.Name;
             columnSetting.Visibility = fieldPropertiesViewModel.IsVisible ? Visibility.Visible : Visibility.Collapsed;
 
@@ -799,9 +803,12 @@ namespace Red_Inventory_Management.ViewModel
                 HtmlToPDFUsingChromeHeadLess htmlToPDF = new HtmlToPDFUsingChromeHeadLess();
                 string pdfPath = Path.ChangeExtension(filePath, ".pdf");
                 stopWatch.Start();
-                // The conversion result is not checked. The PDF path is sent even if no file was
-                // written.
-                htmlToPDF.ConvertHtmlToPDF(filePath,pdfPath);
+                // Nothing is sent when the PDF could not be written.
+                if (!htmlToPDF.ConvertHtmlToPDF(filePath,pdfPath))
+                {
+                    NotificationProvider.Error(Common.CommonInfo.Caption, "Unable to create PDF of this invoice.");
+                    return;
+                }
                 log.Info("Time taken for converting pdf from html - " + stopWatch.ElapsedMilliseconds);
 
                 // Template parameters, in order: amount, store name with address, and receipt
@@ -823,14 +830,23 @@ namespace Red_Inventory_Management.ViewModel
                     NotificationProvider.Error(Common.CommonInfo.Caption, "Mobile number is blank of this party.");
                     return;
                 }
-                // The send is fire-and-forget. The success notice below is shown without waiting,
-                // and errors inside the task never reach the catch here.
+                // The send runs in the background. The notice is shown once it completes, and a
+                // failure is logged and reported instead.
                 Task.Run(async () =>
                 {
                     return await whatsAppServiceUsingMeta.SendWhatsAppDocumentTemplateAsync(phoneNumber, pdfPath, bodyParameters);
-                });
-                
-                NotificationProvider.Info(Common.CommonInfo.Caption, "Invoice sent to " + partyName + "(" + phoneNumber + ")");
+                }).ContinueWith(t =>
+                {
+                    if (t.IsFaulted || !t.Result)
+                    {
+                        log.Error("Invoice not sent to " + phoneNumber, t.Exception);
+                        NotificationProvider.Error(Common.CommonInfo.Caption, "Invoice could not be sent to " + partyName + "(" + phoneNumber + ")");
+                    }
+                    else
+                    {
+                        NotificationProvider.Info(Common.CommonInfo.Caption, "Invoice sent to " + partyName + "(" + phoneNumber + ")");
+                    }
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             catch (Exception ex)
             {
