@@ -140,13 +140,13 @@ namespace Red_Inventory_Management.ViewModel
 
                 // CreateCopy clears the head and body ids, so the write inserts new rows instead
                 // of updating the source. The new receipt number is generated on a background task
-                // and may arrive after the fields below are copied into the head.
+                // and awaited before the fields below are copied into the head.
                 if (Convert.ToString(param) == "CreateCopy")
                 {
                     Item.Head.Id = null;
                     TransactionDate = System.DateTime.Now;
                     TransactionBody.ForEach(x => x.Item.Body.Id = null);
-                    Task.Run(async () => { ReceiptNumber = await GenerateReceiptNumber(); });
+                    ReceiptNumber = Task.Run(async () => await GenerateReceiptNumber()).GetAwaiter().GetResult();
                 }
 
                 // A transaction dated earlier than the stored first transaction date moves that
@@ -235,9 +235,9 @@ namespace Red_Inventory_Management.ViewModel
                 }
 
                 Item.Head.TotalPrice = FinalPrice;
-                // The party's state is preferred over the head's. IsIGSTVisible compares it with
-                // the store's state to choose between IGST and the CGST/SGST halves.
-                var shippedToIGST = SelectedPartner != null ? SelectedPartner.StateCode : Item.Head.StateCode;
+                // The party's state is preferred over the state picked on screen. IsIGSTVisible
+                // compares it with the store's state to choose between IGST and the CGST/SGST halves.
+                var shippedToIGST = SelectedPartner != null ? SelectedPartner.StateCode : CommonFunc.GetStateCodeByName(_selectedState);
                 var isIGSTVisble = _commonFuncDI.IsIGSTVisible(shippedToIGST, Common.CommonInfo.StoreStateCode);
                 Item.Head.GST = _isMarkNShowGST ? GST : 0;
 
@@ -728,7 +728,7 @@ namespace Red_Inventory_Management.ViewModel
                 CommonAldavel.TopMostWindow(dialog);
                 var result = dialog?.ShowDialog();
 
-                if (viewModel?.SelectedItems?.Count > 0)
+                if (result == true && viewModel?.SelectedItems?.Count > 0)
                 {
                     if (result == true)
                     {
