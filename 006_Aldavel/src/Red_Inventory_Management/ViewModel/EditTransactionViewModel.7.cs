@@ -154,7 +154,7 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
             paymentTransactionHeadListEntity.Head = new TransactionHeadEntity();
             paymentTransactionHeadListEntity.Head.PaymentType = paymentType;
             paymentTransactionHeadListEntity.Head.Id = receiptId;
-            isNewPayment = false;
+            isNewPayment = true;
         }
 
         if (paymentTransactionHeadListEntity == null)
@@ -326,12 +326,13 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
     }
 
     /// <summary>
-    /// The result is whatever the last record that touched the flag set. A later record with no
-    /// product, or with an empty id or batch, sets it back to true after an earlier false.
+    /// The result is false if any record fails the product name check. Otherwise it is whatever
+    /// the last record that touched the flag set.
     /// </summary>
     private bool IsAllProductsUpdateValid(IEnumerable<TransactionBodyListEntity> transactions,
         bool isProductUpdateValid)
     {
+        bool hasInvalidProduct = false;
         foreach (TransactionBodyListEntity record in transactions)
         {
             if (record.Product == null)
@@ -357,12 +358,13 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
                     if (!IsUpdateValidForProduct(record))
                     {
                         isProductUpdateValid = false;
+                        hasInvalidProduct = true;
                     }
                 }
             }
         }
 
-        return isProductUpdateValid;
+        return isProductUpdateValid && !hasInvalidProduct;
     }
 
     /// <summary>
@@ -411,6 +413,10 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
                         productListEntity.ExpiryDate = record.Body.ExpiryDate;
                         productListEntity.MFGDate = record.Body.MFGDate;
                         _manageProducts.NewProduct(productListEntity);
+                    }
+                    else
+                    {
+                        productListEntity.Id = record.Product?.Id;
                     }
                 }
                 else if (string.IsNullOrEmpty(record.Body.ProductCode))
@@ -474,7 +480,7 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
         string productCode)
     {
         List<ProductCodeEntity> productCodeEntities = new List<ProductCodeEntity>();
-        if (record.Product != null)
+        if (record.Product != null && !string.IsNullOrEmpty(record.Product.Id))
         {
             productCodeEntities.Add(new ProductCodeEntity
             {
@@ -755,7 +761,7 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
             {
                 SelectedBody = TransactionBody[0];
             }
-            else
+            else if (SelectedBody.Index + 1 < TransactionBody.Count)
             {
                 SelectedBody = TransactionBody[SelectedBody.Index + 1];
             }
@@ -774,7 +780,7 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
         {
             SelectedBody = TransactionBody[0];
         }
-        else
+        else if (SelectedBody.Index + 1 < TransactionBody.Count)
         {
             SelectedBody = TransactionBody[SelectedBody.Index + 1];
         }
