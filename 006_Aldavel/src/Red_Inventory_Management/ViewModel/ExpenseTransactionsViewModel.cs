@@ -120,9 +120,8 @@ namespace Red_Inventory_Management.ViewModel
                 // The report month and year come from the end of the chosen date range.
                 var monthPart = _toDate.Month;
                 var yearPart = _toDate.Year;
-                // The report loads every row from the current page start onward, so rows on
-                // earlier pages are left out.
-                var reportList = _manageTransactions.ListHead(_startingIndex,int.MaxValue,Filter,TransactionType);
+                // The report loads every row matching the filter, from the first page onward.
+                var reportList = _manageTransactions.ListHead(0,int.MaxValue,Filter,TransactionType);
                 _transactionsViewModelHelper.DownloadReport(parameter, reportList,
                         _transactionType, monthPart, yearPart ).FireAndForget(
                     result =>
