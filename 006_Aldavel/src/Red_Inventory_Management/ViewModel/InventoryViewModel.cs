@@ -606,7 +606,7 @@ namespace Red_Inventory_Management.ViewModel
 				// totals, so TotalQuantity and TotalValueOfStock may update after the page rows
 				// are shown. It reads _searchText when it starts, so it is the text as changed by
 				// the product code lookup, if that ran.
-				_manageTransactions.ListInventoryAsync(_searchText, startingIndex, int.MaxValue, sortData).FireAndForget((result =>
+				_manageTransactions.ListInventoryAsync(_searchText, 0, int.MaxValue, sortData).FireAndForget((result =>
 				{
 					// Only rows with positive quantity count; for example quantities 2.5, -1 and 3
 					// give a total of 5.5. The Body null check runs after Quantity has already
