@@ -245,7 +245,6 @@ public class LoginViewModel : BindableBase
                 MessageBox.Show("Software expire.Please renew.");
                 Renew();
             }
-            LoginWindow.DialogResult = true;
 
             var selectCompanyId = _commonFuncDI.GetSelectedCompanyId();
             CompanyInformationEntity company = _manageCompanyInformation.GetCompanyById(selectCompanyId);
@@ -270,12 +269,18 @@ public class LoginViewModel : BindableBase
                 }
             }
 
+            LoginWindow.DialogResult = true;
             LoginWindow.Close();
 
         }
         catch (ArgumentException ae)
         {
             MessageBox.Show(ae.Message, "Login error");
+        }
+        catch (Exception ex)
+        {
+            log.Error(ex);
+            MessageBox.Show(ex.Message, "Login error");
         }
     }
 
@@ -569,7 +574,7 @@ public class LoginViewModel : BindableBase
             Dictionary<string, decimal> openingStocks = new Dictionary<string, decimal>();
             GetOpeningBalance(ref startingIndex, batchSize, ref hasMoreData, filter, allTransactions,
                 openingBalances);
-            var oldDatabasePath = @"C:\System\Database-3Testing.db";
+            var oldDatabasePath = System.IO.Path.Combine(CommonInfo.SystemFilePath, CommonInfo.GetDatabaseName() + ".db");
             var newDatabasePath = @"C:\System\New_Database.db";
 
             var importAction = new ImportAction();
