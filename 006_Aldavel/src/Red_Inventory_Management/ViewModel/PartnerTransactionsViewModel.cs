@@ -160,13 +160,17 @@ namespace Red_Inventory_Management.ViewModel
         /// </summary>
         private void Submit(object parameter)
         {
-            if (_listReceivable.Count > 0)
+            if (_listReceivable != null && _listReceivable.Count > 0)
             {
                 SelectedItem = _listReceivable.FirstOrDefault();
             }
             else
             {
-                SelectedItem = _listPayable.FirstOrDefault();
+                SelectedItem = _listPayable?.FirstOrDefault();
+            }
+            if (SelectedItem == null)
+            {
+                return;
             }
             Details(null);
         }
@@ -302,11 +306,11 @@ namespace Red_Inventory_Management.ViewModel
             get => _searchText;
             set
             {
-                // Debounce: each keystroke creates a fresh one-shot timer. The search runs 1000 ms
-                // after the timer starts, on a thread-pool thread. Timers created earlier are not
-                // cancelled, so one quick burst of typing can start several filter passes.
+                // Debounce: each keystroke replaces the pending one-shot timer. The search runs
+                // 1000 ms after the last keystroke, on a thread-pool thread.
                 try
                 {
+                    _timerSearch?.Dispose();
                     _timerSearch = new Timer(FilterItems, value, Timeout.Infinite, Timeout.Infinite);
                     _timerSearch.Change(1000, Timeout.Infinite);
                     SetProperty(ref _searchText, value);
@@ -580,8 +584,8 @@ namespace Red_Inventory_Management.ViewModel
                     return;
                 }
 
-                // Each partner is passed to GenerateInvoicePdf with PDF output switched on.
-                foreach (var item in _listReceivable)
+                // Each checked partner is passed to GenerateInvoicePdf with PDF output switched on.
+                foreach (var item in _listReceivable.Where(x => x.IsGeneratePDF))
                 {
                     GenerateInvoicePdf(FOLDER_NAME, _selectedTemplate, item, true);
                 }
