@@ -384,11 +384,14 @@ namespace Red_Inventory_Management.ViewModel
         {
            
             string FilePartnerEdit = CommonInfo.SystemFilePath + "//" + _commonFuncDI.GetSettingFileName(CommonInfo.StoreType);
-            // With no settings file the selection stays null and no preview is loaded.
-            if (!File.Exists(FilePartnerEdit))
+            // In single-user mode with no settings file the selection stays null and no preview is loaded.
+            if (!File.Exists(FilePartnerEdit) && _fileConfig.IsMultiUser == "false")
                 return;
             XmlDocument xdDoc = new XmlDocument();
-            xdDoc.Load(FilePartnerEdit);
+            if (File.Exists(FilePartnerEdit))
+                xdDoc.Load(FilePartnerEdit);
+            else
+                xdDoc.LoadXml("<Document></Document>");
             string nodeName = _commonFuncDI.GetNodeName(_transactionType, false);
             
 
@@ -405,12 +408,12 @@ namespace Red_Inventory_Management.ViewModel
             else
             {
                 TransactionSettingDetail transactionSettingDetail = _manageTransactionSetting.GetTransactionSetting(CommonInfo.SelectedCompanyId, _transactionType);
-                // This line throws if the server has no setting for this company and type.
-                SelectedSample = transactionSettingDetail.Template;
+                // If the server has no setting for this company and type, the selection stays null.
+                SelectedSample = transactionSettingDetail?.Template;
             }
             // A missing or empty-node selection falls back to sample1. Assigning it also loads
             // that sample's preview.
-            if(SelectedSample == null)
+            if(string.IsNullOrEmpty(SelectedSample))
                 SelectedSample = "sample1";
 
         }
