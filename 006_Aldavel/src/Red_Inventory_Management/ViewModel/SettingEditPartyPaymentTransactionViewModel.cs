@@ -502,8 +502,8 @@ namespace Red_Inventory_Management.ViewModel
 
         /// <summary>
         /// Creates the online transaction setting when none exists (null or empty Id), otherwise
-        /// updates it. Counter start is always sent as 1 and padding as 4, so the counter start and
-        /// padding shown on screen are not sent.
+        /// updates it. A new setting is sent with counter start 1 and padding 4; an update sends the
+        /// counter start and padding shown on screen.
         /// </summary>
         private void AddTransactionSetting(string templateName, TransactionType transactionType, string prefix,
             bool isPaymentIn)
@@ -516,9 +516,9 @@ namespace Red_Inventory_Management.ViewModel
                     return;
                 }
 
-                // This lookup does not pass isPaymentIn, unlike the one in ReadVisibility.
+                // This lookup passes isPaymentIn, like the one in ReadVisibility.
                 var transactionSetting = this._manageTransactionSetting.GetTransactionSetting(
-                    Common.CommonInfo.SelectedCompanyId, transactionType);
+                    Common.CommonInfo.SelectedCompanyId, transactionType, isPaymentIn: isPaymentIn);
 
                 if (transactionSetting == null || transactionSetting.Id == Guid.Empty)
                 {
@@ -546,8 +546,8 @@ namespace Red_Inventory_Management.ViewModel
                              Id = transactionSetting.Id,
                              ClientId = Common.CommonInfo.ClientId,
                              CompanyId = Common.CommonInfo.SelectedCompanyId,
-                             InvoiceCounterStart = 1,
-                             InvoiceNumberPadding = 4,
+                             InvoiceCounterStart = this._paymentCounterStart,
+                             InvoiceNumberPadding = this._paymentNumberPadding,
                              InvoicePostfix = "",
                              InvoicePrefix = prefix,
                              Template = templateName,
