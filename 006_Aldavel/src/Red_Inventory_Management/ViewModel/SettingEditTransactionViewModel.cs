@@ -433,12 +433,12 @@ namespace Red_Inventory_Management.ViewModel
                 case TransactionType.Purchase:
                 case TransactionType.PurchaseReturn:
                 case TransactionType.CreditNote:
-                    // The grid read later overwrites ShowLastSoldPrice from the file, so this
+                    // The grid read sets ShowLastSoldPrice from the file, so this
                     // type-based value stands only for the header and footer.
-                    ShowLastSoldPrice = true;
+                    ShowLastSoldPrice = ShowGridSetting ? ShowLastSoldPrice : true;
                     break;
                 default:
-                    ShowLastSoldPrice = false;
+                    ShowLastSoldPrice = ShowGridSetting && ShowLastSoldPrice;
                     break;
             }
             TransactionTypes = transactionType.ToString();
@@ -538,6 +538,7 @@ namespace Red_Inventory_Management.ViewModel
             var fileName = Common.CommonInfo.SystemFilePath + "//" + _commonFuncDI.GetSettingFileName(Common.CommonInfo.StoreType);
             if (!File.Exists(fileName))
             {
+                ReadSettingForMultiUser();
                 return;
             }
             var xDoc = new XmlDocument();
@@ -581,6 +582,7 @@ namespace Red_Inventory_Management.ViewModel
             var fileName = Common.CommonInfo.SystemFilePath + "//" + _commonFuncDI.GetSettingFileName(Common.CommonInfo.StoreType);
             if (!File.Exists(fileName))
             {
+                ReadSettingForMultiUser();
                 return;
             }
             var xmlDocText = new XmlDocument();
@@ -773,7 +775,7 @@ namespace Red_Inventory_Management.ViewModel
             SetAttributeValue(xDocRateVisibility, xnProductEdit, "ShowExpiryDate", _showExpiry.ToString());
             SetAttributeValue(xDocRateVisibility, xnProductEdit, "ShowMFGDate", _showMFGDateColumn.ToString());
             // IMPORTANT :UseLastSoldPrice IS NEEDED WHILE EDIT INVOICE
-            _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "UseLastSoldPrice", _useLastSoldPrice.ToString());
+            _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "UseLastSoldPrice", (_useLastSoldPrice ?? false).ToString());
             _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "ShowAmountAfterDiscount", _showAmountAfterDiscount.ToString());
             _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "ShowNetRate", _showNetRateColumn.ToString());
             // ShowQuantity and ShowAmount each keep a visibility attribute and a second named
@@ -789,10 +791,9 @@ namespace Red_Inventory_Management.ViewModel
             _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "ShowWeight", _showWeightColumn.ToString());
             _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "UseFirstProductDiscountForAll", _useFirstProductDiscountForAll.ToString(), "value");
 
-            // _selectDiscountType must be non-null here. ReadVisibilityForGrid sets it, but if the
-            // settings file was missing at load it is null and this line throws, which aborts the
-            // save.
-            _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "ShowHeaderDiscount", _selectDiscountType.ToString(), "value");
+            // ReadVisibilityForGrid sets _selectDiscountType, but if the settings file was missing
+            // at load it is null and Percentage is written instead.
+            _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "ShowHeaderDiscount", _selectDiscountType ?? DiscountTypeEnum.Percentage.ToString(), "value");
             _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "UseWeightForMultiplication", _useWeightForMultiplication.ToString(), "value");
             _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "ShowProductName", _isNameReadOnly.ToString(), "IsReadOnly");
             _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "ShowLastSoldPrice", _showLastSoldPrice.ToString(), "value");
@@ -1012,7 +1013,7 @@ namespace Red_Inventory_Management.ViewModel
             _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "ShowDocument", _showDocument.ToString());
             _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "ShowBottomAD", _showBottomAD.ToString());
             _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "ShowSecondPayment", _showSecondPayment.ToString());
-            _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "DescriptionText", _descriptionText.ToString());
+            _commonFuncDI.SetAttributeValue(xDocRateVisibility, xnProductEdit, "DescriptionText", _descriptionText ?? "", "value");
             xDocRateVisibility.Save(fileName);
             AddTransactionSetting(null);
         }
@@ -1143,23 +1144,21 @@ namespace Red_Inventory_Management.ViewModel
                 // record is updated.
                 if (transactionData == null || transactionData.Id == Guid.Empty)
                 {
-                    // transactionData may be null on this branch. The Template fallback and the
-                    // ShowVehicleNumber assignment then dereference null, and the catch only logs
-                    // the message.
-                    var data = _commonFuncDI.Map<TransactionSettingPost>(transactionData);
+                    // transactionData may be null on this branch, so a new record is built then.
+                    var data = transactionData == null ? new TransactionSettingPost() : _commonFuncDI.Map<TransactionSettingPost>(transactionData);
                     data.ClientId = Common.CommonInfo.ClientId;
                     data.CompanyId = Common.CommonInfo.SelectedCompanyId;
                     data.InvoiceCounterStart = _invoiceCounterStart;
                     data.InvoiceNumberPadding = _invoiceNumberPadding;
                     data.InvoicePostfix = _invoicePostfix;
                     data.InvoicePrefix = _invoicePrefix;
-                    data.Template = templateName == null ? transactionData.Template : templateName;
+                    data.Template = templateName == null ? transactionData?.Template : templateName;
                     data.TransactionType = _transactionType;
                     data.CESS1_Text = _cess1Text;
                     data.CESS2_Text = _cess2Text;
                     // This sets the fetched object, not the posted data, so it does not reach the
                     // add or update call.
-                    transactionData.ShowVehicleNumber = _showVehicleNumber;
+                    if (transactionData != null) transactionData.ShowVehicleNumber = _showVehicleNumber;
                     _manageTransactionSetting.AddTransactionSetting(data);
                 }
                 else
