@@ -147,6 +147,9 @@ namespace Red_Inventory_Management.ViewModel
             // (case-insensitive), so a hand-edited value such as "yes" fails the whole load.
             NewFormat = System.Convert.ToBoolean(strNewFormat);
 
+            String strPreviousBalance = _commonFuncDI.ReadeAttrAsStr(node, existingFolderName, "ShowPreviousBalance", true.ToString());
+            ShowPreviousBalance = System.Convert.ToBoolean(strPreviousBalance);
+
             String strWorkOrderNumber = _commonFuncDI.ReadeAttrAsStr(node, "ShowWorkOrderNumber", "visibility", false.ToString());
             ShowWorkOrderNumber = System.Convert.ToBoolean(strWorkOrderNumber);
 
@@ -197,8 +200,8 @@ namespace Red_Inventory_Management.ViewModel
         #region Properties
             
         /// <summary>
-        /// Plain setters below raise no change notification, so the view only reflects values that
-        /// exist when it binds.
+        /// The plain caption-text setters below raise no change notification, so the view only
+        /// reflects values that exist when it binds.
         /// </summary>
         private bool _showPreviousBalance;
         public bool ShowPreviousBalance
@@ -209,7 +212,7 @@ namespace Red_Inventory_Management.ViewModel
             }
             set
             {
-                _showPreviousBalance = value;
+                SetProperty(ref _showPreviousBalance, value);
             }
         }
 
@@ -222,7 +225,7 @@ namespace Red_Inventory_Management.ViewModel
             }
             set
             {
-                _newFormat = value;
+                SetProperty(ref _newFormat, value);
             }
         }
 
@@ -243,7 +246,7 @@ namespace Red_Inventory_Management.ViewModel
         public bool ShowWorkOrderNumber
         {
             get { return _showWorkOrderNumber; }
-            set { _showWorkOrderNumber = value; }
+            set { SetProperty(ref _showWorkOrderNumber, value); }
         }
         private string _referenceText;
         public string ReferenceText
@@ -261,7 +264,7 @@ namespace Red_Inventory_Management.ViewModel
         public bool ShowReference
         {
             get { return _showReference; }
-            set { _showReference = value; }
+            set { SetProperty(ref _showReference, value); }
         }
         private string _shipToNameText;
         public string ShipToNameText
@@ -279,7 +282,7 @@ namespace Red_Inventory_Management.ViewModel
         public bool ShowShipToName
         {
             get { return _showShipToName; }
-            set { _showShipToName = value; }
+            set { SetProperty(ref _showShipToName, value); }
         }
         private string _shipToAddressText;
         public string ShipToAddressText
@@ -297,7 +300,7 @@ namespace Red_Inventory_Management.ViewModel
         public bool ShowShipToAddress
         {
             get { return _showShipToAddress;  }
-            set { _showShipToAddress = value; }
+            set { SetProperty(ref _showShipToAddress, value); }
         }
         private string _dispatchFromText;
         public string DispatchFromText
@@ -381,8 +384,8 @@ namespace Red_Inventory_Management.ViewModel
 
             String existingFolderName = _commonFuncDI.GetTemplateFolderName(_transactionType, false);
             _commonFuncDI.SetAttributeValue(doc, node, existingFolderName, this._selectedSample, "value");
-            // ShowPreviousBalance is written but never read back in ReadVisibility, so the stored
-            // value does not restore the checkbox.
+            // ShowPreviousBalance is stored under the template-folder element and read back from
+            // there in ReadVisibility.
             _commonFuncDI.SetAttributeValue(doc, node, existingFolderName, this._showPreviousBalance.ToString(), "ShowPreviousBalance");
             _commonFuncDI.SetAttributeValue(doc, node, existingFolderName, this._newFormat.ToString(), "NewFormat");
             
