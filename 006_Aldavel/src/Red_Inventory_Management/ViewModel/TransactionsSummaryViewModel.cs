@@ -933,8 +933,8 @@ namespace Red_Inventory_Management.ViewModel
             #region Only for item entry mode
             if (IsGridMode(Item))
             {
-                // A view model and a receipt number are prepared only for textile showroom and
-                // mandi store types.
+                // A view model and a receipt number are prepared here for textile showroom and
+                // mandi store types. Other store types get a view model further below.
                 if (CommonInfo.StoreType == CommonInfo.StoreTypes.Dynamic.GetEnumDescription() || CommonInfo.StoreType == CommonInfo.StoreTypes.Mandi.GetEnumDescription())
                 {
                     EditTransactionSummaryViewModel editTransactionViewModel;
@@ -948,6 +948,13 @@ namespace Red_Inventory_Management.ViewModel
             }
 
             #endregion
+
+            if (ETVM == null)
+            {
+                var newTransactionViewModel = GetEditTransactionObject(Item);
+                newTransactionViewModel.InitializeAsync();
+                ETVM = newTransactionViewModel;
+            }
 
             // Handlers are attached before the window opens, so a save made right away is still
             // reported.
