@@ -996,17 +996,18 @@ namespace Red_Inventory_Management.ViewModel
                     {
                         var remainingQuantity = _manageTransactions.GetRemainingQuantity(item.Product.Id);
                         var totalPrice = (remainingQuantity * item.Product.AverageCostPrice);
-                        var lineItemPrice = item.Body.Quantity * item.Body.Price;
+                        var productLines = list.Where(x => x.Product?.Id == item.Product.Id).ToList();
+                        var lineItemPrice = productLines.Sum(x => x.Body.Quantity * x.Body.Price);
+                        var lineQuantity = productLines.Sum(x => x.Body.Quantity);
                         var remainingPrice = totalPrice - lineItemPrice;
-                        if (item.Product != null)
+                        if (item.Product != null && remainingQuantity != lineQuantity)
                         {
                             // Gives the average cost of stock left after this purchase's lines are
                             // removed. Example: 10 units left at an average of 5 is 50. Removing a
                             // line of 4 units at 6 takes away 24. That leaves 26 over 6 units,
-                            // about 4.33. If the line held all remaining units, the divisor is
-                            // zero and the exception makes the method return null. A product
-                            // appearing twice also throws, on the duplicate key.
-                            averagePriceToUpdate.Add(item.Product.Id, remainingPrice.GetValueOrDefault() / (remainingQuantity - item.Body.Quantity));
+                            // about 4.33. All lines of the same product are removed together. A
+                            // product with no units left keeps its current average.
+                            averagePriceToUpdate[item.Product.Id] = remainingPrice.GetValueOrDefault() / (remainingQuantity - lineQuantity);
                         }
                     }
 
@@ -1819,6 +1820,7 @@ namespace Red_Inventory_Management.ViewModel
             if (currentReceiptNumberForPayment == null)
             {
                 currentReceiptNumberForPayment = editPartyPaymentTransactionViewModel.ReceiptNumber;
+                CommonFunc.SetCurrentReceiptNumberForPayment(currentReceiptNumberForPayment);
             }
             else
             {
@@ -2122,15 +2124,16 @@ namespace Red_Inventory_Management.ViewModel
                     if ((Filter as SortData).ColumnName == "Date")
                     {
                         list = _manageTransactions.ListHead(_startingIndex, _numberOfRecords, Filter, TransactionType);
-
+                        FilterPaymentOut(parameter, list);
                     }
                     else if ((Filter as SortData).ColumnName == "ReceiptNumber")
                     {
                         _manageTransactions.ListHead<string>(_startingIndex, _numberOfRecords, Filter, TransactionType).FireAndForget(result =>
                         {
-                            // This assignment happens in a callback, so FilterPaymentOut may run
-                            // before it with a null list.
+                            // This assignment happens in a callback, so the list is filtered here
+                            // once it arrives.
                             list = result;
+                            FilterPaymentOut(parameter, list);
                         },
                            ex =>
                            {
@@ -2138,7 +2141,6 @@ namespace Red_Inventory_Management.ViewModel
                            });
 
                     }
-                    FilterPaymentOut(parameter, list);
                     CaluclateSum(Filter);
                 }
                 
@@ -2349,7 +2351,7 @@ namespace Red_Inventory_Management.ViewModel
                         }
                         else
                         {
-                            List = list;
+                            List = _isEWayBill ? list.Where(z => !string.IsNullOrEmpty(z.Head.EWayBillNumber)).ToList() : list;
                         }
                     },
                      ex =>
