@@ -268,11 +268,11 @@ namespace Red_Inventory_Management.ViewModel
             TotalCredit = 0;
             TotalTransactions = 0;
 
-            // The totals are reset first so that repeated reloads do not add up. A null row is
-            // skipped.
+            // The totals are reset first so that repeated reloads do not add up. A row without a
+            // Head is skipped.
             foreach (var item in transactionHeads ?? new List<TransactionHeadListEntity>())
             {
-                if (item == null)
+                if (item?.Head == null)
                 {
                     continue;
                 }
