@@ -33,10 +33,10 @@ namespace task_2_sample.Views
                     FlowDocument printDoc = DocumentViewer.Document;
 
                     // Set consistent properties
-                    printDoc.PageWidth = 1024; // Set a fixed or dynamic page width if needed
-                    printDoc.PageHeight = 1200; // Set a fixed page height if needed
-                    // The column width comes from the printer's printable width while the page
-                    // width stays fixed at 1024.
+                    printDoc.PageWidth = printDialog.PrintableAreaWidth; // Set a fixed or dynamic page width if needed
+                    printDoc.PageHeight = printDialog.PrintableAreaHeight; // Page height follows the printable area
+                    // The column width and the page width both come from the printer's printable
+                    // width.
                     printDoc.ColumnWidth = printDialog.PrintableAreaWidth; // Responsive column width
                     printDoc.PagePadding = new Thickness(50);
 
