@@ -42,10 +42,10 @@ namespace task_2_sample.Views
                 // means the column has content and stays visible.
                 bool columnIsEmpty = dataGrid.Items.Cast<object>().Any(item =>
                 {
-                    // Only cells whose content is a TextBlock count; template columns with other
-                    // content are collapsed.
+                    // Cells that are not realized, or whose content is not a TextBlock, count as
+                    // having content, so such columns stay visible.
                     var cellContent = column.GetCellContent(item) as TextBlock;
-                    return cellContent != null && !string.IsNullOrWhiteSpace(cellContent.Text);
+                    return cellContent == null || !string.IsNullOrWhiteSpace(cellContent.Text);
                 });
 
                 // Set the column visibility based on whether it has content
