@@ -19,11 +19,11 @@ namespace QuaraLix
             // be consumed before serialization.
             if (enumerable != null && !enumerable.GetEnumerator().MoveNext())
             {
-                // Empty collection: skip writing
+                // Empty collection: skip writing; after a property name, whose value must follow, write null
+                if (writer.WriteState == WriteState.Property)
+                    writer.WriteNull();
                 return;
             }
-            // Only the value is skipped, not the property name, so the converter needs a caller
-            // that omits it.
             serializer.Serialize(writer, value);
         }
 
