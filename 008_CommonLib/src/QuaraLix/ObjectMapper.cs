@@ -50,7 +50,7 @@ public class ObjectMapper
                         {
                             // Each item is mapped by its runtime type, so derived items keep their
                             // own properties; a null item throws.
-                            var destItem = typeof(ObjectMapper)
+                            var destItem = item is string ? item : typeof(ObjectMapper)
                                 .GetMethod(nameof(Map), BindingFlags.Public | BindingFlags.Instance)
                                 .MakeGenericMethod(item.GetType(), elementType)
                                 .Invoke(this, new[] { item });
