@@ -64,7 +64,10 @@ namespace Module.EmailSenderSmtp.Services
                 // address.
                 msg.From.Add(new MailboxAddress(_emailConfig.SmtpUsername, _emailConfig.SmtpUsername));
                 msg.To.Add(new MailboxAddress("to", toEmail));
-                foreach (string s in bccEmail.Split(',')) { msg.Bcc.Add(new MailboxAddress("bcc", s)); }
+                if (!string.IsNullOrEmpty(bccEmail))
+                {
+                    foreach (string s in bccEmail.Split(',')) { msg.Bcc.Add(new MailboxAddress("bcc", s)); }
+                }
                 msg.Subject = subject;
                 var builder = new BodyBuilder();
                 // The path is read when the body is built, so a missing file fails before any
@@ -128,7 +131,10 @@ namespace Module.EmailSenderSmtp.Services
                 MimeMessage msg = new MimeMessage();
                 msg.From.Add(new MailboxAddress(_emailConfig.SmtpUsername, _emailConfig.SmtpUsername));
                 msg.To.Add(new MailboxAddress("to", toEmail));
-                foreach (string s in bccEmail.Split(',')) { msg.Bcc.Add(new MailboxAddress("bcc", s)); }
+                if (!string.IsNullOrEmpty(bccEmail))
+                {
+                    foreach (string s in bccEmail.Split(',')) { msg.Bcc.Add(new MailboxAddress("bcc", s)); }
+                }
                 msg.Subject = subject;
                 var builder = new BodyBuilder();
                 if (!string.IsNullOrEmpty(filePath)) { builder.Attachments.Add(filePath); }
@@ -143,7 +149,7 @@ namespace Module.EmailSenderSmtp.Services
                         await emailClient.AuthenticateAsync(_emailConfig.SmtpUsername, _emailConfig.SmtpPassword);
                     }
 
-                    // Send failures are caught here and are neither logged nor rethrown.
+                    // Send failures are caught and logged here, not rethrown.
                     try
                     {
                         await emailClient.SendAsync(msg);
@@ -151,6 +157,7 @@ namespace Module.EmailSenderSmtp.Services
                     catch (Exception ex2)
                     {
                         string emailStatus = ex2.Message;
+                        log.Error("EmailSender-SendEmailAsync-- " + emailStatus, ex2);
                     }
                     await emailClient.DisconnectAsync(true);
                 }
