@@ -57,9 +57,9 @@ namespace GSTRAPI
                 }
 
                 string apiUrl = _fileConfigGst.baseUrl + _fileConfigGst.Authentication;
-                string fields = $"email={_fileConfigGst.EWayBillAuthenticationEmail}" +
-                $"&username={CommonInfo.GSPUserNameForEWayBill}" +
-                $"&password={CommonInfo.GSPPasswordForEWayBill}";
+                string fields = $"email={Uri.EscapeDataString(_fileConfigGst.EWayBillAuthenticationEmail ?? string.Empty)}" +
+                $"&username={Uri.EscapeDataString(CommonInfo.GSPUserNameForEWayBill ?? string.Empty)}" +
+                $"&password={Uri.EscapeDataString(CommonInfo.GSPPasswordForEWayBill ?? string.Empty)}";
 
                 // The email, user name and password are appended straight after the configured
                 // Authentication path. That path must therefore already end where the query fields
@@ -131,9 +131,9 @@ namespace GSTRAPI
                 }
 
                 string apiUrl = _fileConfigGst.baseUrl + _fileConfigGst.Authentication;
-                string fields = $"email={email}" +
-                $"&username={userName}" +
-                $"&password={passwword}";
+                string fields = $"email={Uri.EscapeDataString(email ?? string.Empty)}" +
+                $"&username={Uri.EscapeDataString(userName ?? string.Empty)}" +
+                $"&password={Uri.EscapeDataString(passwword ?? string.Empty)}";
 
                 apiUrl = apiUrl + fields;
 
