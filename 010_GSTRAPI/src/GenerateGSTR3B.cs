@@ -26,7 +26,11 @@ namespace GSTRAPI
             {
                 // Only the directory part of filePath is used. The file name is always
                 // GSTR3B_{month}_{year}.json with an unpadded month, e.g. GSTR3B_4_2023.json.
-                var d = Path.GetDirectoryName(filePath);
+                var d = string.IsNullOrEmpty(filePath) ? "" : Path.GetDirectoryName(filePath);
+                if (string.IsNullOrEmpty(d))
+                {
+                    d = Directory.GetCurrentDirectory();
+                }
                 if (!Directory.Exists(d))
                 {
                     Directory.CreateDirectory(d);
