@@ -4,8 +4,8 @@ using Newtonsoft.Json;
 namespace GSTRAPI
 {
     /// <summary>
-    /// Writes nothing for an empty collection, so an empty section does not appear as an empty
-    /// array.
+    /// Writes nothing for an empty collection (null when it is a property value), so an empty
+    /// section does not appear as an empty array.
     /// </summary>
     public class IgnoreEmptyEnumerableConverter : JsonConverter
     {
@@ -23,6 +23,10 @@ namespace GSTRAPI
             // normal serialization.
             if (i != null && !i.GetEnumerator().MoveNext())
             {
+                if (writer.WriteState == WriteState.Property)
+                {
+                    writer.WriteNull();
+                }
                 return;
             }
             

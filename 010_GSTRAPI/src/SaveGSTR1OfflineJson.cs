@@ -51,8 +51,8 @@ namespace GSTRAPI
         public Array txpda { get; set; }
         public HSNDataComplete hsn { get; set; }
         /// <summary>
-        /// A null section is skipped, and the converter also skips an empty one, so neither appears
-        /// in the file.
+        /// A null section is skipped; the converter writes an empty one as null, since its name is
+        /// already written.
         /// </summary>
         [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
         [Newtonsoft.Json.JsonConverter(typeof(IgnoreEmptyEnumerableConverter))]
