@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Globalization;
+using System.Text;
 
 namespace GSTRAPI;
 
@@ -55,7 +57,7 @@ public static class SimpleJsonSerializer
 
         // Handle strings and booleans
         if (value is string str)
-            return $"\"{str.Replace("\"", "\\\"")}\""; // Escape quotes
+            return EscapeString(str); // Escape quotes, backslashes and control characters
         if (value is bool b)
             return value.ToString().ToLower();
 
@@ -66,7 +68,24 @@ public static class SimpleJsonSerializer
             return $"[{string.Join(",", items)}]";
         }
 
-        // Default fallback to ToString for other types
-        return value.ToString().ToLower();
+        // Numbers are written in invariant culture
+        if (value is sbyte or byte or short or ushort or int or uint or long or ulong or float or double or decimal)
+            return (Convert.ToString(value, CultureInfo.InvariantCulture) ?? "").ToLower();
+
+        // Default fallback to ToString for other types, written as a JSON string
+        return EscapeString(Convert.ToString(value, CultureInfo.InvariantCulture) ?? "");
+    }
+
+    private static string EscapeString(string s)
+    {
+        var sb = new StringBuilder("\"");
+        foreach (var c in s)
+        {
+            if (c == '"') sb.Append("\\\"");
+            else if (c == '\\') sb.Append("\\\\");
+            else if (c < 0x20) sb.Append("\\u").Append(((int)c).ToString("x4", CultureInfo.InvariantCulture));
+            else sb.Append(c);
+        }
+        return sb.Append('"').ToString();
     }
 }
