@@ -32,7 +32,7 @@ namespace GSTRAPI
             // Default options; the client is created per call and not reused.
             var options = new RestClientOptions();
             var client = new RestClient(options);
-            var request = new RestRequest("");
+            var request = new RestRequest(url);
             request.AddHeader("accept", "application/json");
             // The portal expects an explicit JSON accept header and an API version header.
             request.AddHeader("x-api-version", "1.0");
