@@ -382,7 +382,7 @@ namespace GSTRAPI.Validations
         }
 
         /// <summary>
-        /// Per invoice, 'val' must lie within 1.00 of the sum of txval, camt, iamt and samt over
+        /// Per invoice, 'val' must lie within 1.00 of the sum of txval, camt, iamt, samt and csamt over
         /// its items. A ctin block without 'inv', or an invoice without 'itms', throws here.
         /// </summary>
         public List<string> ValidateInvoiceTotals(string json)
@@ -412,9 +412,8 @@ namespace GSTRAPI.Validations
                             double iamt = det["iamt"]?.ToObject<double>() ?? 0;
                             double csamt = det["csamt"]?.ToObject<double>() ?? 0;
 
-                            // csamt is read but left out of the sum, so an invoice with cess is
-                            // compared without it.
-                            calculatedTotal += txval + camt + iamt + samt;
+                            // csamt is included, so an invoice with cess is compared with it.
+                            calculatedTotal += txval + camt + iamt + samt + csamt;
                         }
 
                         double diff = Math.Abs(declaredTotal - calculatedTotal);
