@@ -166,7 +166,7 @@ namespace GSTRAPI.Validations
                 // Invoice numbers are grouped within one buyer's invoices, not across buyers.
                 var duplicates = obj.inv.GroupBy(x => x.inum);
 
-                duplicateInvoice = new List<string>();
+                duplicateInvoice ??= new List<string>();
                 foreach (var dup in duplicates)
                 {
                     if (dup.Count() > 1)
