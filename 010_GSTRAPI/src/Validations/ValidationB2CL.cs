@@ -115,23 +115,17 @@ namespace GSTRAPI.Validations
             return false;
         }
 
-        private List<int>? GetDuplicateInvoiceNumber(List<B2CLInvoice>? list)
+        private List<string>? GetDuplicateInvoiceNumber(List<B2CLInvoice>? list)
         {
-            List<int>? duplicateInvoice = null;
-            foreach (var obj in list)
-            {
-                var duplicates = obj.b2cl.GroupBy(x => x.inum);
+            List<string>? duplicateInvoice = new List<string>();
+            // Invoice numbers are grouped across all place-of-supply groups.
+            var duplicates = list.SelectMany(obj => obj.b2cl).GroupBy(x => x.inum);
 
-                duplicateInvoice = new List<int>();
-                foreach (var dup in duplicates)
+            foreach (var dup in duplicates)
+            {
+                if (dup.Count() > 1)
                 {
-                    if (dup.Count() > 1)
-                    {
-                        // Invoice numbers must be numeric strings here, because Convert.ToInt32
-                        // throws FormatException on any other text.
-                        var val = Convert.ToInt32(dup.Key);
-                        duplicateInvoice.Add(val);
-                    }
+                    duplicateInvoice.Add(dup.Key);
                 }
             }
             return duplicateInvoice;
