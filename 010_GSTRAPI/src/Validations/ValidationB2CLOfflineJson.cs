@@ -123,22 +123,19 @@ namespace GSTRAPI.Validations
             }
             return false;
         }
-        private List<int>? GetDuplicateInvoiceNumber(List<B2CLInvoiceOfflineJson>? list)
+        private List<string>? GetDuplicateInvoiceNumber(List<B2CLInvoiceOfflineJson>? list)
         {
-            List<int>? duplicateInvoice = null;
+            List<string>? duplicateInvoice = null;
             foreach (var obj in list)
             {
                 var duplicates = obj.b2cl.GroupBy(x => x.inum);
 
-                duplicateInvoice = new List<int>();
+                duplicateInvoice ??= new List<string>();
                 foreach (var dup in duplicates)
                 {
                     if (dup.Count() > 1)
                     {
-                        // Requires numeric invoice numbers. Convert.ToInt32 throws on non-numeric
-                        // text.
-                        var val = Convert.ToInt32(dup.Key);
-                        duplicateInvoice.Add(val);
+                        duplicateInvoice.Add(dup.Key);
                     }
                 }
             }
