@@ -203,7 +203,8 @@ namespace BusinessLayer.API
             List<ClientDTO> clientDTOs = result.Content.ReadFromJsonAsync<List<ClientDTO>>().Result;
             log.Info("Call 1");
 
-            ClientDTO clientDTODetail = clientDTOs.FirstOrDefault()!;
+            ClientDTO clientDTODetail = clientDTOs?.FirstOrDefault()!;
+            if (clientDTODetail == null) return null;
             #region Caching
             CacheStorage.AddInCache(_memoryCache, apiPath, clientDTODetail);
             CacheStorage.AddInCache(_memoryCache, clientDTODetail.Id.ToString(), clientDTODetail);
@@ -298,7 +299,7 @@ namespace BusinessLayer.API
             if (_memoryCache.TryGetValue(apiPath, out cachedList!))
             {
                 if(cachedList != null && cachedList.Count > 0)
-                    return cachedList;
+                    return cachedList.Where(x => x.Username != "admin").ToList();
             }
 
             ClientDTO? result = _httpClient.GetFromJsonAsync<ClientDTO>(apiPath).Result;
@@ -487,7 +488,7 @@ namespace BusinessLayer.API
             {
                 ClientDTO? clientDTO1 = result.Content.ReadFromJsonAsync<ClientDTO>().Result;
 
-                userRole = RoleEnum.Admin;
+                userRole = clientDTO1?.Users?.FirstOrDefault(x => x.UserId == userId)?.Role ?? RoleEnum.Admin;
                
                 CacheStorage.AddInCache(_memoryCache, dlt.ClientId.ToString(), clientDTO1);
                 foreach (var item in clientDTO1.CompanyDTOs!)
