@@ -138,9 +138,9 @@ namespace BusinessLayer.API
             string _companyId = Common.CommonInfo.SelectedCompanyId;
             Guid _clientId = Common.CommonInfo.ClientId.GetValueOrDefault();
             bool _isSeparateProductsForEveryCompany = Common.CommonInfo.IsSeparateProductsForEveryCompany;
-            // The search text is placed in the query unescaped, so reserved characters change what
-            // the service receives.
-            url = url + $"?searchText={searchText}&companyId={_companyId}&clientId={_clientId}&isSeparateProductsForEveryCompany={_isSeparateProductsForEveryCompany}";
+            // The search text is escaped before it is placed in the query, so reserved characters
+            // reach the service as part of the text.
+            url = url + $"?searchText={Uri.EscapeDataString(searchText ?? string.Empty)}&companyId={_companyId}&clientId={_clientId}&isSeparateProductsForEveryCompany={_isSeparateProductsForEveryCompany}";
                         
             var response = _httpClient.GetAsync(url).Result;
             if (response.IsSuccessStatusCode)
