@@ -381,7 +381,7 @@ namespace BusinessLayer.API
             var compId = Convert.ToString(_commonFunc.GetSelectedCompanyId());
 
             var apiPath = (_fileConfig.BaseUrlAPI + _config.ProductsIQueryable)
-                                                .Replace("{para1}", productName)
+                                                .Replace("{para1}", Uri.EscapeDataString(productName ?? string.Empty))
                                                 .Replace("{batchNumber}", batchNumber)
                                                 .Replace("{companyId}", compId);
 
@@ -427,7 +427,7 @@ namespace BusinessLayer.API
             int numberOfRecords = 20;
 
             var apiPath = (_fileConfig.BaseUrlAPI + _config.IsMoreThanOneProductExistBySameName)
-                                                            .Replace("{name}", name)
+                                                            .Replace("{name}", Uri.EscapeDataString(name ?? string.Empty))
                                                             .Replace("{startingIndex}", startingIndex.ToString())
                                                             .Replace("{numberOfRecords}", numberOfRecords.ToString());
 
@@ -469,7 +469,7 @@ namespace BusinessLayer.API
 
             var apiPath = (_fileConfig.BaseUrlAPI + _config.IsProductAlreadyExistByName)
                                                 .Replace("{productId}", productId)
-                                                .Replace("{name}", name)
+                                                .Replace("{name}", Uri.EscapeDataString(name ?? string.Empty))
                                                 .Replace("{categoryId}", string.Empty)
                                                 .Replace("{subCategoryId}", string.Empty)
                                                 .Replace("{companyId}", compId);
@@ -711,7 +711,7 @@ namespace BusinessLayer.API
         public bool ModifyProduct(ProductEntity product, ProductCategoryEntity productCategoryEntity, ProductSubCategoryEntity productSubCategoryEntity)
         {
             // Map product and its category/subcategory
-            var productDto = _commonFunc.Map<ProductEntity, ProductAndCategoryUpdate>(product);
+            var productDto = _commonFunc.Map<ProductEntity, ProductUpdateDTO>(product);
 
             ProductCategoryPost categoryDto = null;
             if (productCategoryEntity != null)
