@@ -163,8 +163,7 @@ namespace WebApi
         private static bool IsSummaryType(Req r) => Enum.IsDefined(typeof(TransactionSummaryType), r.Q("transactionType") ?? "");
 
         /// <summary>
-        /// Saves a document with its rows; the product codes, sent as one list on every row, go to the rows of
-        /// their products. Answers the head's id.
+        /// Saves a document with its rows, each with the product codes sent on it. Answers the head's id.
         /// </summary>
         private static object Save(IManageTransactions t, Req r)
         {
@@ -194,8 +193,7 @@ namespace WebApi
             return rows.Select(row => new TransactionBodyListEntity
             {
                 Body = row.Body,
-                ProductCode = rows.Count == 1 ? row.ProductCode : row.ProductCode?.Where(code =>
-                    TableProvider<ProductCodeEntity>.List(x => x.Id == code.ProductCodeId).Any(x => x.ProductId == row.Body.ProductId)).ToList()
+                ProductCode = row.ProductCode
             }).ToList();
         }
     }

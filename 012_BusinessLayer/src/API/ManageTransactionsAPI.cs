@@ -117,8 +117,8 @@ namespace BusinessLayer.API
             string path = this._fileConfig.BaseUrlAPI + _config.AddTransactionWithImages;
 
             List<TransactionProductCodePost> transProductPost = new List<TransactionProductCodePost>();
-            // This is the same flattening as in AddOrModifyTransactionAsync: each line ends up
-            // carrying every code from every line.
+            // This is the same flattening as in AddOrModifyTransactionAsync, which decides whether
+            // any codes are sent. Each line's post then carries only its own codes.
             if (body?.FirstOrDefault()?.ProductCode != null)
             {
                 //loop and take 1 dimensional list of product code
@@ -139,7 +139,7 @@ namespace BusinessLayer.API
                 BodyPosts = body.Select(b => new TransactionBodyListPost
                 {
                     Body = this._commonFunc.Map<TransactionBodyPost>(b.Body),
-                    ProductCode = transProductPost
+                    ProductCode = transProductPost.Count == 0 ? transProductPost : b.ProductCode?.Select(pc => this._commonFunc.Map<TransactionProductCodePost>(pc)).ToList() ?? new List<TransactionProductCodePost>()
                 }).ToList(),
                 Images = imageModels
             };
@@ -171,19 +171,19 @@ namespace BusinessLayer.API
             string path = this._fileConfig.BaseUrlAPI + _config.ModifyTransactionWithImages;
 
 
-            List<TransactionProductCodePost> transProductPost = new List<TransactionProductCodePost>();
+            var transProductPost = new Dictionary<TransactionBodyListEntity, List<TransactionProductCodePost>>();
             // body needs at least one line, otherwise this dereference throws.
             if (body.FirstOrDefault().ProductCode != null)
             {
-                //loop and take 1 dimensional list of product code
-                foreach (var productCodes in body.Select(x => x.ProductCode).ToArray())
+                foreach (var bodyLine in body)
                 {
-                    foreach (var productCode in productCodes)
+                    transProductPost[bodyLine] = new List<TransactionProductCodePost>();
+                    foreach (var productCode in bodyLine.ProductCode)
                     {
                         TransactionProductCodePost transactionProductCodePost = _commonFunc.Map<TransactionProductCodePost>(productCode);
-                        // All codes get the first line's TransactionId.
-                        transactionProductCodePost.TransactionBodyId = body.FirstOrDefault().Body.TransactionId;
-                        transProductPost.Add(transactionProductCodePost);
+                        // Each code is tied to the Id of the body line it came from.
+                        transactionProductCodePost.TransactionBodyId = bodyLine.Body.Id;
+                        transProductPost[bodyLine].Add(transactionProductCodePost);
                     }
                 }
             }
@@ -194,7 +194,7 @@ namespace BusinessLayer.API
                 BodyPosts = body.Select(b => new TransactionBodyListPost
                 {
                     Body = this._commonFunc.Map<TransactionBodyPost>(b.Body),
-                    ProductCode = transProductPost
+                    ProductCode = transProductPost.GetValueOrDefault(b) ?? new List<TransactionProductCodePost>()
                 }).ToList(),
                 Images = imageModels
             };
@@ -222,8 +222,8 @@ namespace BusinessLayer.API
                 log.Info("New Transaction");
                 string path = this._fileConfig.BaseUrlAPI + _config.AddTransactionWithImages;
 
-                // Product codes from all lines are flattened into one list, and every line's post
-                // gets that same list. For example, lines with 3 and 2 codes each carry all 5.
+                // Product codes from all lines are flattened into one list, which decides whether
+                // any codes are sent. Each line's post then carries only its own codes.
                 List<TransactionProductCodePost> transProductPost = new List<TransactionProductCodePost>();
                 // Only the first line is checked. When it has no product codes, no codes are sent
                 // for any line, and an empty body skips the loop.
@@ -247,7 +247,7 @@ namespace BusinessLayer.API
                     BodyPosts = body.Select(b => new TransactionBodyListPost
                     {
                         Body = this._commonFunc.Map<TransactionBodyPost>(b.Body),
-                        ProductCode = transProductPost
+                        ProductCode = transProductPost.Count == 0 ? transProductPost : b.ProductCode?.Select(pc => this._commonFunc.Map<TransactionProductCodePost>(pc)).ToList() ?? new List<TransactionProductCodePost>()
                     }).ToList(),
                     Images = imageModels
                 };
@@ -281,20 +281,19 @@ namespace BusinessLayer.API
             {
 
                 string path = this._fileConfig.BaseUrlAPI + _config.ModifyTransactionWithImages;
-                List<TransactionProductCodePost> transProductPost = new List<TransactionProductCodePost>();
+                var transProductPost = new Dictionary<TransactionBodyListEntity, List<TransactionProductCodePost>>();
                 // Here the first line must exist: an empty body throws before anything is sent.
                 if (body.FirstOrDefault().ProductCode != null)
                 {
-                    //loop and take 1 dimensional list of product code
-                    foreach (var productCodes in body.Select(x => x.ProductCode).ToArray())
+                    foreach (var bodyLine in body)
                     {
-                        foreach (var productCode in productCodes)
+                        transProductPost[bodyLine] = new List<TransactionProductCodePost>();
+                        foreach (var productCode in bodyLine.ProductCode)
                         {
                             TransactionProductCodePost transactionProductCodePost = _commonFunc.Map<TransactionProductCodePost>(productCode);
-                            // Every flattened code is tagged with the first line's TransactionId,
-                            // whichever line it came from.
-                            transactionProductCodePost.TransactionBodyId = body.FirstOrDefault().Body.TransactionId;
-                            transProductPost.Add(transactionProductCodePost);
+                            // Each code is tied to the Id of the body line it came from.
+                            transactionProductCodePost.TransactionBodyId = bodyLine.Body.Id;
+                            transProductPost[bodyLine].Add(transactionProductCodePost);
                         }
                     }
                 }
@@ -305,7 +304,7 @@ namespace BusinessLayer.API
                     BodyPosts = body.Select(b => new TransactionBodyListPost
                     {
                         Body = this._commonFunc.Map<TransactionBodyPost>(b.Body),
-                        ProductCode = transProductPost
+                        ProductCode = transProductPost.GetValueOrDefault(b) ?? new List<TransactionProductCodePost>()
                     }).ToList(),
                     Images = imageModels
                 };
@@ -823,7 +822,7 @@ namespace BusinessLayer.API
             var sortApi = CommonBusniess.ConvertToSortDataAPI(sortData);
             // A missing invoice type is sent as 0.
             sortApi.InvoiceType = sortData.InvoiceType ?? 0;
-            sortData.SearchText = searchText;
+            sortApi.SearchText = searchText;
             string path = _fileConfig.BaseUrlAPI + _config.ListPartnerTransactionsByRange;
             path = path.Replace("{startIndex}", startIndex.ToString())
                        .Replace("{numberOfRecord}", numberOfRecord.ToString())
@@ -1124,9 +1123,10 @@ namespace BusinessLayer.API
             string apiPath = null;
 
 
-            // This path is both the request address and the cache key. Calls that differ only in
-            // productId or searchText share one cache entry.
+            // This path is the request address. The cache key adds productId and searchText, so
+            // calls that differ in either get their own cache entry.
             apiPath = this._apiPath.GetAPIPathForProducts(productName, startIndex, numberOfRecords);
+            string cacheKey = apiPath + "|" + productId + "|" + searchText;
 
             // The number of matches decides the source. Zero matches fills the cache from the
             // batch-number list; one or more leaves the cache as it is.
@@ -1134,16 +1134,16 @@ namespace BusinessLayer.API
             if (existingProducts.Count == 0)
             {
                 List<ProductBatchNumberListEntity> productBatchNumberListEntities = this.ListBatchNumbersWithRemainingQuantity(productId, productName, searchText, startIndex, numberOfRecords, sortData);
-                // The key is the path built from product name and paging. A later call with the
-                // same name, start and count reads this list back instead of calling the server.
-                CacheStorage.AddInCache(this._memoryCache, apiPath, productBatchNumberListEntities);
+                // The key is the path plus product id and search text. A later call with the same
+                // values reads this list back instead of calling the server.
+                CacheStorage.AddInCache(this._memoryCache, cacheKey, productBatchNumberListEntities);
             }
 
             // Only the batch-number branch above has filled the cache for this key before this
             // check. So when no product with this name exists, that batch list is what gets
             // returned. When a product does exist, the call goes to the server unless an earlier
             // call already cached this path.
-            if (apiPath != null && CacheStorage.GetVal(this._memoryCache, apiPath, out List<ProductBatchNumberListEntity>? products) is not null) return products;
+            if (apiPath != null && CacheStorage.GetVal(this._memoryCache, cacheKey, out List<ProductBatchNumberListEntity>? products) is not null) return products;
 
             var result = this._httpClient.PostAsJsonAsync(apiPath, sortApi).Result;
             if (!result.IsSuccessStatusCode)
@@ -1151,7 +1151,7 @@ namespace BusinessLayer.API
             else
             {
                 var response = result.Content.ReadFromJsonAsync<List<ProductBatchNumberListEntity>>().Result;
-                CacheStorage.AddInCache(this._memoryCache, apiPath, response);
+                CacheStorage.AddInCache(this._memoryCache, cacheKey, response);
                 return response ?? new List<ProductBatchNumberListEntity>();
             }
         }
