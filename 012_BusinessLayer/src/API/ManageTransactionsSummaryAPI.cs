@@ -145,23 +145,21 @@ namespace BusinessLayer.API
             head.CompanyId = Common.CommonInfo.SelectedCompanyId;
             string url = _fileConfig.BaseUrlAPI + _config.ModifyTransactionWithImages;
 
-            List<TransactionProductCodePost> transactionProductCodePosts = new List<TransactionProductCodePost>();
+            var transactionProductCodePosts = new Dictionary<TransactionBodyListEntity, List<TransactionProductCodePost>>();
             // With an empty body, FirstOrDefault returns null and this line throws, unlike the
             // null-conditional check used in the add path.
             if (body.FirstOrDefault().ProductCode != null)
             {
 
-                IEnumerable<List<TableEntity.TransactionProductCodeEntity>> productCodeLists = body.Select(x => x.ProductCode);
-
-                foreach (var productCodeList in productCodeLists.ToArray())
+                foreach (var bodyLine in body)
                 {
-                    foreach (var productCode in productCodeList)
+                    transactionProductCodePosts[bodyLine] = new List<TransactionProductCodePost>();
+                    foreach (var productCode in bodyLine.ProductCode)
                     {
                         TransactionProductCodePost transactionProductCodePost = _commonFunc.Map<TransactionProductCodePost>(productCode);
-                        // Every product code is stamped with the transaction id of the first body
-                        // line, whatever line it came from.
-                        transactionProductCodePost.TransactionBodyId = body.FirstOrDefault().Body.TransactionId;
-                        transactionProductCodePosts.Add(transactionProductCodePost);
+                        // Each code is tied to the Id of the body line it came from.
+                        transactionProductCodePost.TransactionBodyId = bodyLine.Body.Id;
+                        transactionProductCodePosts[bodyLine].Add(transactionProductCodePost);
                     }
                 }
             }
@@ -172,7 +170,7 @@ namespace BusinessLayer.API
                 BodyPosts = body.Select(b => new TransactionBodyListPost
                 {
                     Body = _commonFunc.Map<TransactionBodyPost>(b.Body),
-                    ProductCode = transactionProductCodePosts
+                    ProductCode = transactionProductCodePosts.GetValueOrDefault(b) ?? new List<TransactionProductCodePost>()
                 }).ToList(),
                 Images = imageModels
             };
@@ -225,7 +223,7 @@ namespace BusinessLayer.API
                     BodyPosts = body.Select(b => new TransactionBodyListPost
                     {
                         Body = _commonFunc.Map<TransactionBodyPost>(b.Body),
-                        ProductCode = transactionProductCodePosts
+                        ProductCode = b.ProductCode?.Select(p => _commonFunc.Map<TransactionProductCodePost>(p)).ToList() ?? new List<TransactionProductCodePost>()
                     }).ToList(),
                     Images = imageModels
                 };
@@ -254,23 +252,21 @@ namespace BusinessLayer.API
             {
                 string url = _fileConfig.BaseUrlAPI + _config.ModifyTransactionWithImages;
 
-                List<TransactionProductCodePost> transactionProductCodePosts = new List<TransactionProductCodePost>();
+                var transactionProductCodePosts = new Dictionary<TransactionBodyListEntity, List<TransactionProductCodePost>>();
                 // An empty body throws here in the modify path, while the add path returns without
                 // product codes.
                 if (body.FirstOrDefault().ProductCode != null)
                 {
 
-                    IEnumerable<List<TableEntity.TransactionProductCodeEntity>> productCodeLists = body.Select(x => x.ProductCode);
-
-                    foreach (var productCodeList in productCodeLists.ToArray())
+                    foreach (var bodyLine in body)
                     {
-                        foreach (var productCode in productCodeList)
+                        transactionProductCodePosts[bodyLine] = new List<TransactionProductCodePost>();
+                        foreach (var productCode in bodyLine.ProductCode)
                         {
                             TransactionProductCodePost transactionProductCodePost = _commonFunc.Map<TransactionProductCodePost>(productCode);
-                            // As in ModifyTransactionAsync, each code is tied to the first line's
-                            // TransactionId.
-                            transactionProductCodePost.TransactionBodyId = body.FirstOrDefault().Body.TransactionId;
-                            transactionProductCodePosts.Add(transactionProductCodePost);
+                            // Each code is tied to the Id of the body line it came from.
+                            transactionProductCodePost.TransactionBodyId = bodyLine.Body.Id;
+                            transactionProductCodePosts[bodyLine].Add(transactionProductCodePost);
                         }
                     }
                 }
@@ -281,7 +277,7 @@ namespace BusinessLayer.API
                     BodyPosts = body.Select(b => new TransactionBodyListPost
                     {
                         Body = _commonFunc.Map<TransactionBodyPost>(b.Body),
-                        ProductCode = transactionProductCodePosts
+                        ProductCode = transactionProductCodePosts.GetValueOrDefault(b) ?? new List<TransactionProductCodePost>()
                     }).ToList(),
                     Images = imageModels
                 };
@@ -630,17 +626,18 @@ namespace BusinessLayer.API
         }
 
         /// <summary>
-        /// The cache key is the URL alone, which holds only the transaction type. Different
-        /// sortData filters and companies therefore share a single cached count until the entry
-        /// expires in CacheStorage. A failed call returns 0 and is not cached.
+        /// The cache key combines the URL, the selected company and the serialized sortData, so
+        /// each filter and company has its own cached count until the entry expires in
+        /// CacheStorage. A failed call returns 0 and is not cached.
         /// </summary>
         public int ListHeadCount(object sortData, CommonLib.TransactionType transactionType)
         {
             var sortDataAPI = CommonBusniess.ConvertToSortDataAPI((SortData)sortData);
             var url = $"{_fileConfig.BaseUrlAPI}{_config.ListHeadCount}?transactionType={transactionType}";
+            var cacheKey = url + "|" + Common.CommonInfo.SelectedCompanyId + "|" + System.Text.Json.JsonSerializer.Serialize(sortDataAPI);
 
             int result;
-            if (_memoryCache.TryGetValue(url, out result))
+            if (_memoryCache.TryGetValue(cacheKey, out result))
             {
                 return result;
             }
@@ -651,7 +648,7 @@ namespace BusinessLayer.API
                 return 0;
             }
             int items = response.Result.Content.ReadFromJsonAsync<int>().Result;
-            CacheStorage.AddInCache(_memoryCache, url, items);
+            CacheStorage.AddInCache(_memoryCache, cacheKey, items);
             return items;
         }
 
