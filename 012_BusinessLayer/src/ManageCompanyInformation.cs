@@ -85,13 +85,13 @@ namespace BusinessLayer {
                 var head = _manageTransactions.ListHeadByDate();
                 DateTime minDate = new DateTime();
                 if (head.Count > 0)
-                    minDate = head.Where(x => x.Head.Date != new DateTime()).Select(x => x.Head.Date).Min();
+                    minDate = head.Where(x => x.Head.Date != new DateTime()).Select(x => x.Head.Date).DefaultIfEmpty().Min();
 
                 DateTime minInvoiceDate = new DateTime();
                 if (head.Count > 0)
-                    minInvoiceDate = head.Where(x => x.Head.InvoiceDate != new DateTime()).Select(x => x.Head.InvoiceDate).Min();
+                    minInvoiceDate = head.Where(x => x.Head.InvoiceDate != new DateTime()).Select(x => x.Head.InvoiceDate).DefaultIfEmpty().Min();
 
-                Common.CommonInfo.FirstTransactionDate = minDate < minInvoiceDate ? minDate : minInvoiceDate;
+                Common.CommonInfo.FirstTransactionDate = minDate == new DateTime() ? minInvoiceDate : minInvoiceDate == new DateTime() ? minDate : minDate < minInvoiceDate ? minDate : minInvoiceDate;
             }
 
         }
