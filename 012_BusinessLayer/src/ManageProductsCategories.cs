@@ -47,18 +47,19 @@ namespace BusinessLayer
         }
         public int GetTotalProductsCategoryCount(object sortData)
         {
-            string searchText = ((PagingControlProject.SortData)sortData)?.SearchText.ToLower();
-            // Unlike the paged list, this count has no company filter, so the count can cover rows
-            // the page never shows.
-            return ProductCategoryProvider.GetTotalProductsCategoryCount(p => p.Category.ToLower().Contains(searchText), sortData);
+            string searchText = ((PagingControlProject.SortData)sortData)?.SearchText?.ToLower() ?? "";
+            CommonFuncDI CommFunc = new CommonFuncDI();
+            string companyId = Convert.ToString(CommFunc.GetSelectedCompanyId());
+            // Like the paged list, this count covers only the selected company and shared rows.
+            return ProductCategoryProvider.GetTotalProductsCategoryCount(p => p.Category.ToLower().Contains(searchText) && (p.CompanyId == companyId || string.IsNullOrEmpty(p.CompanyId)), sortData);
         }
         public List<ProductCategoryEntity> ListProductCategories(int startingIndex, int numberOfRecords, object sortData)
         {
             CommonFuncDI CommFunc = new CommonFuncDI();
             string companyId = Convert.ToString(CommFunc.GetSelectedCompanyId());
             string searchText = "";
-            // With null sortData or a null SearchText, searchText stays null instead of "".
-            searchText = ((PagingControlProject.SortData)sortData)?.SearchText?.ToLower();          
+            // With null sortData or a null SearchText, searchText falls back to "".
+            searchText = ((PagingControlProject.SortData)sortData)?.SearchText?.ToLower() ?? "";          
             return ProductCategoryProvider.List(p => p.Category.ToLower().Contains(searchText) && (p.CompanyId == companyId || string.IsNullOrEmpty(p.CompanyId)) && p.Category.ToLower().Contains(searchText), startingIndex, numberOfRecords, sortData);
         }
         /// <summary>
