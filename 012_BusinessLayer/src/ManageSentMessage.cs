@@ -121,9 +121,13 @@ namespace BusinessLayer
             string searchText = string.Empty;
             if (sortData !=null && ((PagingControlProject.SortData)sortData).SearchText != null)
               searchText = ((PagingControlProject.SortData)sortData).SearchText.ToLower();
-            // The computed searchText is not applied; the query returns every row, unfiltered by
-            // text or company.
-            return SentMessageProvider.List(b => true, startingIndex, numberOfRecords, sortData);
+            // Rows are filtered by searchText and, when each company keeps a separate customer
+            // list, by company.
+            bool everyCompanyHasSeparateCustomerList = CommonBusniess.IsEveryCompanyHasSeparateCustomers();
+            if (!everyCompanyHasSeparateCustomerList)
+                return SentMessageProvider.List(b => string.IsNullOrEmpty(searchText) || b.Message.ToLower().Contains(searchText), startingIndex, numberOfRecords, sortData);
+            string companyId = Convert.ToString(new CommonFuncDI().GetSelectedCompanyId());
+            return SentMessageProvider.List(b => (string.IsNullOrEmpty(searchText) || b.Message.ToLower().Contains(searchText)) && (b.CompanyId == companyId || string.IsNullOrEmpty(b.CompanyId)), startingIndex, numberOfRecords, sortData);
         }
         private static decimal? GetRemainingQuantity(IGrouping<string, ProductListEntity> x)
         {
