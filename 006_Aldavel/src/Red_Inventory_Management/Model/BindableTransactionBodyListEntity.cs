@@ -834,11 +834,15 @@ namespace Red_Inventory_Management.Model
                         productCodeList = productsViewModel.SelectedProductCodesIds;
                     }
                     var batchNumber = productsViewModel.SelectedBatchNumber;
-                    // The product is only assigned when the dialog is confirmed. The remaining
-                    // selections are still returned after a cancel.
+                    // Only a confirmed dialog assigns the product and hands back the remaining
+                    // selections.
                     if (result == true)
                     {
                         AssignProduct(lastDiscount, productsViewModel.SelectedItems.FirstOrDefault().ProductId, productsViewModel != null && productsViewModel.SelectedItems?.Count > 1, productCodeList, batchNumber);
+                    }
+                    if (result != true)
+                    {
+                        return null;
                     }
                     // This removes the first item from the search view model's own list, and that
                     // same list is returned.
