@@ -2469,7 +2469,7 @@ namespace  Red_Inventory_Management.ViewModel
             {
 
 
-                TotalPrice = sum;
+                TotalPrice = _isMarkNShowGST ? sum : Math.Round(sum, MidpointRounding.AwayFromZero);
                 ShowTotal = true;
                 ShowServicesTotal = false;
             }
@@ -3083,6 +3083,7 @@ namespace  Red_Inventory_Management.ViewModel
         private void FieldPropertiesViewModel_OnSaveGrid(FieldPropertiesViewModel fieldPropertiesViewModel)
         {
             ColumnSetting setting = ColumnSettings.Where(x => x.DisplayIndex == fieldPropertiesViewModel.DisplayIndex).FirstOrDefault();
+            if (setting == null) return;
             setting.Name = fieldPropertiesViewModel.Name;
             setting.Visibility = fieldPropertiesViewModel.IsVisible ? Visibility.Visible : Visibility.Collapsed;
             var filePath = GetSettingFilePath();
