@@ -578,15 +578,16 @@ namespace Aldavel.GenerateHtml
         private static string HideColumns<T>(string text, List<T> products)
         {
             var toBeRemoved = new List<string>();
+            bool toBeRemovedFilled = false;
             if (products == null) return text;
             foreach (var product in products)
             {
                 var properties = product.GetType().GetProperties();
-                // The candidate list is refilled whenever it becomes empty, so once all columns
-                // are kept a later product can reintroduce candidates.
-                if (toBeRemoved == null || toBeRemoved.Count == 0)
+                // The candidate list is built from the first product's properties only.
+                if (!toBeRemovedFilled)
                 {
                     toBeRemoved = properties.Where(x => IsValidProductPropertyForHide(x.Name)).Select(x => x.Name).ToList();
+                    toBeRemovedFilled = true;
                 }
 
                 foreach (var propInvoiceModel in properties)
