@@ -66,7 +66,7 @@ namespace BusinessLayer
         }
         public int GetTotalProductsCategoryCount(object sortData)
         {
-            string searchText = ((PagingControlProject.SortData)sortData)?.SearchText.ToLower();
+            string searchText = ((PagingControlProject.SortData)sortData)?.SearchText?.ToLower() ?? "";
             // Counts the sub-categories whose name holds the search text, of every category.
             return ProductSubCategoryProvider.List(p => p.Name.ToLower().Contains(searchText)).Count;
         }
@@ -77,8 +77,8 @@ namespace BusinessLayer
             // An explicit categoryId takes precedence over the one carried in sortData.
             if (categoryId == null && sortData != null)
                 categoryId = ((PagingControlProject.SortData)sortData).CategoryId;
-            // Throws when sortData is present but its SearchText is null.
-            string searchText = ((PagingControlProject.SortData)sortData)?.SearchText.ToLower();
+            // With null sortData or a null SearchText, searchText falls back to "".
+            string searchText = ((PagingControlProject.SortData)sortData)?.SearchText?.ToLower() ?? "";
             // Requires an exact company match, so shared rows with an empty CompanyId are left
             // out, unlike the other lookups.
             return ProductSubCategoryProvider.List(p => (p.Name.ToLower().Contains(searchText) && (categoryId == null || p.CategoryId == categoryId) && companyId == p.CompanyId), startingIndex, numberOfRecords, sortData);
