@@ -1,5 +1,6 @@
 using GSTRAPI;
 using GSTRAPI.GSTR3B;
+using TelveVex.GSTR1;
 using Xunit;
 
 namespace Aldavel.Tests
@@ -29,6 +30,17 @@ namespace Aldavel.Tests
             var proceed = _server.Store.Returns.Last(x => x.Form == "gstr3b" && x.Action == "proceed").Body;
             Assert.Equal(("27AAPFU0939F1ZV", "062025"), ((string)reset["gstin"], (string)reset["ret_period"]));
             Assert.Equal("092025", (string)proceed["ret_period"]);
+        }
+
+        [Fact]
+        public void February_of_a_financial_year_takes_every_day_of_its_own_calendar_year()
+        {
+            var helper = new GSTR1ViewModelHelper();
+
+            helper.SelectSingleMonth("2023-24", "February", out DateTime from, out DateTime to);
+            Assert.Equal((new DateTime(2024, 2, 1), new DateTime(2024, 2, 29)), (from.Date, to.Date));
+            helper.SelectSingleMonth("2024-25", "February", out from, out to);
+            Assert.Equal((new DateTime(2025, 2, 1), new DateTime(2025, 2, 28)), (from.Date, to.Date));
         }
     }
 }

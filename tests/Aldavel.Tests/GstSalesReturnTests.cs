@@ -187,6 +187,25 @@ namespace Aldavel.Tests
         }
 
         [Fact]
+        public void A_B2CL_invoice_number_given_twice_is_reported_whatever_its_place_of_supply_group()
+        {
+            string day = _date.ToString(Constant.DATE_FORMAT);
+            var offline = new List<B2CLInvoiceOfflineJson>
+            {
+                new B2CLInvoiceOfflineJson { pos = "07", b2cl = new List<InvoiceBaseOfflineJson> { new InvoiceBaseOfflineJson { inum = "INV-7", idt = day }, new InvoiceBaseOfflineJson { inum = "INV-7", idt = day } } },
+                new B2CLInvoiceOfflineJson { pos = "29", b2cl = new List<InvoiceBaseOfflineJson> { new InvoiceBaseOfflineJson { inum = "INV-8", idt = day } } },
+            };
+            var upload = new List<B2CLInvoice>
+            {
+                new B2CLInvoice { pos = "07", b2cl = new List<InvoiceBase> { new InvoiceBase { inum = "INV-7", idt = _date }, new InvoiceBase { inum = "INV-8", idt = _date } } },
+                new B2CLInvoice { pos = "29", b2cl = new List<InvoiceBase> { new InvoiceBase { inum = "INV-7", idt = _date } } },
+            };
+
+            Assert.Contains("Duplicate invoice number INV-7", _services.GetRequiredService<IValidationOfflineJson>().ValidationRuleForB2CL(_date.Month, _date.Year, offline));
+            Assert.Contains("Duplicate invoice number INV-7", _services.GetRequiredService<IValidation>().ValidationRuleForB2CL(_date.Month, _date.Year, upload));
+        }
+
+        [Fact]
         public void Sales_report_zips_the_spreadsheets_and_keeps_the_GSTR_files_beside_them()
         {
             SaveMonth();

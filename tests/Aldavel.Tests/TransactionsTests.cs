@@ -68,6 +68,19 @@ namespace Aldavel.Tests
         }
 
         [Fact]
+        public void A_company_whose_sales_have_no_invoice_date_loads_with_its_first_sale_date()
+        {
+            var companies = new ManageCompanyInformation(_transactions);
+            Assert.True(companies.NewCompany(new CompanyInformationEntity { Id = "C1", Name = "Ravi Stores" }));
+            var sale = Save(TransactionType.Sale, DateTime.Today.AddDays(-3), (1, 300));
+            Save(TransactionType.Sale, DateTime.Today, (1, 300));
+
+            companies.SetCommonInfoValues("C1");
+
+            Assert.Equal(sale.Date, CommonInfo.FirstTransactionDate);
+        }
+
+        [Fact]
         public void The_next_invoice_number_follows_the_saved_sale_and_starts_again_in_a_new_financial_year()
         {
             string first = _transactions.NextReceiptNumber(TransactionType.Sale);

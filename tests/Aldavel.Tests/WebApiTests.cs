@@ -8,6 +8,7 @@ using Common;
 using CommonLib;
 using DataLayer;
 using EntityLayer;
+using EntityLayer.TableEntity;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.Caching.Memory;
@@ -124,6 +125,13 @@ namespace Aldavel.Tests
             Assert.Equal("Shree Stores Pune", logged.CompanyDTOs.Single().Name);
             Assert.Equal("ravi", login.LoginedUser);
             Assert.Equal(new[] { "ravi" }, login.ListUsers(true).Select(x => x.Username));
+
+            // Once the settings hold the client, a user signs in with the company's details and keeps their role.
+            new CommonFuncDI().SetClientId(client.ClientId.Value);
+            login.Login("ravi", "secret", out role);
+            Assert.Equal(RoleEnum.User, role);
+            login.Login("9876543210", "owner", out role);
+            Assert.Equal(RoleEnum.Admin, role);
         }
 
         [Fact]
@@ -230,6 +238,22 @@ namespace Aldavel.Tests
             Assert.Equal(2, transactions.ListBody(sale.Id).Single().Body.Quantity);
             Assert.Equal(CommonFunc.GetPrefix(TransactionType.Sale) + "0002", transactions.NextReceiptNumber(TransactionType.Sale));
             Assert.Equal(3, transactions.GetRemainingQuantity("P1"));
+        }
+
+        [Fact]
+        public void A_purchase_saved_and_edited_through_the_server_keeps_each_row_s_own_codes()
+        {
+            TableProvider<ProductEntity>.Add(new ProductEntity { Id = "P1", Name = "Rice 5kg", OpeningStock = 5, SellPriceA = 300, CompanyId = "C1" });
+            var transactions = Transactions();
+            TransactionBodyListEntity Row(string code) => new TransactionBodyListEntity(new TransactionBodyEntity { ProductId = "P1", Quantity = 1, Price = 250 }, null)
+            { ProductCode = new List<TransactionProductCodeEntity> { new TransactionProductCodeEntity { ProductCode = code } } };
+            var purchase = new TransactionHeadEntity { TransactionType = TransactionType.Purchase, PartnerId = "R1", Date = DateTime.Now };
+            IEnumerable<string> RowCodes() => transactions.ListBody(purchase.Id).Select(x => string.Join(",", x.ProductCode.Select(c => c.ProductCode))).OrderBy(x => x);
+
+            Assert.True(transactions.AddOrModifyTransaction(purchase, new List<TransactionBodyListEntity> { Row("SN1"), Row("SN2") }));
+            Assert.Equal(new[] { "SN1", "SN2" }, RowCodes());
+            Assert.True(transactions.AddOrModifyTransaction(purchase, transactions.ListBody(purchase.Id)));
+            Assert.Equal(new[] { "SN1", "SN2" }, RowCodes());
         }
 
         [Fact]
