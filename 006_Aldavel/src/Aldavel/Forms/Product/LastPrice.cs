@@ -17,13 +17,13 @@ namespace Aldavel.ViewModel.Tables.Edit
 
         /// <summary>
         /// Returns the most recent price, batch and discount this partner used for the product,
-        /// taken from active, non-deleted purchase or sales heads dated up to now.
+        /// taken from the partner's customer-side heads dated up to now.
         /// </summary>
         public async Task<LastPriceReturn> GetLastPrice(string productId, string productName, string partnerId, string receiptNumber)
         {
             decimal? lastPrice = 0;
-            var status = true;
-            var deleted = false;
+            var isCustomer = true;
+            var isDealer = false;
             var head = new SortData("Date");
             head.FromDate = DateTime.MinValue;
             head.ToDate =DateTime.Now;
@@ -35,7 +35,7 @@ namespace Aldavel.ViewModel.Tables.Edit
             {
                 return new LastPriceReturn();
             }
-            var headList =await _manageTransactions.ListHeadAsync(partnerId,status, deleted, AccountType.Both, head);
+            var headList =await _manageTransactions.ListHeadAsync(partnerId,isCustomer, isDealer, AccountType.Both, head);
             //the current receipt is left out so that its own price is not taken as the previous price
             if(!string.IsNullOrEmpty(receiptNumber))
             {

@@ -24,10 +24,10 @@ namespace Aldavel.ViewModel.Tables.Edit
         /// </summary>
         public async Task<LastPriceReturn> GetLastPrice(string productId, string productName, string batchNumber, string partnerId)
         {
-            var status = true;
-            var deleted = false;
+            var isCustomer = true;
+            var isDealer = false;
 
-            var headList = _manageTransactions.ListHead(partnerId, status, deleted, AccountType.Both);
+            var headList = _manageTransactions.ListHead(partnerId, isCustomer, isDealer, AccountType.Both);
             LastPriceReturn lastPriceData = await GetLastPriceByProductId(productId, headList, batchNumber);
             // The id search always returns an object, never null, so the name search below is not
             // reached through this check.

@@ -22,10 +22,9 @@ namespace Aldavel.ViewModel.Tables.Edit
         public decimal GetLastPurchasePrice(string productId, string productName, out string batchNumber, string partnerId, out decimal discount)
         {
             decimal? lastPrice = 0;
-            var status = true;
-            // With deleted set to true, the head listing is queried with the deleted flag on.
-            var deleted = true;
-            var headList = _manageTransactions.ListHead(partnerId, status, deleted, AccountType.Both);
+            var isCustomer = true;
+            var isDealer = true;
+            var headList = _manageTransactions.ListHead(partnerId, isCustomer, isDealer, AccountType.Both);
 
             lastPrice = GetLastPriceByProductId(productId, headList, out batchNumber, out discount);
             // A name-only match resets batchNumber but leaves discount at zero from the failed id

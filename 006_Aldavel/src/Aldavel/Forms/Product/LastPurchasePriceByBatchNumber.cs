@@ -21,9 +21,9 @@ namespace Aldavel.ViewModel.Tables.Edit
         public decimal GetLastPurchasePrice(string productId, string productName, string batchNumber, string partnerId, out decimal discount)
         {
             decimal? lastPrice = 0;
-            var status = true;
-            var deleted = true;
-            var headList = _manageTransactions.ListHead(partnerId, status, deleted, AccountType.Both);
+            var isCustomer = true;
+            var isDealer = true;
+            var headList = _manageTransactions.ListHead(partnerId, isCustomer, isDealer, AccountType.Both);
             lastPrice = GetLastPriceByProductId(productId, headList, batchNumber, out discount);
             // The name fallback yields only a price, so discount stays at zero.
             lastPrice = lastPrice == null ? GetLastPriceByProductName(productName, headList, batchNumber) : lastPrice;

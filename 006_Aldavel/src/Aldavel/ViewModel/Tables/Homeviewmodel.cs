@@ -178,13 +178,13 @@ namespace Aldavel.ViewModel.Tables
         }
 
         /// <summary>
-        /// The column name is empty, so CaluclateSum's check for "Date" fails and no query runs
-        /// while this sort data is used.
+        /// The column name is "Date", so CaluclateSum's check for "Date" passes; the search text is
+        /// empty, so every head of the period counts.
         /// </summary>
         private SortData GetSortData()
         {
-            string columnName = "";
-            SortData sortData = new SortData("Date", ListSortDirection.Ascending, columnName);
+            string searchText = "";
+            SortData sortData = new SortData("Date", ListSortDirection.Ascending, searchText);
             SetDate(sortData);
             return sortData;
         }
