@@ -25,10 +25,10 @@ namespace GSTRAPI.Validations
             }
 
 
-            var invinv = GetInvalidGST(lst);
-            if (invinv?.Count > 0)
+            var invalidGSTs = GetInvalidGST(lst);
+            if (invalidGSTs?.Count > 0)
             {
-                errorList.Add("Invalid GST Number : " + string.Join(',', invinv));
+                errorList.Add("Invalid GST Number : " + string.Join(',', invalidGSTs));
             }
 
             var errorMessages = GetInvalidInvoicesGreaterThanReturnPeriodErrorMesssages(month, year, lst);
@@ -91,8 +91,8 @@ namespace GSTRAPI.Validations
             List<string> invalidgstlist = [];
             foreach (var item in lst)
             {
-                bool yup = GSTINValidator.validGSTIN(item.ctin);
-                if (!yup)
+                bool isValid = GSTINValidator.validGSTIN(item.ctin);
+                if (!isValid)
                 {
                     // Only the first invoice number under a bad ctin is reported. A ctin with no
                     // invoices throws here.
