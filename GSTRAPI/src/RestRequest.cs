@@ -13,14 +13,14 @@ internal class RestRequest
     {
     }
 
-    private string v;
+    private string resource;
 
-    public RestRequest(string v)
+    public RestRequest(string resource)
     {
-        this.v = v;
+        this.resource = resource;
     }
 
-    public string Resource => v ?? "";
+    public string Resource => resource ?? "";
     public List<KeyValuePair<string, string>> Headers { get; } = new List<KeyValuePair<string, string>>();
     public string JsonBody { get; private set; }
 
