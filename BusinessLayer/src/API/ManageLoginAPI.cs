@@ -411,13 +411,13 @@ namespace BusinessLayer.API
 
                 return clientDTO;
             }
-                    var dlt = new LoginWOCPost()
+                    var loginPost = new LoginWOCPost()
                     {
                         Password = password,
                         UserId = userId,
                     };
 
-            var result = _httpClient.PostAsJsonAsync(apiPath, dlt).Result;
+            var result = _httpClient.PostAsJsonAsync(apiPath, loginPost).Result;
             if (result.IsSuccessStatusCode && result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 userRole = RoleEnum.Admin;
@@ -475,7 +475,7 @@ namespace BusinessLayer.API
                 }
             }
 
-            var dlt = new LoginPost()
+            var loginPost = new LoginPost()
             {
                 Password = password,
                 UserId = userId,
@@ -483,14 +483,14 @@ namespace BusinessLayer.API
                 ClientId = Common.CommonInfo.ClientId.GetValueOrDefault(),
             };
 
-            var result = _httpClient.PostAsJsonAsync(apiPath, dlt).Result;
+            var result = _httpClient.PostAsJsonAsync(apiPath, loginPost).Result;
             if (result.IsSuccessStatusCode)
             {
                 ClientDTO? clientDTO1 = result.Content.ReadFromJsonAsync<ClientDTO>().Result;
 
                 userRole = clientDTO1?.Users?.FirstOrDefault(x => x.UserId == userId)?.Role ?? RoleEnum.Admin;
                
-                CacheStorage.AddInCache(_memoryCache, dlt.ClientId.ToString(), clientDTO1);
+                CacheStorage.AddInCache(_memoryCache, loginPost.ClientId.ToString(), clientDTO1);
                 foreach (var item in clientDTO1.CompanyDTOs!)
                 {
                     CacheStorage.AddInCache(_memoryCache, item.Id, item);
