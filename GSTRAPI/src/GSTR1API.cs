@@ -94,9 +94,7 @@ namespace GSTRAPI
                     ErrorMessages.AddRange(validationB2CL);
                     return;
                 }
-                var ls = _uploadGSTR1Service.GetB2CSInvoices(lst).ToList();
-
-                section.b2cs = ls;
+                section.b2cs = _uploadGSTR1Service.GetB2CSInvoices(lst).ToList();
             }
 
             var obj = CommonFunc.ConvertToObjectWithoutPropertiesWithNullValues(section);
