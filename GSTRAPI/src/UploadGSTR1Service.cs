@@ -224,9 +224,9 @@ namespace GSTRAPI
             var list = lst.Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST && x.Partner.GSTNumber != "").ToList();
             // Invoices are grouped per partner so each registered buyer appears once with all of
             // its invoices.
-            var list2 = list.Where(p => !string.IsNullOrEmpty(p.Partner.GSTNumber)).GroupBy(p => p.Head.PartnerId);
+            var invoicesByPartner = list.Where(p => !string.IsNullOrEmpty(p.Partner.GSTNumber)).GroupBy(p => p.Head.PartnerId);
             var lstB2BInvoices = new List<B2BInvoice>();
-            foreach (var item in list2)
+            foreach (var item in invoicesByPartner)
             {
                 var b2b = new B2BInvoice();
                 // The buyer GSTIN is taken from the first invoice whose partner id matches the
@@ -282,9 +282,9 @@ namespace GSTRAPI
         {
             // Large unregistered sales are out-of-state invoices without a GSTIN whose total is
             // over 250000.
-            var headIdS = list.Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST && x.Partner.StateCode != CommonInfo.StoreStateCode && string.IsNullOrEmpty(x.Partner.GSTNumber) && x.Head.TotalPrice > 250000).ToList();
+            var largeSales = list.Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST && x.Partner.StateCode != CommonInfo.StoreStateCode && string.IsNullOrEmpty(x.Partner.GSTNumber) && x.Head.TotalPrice > 250000).ToList();
 
-            var b2CLInvoice = headIdS.GroupBy(p => p.Partner.StateCode);
+            var b2CLInvoice = largeSales.GroupBy(p => p.Partner.StateCode);
             var b2CLInvoices = new List<B2CLInvoice>();
             foreach (var item in b2CLInvoice)
             {
