@@ -149,16 +149,16 @@ namespace GSTRAPI.GSTR1
 
                     // Credit notes come only from transactions dated in the requested month, even
                     // when the list covers a wider range.
-                    List<TransactionHeadListEntity> trp = lst.Where(x => x.Head.Date.Month == month).ToList();
+                    List<TransactionHeadListEntity> monthTransactions = lst.Where(x => x.Head.Date.Month == month).ToList();
 
-                    var cdnrDetail = _GSTR1OfflineJsonService.GetCDNR(trp).ToArray();
+                    var cdnrDetail = _GSTR1OfflineJsonService.GetCDNR(monthTransactions).ToArray();
                     if (cdnrDetail.Length > 0)
                     {
                         saveGSTR1.cdnr = cdnrDetail;
                     }
                     if (IsMonthly() || DoCreateHSNSummary(month))
                     {
-                        var cdnurDetail = _GSTR1OfflineJsonService.GetCDNUR(trp).ToArray();
+                        var cdnurDetail = _GSTR1OfflineJsonService.GetCDNUR(monthTransactions).ToArray();
                         if (cdnurDetail.Length > 0)
                         {
                             saveGSTR1.cdnur = cdnurDetail;
