@@ -207,7 +207,7 @@ namespace BusinessLayer
         /// <summary>
         /// The head's first row.
         /// </summary>
-        public TransactionBodyEntity ListBody3(string headId) => ListBody(headId).FirstOrDefault()?.Body;
+        public TransactionBodyEntity FirstBody(string headId) => ListBody(headId).FirstOrDefault()?.Body;
 
         public TransactionHeadEntity GetHeadByIdAndUpdated(string Id)
         {

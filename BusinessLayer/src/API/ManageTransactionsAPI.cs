@@ -1534,7 +1534,7 @@ namespace BusinessLayer.API
             return result ?? new List<TransactionBodyListEntity>();
         }
 
-        public TransactionBodyEntity ListBody3(string headId)
+        public TransactionBodyEntity FirstBody(string headId)
         {
             return null;
         }

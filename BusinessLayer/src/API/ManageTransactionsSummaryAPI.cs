@@ -1005,7 +1005,7 @@ namespace BusinessLayer.API
         }
 
 
-        public TransactionBodyEntity ListBody3(string headId)
+        public TransactionBodyEntity FirstBody(string headId)
         {
             return null;
         }

@@ -130,7 +130,7 @@ namespace BusinessLayer.Interface
         TransactionHeadListEntity GetSingleHeadById(string id);
 
         TransactionHeadListEntity ListHeadPaymentByUPI(string receiptNumber);
-        TransactionBodyEntity ListBody3(string headId);
+        TransactionBodyEntity FirstBody(string headId);
         List<TransactionHeadListEntity> ListHeadWithEWayBill();
 
         List<TransactionHeadListEntity> ListHeadDebitOrCredit(SortData sortData);

@@ -74,7 +74,7 @@ namespace BusinessLayer.Interface
         List<TransactionHeadListEntity> ListHeadByDate();
         List<TransactionHeadListEntity> ListHeadAll();
         TransactionHeadListEntity GetSingleHeadById(string id); 
-        TransactionBodyEntity ListBody3(string headId);
+        TransactionBodyEntity FirstBody(string headId);
         Task<bool> AddTransactionAsync(TransactionHeadEntity head, List<TransactionBodyListEntity> body, List<ImageModel> imageModels = null);
         Task<bool> ModifyTransactionAsync(TransactionHeadEntity head, List<TransactionBodyListEntity> body, List<ImageModel> imageModels = null);
     }

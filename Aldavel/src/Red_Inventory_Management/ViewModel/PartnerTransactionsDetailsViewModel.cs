@@ -912,7 +912,7 @@ namespace Red_Inventory_Management.ViewModel
                     // Dr, zero or negative as Cr.
                     PreviousBillAMount = PreviousBillAMount + (item.Amount ?? 0) + (item.Payment ?? 0);
                 }
-                var tmp = _manageTransactions.ListBody3(item.Head.Id);
+                var tmp = _manageTransactions.FirstBody(item.Head.Id);
                 transactionItemModels.Add(new TransactionItemModel()
                 {
                     HeadId = item.Head.Id,
