@@ -53,14 +53,13 @@ namespace BusinessLayer
             bool everyCompanyHasSeparateCustomerList = CommonBusniess.IsEveryCompanyHasSeparateCustomers();
             if (!everyCompanyHasSeparateCustomerList)
             {
-                // Comparing both sides as int matches on the enum's numeric value.
-                return SentMessageProvider.List(p => p.ReceipientPartyId == partyId && (int)p.MessageType == (int)messageType && p.SentDate.Year == year).Count!=0;
+                return SentMessageProvider.List(p => p.ReceipientPartyId == partyId && p.MessageType == messageType && p.SentDate.Year == year).Count!=0;
             }
             else
             {
                 CommonFuncDI CommFunc = new CommonFuncDI();
                 string companyId = Convert.ToString(CommFunc.GetSelectedCompanyId());
-                return SentMessageProvider.List(p => p.ReceipientPartyId == partyId && (int)p.MessageType == (int)messageType && p.SentDate.Year == year && (p.CompanyId == companyId || string.IsNullOrEmpty(p.CompanyId))).Count != 0;
+                return SentMessageProvider.List(p => p.ReceipientPartyId == partyId && p.MessageType == messageType && p.SentDate.Year == year && (p.CompanyId == companyId || string.IsNullOrEmpty(p.CompanyId))).Count != 0;
             }
         }
 
