@@ -713,14 +713,12 @@ namespace BusinessLayer.API
                 Method = HttpMethod.Delete,
                 RequestUri = new Uri(url),
             };
-            var response1 = _httpClient.SendAsync(request);
-            if (!response1.Result.IsSuccessStatusCode)
+            var response = _httpClient.SendAsync(request);
+            if (!response.Result.IsSuccessStatusCode)
             {
                 return false;
             }
-            bool result = response1.Result.Content.ReadFromJsonAsync<bool>().Result;
-
-            return result;
+            return response.Result.Content.ReadFromJsonAsync<bool>().Result;
         }
 
         public List<TransactionHeadListEntity> TotalTransaction(SortData sortData, AccountType accountType)
