@@ -36,15 +36,15 @@ namespace BusinessLayer
             ICommonFuncDI commonFun = new CommonFuncDI();
             string companyId = Convert.ToString(commonFun.GetSelectedCompanyId());
 
-            var subcategory = UnitProvider.List(p => p.Name.ToLower() == name.ToLower()
+            var unit = UnitProvider.List(p => p.Name.ToLower() == name.ToLower()
                 && (p.CompanyId == companyId || p.CompanyId == null || p.CompanyId == string.Empty)).FirstOrDefault();
-            return subcategory;
+            return unit;
         }
 
         /// <summary>
-        /// Also requires Id to equal parnetUnit, so this finds a unit by its own Id and name.
+        /// Also requires Id to equal unitId, so this finds a unit by its own Id and name.
         /// </summary>
-        public static UnitEntity GetUnitByName(string parnetUnit, string name)
+        public static UnitEntity GetUnitByName(string unitId, string name)
         {
             if (string.IsNullOrEmpty(name))
                 return null;
@@ -52,23 +52,23 @@ namespace BusinessLayer
             ICommonFuncDI commonFun = new CommonFuncDI();
             string companyId = Convert.ToString(commonFun.GetSelectedCompanyId());
 
-            var subcategory = UnitProvider.List(p => p.Name.ToLower() == name.ToLower() && p.Id == parnetUnit
+            var unit = UnitProvider.List(p => p.Name.ToLower() == name.ToLower() && p.Id == unitId
                 && (p.CompanyId == companyId || p.CompanyId == null || p.CompanyId == string.Empty)).FirstOrDefault();
-            return subcategory;
+            return unit;
         }
 
 
         /// <summary>
         /// Returns null when no unit with that Id is visible to the selected company.
         /// </summary>
-        public static UnitEntity GetUnitById(string subcategoryId)
+        public static UnitEntity GetUnitById(string unitId)
         {
             ICommonFuncDI commonFun = new CommonFuncDI();
             string companyId = Convert.ToString(commonFun.GetSelectedCompanyId());
 
-            var subcategory = UnitProvider.List(p => p.Id == subcategoryId
+            var unit = UnitProvider.List(p => p.Id == unitId
                    && (p.CompanyId == companyId || p.CompanyId == null || p.CompanyId == string.Empty)).FirstOrDefault();
-            return subcategory;
+            return unit;
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace BusinessLayer
         /// <summary>
         /// Counts the units whose name holds the search text from SortData.
         /// </summary>
-        public static int GetTotalProductsCategoryCount(object sortData)
+        public static int GetTotalUnitCount(object sortData)
         {
             SortData sortDataCast = (SortData)sortData;
             string searchText = sortDataCast?.SearchText.ToLower();
@@ -136,49 +136,46 @@ namespace BusinessLayer
         /// Returns false without saving when a unit with the same Id and name already exists for
         /// this company.
         /// </summary>
-        public static bool NewUnit(UnitEntity alternateUnitEntity)
+        public static bool NewUnit(UnitEntity unitEntity)
         {
-            var subcategory = GetUnitByName(alternateUnitEntity.Id, alternateUnitEntity.Name);
-            if (subcategory != null)
+            var existing = GetUnitByName(unitEntity.Id, unitEntity.Name);
+            if (existing != null)
                 return false;
 
             // Must run before Add so the row carries the company, audit fields and a Guid.
-            UpdateCommonProperties(alternateUnitEntity);
-            bool isSubcategoryAdded = UnitProvider.Add(alternateUnitEntity);
-
-            return isSubcategoryAdded;
+            UpdateCommonProperties(unitEntity);
+            return UnitProvider.Add(unitEntity);
         }
 
         /// <summary>
         /// Stamps company, update flag and audit data; the user id falls back to the machine name
         /// when nobody is logged in.
         /// </summary>
-        static void UpdateCommonProperties(UnitEntity subcategoryEntity)
+        static void UpdateCommonProperties(UnitEntity unitEntity)
         {
             ICommonFuncDI commonFun = new CommonFuncDI();
-            subcategoryEntity.CompanyId = Convert.ToString(commonFun.GetSelectedCompanyId());
+            unitEntity.CompanyId = Convert.ToString(commonFun.GetSelectedCompanyId());
 
-            subcategoryEntity.IsUpdated = true;
-            subcategoryEntity.LastUpdatedTime = DateTime.Now;
-            subcategoryEntity.LastUpdatedBy = CommonInfo.LoggedInUserId == null ? CommonInfo.MachineName : CommonInfo.LoggedInUserId;
+            unitEntity.IsUpdated = true;
+            unitEntity.LastUpdatedTime = DateTime.Now;
+            unitEntity.LastUpdatedBy = CommonInfo.LoggedInUserId == null ? CommonInfo.MachineName : CommonInfo.LoggedInUserId;
 
             // Only new units (Id "0" or empty) get a fresh Guid; existing ones keep theirs.
-            if (subcategoryEntity.Id == "0" || string.IsNullOrEmpty(subcategoryEntity.Id))
-                subcategoryEntity.Guid = System.Guid.NewGuid();
+            if (unitEntity.Id == "0" || string.IsNullOrEmpty(unitEntity.Id))
+                unitEntity.Guid = System.Guid.NewGuid();
         }
 
-        public static bool DeleteUnit(UnitEntity category)
+        public static bool DeleteUnit(UnitEntity unit)
         {
-            return UnitProvider.Remove(category);
+            return UnitProvider.Remove(unit);
         }
 
-        public static bool ModifyUnit(UnitEntity subcategoryEntity)
+        public static bool ModifyUnit(UnitEntity unitEntity)
         {
             // Modify also overwrites CompanyId with the selected company.
-            UpdateCommonProperties(subcategoryEntity);
+            UpdateCommonProperties(unitEntity);
 
-            bool isSubcategoryAdded = UnitProvider.Modify(subcategoryEntity);
-            return isSubcategoryAdded;
+            return UnitProvider.Modify(unitEntity);
         }
     }
 }
