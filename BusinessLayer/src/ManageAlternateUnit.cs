@@ -52,12 +52,12 @@ namespace BusinessLayer
             return DataLayer.AlternateUnitProvider.List(p => p.Name.ToLower() == name.ToLower() && p.ParentUnitId==parnetUnit && (p.CompanyId == companyId || string.IsNullOrEmpty(p.CompanyId))).FirstOrDefault();
         }
 
-        public static AlternateUnitEntity GetAlternateUnitById(string subcategoryId)
+        public static AlternateUnitEntity GetAlternateUnitById(string alternateUnitId)
         {
             ICommonFuncDI _commonFunc = new CommonFuncDI();
             string companyId = Convert.ToString(_commonFunc.GetSelectedCompanyId());
 
-            return DataLayer.AlternateUnitProvider.List(p => p.Id == subcategoryId && (p.CompanyId == companyId || string.IsNullOrEmpty(p.CompanyId))).FirstOrDefault();
+            return DataLayer.AlternateUnitProvider.List(p => p.Id == alternateUnitId && (p.CompanyId == companyId || string.IsNullOrEmpty(p.CompanyId))).FirstOrDefault();
         }            
 
         /// <summary>
@@ -126,34 +126,34 @@ namespace BusinessLayer
         /// Overwrites CompanyId with the selected company, so saving always binds the row to it.
         /// LastUpdatedBy falls back to the machine name when nobody is logged in.
         /// </summary>
-        static void UpdateCommonProperties(AlternateUnitEntity subcategoryEntity)
+        static void UpdateCommonProperties(AlternateUnitEntity alternateUnitEntity)
         {
             ICommonFuncDI _commonFunc = new CommonFuncDI();
-            subcategoryEntity.CompanyId = Convert.ToString( _commonFunc.GetSelectedCompanyId());
+            alternateUnitEntity.CompanyId = Convert.ToString( _commonFunc.GetSelectedCompanyId());
 
-            subcategoryEntity.IsUpdated = true;
-            subcategoryEntity.LastUpdatedTime = DateTime.Now;
-            subcategoryEntity.LastUpdatedBy = CommonInfo.LoggedInUserId == null ? CommonInfo.MachineName : CommonInfo.LoggedInUserId;
+            alternateUnitEntity.IsUpdated = true;
+            alternateUnitEntity.LastUpdatedTime = DateTime.Now;
+            alternateUnitEntity.LastUpdatedBy = CommonInfo.LoggedInUserId == null ? CommonInfo.MachineName : CommonInfo.LoggedInUserId;
             // by default their will be no GUID,
             // GUID gets created only when new category is added (or user is added). not when category is updated. 
-            if (subcategoryEntity.Id == "0" || String.IsNullOrEmpty(subcategoryEntity.Id))
+            if (alternateUnitEntity.Id == "0" || String.IsNullOrEmpty(alternateUnitEntity.Id))
             {
-                subcategoryEntity.Guid = Guid.NewGuid();
+                alternateUnitEntity.Guid = Guid.NewGuid();
             }
         }
 
-        public static bool DeleteAlternateUnit(AlternateUnitEntity category)
+        public static bool DeleteAlternateUnit(AlternateUnitEntity alternateUnit)
         {
-            return DataLayer.AlternateUnitProvider.Remove(category);
+            return DataLayer.AlternateUnitProvider.Remove(alternateUnit);
         }
 
         /// <summary>
         /// Modify runs no duplicate-name check.
         /// </summary>
-        public static bool ModifyAlternateUnit(AlternateUnitEntity subcategoryEntity)
+        public static bool ModifyAlternateUnit(AlternateUnitEntity alternateUnitEntity)
         {
-            UpdateCommonProperties(subcategoryEntity);
-            return DataLayer.AlternateUnitProvider.Modify(subcategoryEntity);
+            UpdateCommonProperties(alternateUnitEntity);
+            return DataLayer.AlternateUnitProvider.Modify(alternateUnitEntity);
         }
     }
 }
