@@ -80,16 +80,16 @@ namespace BusinessLayer
             UpdateCommonProperties(category);
             return ProductCategoryProvider.Add(category);
         }
-        private void UpdateCommonProperties(ProductCategoryEntity subcategoryEntity)
+        private void UpdateCommonProperties(ProductCategoryEntity categoryEntity)
         {
             CommonFuncDI CommFunc = new CommonFuncDI();
-            subcategoryEntity.CompanyId = Convert.ToString(CommFunc.GetSelectedCompanyId());
-            subcategoryEntity.IsUpdated = true;
-            subcategoryEntity.LastUpdatedTime = DateTime.Now;
-            subcategoryEntity.LastUpdatedBy = Common.CommonInfo.LoggedInUserId == null ? Common.CommonInfo.MachineName : Common.CommonInfo.LoggedInUserId;
+            categoryEntity.CompanyId = Convert.ToString(CommFunc.GetSelectedCompanyId());
+            categoryEntity.IsUpdated = true;
+            categoryEntity.LastUpdatedTime = DateTime.Now;
+            categoryEntity.LastUpdatedBy = Common.CommonInfo.LoggedInUserId == null ? Common.CommonInfo.MachineName : Common.CommonInfo.LoggedInUserId;
             // An Id of "0" or empty marks an unsaved row; only such rows get a fresh Guid.
-            if (subcategoryEntity.Id == "0" || string.IsNullOrEmpty(subcategoryEntity.Id))
-                subcategoryEntity.Guid = System.Guid.NewGuid();
+            if (categoryEntity.Id == "0" || string.IsNullOrEmpty(categoryEntity.Id))
+                categoryEntity.Guid = System.Guid.NewGuid();
         }
         public bool DeleteProductCategory(ProductCategoryEntity category)
         {

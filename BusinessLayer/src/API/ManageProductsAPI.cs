@@ -1033,16 +1033,16 @@ namespace BusinessLayer.API
         /// This overload takes no company argument and reads the company id itself; ClientId is
         /// left untouched.
         /// </summary>
-        private void UpdateCommonProperties(ProductCategoryEntity subcategoryEntity)
+        private void UpdateCommonProperties(ProductCategoryEntity categoryEntity)
         {
-            subcategoryEntity.CompanyId = Convert.ToString(_commonFunc.GetSelectedCompanyId());
-            subcategoryEntity.IsUpdated = true;
-            subcategoryEntity.LastUpdatedTime = DateTime.Now;
-            subcategoryEntity.LastUpdatedBy = (CommonInfo.LoggedInUserId == null) ? CommonInfo.MachineName : CommonInfo.LoggedInUserId;
+            categoryEntity.CompanyId = Convert.ToString(_commonFunc.GetSelectedCompanyId());
+            categoryEntity.IsUpdated = true;
+            categoryEntity.LastUpdatedTime = DateTime.Now;
+            categoryEntity.LastUpdatedBy = (CommonInfo.LoggedInUserId == null) ? CommonInfo.MachineName : CommonInfo.LoggedInUserId;
 
-            if (subcategoryEntity.Id == "0" || string.IsNullOrEmpty(subcategoryEntity.Id))
+            if (categoryEntity.Id == "0" || string.IsNullOrEmpty(categoryEntity.Id))
             {
-                subcategoryEntity.Guid = Guid.NewGuid();
+                categoryEntity.Guid = Guid.NewGuid();
             }
         }
 
