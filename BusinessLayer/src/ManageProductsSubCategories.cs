@@ -102,9 +102,9 @@ namespace BusinessLayer
             if (subcategoryEntity.Id == "0" || string.IsNullOrEmpty(subcategoryEntity.Id))
                 subcategoryEntity.Guid = System.Guid.NewGuid();
         }
-        public bool DeleteProductSubCategory(ProductSubCategoryEntity category)
+        public bool DeleteProductSubCategory(ProductSubCategoryEntity subcategory)
         {
-            return ProductSubCategoryProvider.Remove(category);
+            return ProductSubCategoryProvider.Remove(subcategory);
         }
         public bool ModifyProductSubCategory(ProductSubCategoryEntity subcategoryEntity)
         {

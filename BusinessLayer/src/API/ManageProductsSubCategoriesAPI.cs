@@ -39,18 +39,18 @@ namespace BusinessLayer.API
             _fileConfig = fileConfig;
         }
 
-        public bool DeleteProductSubCategory(ProductSubCategoryEntity category)
+        public bool DeleteProductSubCategory(ProductSubCategoryEntity subcategory)
         {
             try
             {
                 // Rejects both a null entity and a null Id before any request is made.
-                if (category?.Id == null)
+                if (subcategory?.Id == null)
                 {
                     throw new ArgumentException("Product SubCategory ID cannot be null.");
                 }
 
                 // Build the URI with the ID in the path
-                var url = _fileConfig.BaseUrlAPI + _config.RemoveProductSubCategory + category.Id;
+                var url = _fileConfig.BaseUrlAPI + _config.RemoveProductSubCategory + subcategory.Id;
 
                 // Send the DELETE request
                 HttpResponseMessage response = _httpClient.DeleteAsync(url).Result;

@@ -25,7 +25,7 @@ namespace BusinessLayer.Interface
         /// </summary>
         List<ProductSubCategoryEntity> ListProductSubCategories(int startingIndex, int numberOfRecords, object sortData, string categoryId=null);
         bool NewProductSubCategory(ProductSubCategoryEntity subcategoryEntity);
-        bool DeleteProductSubCategory(ProductSubCategoryEntity category);
+        bool DeleteProductSubCategory(ProductSubCategoryEntity subcategory);
         bool ModifyProductSubCategory(ProductSubCategoryEntity subcategoryEntity);
     }
 }
