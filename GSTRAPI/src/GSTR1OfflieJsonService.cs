@@ -8,13 +8,12 @@ using CommonLib;
 using UnitOfWorkDemo.Core.Models.SaleSetting;
 using BusinessLayer.Interface;
 using GSTRAPI.Interface;
-using IGstrJson = GSTRAPI.IGSTR1OfflineJsonService;
 using GSTR1Models = GSTRAPI.GSTR1.Models;
 using Common;
 
 namespace GSTRAPI;
 
-public class GSTR1OfflieJsonService : IGstrJson
+public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
 {
     private readonly IManageTransactions _manageTransactions;
     private readonly IFileConfigGst _fileConfigGst;
