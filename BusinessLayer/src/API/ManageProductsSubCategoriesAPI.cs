@@ -98,8 +98,8 @@ namespace BusinessLayer.API
                 }
                 var selectedCompanyId = CommonInfo.SelectedCompanyId;
                 var url = _fileConfig.BaseUrlAPI + _config.ProductSubCategoryByName + Uri.EscapeDataString(name);
-                string uriwithportno = url.BuildPath("companyId", selectedCompanyId);
-                HttpResponseMessage response = _httpClient.GetAsync(uriwithportno).Result;
+                string requestUrl = url.BuildPath("companyId", selectedCompanyId);
+                HttpResponseMessage response = _httpClient.GetAsync(requestUrl).Result;
                 // Any non-success status, including not found, is reported as null rather than an
                 // exception.
                 if (response.IsSuccessStatusCode)
@@ -201,7 +201,7 @@ namespace BusinessLayer.API
             string uri = _fileConfig.BaseUrlAPI + _config.ListProductSubCategories;
             // BuildPath adds each value to the URL; paging, the parent category and the selected
             // company travel in the query while search text and company also go in the POST body.
-            string uriwithportno = uri.BuildPath("startingIndex", startingIndex)
+            string requestUrl = uri.BuildPath("startingIndex", startingIndex)
                 .BuildPath("numberOfRecords", numberOfRecords)
                 .BuildPath("categoryId", categoryId)
                 .BuildPath("companyId", selectedCompanyId);
@@ -211,7 +211,7 @@ namespace BusinessLayer.API
                 CompanyId = selectedCompanyId
             };
             var requestbody = JsonSerializer.Serialize(pagingData);
-            HttpResponseMessage response = _httpClient.PostAsJsonAsync(uriwithportno, pagingData).Result;
+            HttpResponseMessage response = _httpClient.PostAsJsonAsync(requestUrl, pagingData).Result;
             if (response.IsSuccessStatusCode)
             {
                 List<ProductSubCategoryEntity> resultdata = new List<ProductSubCategoryEntity>();
