@@ -210,7 +210,6 @@ namespace BusinessLayer.API
                 SearchText = data.SearchText,
                 CompanyId = selectedCompanyId
             };
-            var requestbody = JsonSerializer.Serialize(pagingData);
             HttpResponseMessage response = _httpClient.PostAsJsonAsync(requestUrl, pagingData).Result;
             if (response.IsSuccessStatusCode)
             {
