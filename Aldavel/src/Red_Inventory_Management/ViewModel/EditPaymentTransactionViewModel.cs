@@ -97,9 +97,9 @@ namespace Red_Inventory_Management.ViewModel
                 if (Item.Head.Id == "0" || string.IsNullOrEmpty(Item.Head.Id))
                 {
                     // Sales and purchase payments use separate receipt number series.
-                    bool nextEntry = Item.Head.ReferenceTransactionType == TransactionType.Sale ? true : false;
-                    var maxValue = _manageTransactions.MaxPaymentNumber(nextEntry);
-                    this.ReceiptNumber = CommonFunc.IncreamentReceiptNumberForPayment(maxValue, nextEntry);
+                    bool isPaymentIn = Item.Head.ReferenceTransactionType == TransactionType.Sale ? true : false;
+                    var maxValue = _manageTransactions.MaxPaymentNumber(isPaymentIn);
+                    this.ReceiptNumber = CommonFunc.IncreamentReceiptNumberForPayment(maxValue, isPaymentIn);
                 }
                 SelRefReceiptType = Item.Head.ReferenceTransactionType.ToString();
                 SelRefReceiptNumber = Item.Head.ReferenceReceiptNumber;
