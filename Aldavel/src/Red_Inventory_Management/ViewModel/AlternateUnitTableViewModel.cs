@@ -128,10 +128,10 @@ namespace Red_Inventory_Management.ViewModel
                 string name = SelectedItem.Name;
                 if (MessageBox.Show("Are you sure you want to delete " + name + "?", "Confirm Delete", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
                 {
-                    bool isSave = ManageAlternateUnit.DeleteAlternateUnit(SelectedItem);
+                    bool isDeleted = ManageAlternateUnit.DeleteAlternateUnit(SelectedItem);
                     // A false result is reported as the unit still being used by products, so the
                     // row stays.
-                    if (isSave)
+                    if (isDeleted)
                     {
                         RefreshList(parameter);
                         RefreshUserControlList();
@@ -164,10 +164,10 @@ namespace Red_Inventory_Management.ViewModel
 
                 // The dialog edits a copy, so cancelling leaves the row shown in the grid
                 // unchanged.
-                AlternateUnitEntity editCat = new AlternateUnitEntity();
-                EntityCloner.CloneProperties(SelectedItem, editCat);
+                AlternateUnitEntity editUnit = new AlternateUnitEntity();
+                EntityCloner.CloneProperties(SelectedItem, editUnit);
 
-                EditAlternateUnitViewModel EPVM = new EditAlternateUnitViewModel(editCat, false, ItemName);
+                EditAlternateUnitViewModel EPVM = new EditAlternateUnitViewModel(editUnit, false, ItemName);
                 EPVM.WindowState = WindowState.Normal;
                 EditItemWindow editWin = new EditItemWindow
                 {
@@ -287,11 +287,11 @@ namespace Red_Inventory_Management.ViewModel
         {
             try
             {
-                string catFilter = _selectedUnit?.Value;
-                List<AlternateUnitEntity> catList = ManageAlternateUnit.ListAlternateUnit(start, count, sortData, catFilter);
+                string parentUnitId = _selectedUnit?.Value;
+                List<AlternateUnitEntity> unitList = ManageAlternateUnit.ListAlternateUnit(start, count, sortData, parentUnitId);
                 // List holds only the current page. Edit and new reselection search this list.
-                List = catList;
-                return catList.Cast<object>().ToList();
+                List = unitList;
+                return unitList.Cast<object>().ToList();
             }
             catch (Exception ex)
             {

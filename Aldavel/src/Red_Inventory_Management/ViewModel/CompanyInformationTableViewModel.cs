@@ -147,10 +147,10 @@ namespace Red_Inventory_Management.ViewModel
                     SelectedItem = (CompanyInformationEntity)parameter;
                 }
                 log.Debug($"Edit {ItemName} button");
-                CompanyInformationEntity editCat = new CompanyInformationEntity();
-                EntityCloner.CloneProperties(SelectedItem, editCat);
+                CompanyInformationEntity editCompany = new CompanyInformationEntity();
+                EntityCloner.CloneProperties(SelectedItem, editCompany);
 
-                EditCompanyInformationViewModel EPVM = _factory.GetEditCompanyInformationObject(editCat, false, ItemName, _commonFunDI);
+                EditCompanyInformationViewModel EPVM = _factory.GetEditCompanyInformationObject(editCompany, false, ItemName, _commonFunDI);
                 // The edit dialog opens maximized, while the add dialog opens at normal size.
                 EPVM.WindowState = WindowState.Maximized;
                 EditItemWindow editWin = new EditItemWindow
@@ -165,8 +165,8 @@ namespace Red_Inventory_Management.ViewModel
                 editWin.ShowDialog();
                 if (EPVM.SaveEdit)
                 {
-                    // OnSave always returns null, so after a save editCat holds null.
-                    editCat = OnSave(parameter, EPVM);
+                    // OnSave always returns null, so after a save editCompany holds null.
+                    editCompany = OnSave(parameter, EPVM);
                 }
             }
             catch (Exception ex)
@@ -225,8 +225,8 @@ namespace Red_Inventory_Management.ViewModel
                     }
                 }
 
-                CompanyInformationEntity newCat = new CompanyInformationEntity();
-                EditCompanyInformationViewModel EPVM = _factory.GetEditCompanyInformationObject(newCat, true, ItemName, _commonFunDI);
+                CompanyInformationEntity newCompany = new CompanyInformationEntity();
+                EditCompanyInformationViewModel EPVM = _factory.GetEditCompanyInformationObject(newCompany, true, ItemName, _commonFunDI);
                 EPVM.WindowState = WindowState.Normal;
                 EditItemWindow editWin = new EditItemWindow
                 {
@@ -240,8 +240,8 @@ namespace Red_Inventory_Management.ViewModel
                 editWin.ShowDialog();
                 if (EPVM.SaveEdit)
                 {
-                    newCat = EPVM.Item;
-                    NotificationProvider.Info("Company information added", $"Information name:{newCat?.Name}");
+                    newCompany = EPVM.Item;
+                    NotificationProvider.Info("Company information added", $"Information name:{newCompany?.Name}");
                     RefreshList(parameter);
                 }
             }
