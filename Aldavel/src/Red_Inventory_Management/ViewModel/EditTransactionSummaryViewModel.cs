@@ -5217,8 +5217,8 @@ namespace  Red_Inventory_Management.ViewModel
             // Convert.ToBoolean throws for any text other than true or false.
             string doRoundOffTotal = _commonFuncDI.ReadeAttrAsStr(xnNodeSel, "RoundOffTotal", "value", true.ToString());
             RoundOffTotal = Convert.ToBoolean(doRoundOffTotal);
-            string FisrtProductGSTRateAndHSNCode = _commonFuncDI.ReadeAttrAsStr(xnNodeSel, "UseFirstProductDiscountForAll", "value", true.ToString());
-            UseFirstProductDiscountForAll = Convert.ToBoolean(FisrtProductGSTRateAndHSNCode);
+            string strUseFirstProductDiscountForAll = _commonFuncDI.ReadeAttrAsStr(xnNodeSel, "UseFirstProductDiscountForAll", "value", true.ToString());
+            UseFirstProductDiscountForAll = Convert.ToBoolean(strUseFirstProductDiscountForAll);
             ShowRoundOff = true;
             ShowSecondPayment = ReadeAttr(xnNodeSel, "ShowSecondPayment", false);
             ReferenceNumberText = ReadeAttr(xnNodeSel, "ShowReferenceNumber", "Refrence", "value");
@@ -5305,8 +5305,8 @@ namespace  Red_Inventory_Management.ViewModel
                 _selectedTemplate = defaultPrintTemplate;
 
             }
-            var selectedTemplate = _commonFuncDI.ReadeAttrAsStr(xnNodeSel, templateNodeName, "NewFormat", "false");
-            _useNewFormat = Convert.ToBoolean(selectedTemplate);
+            var newFormat = _commonFuncDI.ReadeAttrAsStr(xnNodeSel, templateNodeName, "NewFormat", "false");
+            _useNewFormat = Convert.ToBoolean(newFormat);
             string convert = _commonFuncDI.ReadeAttrAsStr(xnNodeSel, "ConvertHtmlToPDF", "value", "true");
             ConvertHtmlToPDF = convert.ToLower() == "true" ? true : false;
             string print = _commonFuncDI.ReadeAttrAsStr(xnNodeSel, "SendToPrintDirect", "value", "false");

@@ -745,14 +745,14 @@ namespace Red_Inventory_Management.ViewModel
             // AllowDuplicate lives under the shared ProductEdit section, not the transaction-type
             // section. A missing section or unparsable text gives false.
             XmlNode node1 = doc0.SelectSingleNode("//ProductEdit");
-            bool _flag = false;
-            bool.TryParse(_commonFuncDI.ReadeAttrAsStr(node1, "AllowDuplicate", "value", "false"), out _flag);
-            _allowDuplicate = _flag;
+            bool allowDuplicate = false;
+            bool.TryParse(_commonFuncDI.ReadeAttrAsStr(node1, "AllowDuplicate", "value", "false"), out allowDuplicate);
+            _allowDuplicate = allowDuplicate;
 
 
-            bool _flag1 = false;
-            bool.TryParse(_commonFuncDI.ReadeAttrAsStr(node, Constant.NEW_PRODUCT_WITH_TAX, "value", "false"), out _flag1);
-            _newProductWithTax = _flag1;
+            bool newProductWithTax = false;
+            bool.TryParse(_commonFuncDI.ReadeAttrAsStr(node, Constant.NEW_PRODUCT_WITH_TAX, "value", "false"), out newProductWithTax);
+            _newProductWithTax = newProductWithTax;
         }
 
         /// <summary>
@@ -836,11 +836,11 @@ namespace Red_Inventory_Management.ViewModel
             doc0.Load(destinationSettingFile);
             string nodeName = _commonFuncDI.GetNodeName(this._transactionTypes, false, "");
             XmlNode node = doc0.SelectSingleNode("//" + nodeName);
-            // "Other-2" is the fallback template. Hardware stores use "Medical-2" instead.
-            string societyNamePrint1Template = "Other-2";
+            // "Other-2" is the fallback template. Medical stores use "Medical-2" instead.
+            string defaultTemplate = "Other-2";
             if (CommonInfo.StoreType == CommonLib.CommonFunc.GetEnumDescription(CommonInfo.StoreTypes.Medical_Store))
             {
-                societyNamePrint1Template = "Medical-2";
+                defaultTemplate = "Medical-2";
             }
             string templateFolderName = null;
             // In single-user mode the template comes from the XML. Sale-like types share the
@@ -852,17 +852,17 @@ namespace Red_Inventory_Management.ViewModel
                 if (IsSaleTemplateApply(_transactionTypes))
                 {
                     templateFolderName = _commonFuncDI.GetTemplateFolderName(TransactionType.Sale, false);
-                    this._selectedTemplate = _commonFuncDI.ReadeAttrAsStr(node, templateFolderName, "value", societyNamePrint1Template);
+                    this._selectedTemplate = _commonFuncDI.ReadeAttrAsStr(node, templateFolderName, "value", defaultTemplate);
                 }
                 else if (IsDeliveryChallanTemplateApply(_transactionTypes))
                 {
                     templateFolderName = _commonFuncDI.GetTemplateFolderName(TransactionType.DeliveryChallan, false);
-                    this._selectedTemplate = _commonFuncDI.ReadeAttrAsStr(node, templateFolderName, "value", societyNamePrint1Template);
+                    this._selectedTemplate = _commonFuncDI.ReadeAttrAsStr(node, templateFolderName, "value", defaultTemplate);
                 }
                 else
                 {
                     templateFolderName = _commonFuncDI.GetTemplateFolderName(this._transactionTypes, false);
-                    this._selectedTemplate = _commonFuncDI.ReadeAttrAsStr(node, templateFolderName, "value", societyNamePrint1Template);
+                    this._selectedTemplate = _commonFuncDI.ReadeAttrAsStr(node, templateFolderName, "value", defaultTemplate);
                 }
             }
             else
@@ -873,7 +873,7 @@ namespace Red_Inventory_Management.ViewModel
             // A null template from either source falls back to the store-type default above.
             if (this._selectedTemplate == null)
             {
-                this._selectedTemplate = societyNamePrint1Template;
+                this._selectedTemplate = defaultTemplate;
             }
             string _newFormat = _commonFuncDI.ReadeAttrAsStr(node, templateFolderName, "NewFormat", "false");
             // Convert.ToBoolean throws on text other than "True" or "False". A missing attribute

@@ -132,13 +132,13 @@ namespace Red_Inventory_Management.ViewModel
 
             PageWidth = _commonFuncDI.ReadeAttrAsStr(node, "PageWidth", "value", "10");
 
-            String input = _commonFuncDI.ReadeAttrAsStr(node, "ConvertHtmlToPDF", "value", "true");
+            String strConvertHtmlToPDF = _commonFuncDI.ReadeAttrAsStr(node, "ConvertHtmlToPDF", "value", "true");
             // Comparison is case-insensitive. Any value other than "true", including an empty one,
             // turns PDF conversion off.
-            ConvertHtmlToPDF = input.ToLower() == "true";
+            ConvertHtmlToPDF = strConvertHtmlToPDF.ToLower() == "true";
 
-            String input1 = _commonFuncDI.ReadeAttrAsStr(node, "SendToPrintDirect", "value", "false");
-            SendToPrintDirect = input1.ToLower() == "true";
+            String strSendToPrintDirect = _commonFuncDI.ReadeAttrAsStr(node, "SendToPrintDirect", "value", "false");
+            SendToPrintDirect = strSendToPrintDirect.ToLower() == "true";
             
             // NewFormat sits under the template-folder element, like the sample choice, not under
             // its own element name.

@@ -678,8 +678,8 @@ namespace Red_Inventory_Management.ViewModel
 
                 var tagName = _commonFuncDI.GetNodeName(TransactionType.Payment, false);
                 var node = xmlDoc.SelectSingleNode("//" + tagName);
-                var attrName = _commonFuncDI.GetTemplateFolderName(TransactionType.Payment, false);
-                _selectedTemplate = _commonFuncDI.ReadeAttrAsStr(node, attrName, "value", "Sample3");
+                var templateFolderName = _commonFuncDI.GetTemplateFolderName(TransactionType.Payment, false);
+                _selectedTemplate = _commonFuncDI.ReadeAttrAsStr(node, templateFolderName, "value", "Sample3");
 
                 ShowReference = _commonFuncDI.ReadAttr(node, "ShowReferenceNumber", "visibility", false);
                 ShowWorkOrderNumber = _commonFuncDI.ReadAttr(node, "ShowWorkOrderNumber", "visibility", false);
