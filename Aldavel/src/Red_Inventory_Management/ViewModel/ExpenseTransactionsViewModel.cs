@@ -255,8 +255,8 @@ namespace Red_Inventory_Management.ViewModel
                 {
                     log.Debug("Delete " + ItemName + " button");
                     // The total is shown under the "Deposit name" label of the notification.
-                    var converted = SelectedItem.Head.TotalPrice;
-                    var name = SelectedItem.Head.Id;
+                    var totalPrice = SelectedItem.Head.TotalPrice;
+                    var id = SelectedItem.Head.Id;
 
                     // The list refreshes only if the removal reports success.
                     var removed = _manageTransactions.RemoveTransaction(SelectedItem.Head);
@@ -265,7 +265,7 @@ namespace Red_Inventory_Management.ViewModel
                        
                         RefreshList(parameter);
                         NotificationProvider.Info("Transaction deleted",
-                            string.Format("Id: {0}\nDate: {1}\nDeposit name: {2}", name, date, converted));
+                            string.Format("Id: {0}\nDate: {1}\nDeposit name: {2}", id, date, totalPrice));
                     }
                     else
                     {

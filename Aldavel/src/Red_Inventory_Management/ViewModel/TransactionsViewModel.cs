@@ -933,7 +933,7 @@ namespace Red_Inventory_Management.ViewModel
                 "Confirm Delete", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
                 {
                     log.Debug("Delete " + ItemName + " button");
-                    decimal depname = SelectedItem.Head.TotalPrice; //we show deposit name in the delete message
+                    decimal totalPrice = SelectedItem.Head.TotalPrice; //we show deposit name in the delete message
                     string id = SelectedItem.Head.Id;
                     Dictionary<string, decimal>? averagePriceToUpdate = null;
                     // Only purchases change stock cost, so only they recompute average prices
@@ -946,7 +946,7 @@ namespace Red_Inventory_Management.ViewModel
                     if (result)
                     {
                         RefreshList(parameter);
-                        NotificationProvider.Info("Transaction deleted", string.Format("Id: {0}\nDate: {1}\nDeposit name: {2}", id, date, depname));
+                        NotificationProvider.Info("Transaction deleted", string.Format("Id: {0}\nDate: {1}\nDeposit name: {2}", id, date, totalPrice));
                     }
                     else
                     {
