@@ -60,8 +60,8 @@ namespace Red_Inventory_Management.ViewModel
             _commonFuncDI = new CommonFuncDI();
         }
 
-        public EditCompanyInformationViewModel(CompanyInformationEntity item, bool v, ICommonFuncDI commonFuncDI,ILoginDetailRepository loginDetailRepository, IAuthenticationAPIMaster authenticationAPI)
-            : base(item, v, "Company")
+        public EditCompanyInformationViewModel(CompanyInformationEntity item, bool isNewRecord, ICommonFuncDI commonFuncDI,ILoginDetailRepository loginDetailRepository, IAuthenticationAPIMaster authenticationAPI)
+            : base(item, isNewRecord, "Company")
         {
             try
             {
@@ -288,10 +288,10 @@ namespace Red_Inventory_Management.ViewModel
                         continue;
                     }
                 }
-                var itemName = (CommonInfo.StoreTypes)Enum.Parse(typeof(CommonInfo.StoreTypes), name);
+                var storeType = (CommonInfo.StoreTypes)Enum.Parse(typeof(CommonInfo.StoreTypes), name);
                 // The list holds enum descriptions, not names. GetCompanyEntity converts them back
                 // by replacing spaces with underscores.
-                CompanyTypes.Add(CommonFunc.GetEnumDescription(itemName));
+                CompanyTypes.Add(CommonFunc.GetEnumDescription(storeType));
             }
         }
 
@@ -1267,11 +1267,11 @@ namespace Red_Inventory_Management.ViewModel
                 }
 
                 // For a new record company.Id is still null at this point, because the Guid is
-                // assigned below. So isPrimaryCompanyId stays null and the single-company fallback
+                // assigned below. So primaryCompanyId stays null and the single-company fallback
                 // further down decides it.
-                string isPrimaryCompanyId = null;
+                string primaryCompanyId = null;
                 if (IsPrimaryCompany?.ToLower() == "yes")
-                    isPrimaryCompanyId = company.Id;
+                    primaryCompanyId = company.Id;
 
                 if (NewRecord)
                 {
@@ -1318,20 +1318,20 @@ namespace Red_Inventory_Management.ViewModel
                 }
 
                 // set the company id if it is empty
-                if (isPrimaryCompanyId == null)
+                if (primaryCompanyId == null)
                 {
                     // Only the first page of up to 10 companies is read. When exactly one company
                     // exists, it becomes the id passed to the settings writer.
                     var list = _manageCompanyInformation.ListCompanies(0, 10, "");
                     if (list.Count == 1)
                     {
-                        isPrimaryCompanyId = list[0].Id;
+                        primaryCompanyId = list[0].Id;
                     }
                 }
 
                 // This runs only after NewCompany or ModifyCompany reported success, as do the
                 // global values and the login record below.
-                SetSettingXml(isPrimaryCompanyId);
+                SetSettingXml(primaryCompanyId);
 
                 // The in-memory globals are refreshed after saving, so the rest of the application
                 // sees the new values without a reload. The message below still asks for a
