@@ -835,11 +835,11 @@ namespace Red_Inventory_Management.ViewModel
             var products = GetTransactionItemModel();
             var TransactionReceiptGenerator = new TransactionReceiptGenerator();
             var transactionPaymentDetail = GetPaymetItemModel(products);
-            var DesktopPath = Common.CommonInfo.SystemFilePath;
-            DesktopPath = System.IO.Path.Combine(DesktopPath, "Temp");
-            if (!System.IO.Directory.Exists(DesktopPath))
+            var receiptPath = Common.CommonInfo.SystemFilePath;
+            receiptPath = System.IO.Path.Combine(receiptPath, "Temp");
+            if (!System.IO.Directory.Exists(receiptPath))
             {
-                System.IO.Directory.CreateDirectory(DesktopPath);
+                System.IO.Directory.CreateDirectory(receiptPath);
             }
             if (string.IsNullOrEmpty(_selectedTemplate))
             {
@@ -849,13 +849,13 @@ namespace Red_Inventory_Management.ViewModel
 
             // Files go under a Temp folder of the system path and are overwritten on each print or
             // send for the same partner name.
-            DesktopPath = DesktopPath + "\\" + fileName + ".html";
+            receiptPath = receiptPath + "\\" + fileName + ".html";
             var htmlTemplateName = System.AppDomain.CurrentDomain.BaseDirectory + @"Templates//TransactionTemplates//" + _selectedTemplate + "//invoice.html";
-            TransactionReceiptGenerator.GenerateTransactionReceipt(htmlTemplateName, DesktopPath, transactionPaymentDetail);
+            TransactionReceiptGenerator.GenerateTransactionReceipt(htmlTemplateName, receiptPath, transactionPaymentDetail);
             // Supporting files always come from the sample1 template folder whatever template is
             // selected.
-            CommonLib.CommonFunc.CopyTemplateFiles(DesktopPath, @"Templates//TransactionTemplates//sample1");
-            return DesktopPath;
+            CommonLib.CommonFunc.CopyTemplateFiles(receiptPath, @"Templates//TransactionTemplates//sample1");
+            return receiptPath;
         }
         private PartnerTransactionDetailModel GetPaymetItemModel(List<TransactionItemModel> products)
         {

@@ -760,15 +760,15 @@ namespace Red_Inventory_Management.ViewModel
             // The sort direction is reset before the last-payment lookup, so that query runs in
             // the default direction.
             sortData.ListSortDirection = default;
-            TransactionHeadEntity transactionHeadListMonthly = ManageTransactionsMandi.GetLastPayment(sortData, transactionHeadListEntity.Partner.Id);
+            TransactionHeadEntity lastPaymentHead = ManageTransactionsMandi.GetLastPayment(sortData, transactionHeadListEntity.Partner.Id);
             decimal lastPayment = 0;
             // DateTime.MinValue stands for "no payment". GetMandiModel will not match it against
             // today.
             DateTime lastPaymentDate = DateTime.MinValue;
-            if (transactionHeadListMonthly != null)
+            if (lastPaymentHead != null)
             {
-                lastPayment = transactionHeadListMonthly.TotalPrice;
-                lastPaymentDate = transactionHeadListMonthly.Date;
+                lastPayment = lastPaymentHead.TotalPrice;
+                lastPaymentDate = lastPaymentHead.Date;
             }
             List<Product> domainProducts = null;
 

@@ -280,13 +280,13 @@ namespace Red_Inventory_Management.ViewModel
             {
                 Directory.CreateDirectory(reportFilePath);
             }
-            string jsonReportPath = Path.Combine(reportFilePath, "PDF");
-            if (!Directory.Exists(jsonReportPath))
+            string pdfReportPath = Path.Combine(reportFilePath, "PDF");
+            if (!Directory.Exists(pdfReportPath))
             {
-                Directory.CreateDirectory(jsonReportPath);
+                Directory.CreateDirectory(pdfReportPath);
             }
 
-            return jsonReportPath;
+            return pdfReportPath;
         }
 
         /// <summary>
