@@ -1338,9 +1338,9 @@ namespace Red_Inventory_Management.Model
                 }
                 else if (date?.Length >= 6 && date?.Length < 8)
                 {
-                    var _multi = date.Split('/');
-                    int month = Convert.ToInt32(_multi[0]);
-                    int year = Convert.ToInt32(_multi[1]);
+                    var dateSplit = date.Split('/');
+                    int month = Convert.ToInt32(dateSplit[0]);
+                    int year = Convert.ToInt32(dateSplit[1]);
                     if (month > 0 && year > 0)
                     {
                         var days = DateTime.DaysInMonth(year, month);
@@ -1367,9 +1367,9 @@ namespace Red_Inventory_Management.Model
                 FormatDate(_expiryDate);
                 if (_expiryDate?.Length >= 6)
                 {
-                    var _multi = _expiryDate.Split('/');
-                    int month = Convert.ToInt32(_multi[0]);
-                    int year = Convert.ToInt32(_multi[1]);
+                    var dateSplit = _expiryDate.Split('/');
+                    int month = Convert.ToInt32(dateSplit[0]);
+                    int year = Convert.ToInt32(dateSplit[1]);
                     if (month > 0 && year > 0)
                     {
                         var days = DateTime.DaysInMonth(year, month);

@@ -407,10 +407,10 @@ namespace Red_Inventory_Management.Model
                             if (splittedPacking.Length == 2)
                             {
                                 var decimalValue = splittedPacking[1];
-                                int IsNumberInDecimal = 0;
-                                if (int.TryParse(decimalValue, out IsNumberInDecimal))
+                                int decimalDigitsValue = 0;
+                                if (int.TryParse(decimalValue, out decimalDigitsValue))
                                 {
-                                    if (IsNumberInDecimal == 0)
+                                    if (decimalDigitsValue == 0)
                                     {
                                         int intValue = (int)d;
                                         return "1*" + System.Math.Truncate((decimal)intValue);

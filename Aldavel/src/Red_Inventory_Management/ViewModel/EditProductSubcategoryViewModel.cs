@@ -196,12 +196,12 @@ namespace Red_Inventory_Management.ViewModel
                     // No category has the typed name, so one is created with a fresh Guid id and
                     // selected at once; saving the subcategory can therefore add a category even
                     // when the subcategory save then fails.
-                    var productcategory = Guid.NewGuid().ToString();
+                    var categoryId = Guid.NewGuid().ToString();
                     _manageProductCategory.NewProductCategory(new ProductCategoryEntity()
                     {
-                        Category = _categoryText, Id = productcategory
+                        Category = _categoryText, Id = categoryId
                     });
-                    _selectedCategory = new CustomList<string, string>() { DisplayName = _categoryText, Value = productcategory };
+                    _selectedCategory = new CustomList<string, string>() { DisplayName = _categoryText, Value = categoryId };
                 }
             }
 
@@ -217,12 +217,12 @@ namespace Red_Inventory_Management.ViewModel
                 }
                 else if (!string.IsNullOrEmpty(_categoryText))
                 {
-                    var productcategory = Guid.NewGuid().ToString();
+                    var categoryId = Guid.NewGuid().ToString();
                     _manageProductCategory.NewProductCategory(new ProductCategoryEntity()
                     {
-                        Category = _categoryText, Id = productcategory
+                        Category = _categoryText, Id = categoryId
                     });
-                    _selectedCategory = new CustomList<string, string>() { DisplayName = _categoryText, Value = productcategory };
+                    _selectedCategory = new CustomList<string, string>() { DisplayName = _categoryText, Value = categoryId };
                 }
             }
 

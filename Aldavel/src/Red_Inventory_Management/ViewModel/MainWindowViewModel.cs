@@ -177,8 +177,8 @@ namespace Red_Inventory_Management.ViewModel
                     File.WriteAllText(_syncFilePath, content);
 
                     GoogleDriveHelper.GoogleDrive.InitGoogleDrive.folderId = "YOUR_ACTIVE_DEVICE_FOLDER_ID";
-                    var uploadResult = new UploadOnGoogleDrive();
-                    var result = await uploadResult.UploadFilesToDriveAsync(_syncFilePath, googleDriveSyncFileId, Common.CommonInfo.StoreMobileNumberForDatabase);
+                    var uploader = new UploadOnGoogleDrive();
+                    var result = await uploader.UploadFilesToDriveAsync(_syncFilePath, googleDriveSyncFileId, Common.CommonInfo.StoreMobileNumberForDatabase);
                     if (string.IsNullOrEmpty(googleDriveSyncFileId))
                     {
                         AddFolderInfoInXml(result);

@@ -299,12 +299,12 @@ namespace Red_Inventory_Management.ViewModel
             ReadVisibility();
 
             SettingVisibility= System.Windows.Visibility.Hidden;
-             string asa=    _commonFuncDI.GetTemplateFolderName(transactionType, false);
+             string templateFolderName=    _commonFuncDI.GetTemplateFolderName(transactionType, false);
 
              // Each subfolder of the type's template folder counts as one sample, and its folder
              // name is what gets stored as the selection. The call throws if the folder is
              // missing.
-             string[] folders = Directory.GetDirectories(AppDomain.CurrentDomain.BaseDirectory + "Templates//"+asa);
+             string[] folders = Directory.GetDirectories(AppDomain.CurrentDomain.BaseDirectory + "Templates//"+templateFolderName);
 
             SamplesClc = new ObservableCollection<string>();
 

@@ -107,10 +107,10 @@ namespace Red_Inventory_Management.Views
                     return;
                 }
 
-                var pair = (LoginViewModel)DataContext;
+                var viewModel = (LoginViewModel)DataContext;
                 // The user ID goes through the view model because the text box is bound to UserID;
                 // the PasswordBox has no binding, so it is set directly.
-                pair.UserID = decodedValues[0];
+                viewModel.UserID = decodedValues[0];
                 passwordPasswordBox.Password = decodedValues[1];
                 rememberMeCheckbox.IsChecked = true;
             }
