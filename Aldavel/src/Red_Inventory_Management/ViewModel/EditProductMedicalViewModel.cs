@@ -1086,13 +1086,11 @@ namespace Red_Inventory_Management.ViewModel
             SelectProductType= Item.ProductType.ToString();
             if (Item.ExpiryDate != default(DateTime))
             {
-                var sdd = CommonFunc.ConvertDateToMMYYYY(Item.ExpiryDate);
-                ExpiryDate = sdd;
+                ExpiryDate = CommonFunc.ConvertDateToMMYYYY(Item.ExpiryDate);
             }
             if (Item.MFGDate.GetValueOrDefault() != default(DateTime))
             {
-                var aa = CommonFunc.ConvertDateToMMYYYY(Item.MFGDate.GetValueOrDefault());
-                MFGDate = aa;
+                MFGDate = CommonFunc.ConvertDateToMMYYYY(Item.MFGDate.GetValueOrDefault());
             }
             MRP = Convert.ToString(Item.MRP);
             int unit = 0;
