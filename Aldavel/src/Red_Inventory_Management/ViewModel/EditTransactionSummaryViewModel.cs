@@ -136,16 +136,16 @@ namespace  Red_Inventory_Management.ViewModel
                 if (!IsEdit())
                 {
                     // A new record starts with 15 blank rows.
-                    GenerateBlankRowForGrid(15);
+                    GenerateBlankRowForGrid(TOTAL_BLANK_ROWS);
                 }
                 else
                 {
                     // An existing record is padded to 15 rows. With 15 or more invoices, 2 blank
                     // rows are added. For example, 9 invoices get 6 blank rows.
                     var transactions = RemoveBlankFromTransactionBody();
-                    if (transactions.Count() < 15)
+                    if (transactions.Count() < TOTAL_BLANK_ROWS)
                     {
-                        int rows = 15 - transactions.Count();
+                        int rows = TOTAL_BLANK_ROWS - transactions.Count();
 
 
                         GenerateBlankRowForGrid(rows);

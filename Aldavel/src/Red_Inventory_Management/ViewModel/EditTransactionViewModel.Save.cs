@@ -428,7 +428,7 @@ namespace Red_Inventory_Management.ViewModel
         private void ResetNOpenNew()
         {
             TransactionBody.Clear();
-            GenerateBlankRowForGrid(15);
+            GenerateBlankRowForGrid(TOTAL_BLANK_ROWS);
             _partyTextPreFilled = true;
             CGST = 0;
             SGST = 0;

@@ -468,14 +468,14 @@ namespace Red_Inventory_Management.ViewModel
                 // blanks are added so there is still room to type.
                 if (!IsEdit())
                 {
-                    GenerateBlankRowForGrid(15);
+                    GenerateBlankRowForGrid(TOTAL_BLANK_ROWS);
                 }
                 else
                 {
                     var blanksRemoved = RemoveBlankFromTransactionBody();
-                    if (blanksRemoved.Count() < 15)
+                    if (blanksRemoved.Count() < TOTAL_BLANK_ROWS)
                     {
-                        int blankRowsCalculated = 15 - blanksRemoved.Count();
+                        int blankRowsCalculated = TOTAL_BLANK_ROWS - blanksRemoved.Count();
                         GenerateBlankRowForGrid(blankRowsCalculated);
                     }
                     else
