@@ -246,10 +246,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_importCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _importCommand = new RelayCommand((Action<object>)ImportFile,
+                    _importCommand = new RelayCommand(ImportFile,
                                 (s) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _importCommand;
             }
@@ -408,10 +406,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_openAddWindowCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _openAddWindowCommand = new RelayCommand((Action<object>)OpenAddWindow,
+                    _openAddWindowCommand = new RelayCommand(OpenAddWindow,
         (s) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _openAddWindowCommand;
             }
@@ -423,10 +419,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_aliasCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _aliasCommand = new RelayCommand((Action<object>)AliasAction,
+                    _aliasCommand = new RelayCommand(AliasAction,
         (s) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _aliasCommand;
             }
@@ -466,10 +460,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_saveColumnSettingsCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _saveColumnSettingsCommand = new RelayCommand((Action<object>)SaveColumnSettings,
+                    _saveColumnSettingsCommand = new RelayCommand(SaveColumnSettings,
         (s) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _saveColumnSettingsCommand;
             }
@@ -481,10 +473,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_loadColumnSettingsCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _loadColumnSettingsCommand = new RelayCommand((Action<object>)LoadColumnSettings,
+                    _loadColumnSettingsCommand = new RelayCommand(LoadColumnSettings,
         (s) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _loadColumnSettingsCommand;
             }
@@ -2895,10 +2885,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_addPartnerCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _addPartnerCommand = new RelayCommand((Action<object>)AddNewPartner,
+                    _addPartnerCommand = new RelayCommand(AddNewPartner,
         (s) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _addPartnerCommand;
             }
@@ -2914,10 +2902,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_showGridSettingCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _showGridSettingCommand = new RelayCommand((Action<object>)OpenGridSetting,
+                    _showGridSettingCommand = new RelayCommand(OpenGridSetting,
         (s) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _showGridSettingCommand;
             }
@@ -2946,10 +2932,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_showFooterSettingCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _showFooterSettingCommand = new RelayCommand((Action<object>)OpenFooterSetting,
+                    _showFooterSettingCommand = new RelayCommand(OpenFooterSetting,
         (s) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _showFooterSettingCommand;
             }
@@ -2967,10 +2951,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_mouseDoubleClickedCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _mouseDoubleClickedCommand = new RelayCommand((Action<object>)SelectRow,
+                    _mouseDoubleClickedCommand = new RelayCommand(SelectRow,
         (s) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _mouseDoubleClickedCommand;
             }
@@ -2986,10 +2968,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_keyDowndCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _keyDowndCommand = new RelayCommand((Action<object>)KeyDown,
+                    _keyDowndCommand = new RelayCommand(KeyDown,
         (s) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _keyDowndCommand;
             }
@@ -3003,10 +2983,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_deleteRowCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _deleteRowCommand = new RelayCommand((Action<object>)DeleteRow,
+                    _deleteRowCommand = new RelayCommand(DeleteRow,
         (s) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _deleteRowCommand;
             }
@@ -3044,10 +3022,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_renameCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _renameCommand = new RelayCommand((Action<object>)RenameColumn,
+                    _renameCommand = new RelayCommand(RenameColumn,
         (x) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _renameCommand;
             }
@@ -3107,10 +3083,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_openPropertyCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _openPropertyCommand = new RelayCommand((Action<object>)OpenPropertyDialogue,
+                    _openPropertyCommand = new RelayCommand(OpenPropertyDialogue,
         (x) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _openPropertyCommand;
             }
@@ -3196,10 +3170,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_openPartyListCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _openPartyListCommand = new RelayCommand((Action<object>)OpenPartyList,
+                    _openPartyListCommand = new RelayCommand(OpenPartyList,
         (x) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _openPartyListCommand;
             }
@@ -3214,10 +3186,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_openProductListCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _openProductListCommand = new RelayCommand((Action<object>)OpenProductList,
+                    _openProductListCommand = new RelayCommand(OpenProductList,
         (x) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _openProductListCommand;
             }
@@ -4099,9 +4069,7 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_eWayBillCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _eWayBillCommand = new RelayCommand((Action<object>)GenerateEwayBill);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
+                    _eWayBillCommand = new RelayCommand(GenerateEwayBill);
                 }
                 return _eWayBillCommand;
             }
@@ -4633,10 +4601,8 @@ namespace  Red_Inventory_Management.ViewModel
             {
                 if (_testeWayBillAuthenticationCommand == null)
                 {
-#pragma warning disable IDE0004 // Remove Unnecessary Cast
-                    _testeWayBillAuthenticationCommand = new RelayCommand((Action<object>)DoeWayBillAuthenticate,
+                    _testeWayBillAuthenticationCommand = new RelayCommand(DoeWayBillAuthenticate,
         (b) => true);
-#pragma warning restore IDE0004 // Remove Unnecessary Cast
                 }
                 return _testeWayBillAuthenticationCommand;
             }
