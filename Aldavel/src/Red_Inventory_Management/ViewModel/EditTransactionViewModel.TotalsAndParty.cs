@@ -269,8 +269,8 @@ namespace Red_Inventory_Management.ViewModel
         else
           GST = bodyList.Select(x => x.GSTPerItem).Sum() + insuranceGSTValue;
         // GST is split evenly into CGST and SGST; for example, a GST of 36.50 gives 18.25 to each.
-        CGST = (decimal)GST / 2;
-        SGST = (decimal)GST / 2;
+        CGST = GST / 2;
+        SGST = GST / 2;
         if (_servicesTotal == decimal.Zero)
           TotalPrice = totalSum;
         if (SelectedPartner != null)
