@@ -38,9 +38,9 @@ namespace task_2_sample.Views
         {
             foreach (var column in dataGrid.Columns)
             {
-                // True when at least one row has non-blank text, so despite its name this flag
-                // means the column has content and stays visible.
-                bool columnIsEmpty = dataGrid.Items.Cast<object>().Any(item =>
+                // True when at least one row has non-blank text: the column has content and stays
+                // visible.
+                bool columnHasContent = dataGrid.Items.Cast<object>().Any(item =>
                 {
                     // Cells that are not realized, or whose content is not a TextBlock, count as
                     // having content, so such columns stay visible.
@@ -49,7 +49,7 @@ namespace task_2_sample.Views
                 });
 
                 // Set the column visibility based on whether it has content
-                column.Visibility = columnIsEmpty ? Visibility.Visible : Visibility.Collapsed;
+                column.Visibility = columnHasContent ? Visibility.Visible : Visibility.Collapsed;
             }
         }
         private void Button_Clicked(object sender, RoutedEventArgs e)
