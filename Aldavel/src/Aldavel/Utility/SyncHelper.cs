@@ -56,7 +56,7 @@ namespace Aldavel.Utility
                 {
                     return;
                 }
-                bool isSynced = true;
+                bool isUploadDirectWithoutSyncing = true;
                 if (_syncLocalToMaster == null)
                 {
                     _syncLocalToMaster = new SyncLocalToMaster(_fileConfig, _managePartner, _manageCompanyInformation, _manageProducts, _manageTransactions, _manageLogin);
@@ -69,7 +69,7 @@ namespace Aldavel.Utility
                     Validation();
                     return;
                 }
-                await _syncLocalToMaster.DoSyncLocalToMasterAsync(Common.CommonInfo.StoreMobileNumberForDatabase, isSynced);
+                await _syncLocalToMaster.DoSyncLocalToMasterAsync(Common.CommonInfo.StoreMobileNumberForDatabase, isUploadDirectWithoutSyncing);
                 await SyncMasterToLocal();
                 log.Info("Database backup saved to cloud");
             }
