@@ -735,9 +735,8 @@ namespace Aldavel.ViewModel
         {
             string imagePath = null;
             string imagePathUPIPayment = null;
-            // Despite the name, this is FinalPrice rounded to DefaultValueDecimalPlaces, and it is
-            // the grand total used throughout.
-            var taxAmount = Math.Round(FinalPrice, DefaultValueDecimalPlaces);
+            // FinalPrice rounded to DefaultValueDecimalPlaces: the grand total used throughout.
+            var grandTotal = Math.Round(FinalPrice, DefaultValueDecimalPlaces);
             var grossAmount = Math.Round(GrossSale, DefaultValueDecimalPlaces);
 
             string finalBalanceText;
@@ -764,16 +763,16 @@ namespace Aldavel.ViewModel
                 // A receipt-type invoice counts as fully paid by its own total. Otherwise, or when
                 // the total is 0, the deposit is the sum of payments that reference this receipt
                 // number.
-                depositedAmountInDecimal = Item.Head.InvoiceType == InvoiceType.Cash ? taxAmount : decimal.Zero;
+                depositedAmountInDecimal = Item.Head.InvoiceType == InvoiceType.Cash ? grandTotal : decimal.Zero;
                 if (depositedAmountInDecimal == decimal.Zero)
                 {
                     depositedAmountInDecimal = _manageTransactions.ListHeadPaymentByReference(Item.Head.ReceiptNumber).Sum(x => x.Head.TotalPrice);
                 }
             }
-            var currentBalanceInDecimal = taxAmount - depositedAmountInDecimal;
+            var currentBalanceInDecimal = grandTotal - depositedAmountInDecimal;
             if (!string.IsNullOrEmpty(Common.CommonInfo.StoreUPIId))
             {
-                imagePathUPIPayment = _commonFuncDI.GenerateQRCodeForUPIPayment(Common.CommonInfo.StoreUPIId, taxAmount.ToString(), ShowAmountInQRCode);
+                imagePathUPIPayment = _commonFuncDI.GenerateQRCodeForUPIPayment(Common.CommonInfo.StoreUPIId, grandTotal.ToString(), ShowAmountInQRCode);
             }
 
             string imagePathGoogleReview = null;
@@ -788,7 +787,7 @@ namespace Aldavel.ViewModel
             }
 
             // Balance ignores deposits and is the previous balance plus this total.
-            decimal finalBalanceInDecimal = previousBalanceInDecimal.GetValueOrDefault() + taxAmount;
+            decimal finalBalanceInDecimal = previousBalanceInDecimal.GetValueOrDefault() + grandTotal;
 
             finalBalanceAfterDepositInDecimal = 0;
 
@@ -902,7 +901,7 @@ namespace Aldavel.ViewModel
                 TotalDiscountInPercentage = Math.Round(TotalDiscountInPercentage, 2).ToString(),
 
 
-                GrandTotal = _commonFuncDI.ConvertNumberToCurrency(taxAmount, Common.CommonInfo.CurrencyType, CommonProperties.DecimalPlaces),
+                GrandTotal = _commonFuncDI.ConvertNumberToCurrency(grandTotal, Common.CommonInfo.CurrencyType, CommonProperties.DecimalPlaces),
                 NonTaxableAmountTotal = _commonFuncDI.ConvertNumberToCurrency(NonTaxableAmountTotal, Common.CommonInfo.CurrencyType, CommonProperties.DecimalPlaces),
                 Deposited = _commonFuncDI.ConvertNumberToCurrency(depositedAmountInDecimal, Common.CommonInfo.CurrencyType, CommonProperties.DecimalPlaces),
                 Balance = _commonFuncDI.ConvertNumberToCurrency(finalBalanceInDecimal, Common.CommonInfo.CurrencyType, CommonProperties.DecimalPlaces),
@@ -916,7 +915,7 @@ namespace Aldavel.ViewModel
                 ReasonForTransportation = "Outward Supply",
                 Mode = (Item.Head.ValidUpto.GetValueOrDefault() != default(DateTime)) ? "Road" : "",
                 TransactionTypeForEWayBill = "Regular",
-                AmountInWords = NumberToWords.ConvertAmount(Convert.ToDouble(Math.Round(taxAmount, 2))),
+                AmountInWords = NumberToWords.ConvertAmount(Convert.ToDouble(Math.Round(grandTotal, 2))),
                 AmountInWordsCurrentBalance = NumberToWords.ConvertAmount((double)currentBalanceInDecimal),
                 Distance = Item.Head.Distance != null ? Item.Head.Distance.ToString() + CommonProperties.Kms : "",
                 QRCodeImagePath = imagePath,
