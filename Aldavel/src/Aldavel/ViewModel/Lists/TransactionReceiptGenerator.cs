@@ -96,16 +96,16 @@ namespace Aldavel.ViewModel.Lists
                         hideCols.Remove(propName);
                 }
             }
-            foreach (string sss in hideCols)
+            foreach (string columnName in hideCols)
             {
-                if (IsValidProductPropertyForHide(sss))
+                if (IsValidProductPropertyForHide(columnName))
                 {
                     // The template marks hideable cells with visibility="[HideName]", e.g.
                     // visibility="[HideDescription]"; the attribute is swapped for an inline
                     // display:none style.
-                    string tss = "visibility=\"[Hide" + sss + "]\"";
-                    if (text.Contains(tss))
-                        text = text.Replace(tss, "style=\"visibility:false;display:none;\"");
+                    string hideAttribute = "visibility=\"[Hide" + columnName + "]\"";
+                    if (text.Contains(hideAttribute))
+                        text = text.Replace(hideAttribute, "style=\"visibility:false;display:none;\"");
                 }
             }
             return text;
