@@ -739,20 +739,20 @@ namespace Aldavel.ViewModel.Tables
             // the end date, so that date's sales are shown.
             void GetWeekDay(int start, int end)
             {
-                var isthree = false;
+                var isFirst = false;
                 for (int i = start; i < end; i++)
                 {
 
                     SFromDate = new DateTime(yearnow, monthnow, Convert.ToInt32(i));
                     SToDate = new DateTime(yearnow, monthnow, Convert.ToInt32(i + 1));
                     // On day 1 the window is moved back two days, and i is reset to 0, so the loop
-                    // then runs 1, 2, ... as usual. The isthree flag stops this from happening
+                    // then runs 1, 2, ... as usual. The isFirst flag stops this from happening
                     // more than once. Week 1 therefore gets one extra bar before the 1st.
-                    if (i == 1 && !isthree)
+                    if (i == 1 && !isFirst)
                     {
                         SFromDate = SFromDate.AddDays(-2);
                         SToDate = SToDate.AddDays(-2);
-                        isthree = true;
+                        isFirst = true;
                         i = 0;
                     }
                     GetSumAndTotal();
