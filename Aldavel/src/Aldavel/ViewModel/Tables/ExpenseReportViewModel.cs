@@ -206,7 +206,7 @@ namespace Aldavel.ViewModel.Tables
             // The status is stored as its enum description. GetSortData turns spaces back into
             // underscores to parse it, so each description must match an enum member name in that
             // way.
-            SelTransactionStatus = ((TransactionStatus)0).GetEnumDescription();
+            SelTransactionStatus = TransactionStatus.Select_Status.GetEnumDescription();
             SelectYear = System.DateTime.Now.Year;
             AllMonth();
             SelectMonth = string.Format("{0:MMMM}", System.DateTime.Now);
@@ -1033,7 +1033,7 @@ namespace Aldavel.ViewModel.Tables
 
         #region Report Ui
 
-        private string _selTransactionStatus = ((TransactionStatus)1).ToString();
+        private string _selTransactionStatus = TransactionStatus.All.ToString();
 
         private string _searchText = string.Empty;
 

@@ -169,7 +169,7 @@ namespace Aldavel.ViewModel.Tables
             SToDate = DateTime.Today;
             SFromDate = DateTime.Today.AddDays(-1);
             Service = this;
-            SelTransactionStatus = ((TransactionStatus)TransactionStatus.All).GetEnumDescription();
+            SelTransactionStatus = TransactionStatus.All.GetEnumDescription();
             SelectYear = DateTime.Now.Year;
             AllMonth();
             SelectMonth = string.Format("{0:MMMM}", DateTime.Now);
@@ -648,7 +648,7 @@ namespace Aldavel.ViewModel.Tables
 
             // Find year and month name
 
-            int yearnow = (int)SelectYear;
+            int yearnow = SelectYear;
             // SelectMonth is parsed with the invariant culture, but AllMonth fills the list using
             // the current culture. On a non-English culture, a selected month name may not parse.
             int monthnow = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.InvariantCulture).Month;
@@ -1258,7 +1258,7 @@ namespace Aldavel.ViewModel.Tables
         /// GetSortData turns spaces into underscores so that Enum.Parse can read the description
         /// back.
         /// </summary>
-        private string _selTransactionStatus = ((TransactionStatus)TransactionStatus.All).ToString();
+        private string _selTransactionStatus = TransactionStatus.All.ToString();
 
         public string SelTransactionStatus
         {
