@@ -1908,9 +1908,9 @@ namespace Aldavel.ViewModel
                 else
                 {
                     if (_isNew)
-                        result = await _manageTransactions.AddTransactionAsync(Item.Head, tmpBody, (List<ImageModel>)null);
+                        result = await _manageTransactions.AddTransactionAsync(Item.Head, tmpBody, null);
                     else
-                        result = await _manageTransactions.ModifyTransactionAsync(Item.Head, tmpBody, (List<ImageModel>)null);
+                        result = await _manageTransactions.ModifyTransactionAsync(Item.Head, tmpBody, null);
                 }
 
                 // transactionHeadId is never assigned above, so this always stores null.

@@ -16,7 +16,6 @@ namespace task_2_sample.Views
         public Sample_1UserControl()
         {
             InitializeComponent();
-            var model = new Sample_1ViewModel();
         }
 
         private void Button_Clicked(object sender, RoutedEventArgs e)

@@ -13,7 +13,7 @@ public class TransactionToPaymentConverter
         if (value is decimal)
         {
             // Zero counts as credit, so 0 gives true and -5 gives false.
-            return (decimal)0 <= (decimal)value;
+            return 0 <= (decimal)value;
         }
         return false;
     }

@@ -445,7 +445,7 @@ namespace Aldavel.ViewModel.BalanceSheet
                     MessageBoxResult x = MessageBox.Show("Do You Want to Delete Selected Row with Acount "+ obj.AccountName+" and Amount "+obj.Amount.ToString(), Common.CommonInfo.MESSAGE_BOX_CAPTION, MessageBoxButton.YesNo);
                     if (x == MessageBoxResult.Yes)
                     {
-                        BalanceSheetItem item = ((BalanceSheetItem)obj);
+                        BalanceSheetItem item = obj;
 
                         if (item.AccountType == BalanceSheetAccountType.Asset)
                         {

@@ -804,8 +804,8 @@ namespace Aldavel.ViewModel.Tables
                     // The discount is a percentage of the line cost. For example, a cost of 200
                     // with a discount of 10 gives 20.
                     decimal totalDiscountInAmt = (discount * totalpriceOfProduct) / 100;
-                    TotalDiscount += (decimal)totalDiscountInAmt;
-                    Cost = (decimal)totalpriceOfProduct + Cost;
+                    TotalDiscount += totalDiscountInAmt;
+                    Cost = totalpriceOfProduct + Cost;
                 }
             }
 

@@ -61,7 +61,7 @@ namespace Aldavel.Views.CommonControls
 
         public object SelectedItem
         {
-            get { return (object)base.GetValue(SelectedItemProperty); }
+            get { return base.GetValue(SelectedItemProperty); }
             set
             {
                 base.SetValue(SelectedItemProperty, value);

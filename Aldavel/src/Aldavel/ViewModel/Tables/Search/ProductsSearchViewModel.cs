@@ -48,7 +48,7 @@ namespace Aldavel.ViewModel.Tables.Search
         /// <summary>
         /// The starting sort is by name, ascending, with no search text.
         /// </summary>
-        object filter = new SortData("Name", ListSortDirection.Ascending, (string)null);
+        object filter = new SortData("Name", ListSortDirection.Ascending, null);
 
         #region BatchNumber
 
