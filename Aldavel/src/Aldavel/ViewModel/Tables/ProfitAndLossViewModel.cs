@@ -743,8 +743,8 @@ namespace Aldavel.ViewModel.Tables
                 for (int i = start; i < end; i++)
                 {
 
-                    SFromDate = new DateTime(yearnow, monthnow, Convert.ToInt32(i));
-                    SToDate = new DateTime(yearnow, monthnow, Convert.ToInt32(i + 1));
+                    SFromDate = new DateTime(yearnow, monthnow, i);
+                    SToDate = new DateTime(yearnow, monthnow, i + 1);
                     // On day 1 the window is moved back two days, and i is reset to 0, so the loop
                     // then runs 1, 2, ... as usual. The isFirst flag stops this from happening
                     // more than once. Week 1 therefore gets one extra bar before the 1st.
