@@ -169,7 +169,7 @@ namespace Aldavel.ViewModel.Tables
             SToDate = DateTime.Today;
             SFromDate = DateTime.Today.AddDays(-1);
             Service = this;
-            SelTransactionStatus = ((TransactionStatus)TransactionStatus.All).GetEnumDescription();
+            SelTransactionStatus = TransactionStatus.All.GetEnumDescription();
             SelectYear = DateTime.Now.Year;
             AllMonth();
             SelectMonth = string.Format("{0:MMMM}", DateTime.Now);
@@ -648,7 +648,7 @@ namespace Aldavel.ViewModel.Tables
 
             // Find year and month name
 
-            int yearnow = (int)SelectYear;
+            int yearnow = SelectYear;
             // SelectMonth is parsed with the invariant culture, but AllMonth fills the list using
             // the current culture. On a non-English culture, a selected month name may not parse.
             int monthnow = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.InvariantCulture).Month;
@@ -739,20 +739,20 @@ namespace Aldavel.ViewModel.Tables
             // the end date, so that date's sales are shown.
             void GetWeekDay(int start, int end)
             {
-                var isthree = false;
+                var isFirst = false;
                 for (int i = start; i < end; i++)
                 {
 
-                    SFromDate = new DateTime(yearnow, monthnow, Convert.ToInt32(i));
-                    SToDate = new DateTime(yearnow, monthnow, Convert.ToInt32(i + 1));
+                    SFromDate = new DateTime(yearnow, monthnow, i);
+                    SToDate = new DateTime(yearnow, monthnow, i + 1);
                     // On day 1 the window is moved back two days, and i is reset to 0, so the loop
-                    // then runs 1, 2, ... as usual. The isthree flag stops this from happening
+                    // then runs 1, 2, ... as usual. The isFirst flag stops this from happening
                     // more than once. Week 1 therefore gets one extra bar before the 1st.
-                    if (i == 1 && !isthree)
+                    if (i == 1 && !isFirst)
                     {
                         SFromDate = SFromDate.AddDays(-2);
                         SToDate = SToDate.AddDays(-2);
-                        isthree = true;
+                        isFirst = true;
                         i = 0;
                     }
                     GetSumAndTotal();
@@ -1258,7 +1258,7 @@ namespace Aldavel.ViewModel.Tables
         /// GetSortData turns spaces into underscores so that Enum.Parse can read the description
         /// back.
         /// </summary>
-        private string _selTransactionStatus = ((TransactionStatus)TransactionStatus.All).ToString();
+        private string _selTransactionStatus = TransactionStatus.All.ToString();
 
         public string SelTransactionStatus
         {
