@@ -76,17 +76,17 @@ namespace TelveVex.Tables
             {
                 if (_allReports || _jsonReport)
                 {           
-                    var AGSTRErrorMessages = await DownloadGSTR1(parameter, list, transactionType, month, year);
+                    var gstr1ErrorMessages = await DownloadGSTR1(parameter, list, transactionType, month, year);
                     // GSTR-3B is produced only when GSTR-1 returned an empty error list. A null
                     // list, meaning an unexpected failure, skips it without setting an error.
-                    if (AGSTRErrorMessages != null && AGSTRErrorMessages.Count == 0)
+                    if (gstr1ErrorMessages != null && gstr1ErrorMessages.Count == 0)
                     {
                         DownloadGSTR3(parameter, list, transactionType, month, year);
                     }
 
-                    if ((AGSTRErrorMessages != null && AGSTRErrorMessages.Count > 0))
+                    if ((gstr1ErrorMessages != null && gstr1ErrorMessages.Count > 0))
                     {
-                        error = string.Join(Environment.NewLine, AGSTRErrorMessages);
+                        error = string.Join(Environment.NewLine, gstr1ErrorMessages);
                         success = false;
                     }
                 }
@@ -161,8 +161,8 @@ namespace TelveVex.Tables
                 ErrorMessages = new List<string>();
                 log.Info("Inside DownloadGSTR1 1");
                 
-                string jsonFolder = GetFilePathFor("JSON", transactionType);
-                jsonFolder = Path.ChangeExtension(jsonFolder, ".json");
+                string jsonFilePath = GetFilePathFor("JSON", transactionType);
+                jsonFilePath = Path.ChangeExtension(jsonFilePath, ".json");
                 log.Info("Inside DownloadGSTR1 2");
                 // If any invoice is not marked for GST, the whole return is refused and lists
                 // those receipt numbers.
@@ -176,7 +176,7 @@ namespace TelveVex.Tables
                 GenerateGSTR1Json generateGSTR1Json = ActivatorUtilities.CreateInstance<GenerateGSTR1Json>(_serviceProvider);
                 // Only the folder is passed on, and the generator picks its own file names inside
                 // it.
-                generateGSTR1Json.DirectoryPath = Path.GetDirectoryName(jsonFolder);
+                generateGSTR1Json.DirectoryPath = Path.GetDirectoryName(jsonFilePath);
 
                 await generateGSTR1Json.GenerateReport(month, year, list);
 
@@ -210,10 +210,10 @@ namespace TelveVex.Tables
         {
             try
             {
-                string jsonFolder = GetFilePathFor("JSON", transactionType);
-                jsonFolder = Path.ChangeExtension(jsonFolder, ".json");
+                string jsonFilePath = GetFilePathFor("JSON", transactionType);
+                jsonFilePath = Path.ChangeExtension(jsonFilePath, ".json");
                 GenerateGSTR3B generateGstr3B = new GenerateGSTR3B();
-                generateGstr3B.DownloadGSTR3B(parameter, list, transactionType, month, year, jsonFolder);
+                generateGstr3B.DownloadGSTR3B(parameter, list, transactionType, month, year, jsonFilePath);
             }
             catch (Exception ex)
             {
@@ -267,10 +267,10 @@ namespace TelveVex.Tables
                 // The expense report is plain CSV with no escaping, so a comma inside a field
                 // moves the later cells.
                 string filename = transactionType.ToString() + "_Report" + CommonInfo.TimePostFix + ".csv";
-                string folderPath = Path.Combine(CommonInfo.ReportFolderPath, filename);
+                string filePath = Path.Combine(CommonInfo.ReportFolderPath, filename);
                 string result = headerRow.ToString() + bodyRows.ToString();
-                File.WriteAllText(folderPath, result);
-                return folderPath;
+                File.WriteAllText(filePath, result);
+                return filePath;
             }
             catch (Exception ex)
             {
@@ -303,23 +303,23 @@ namespace TelveVex.Tables
                     // The "[~COMMA~]" marker is used between cells instead of a comma, so the
                     // string is passed to CreateFormattedExcel as is. Only the header is split on
                     // commas.
-                    bodyRow.Append("[~COMMA~]");
+                    bodyRow.Append(Constant.SEPRATOR);
                     bodyRow.Append(item.Head.InvoiceNumber);
-                    bodyRow.Append("[~COMMA~]");
+                    bodyRow.Append(Constant.SEPRATOR);
                     bodyRow.Append(item.Head.InvoiceDate.ToShortDateString());
-                    bodyRow.Append("[~COMMA~]");
+                    bodyRow.Append(Constant.SEPRATOR);
                     bodyRow.Append(GetName(item));
-                    bodyRow.Append("[~COMMA~]");
+                    bodyRow.Append(Constant.SEPRATOR);
                     bodyRow.Append(GetState(item));
-                    bodyRow.Append("[~COMMA~]");
+                    bodyRow.Append(Constant.SEPRATOR);
                     bodyRow.Append(GetGSTNumber(item));
-                    bodyRow.Append("[~COMMA~]");
+                    bodyRow.Append(Constant.SEPRATOR);
                     // Basic amount is total minus GST, rounded to 2 places, while the total column
                     // stays unrounded.
                     bodyRow.Append(Math.Round(item.Head.TotalPrice - item.Head.GST, 2));
-                    bodyRow.Append("[~COMMA~]");
+                    bodyRow.Append(Constant.SEPRATOR);
                     bodyRow.Append(Math.Round(item.Head.GST, 2));
-                    bodyRow.Append("[~COMMA~]");
+                    bodyRow.Append(Constant.SEPRATOR);
                     bodyRow.Append(item.Head.TotalPrice);
                     bodyRows.AppendLine(bodyRow.ToString());
                 }
@@ -330,11 +330,10 @@ namespace TelveVex.Tables
                 }
 
                 string filename = transactionType.ToString() + "_Report" + CommonInfo.TimePostFix + ".xlsx";
-                string folderPath = Path.Combine(CommonInfo.ReportFolderPath, filename);
-                string result = headerRow.ToString() + bodyRows.ToString();
+                string filePath = Path.Combine(CommonInfo.ReportFolderPath, filename);
                 List<string> header = headerRow.ToString().Split(',').ToList();
-                writeExcel.CreateFormattedExcel(folderPath, header, bodyRows);
-                return folderPath;
+                writeExcel.CreateFormattedExcel(filePath, header, bodyRows);
+                return filePath;
             }
             catch (Exception ex)
             {
@@ -378,7 +377,6 @@ namespace TelveVex.Tables
         private string CreateB2CExcelFile(List<TransactionHeadListEntity> List, CommonLib.TransactionType transactionType)
         {
             Dictionary<CommonLib.GSTTaxSlabEnum, decimal> dictionaryGST = new Dictionary<GSTTaxSlabEnum, decimal>();
-            Dictionary<string, string> dictionaryPartnersWithState = new Dictionary<string, string>();
             StringBuilder headerRow = new StringBuilder();
             headerRow.Append("Place of Supply,");
             headerRow.Append("Rate,");
@@ -441,8 +439,6 @@ namespace TelveVex.Tables
         private string CreateB2CHSNWiseExcelFile(List<TransactionHeadListEntity> List, CommonLib.TransactionType transactionType)
         {
             Dictionary<string, HSNDetail> dictionaryPartnersWithHSN = new Dictionary<string, HSNDetail>();
-            Dictionary<CommonLib.GSTTaxSlabEnum, decimal> dictionaryGST = new Dictionary<GSTTaxSlabEnum, decimal>();
-            Dictionary<string, string> dictionaryPartnersWithState = new Dictionary<string, string>();
             // The same B2C rule as in CreateB2CExcelFile. Keep both in step so the two B2C sheets
             // cover the same invoices.
             Func<TransactionHeadListEntity, bool> expForB2C = x => x.Head.MarkForGST && x.Partner == null && ((string.IsNullOrEmpty(x.Head.GSTNumber) || string.IsNullOrWhiteSpace(x.Head.GSTNumber)) && (string.IsNullOrEmpty(x.Head.AdhaarNumber) || string.IsNullOrWhiteSpace(x.Head.AdhaarNumber))) || x.Partner != null && (string.IsNullOrEmpty(x.Partner.GSTNumber) && string.IsNullOrEmpty(x.Partner.AdhaarNumber));
@@ -505,11 +501,11 @@ namespace TelveVex.Tables
             {
                 // The party record's state code wins over the one typed on the invoice head, which
                 // is used only when the party has no state code.
-                string sellersStateCode = !string.IsNullOrEmpty(item.Partner?.StateCode) ? item.Partner?.StateCode : item.Head.StateCode;
+                string partyStateCode = !string.IsNullOrEmpty(item.Partner?.StateCode) ? item.Partner?.StateCode : item.Head.StateCode;
                 // Rows merge only when HSN code, tax slab and party state code all match, so the
                 // same HSN at two rates, or sold into two states, gives separate rows. The parts
                 // are joined with no separator.
-                string key = body.Body.HSNCode + body.Body.GSTTaxSlab.ToString() + sellersStateCode;
+                string key = body.Body.HSNCode + body.Body.GSTTaxSlab.ToString() + partyStateCode;
                 
                 
                 if (hsnDetailPairs.ContainsKey(key))
@@ -538,10 +534,10 @@ namespace TelveVex.Tables
                 // same tax is split evenly into CGST and SGST. For example, a taxable value of
                 // 1000 at an 18 rate gives IGST 180 across states, or CGST 90 and SGST 90 within
                 // the store's state.
-                hsnDetail.IGST += sellersStateCode != CommonInfo.StoreStateCode ? taxablevalue * GSTRate / 100 : 0;
-                hsnDetail.CGST += sellersStateCode == CommonInfo.StoreStateCode ? taxablevalue * GSTRate / 100 / 2 : 0;
-                hsnDetail.SGST += sellersStateCode == CommonInfo.StoreStateCode ? taxablevalue * GSTRate / 100 / 2 : 0;
-                hsnDetail.State = GetStateNameByValue(sellersStateCode);
+                hsnDetail.IGST += partyStateCode != CommonInfo.StoreStateCode ? taxablevalue * GSTRate / 100 : 0;
+                hsnDetail.CGST += partyStateCode == CommonInfo.StoreStateCode ? taxablevalue * GSTRate / 100 / 2 : 0;
+                hsnDetail.SGST += partyStateCode == CommonInfo.StoreStateCode ? taxablevalue * GSTRate / 100 / 2 : 0;
+                hsnDetail.State = GetStateNameByValue(partyStateCode);
                 if (newEntry)
                 {
                     hsnDetailPairs.Add(key, hsnDetail);
@@ -609,8 +605,7 @@ namespace TelveVex.Tables
                 decimal sum = item.Sum(x => CommonCalucation.GetSumPrice(x, x.Body.Quantity.ToString(), true, true, x.Body.Discount.ToString(), transactionType, 1, 2));
                 if (dictionaryGST.ContainsKey(item.Key))
                 {
-                    decimal temp = dictionaryGST[item.Key];
-                    dictionaryGST[item.Key] = temp + sum;
+                    dictionaryGST[item.Key] += sum;
                 }
                 else
                 {
@@ -635,16 +630,16 @@ namespace TelveVex.Tables
         {
             // Every report in one run shares a folder and a file stem built from the transaction
             // type and CommonInfo.TimePostFix. The folder is created on demand.
-            string filenameFolder = transactionType.ToString() + "_Report" + CommonInfo.TimePostFix;
+            string folderName = transactionType.ToString() + "_Report" + CommonInfo.TimePostFix;
             string filename = transactionType.ToString() + "_Report_" + invoiceType + CommonInfo.TimePostFix + ".csv";
 
-            string folderPathFolder = Path.Combine(CommonInfo.ReportFolderPath, filenameFolder);
-            if (!Directory.Exists(folderPathFolder))
+            string folderPath = Path.Combine(CommonInfo.ReportFolderPath, folderName);
+            if (!Directory.Exists(folderPath))
             {
-                Directory.CreateDirectory(folderPathFolder);
+                Directory.CreateDirectory(folderPath);
             }
 
-            return Path.Combine(folderPathFolder, filename);
+            return Path.Combine(folderPath, filename);
         }
 
         private string CreateB2BForTallyImport(List<TransactionHeadListEntity> List, CommonLib.TransactionType transactionType)
@@ -696,19 +691,19 @@ namespace TelveVex.Tables
                         Decimal.TryParse(_defaultValueForDivideBy, out decimal defaultValueForDivideBy);
                         // With UseWeightForMultiplication set, the item's weight replaces its
                         // quantity in the price. A missing value falls back to "1".
-                        string extraQuantity = GetQuantity(body.Body.Quantity.ToString(), body.Body.Weight);
+                        string pricingQuantity = GetQuantity(body.Body.Quantity.ToString(), body.Body.Weight);
                         // Pricing works on a fresh wrapper that holds only the Body, not the
                         // original body entity.
                         var body2Copy = new TransactionBodyListEntity() { Body = body.Body };
-                        decimal TemTotPrice = CommonCalucation.GetSumPrice(body2Copy, extraQuantity, showGST: true, true, body.Body.Discount.ToString(), item.Head.TransactionType, defaultValueForDivideBy, _defaultValueForDecimalPlaces);
-                        AddCellValue(TemTotPrice, row);
+                        decimal basicAmount = CommonCalucation.GetSumPrice(body2Copy, pricingQuantity, showGST: true, true, body.Body.Discount.ToString(), item.Head.TransactionType, defaultValueForDivideBy, _defaultValueForDecimalPlaces);
+                        AddCellValue(basicAmount, row);
                         Decimal.TryParse(CommonFunc.GetEnumDescription(body.Body.GSTTaxSlab), out decimal GSTRate);
                         // Tax is split evenly into the SGST and CGST columns, with no IGST column.
                         // For example, 500 at 12 gives 60, so 30 goes in each.
-                        decimal temGST = (TemTotPrice * GSTRate) / 100; 
-                        AddCellValue(temGST / 2, row);
-                        AddCellValue(temGST / 2, row);
-                        AddCellValue(TemTotPrice + temGST, row);
+                        decimal gstAmount = (basicAmount * GSTRate) / 100; 
+                        AddCellValue(gstAmount / 2, row);
+                        AddCellValue(gstAmount / 2, row);
+                        AddCellValue(basicAmount + gstAmount, row);
                         bodyRows.AppendLine(row.ToString());
                     }
 
@@ -741,13 +736,13 @@ namespace TelveVex.Tables
         /// </summary>
         private string GetQuantity(string quantity, decimal? weight)
         {
-            string extraQuantity = quantity;
+            string pricingQuantity = quantity;
             if (UseWeightForMultiplication)
             {
-                extraQuantity = weight?.ToString();
+                pricingQuantity = weight?.ToString();
             }
 
-            return string.IsNullOrEmpty(extraQuantity) ? "1" : extraQuantity;
+            return string.IsNullOrEmpty(pricingQuantity) ? "1" : pricingQuantity;
         }
 
         private string CreateB2BExcelFile(List<TransactionHeadListEntity> List, CommonLib.TransactionType transactionType)
