@@ -14,41 +14,33 @@ namespace TelveVex.GSTR1
         /// </summary>
         public List<int> FirstQuarter(int yearCur, out DateTime fromDate, out DateTime toDate)
         {
-            List<int> mylist;
             int month = 6;
             int day = DateTime.DaysInMonth(yearCur, month);
             fromDate = FromDateStart(yearCur, 4, 1);
             toDate = ToDateEnd(yearCur, month, day);
 
-            mylist = new() { 4, 5, 6 };
-            return mylist;
+            return new() { 4, 5, 6 };
         }
 
         public List<int> SecondQuarter(int yearCur, out DateTime fromDate, out DateTime toDate)
         {
-            List<int> mylist;
-
             int month = 9;
             int day = DateTime.DaysInMonth(yearCur, month);
             fromDate = FromDateStart(yearCur, 7, 1);
             toDate = ToDateEnd(yearCur, month, day);
 
 
-            mylist = new() { 7, 8, 9 };
-            return mylist;
+            return new() { 7, 8, 9 };
         }
 
         public List<int> ThirdQuarter(int yearCur, out DateTime fromDate, out DateTime toDate)
         {
-            List<int> mylist;
-
             int month = 12;
             int day = DateTime.DaysInMonth(yearCur, month);
             fromDate = FromDateStart(yearCur, 10, 1);
             toDate = ToDateEnd(yearCur, month, day);
 
-            mylist = new() { 10, 11, 12 };
-            return mylist;
+            return new() { 10, 11, 12 };
         }
         /// <summary>
         /// January to March fall in the calendar year after the financial year's start, hence
@@ -56,14 +48,12 @@ namespace TelveVex.GSTR1
         /// </summary>
         public List<int> FourthQuarter(int yearCur, out DateTime fromDate, out DateTime toDate)
         {
-            List<int> mylist;
             int month = 3;
             int day = DateTime.DaysInMonth(yearCur, month);
             fromDate = FromDateStart(yearCur + 1, 1, 1);
             toDate = ToDateEnd(yearCur + 1, month, day);
 
-            mylist = new() { 1, 2, 3 };
-            return mylist;
+            return new() { 1, 2, 3 };
         }
 
         /// <summary>
@@ -72,25 +62,25 @@ namespace TelveVex.GSTR1
         /// </summary>
         public List<int> SelectSingleMonth(string year, string monthName, out DateTime fromDate, out DateTime toDate)
         {
-            List<int> monthl;
+            List<int> months;
             int yearFull = Convert.ToInt32(year.Split('-')[0]);
 
             // Throws FormatException unless the name is a full month name in the current culture.
             int month = GetMonthNumber(monthName);
-            monthl = new() { month };
+            months = new() { month };
             int day = DateTime.DaysInMonth(month > 3 ? yearFull : yearFull + 1, month);
 
             if (month > 3)
             {
                 fromDate = FromDateStart(yearFull, month, 1);
                 toDate = ToDateEnd(yearFull, month, day);
-                return monthl;
+                return months;
             }
             else
             {
                 fromDate = FromDateStart(yearFull + 1, month, 1);
                 toDate = ToDateEnd(yearFull + 1, month, day);
-                return monthl;
+                return months;
             }
         }
 
@@ -111,9 +101,7 @@ namespace TelveVex.GSTR1
             new DateTime(yearCur, month, 1).ToString("MMM",
                           CultureInfo.InvariantCulture);
 
-            DateTime dateime = new(yearCur, month, day, CommonInfo.TO_DATE_HOUR, CommonInfo.TO_DATE_MINUTE, 59);
-
-            return dateime;
+            return new DateTime(yearCur, month, day, CommonInfo.TO_DATE_HOUR, CommonInfo.TO_DATE_MINUTE, 59);
         }
 
         /// <summary>

@@ -47,8 +47,7 @@ namespace TelveVex.Tables
         {
             // A null parameter yields a null filter string.
             var parm = parameter?.ToString();
-            List<PartnerEntity> theTempList = _managePartners.ListPartners(parm);
-            return theTempList;
+            return _managePartners.ListPartners(parm);
         }
 
         public List<PartnerEntity> RefreshList(object parameter, object searchText, object startingIndex, object numberOfRecords)
