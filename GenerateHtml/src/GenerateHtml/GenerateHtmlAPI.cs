@@ -22,8 +22,6 @@ namespace Aldavel.GenerateHtml
         public string GetHtml<I, V>(I invoiceModel, V vehicleDetail, string folderName, string type, TransactionHeadEntity
             transactionHead, bool isCleareTemp = true, bool useNewFormat = false)
         {
-            InvoiceGenerator invoiceGenerator = new InvoiceGenerator();
-
             // The file name comes from the party and receipt number. Colons and spaces are
             // stripped after the invalid-character pass, so two parties whose names differ only by
             // those characters produce the same file.

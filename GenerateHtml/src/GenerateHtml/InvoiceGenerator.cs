@@ -248,10 +248,10 @@ namespace Aldavel.GenerateHtml
                 CreateTDs(sbTR, xnlTH);
                 sbTR.Append("</tr>");
                 var row = sbTR.ToString();
-                foreach (var propInvoiceModelType in hsnCode.GetType().GetProperties())
+                foreach (var hsnCodeProperty in hsnCode.GetType().GetProperties())
                 {
-                    var itemName = propInvoiceModelType.Name;
-                    var itemValue = WebUtility.HtmlEncode(Convert.ToString(propInvoiceModelType.GetValue(hsnCode, null)));
+                    var itemName = hsnCodeProperty.Name;
+                    var itemValue = WebUtility.HtmlEncode(Convert.ToString(hsnCodeProperty.GetValue(hsnCode, null)));
                     row = row.Replace("[" + itemName + "]", itemValue);
                 }
                 table.AppendLine(row);
@@ -536,15 +536,15 @@ namespace Aldavel.GenerateHtml
             // per product and no leftover placeholder row.
             xnMainTR.ParentNode.RemoveChild(xnMainTR);
             text = xdDoc.DocumentElement.OuterXml;
-            var tableSubTotalName = "[" + propInvoiceModel.Name + "]";
-            if (text.Contains(tableSubTotalName))
+            var tablePlaceholder = "[" + propInvoiceModel.Name + "]";
+            if (text.Contains(tablePlaceholder))
             {
-                text = text.Replace(tableSubTotalName, table.ToString());
+                text = text.Replace(tablePlaceholder, table.ToString());
             }
             text = HideColumns(text, products);
         }
 
-        private static StringBuilder ReplaceValuesInHtmlTemplate<T>(List<T> products, StringBuilder row, StringBuilder sbTR, XmlNode xnMainTR)
+        private static StringBuilder ReplaceValuesInHtmlTemplate<T>(List<T> products, StringBuilder table, StringBuilder sbTR, XmlNode xnMainTR)
         {
             // With no products the template row is returned, but the caller discards it, so
             // nothing replaces the table placeholder except an empty row.
@@ -553,19 +553,19 @@ namespace Aldavel.GenerateHtml
             {
                 sbTR = new StringBuilder();
                 var newMainTR = xnMainTR.OuterXml;
-                foreach (var propInvoiceModel in product.GetType().GetProperties())
+                foreach (var productProperty in product.GetType().GetProperties())
                 {
-                    var propName = propInvoiceModel.Name;
-                    var name = WebUtility.HtmlEncode(Convert.ToString(propInvoiceModel.GetValue(product, null)));
+                    var propName = productProperty.Name;
+                    var value = WebUtility.HtmlEncode(Convert.ToString(productProperty.GetValue(product, null)));
                     if (propName.Contains("ProductCode"))
                     {
                         // Line breaks in product codes become <br/> after encoding, so multi-line
                         // codes display on separate lines.
-                        name = name.Replace("\n", "<br/>");
+                        value = value.Replace("\n", "<br/>");
                     }
-                    newMainTR = newMainTR.Replace("[" + propName + "]", name);
+                    newMainTR = newMainTR.Replace("[" + propName + "]", value);
                 }
-                row.AppendLine(newMainTR);
+                table.AppendLine(newMainTR);
             }
 
             return sbTR;
@@ -590,14 +590,14 @@ namespace Aldavel.GenerateHtml
                     toBeRemovedFilled = true;
                 }
 
-                foreach (var propInvoiceModel in properties)
+                foreach (var productProperty in properties)
                 {
-                    var propInvoiceName = propInvoiceModel.Name;
-                    var value = Convert.ToString(propInvoiceModel.GetValue(product, null));
-                    if (IsValidProductPropertyForHide(propInvoiceModel.Name) && !IsEqualToZero(value))
+                    var propName = productProperty.Name;
+                    var value = Convert.ToString(productProperty.GetValue(product, null));
+                    if (IsValidProductPropertyForHide(productProperty.Name) && !IsEqualToZero(value))
                     {
-                        if (toBeRemoved.Contains(propInvoiceModel.Name))
-                            toBeRemoved.Remove(propInvoiceName);
+                        if (toBeRemoved.Contains(productProperty.Name))
+                            toBeRemoved.Remove(propName);
                     }
                 }
             }
@@ -650,13 +650,13 @@ namespace Aldavel.GenerateHtml
                 }
                 foreach (var productProperty in properties)
                 {
-                    var propInvoiceName = productProperty.Name;
+                    var propName = productProperty.Name;
                     var value = Convert.ToString(productProperty.GetValue(product, null));
-                    row = row.Replace("[" + propInvoiceName + "]", WebUtility.HtmlEncode(value));
+                    row = row.Replace("[" + propName + "]", WebUtility.HtmlEncode(value));
                     if (IsValidProductPropertyForHide(productProperty.Name) && !IsEqualToZero(value))
                     {
                         if (toBeRemoved.Contains(productProperty.Name))
-                            toBeRemoved.Remove(propInvoiceName);
+                            toBeRemoved.Remove(propName);
                     }
                 }
                 foreach (var unwantedColumn in toBeRemoved)
@@ -673,10 +673,10 @@ namespace Aldavel.GenerateHtml
             sbTR.Append("<tr>");
             sbTR.Append("</tr>");
             table.AppendLine(sbTR.ToString());
-            var tableSubTotalName = "[" + propInvoiceModel.Name + "]";
-            if (text.Contains(tableSubTotalName))
+            var tablePlaceholder = "[" + propInvoiceModel.Name + "]";
+            if (text.Contains(tablePlaceholder))
             {
-                text = text.Replace(tableSubTotalName, table.ToString());
+                text = text.Replace(tablePlaceholder, table.ToString());
             }
         }
 
