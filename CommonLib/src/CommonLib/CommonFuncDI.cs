@@ -150,19 +150,19 @@ namespace CommonLib
         }
 
         /// <summary>
-        /// The attribute attributeName of the element name under the node, or attributeValue when
+        /// The attribute attributeName of the element name under the node, or defaultValue when
         /// the node, element or attribute is missing.
         /// </summary>
-        public string ReadeAttrAsStr(XmlNode xnProductEdit, string name, string attributeName = VALUE, string attributeValue = "")
+        public string ReadeAttrAsStr(XmlNode node, string name, string attributeName = VALUE, string defaultValue = "")
         {
-            var attribute = xnProductEdit?.SelectSingleNode(name)?.Attributes?[attributeName];
-            return attribute != null ? attribute.Value : attributeValue;
+            var attribute = node?.SelectSingleNode(name)?.Attributes?[attributeName];
+            return attribute != null ? attribute.Value : defaultValue;
         }
 
-        public T ReadAttr<T>(XmlNode xnNodeEdit, string name, string attributeName, T attributeValue = default)
+        public T ReadAttr<T>(XmlNode node, string name, string attributeName, T defaultValue = default)
         {
-            var value = ReadeAttrAsStr(xnNodeEdit, name, attributeName, null);
-            return value == null ? attributeValue : (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
+            var value = ReadeAttrAsStr(node, name, attributeName, null);
+            return value == null ? defaultValue : (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -37,8 +37,8 @@ namespace CommonLib
         void SetCompnaySetting(System.Xml.XmlDocument xdDoc, int compnayId);
         void SetClientId(Guid clientId);
         Guid GetClientId();
-        string ReadeAttrAsStr(XmlNode xnProductEdit, string name, string attributeName = "value", string attributeValue = "");
-        T ReadAttr<T>(XmlNode xnNodeEdit, string name, string attributeName, T attributeValue = default);
+        string ReadeAttrAsStr(XmlNode node, string name, string attributeName = "value", string defaultValue = "");
+        T ReadAttr<T>(XmlNode node, string name, string attributeName, T defaultValue = default);
         string GetSelectedCompanyId();
         bool IsIGSTVisible(string partyStateCode, string storeStateCode);
         void SetSelectedCompanyId(int companyId);
