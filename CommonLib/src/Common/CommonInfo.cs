@@ -169,7 +169,6 @@ namespace Common
         {
             get
             {
-                var backupFolderPath = UserConfigManager.GetValue("FilesPath");
                 // A null user value falls through to app settings, but an empty one is returned as
                 // it is, unlike SystemFilePath.
                 return UserConfigManager.GetValue("FilesPath") ?? ConfigurationManager.AppSettings["FilesPath"] ?? @"C:\System";

@@ -21,7 +21,7 @@ namespace CommonLib
                 Int64 amount_int = (Int64)amount;
                 // The fraction is rounded to two places. A fraction such as .996 rounds to 100 and
                 // is written as "One Hundred", not carried into the whole part.
-                Int64 amount_dec = (Int64)Math.Round((amount - (double)(amount_int)) * 100);
+                Int64 amount_dec = (Int64)Math.Round((amount - amount_int) * 100);
 
                 if (amount_dec == 0)
                 {

@@ -42,11 +42,11 @@ public class ObjectMapper
                 {
                     // Only reference-type sequences pass this cast; lists of value types fall
                     // through to the plain assignment below.
-                    var sourceIenumType = sourceIenum as IEnumerable<object>;
-                    if (sourceIenumType != null)
+                    var sourceItems = sourceIenum as IEnumerable<object>;
+                    if (sourceItems != null)
                     {
                         IList destCollection = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elementType));
-                        foreach (var item in sourceIenumType)
+                        foreach (var item in sourceItems)
                         {
                             // Each item is mapped by its runtime type, so derived items keep their
                             // own properties; a null item throws.

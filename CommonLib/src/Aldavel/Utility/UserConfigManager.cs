@@ -18,14 +18,14 @@ namespace Aldavel.Utility
             {
                 var config = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = UserConfigFile }, ConfigurationUserLevel.None);
 
-                string appResourceValue = null;
+                string userValue = null;
                 if (config.AppSettings.Settings[key] != null)
-                    appResourceValue = config.AppSettings.Settings[key].Value;
+                    userValue = config.AppSettings.Settings[key].Value;
 
                 // An empty value in User.config counts as unset and falls back to the application
                 // setting.
-                if (!string.IsNullOrEmpty(appResourceValue))
-                    return appResourceValue.ToString();
+                if (!string.IsNullOrEmpty(userValue))
+                    return userValue;
                 else
                     return ConfigurationManager.AppSettings[key];
 
