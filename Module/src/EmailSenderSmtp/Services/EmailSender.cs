@@ -32,8 +32,7 @@ namespace Module.EmailSenderSmtp.Services
             _emailConfig.SmtpServer = ConfigurationManager.AppSettings["SmtpServer"];
             _emailConfig.SmtpUsername = ConfigurationManager.AppSettings["SmtpUsername"];
             _emailConfig.SmtpPassword = ConfigurationManager.AppSettings["SmtpPassword"];
-            int port = Convert.ToInt32(ConfigurationManager.AppSettings["Port"]);
-            _emailConfig.SmtpPort = port;
+            _emailConfig.SmtpPort = Convert.ToInt32(ConfigurationManager.AppSettings["Port"]);
             _emailService = emailService;
         }
 
@@ -44,7 +43,6 @@ namespace Module.EmailSenderSmtp.Services
         public string SendEmail(string toEmail, string subject, string body, string filePath)
         {
             string emailStatus = null;
-            bool saveEmailHisory = true;
             try
             {
                 if (System.String.IsNullOrEmpty(toEmail))
@@ -120,7 +118,6 @@ namespace Module.EmailSenderSmtp.Services
         /// </summary>
         public async Task SendEmailAsync(string toEmail, string subject, string body, string filePath)
         {
-            bool saveEmailHisory = true;
             try
             {
                 if (System.String.IsNullOrEmpty(toEmail))
@@ -156,15 +153,13 @@ namespace Module.EmailSenderSmtp.Services
                     }
                     catch (Exception ex2)
                     {
-                        string emailStatus = ex2.Message;
-                        log.Error("EmailSender-SendEmailAsync-- " + emailStatus, ex2);
+                        log.Error("EmailSender-SendEmailAsync-- " + ex2.Message, ex2);
                     }
                     await emailClient.DisconnectAsync(true);
                 }
             }
             catch (Exception ex)
             {
-                string emailStatus = ex.Message;
                 log.Error("EmailSender-EmailSender", ex);
             }
         }
