@@ -279,15 +279,15 @@ namespace Aldavel.GenerateHtml
                 string[] arrValues = null;
                 if (xnTH.Attributes["value"] != null)
                 {
-                    var arrValue = xnTH.Attributes["value"].Value;
+                    var value = xnTH.Attributes["value"].Value;
                     var visiblityAttrib = xnTH.Attributes["visibility"];
-                    if (!arrValue.Contains("|"))
+                    if (!value.Contains("|"))
                     {
-                        AddTd(sbTR, visiblityAttrib, arrValue);
+                        AddTd(sbTR, visiblityAttrib, value);
                     }
                     else
                     {
-                        arrValues = arrValue.Split('|');
+                        arrValues = value.Split('|');
                         for (int index = 0; index < arrValues.Length; index++)
                         {
                             AddTd(sbTR, visiblityAttrib, arrValues[index]);
@@ -298,24 +298,24 @@ namespace Aldavel.GenerateHtml
             }
         }
 
-        private static void AddTd(StringBuilder sbTR, XmlAttribute visiblityAttrib, string arrValue, XmlAttribute colSpanAttrib = null)
+        private static void AddTd(StringBuilder sbTR, XmlAttribute visiblityAttrib, string propertyName, XmlAttribute colSpanAttrib = null)
         {
             if (visiblityAttrib == null)
             {
-                sbTR.Append("<td>[" + arrValue + "]</td>");
+                sbTR.Append("<td>[" + propertyName + "]</td>");
             }
             else
             {
-                AddAttrbiute(sbTR, visiblityAttrib, arrValue, colSpanAttrib);
+                AddAttrbiute(sbTR, visiblityAttrib, propertyName, colSpanAttrib);
             }
         }
 
-        private static void AddAttrbiute(StringBuilder sbTR, XmlAttribute visiblityAttrib, string arrValue, XmlAttribute colSpanAttrib)
+        private static void AddAttrbiute(StringBuilder sbTR, XmlAttribute visiblityAttrib, string propertyName, XmlAttribute colSpanAttrib)
         {
             string visiblityAtt = visiblityAttrib.Name + "='" + visiblityAttrib.Value + "'";
             // When colSpanAttrib is null its concatenation adds nothing, leaving a double space
             // inside the tag.
-            sbTR.Append("<td " + visiblityAtt + " " + colSpanAttrib + ">[" + arrValue + "]</td>");
+            sbTR.Append("<td " + visiblityAtt + " " + colSpanAttrib + ">[" + propertyName + "]</td>");
         }
 
         private bool HideGST(string name, object value)
