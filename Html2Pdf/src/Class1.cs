@@ -178,12 +178,12 @@ namespace Html2Pdf
         {
             // Read the content of the existing file
             string existingContent = File.ReadAllText(permissionFilePath);
-            string userPlaceHolder = Environment.MachineName + '\\' + Environment.UserName;
+            string machineUser = Environment.MachineName + '\\' + Environment.UserName;
             string modifiedContent = existingContent;
             string chromePath = GetChromeInstallationPath();
             if (modifiedContent.Contains("[USER]"))
             {
-                modifiedContent = modifiedContent.Replace("[USER]", userPlaceHolder);
+                modifiedContent = modifiedContent.Replace("[USER]", machineUser);
             }
             if (modifiedContent.Contains("[PATH]"))
             {

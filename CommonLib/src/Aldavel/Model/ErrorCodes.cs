@@ -35,9 +35,9 @@ namespace Aldavel.Model
 
 
             XmlDocument doc = new XmlDocument();
-            string url = AppDomain.CurrentDomain.BaseDirectory + "APIErrorCodesList.xml";
+            string filePath = AppDomain.CurrentDomain.BaseDirectory + "APIErrorCodesList.xml";
             // The code list file is reloaded on every call and throws if missing.
-            doc.Load(url);
+            doc.Load(filePath);
             var nodes = doc.DocumentElement.SelectNodes("//tr/td");
             string[] errorCodes = errorCode.Split(',');
             int i = 1;
