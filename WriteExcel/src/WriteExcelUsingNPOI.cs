@@ -69,9 +69,9 @@ namespace WriteExcel
             }
 
             // FileMode.Create overwrites any existing file at filePath.
-            using (FileStream sw = new FileStream(filePath, FileMode.Create, FileAccess.Write))
+            using (FileStream stream = new FileStream(filePath, FileMode.Create, FileAccess.Write))
             {
-                wb.Write(sw);
+                wb.Write(stream);
             }
         }
     }
