@@ -92,7 +92,7 @@ namespace BusinessLayer
         /// </summary>
         public static int GetTotalAlternateUnitCount(object sortData)
         {
-            string searchText = ((SortData)sortData)?.SearchText.ToLower();
+            string searchText = ((SortData)sortData)?.SearchText?.ToLower() ?? "";
             return AlternateUnitProvider.List(p => p.Name.ToLower().Contains(searchText)).Count;
         }
 
@@ -105,7 +105,7 @@ namespace BusinessLayer
             ICommonFuncDI _commonFunc = new CommonFuncDI();
             string companyId = Convert.ToString(_commonFunc.GetSelectedCompanyId());
 
-            string searchText = ((SortData)sortData)?.SearchText.ToLower();
+            string searchText = ((SortData)sortData)?.SearchText?.ToLower() ?? "";
             return AlternateUnitProvider.List(p => p.Name.ToLower().Contains(searchText) && (parentUnitId==null || p.ParentUnitId == parentUnitId) && (p.CompanyId == companyId ), startingIndex, numberOfRecords, sortData);
         }
 

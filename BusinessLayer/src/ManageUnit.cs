@@ -110,7 +110,7 @@ namespace BusinessLayer
         public static int GetTotalUnitCount(object sortData)
         {
             SortData sortDataCast = (SortData)sortData;
-            string searchText = sortDataCast?.SearchText.ToLower();
+            string searchText = sortDataCast?.SearchText?.ToLower() ?? "";
 
             return UnitProvider.List(p => p.Name.ToLower().Contains(searchText)).Count;
         }
@@ -124,7 +124,7 @@ namespace BusinessLayer
             ICommonFuncDI commonFun = new CommonFuncDI();
             string companyId = Convert.ToString(commonFun.GetSelectedCompanyId());
             SortData sortDataCast = (SortData)sortData;
-            string searchText = sortDataCast?.SearchText.ToLower();
+            string searchText = sortDataCast?.SearchText?.ToLower() ?? "";
             List<UnitEntity> getList = UnitProvider.List(p => p.Name.ToLower().Contains(searchText)
             && (parentUnitId == null || p.Id == parentUnitId) && companyId == p.CompanyId, startingIndex, numberOfRecords, sortData);
 
