@@ -195,12 +195,13 @@ namespace Red_Inventory_Management.ViewModel
                 // GenerateTransactionReceipt returns null when no template is selected; the PDF
                 // step then gets a null path.
                 string htmlPath = GenerateTransactionReceipt(filename);
-                // The PDF path is only set when conversion succeeds; otherwise a null path is
-                // passed to the sender.
-                if (GeneratePDF(htmlPath))
+                // Nothing is sent when the PDF could not be written.
+                if (!GeneratePDF(htmlPath))
                 {
-                    pdfPath = System.IO.Path.ChangeExtension(htmlPath, ".pdf");
+                    NotificationProvider.Error(Common.CommonInfo.Caption, "Unable to create PDF of this ledger.");
+                    return;
                 }
+                pdfPath = System.IO.Path.ChangeExtension(htmlPath, ".pdf");
 
                 sWatch.Start();
                 log.Info("Time taken for converting pdf from html - " + sWatch.ElapsedMilliseconds);
@@ -216,14 +217,23 @@ namespace Red_Inventory_Management.ViewModel
                 // The phone check runs after the files are built, so a missing number still leaves
                 // the generated files on disk.
                 if (string.IsNullOrEmpty(phoneNumber)) { NotificationProvider.Error(Common.CommonInfo.Caption, "Mobile number is blank of this party."); return; }
-                // The send is not awaited, so the success message below appears before the result
-                // is known and send errors are not caught here.
+                // The send runs in the background. The notice is shown once it completes, and a
+                // failure is logged and reported instead.
                 Task.Run(async () =>
                 {
                     return await whatsAppServiceUsingMeta.SendWhatsAppDocumentTemplateAsync(phoneNumber, pdfPath, bodyParameters, templateName);
-                });
-
-                NotificationProvider.Info(Common.CommonInfo.Caption, "Ledger sent to " + partnerName + "(" + phoneNumber + ")");
+                }).ContinueWith(t =>
+                {
+                    if (t.IsFaulted || !t.Result)
+                    {
+                        log.Error("Ledger not sent to " + phoneNumber, t.Exception);
+                        NotificationProvider.Error(Common.CommonInfo.Caption, "Ledger could not be sent to " + partnerName + "(" + phoneNumber + ")");
+                    }
+                    else
+                    {
+                        NotificationProvider.Info(Common.CommonInfo.Caption, "Ledger sent to " + partnerName + "(" + phoneNumber + ")");
+                    }
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             catch (Exception ex)
             {
