@@ -3755,11 +3755,7 @@ namespace  Red_Inventory_Management.ViewModel
                     Item.Head.Id = Guid.Empty;
                     TransactionDate = DateTime.Now;
                     TransactionBody.ForEach(x => x.Item.Body.Id = Guid.Empty);
-                    _ = Task.Run(async () =>
-                    {
-                        string receiptNumber = await GenerateReceiptNumber();
-                        ReceiptNumber = receiptNumber;
-                    });
+                    ReceiptNumber = Task.Run(async () => await GenerateReceiptNumber()).GetAwaiter().GetResult();
                 }
                 decimal.TryParse(_receivedAmount, out var firstPayment);
                 Item.Head.Date = TransactionDate;

@@ -125,7 +125,7 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
     }
 
     /// <summary>
-    /// Records the optional second payment, looked up through the bill's reference receipt number.
+    /// Records the optional second payment, looked up through the bill's own receipt number.
     /// </summary>
     private void SaveSecondPayment(PaymentType paymentType, string amount)
     {
@@ -141,7 +141,7 @@ public partial class EditTransactionViewModel : EditTransactionBaseViewModel, IN
 
         // The first check assumes that there is no duplicate payment type entered
         paymentTransactionHeadListEntity =
-            _manageTransactions.ListHeadPaymentByUPI(Item.Head.ReferenceReceiptNumber);
+            _manageTransactions.ListHeadPaymentByUPI(Item.Head.ReceiptNumber);
         // No second payment exists yet. An empty amount means there is nothing to record, so no
         // head is created.
         if (paymentTransactionHeadListEntity == null)

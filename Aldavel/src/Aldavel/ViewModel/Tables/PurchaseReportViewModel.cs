@@ -762,7 +762,7 @@ namespace Aldavel.ViewModel.Tables
         /// </summary>
         public void GetSumAndTotal()
         {
-            _transactionType = TransactionType.Sale;
+            _transactionType = TransactionType.Purchase;
             GetSumAndTotal(Task.Run(() => GetTotalCount()).GetAwaiter().GetResult());
         }
         /// <summary>
