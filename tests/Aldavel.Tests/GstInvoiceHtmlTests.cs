@@ -44,6 +44,16 @@ namespace Aldavel.Tests
                 Assert.DoesNotContain("CESS", text);
                 Assert.Single(page.SelectNodes("//p[starts-with(., 'GSTIN')]"));
                 Assert.DoesNotContain("[", text);
+
+                // A column marked hideable is dropped only when no product has a value in it.
+                string marked = Path.Combine(Path.GetDirectoryName(output), "marked.html");
+                File.WriteAllText(marked, File.ReadAllText(template).Replace("<th value=\"Discount\">", "<th value=\"Discount\" visibility=\"[HideDiscount]\">")
+                    .Replace("<th value=\"GSTTaxSlab\">", "<th value=\"GSTTaxSlab\" visibility=\"[HideGSTTaxSlab]\">"));
+                model.Products[1].Discount = "5";
+                new InvoiceGenerator().GenerateInvoice(marked, output, model);
+                page.Load(output);
+                Assert.Equal(new[] { "2", "Sugar", "1701", "10", "KGS", "50.00", "5", "500.00" },
+                    page.SelectNodes("//table[@name='products']/tbody/tr[td]")[1].SelectNodes("td").Cast<XmlNode>().Select(x => x.InnerText));
             }
             finally
             {

@@ -120,6 +120,7 @@ namespace Aldavel.Tests
             Assert.True(new ManageCompanyInformationAPI(null, _fileConfig, null, _cache).NewCompany(new CompanyInformationEntity { Name = "Shree Stores Pune", Mobile = "9876543210" }));
 
             Assert.Null(login.Login("ravi", "wrong", out _));
+            Assert.False(login.IsValidPassword("admin", "wrong"));
             ClientDTO logged = login.Login("ravi", "secret", out RoleEnum role);
             Assert.Equal((client.ClientId, false, 365), (logged.Id, logged.IsExpired, logged.RemainingDays));
             Assert.Equal("Shree Stores Pune", logged.CompanyDTOs.Single().Name);

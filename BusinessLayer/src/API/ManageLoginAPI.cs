@@ -381,7 +381,7 @@ namespace BusinessLayer.API
             {
                 if (userId.ToLower() == "admin")
                 {
-                    userRole = RoleEnum.Admin;
+                    userRole = RoleEnum.User;
                     return null;
                 }
                 return LoginWithOutCompanyDetail(userId, password, out userRole);

@@ -659,14 +659,6 @@ namespace Aldavel.GenerateHtml
                             toBeRemoved.Remove(propName);
                     }
                 }
-                foreach (var unwantedColumn in toBeRemoved)
-                {
-                    if (IsValidProductPropertyForHide(unwantedColumn))
-                    {
-                        text = text.Replace("[Hide" + propInvoiceModel.Name + "]", "false");
-                    }
-
-                }
                 table.AppendLine(row);
             }
             sbTR.Clear();
@@ -677,6 +669,14 @@ namespace Aldavel.GenerateHtml
             if (text.Contains(tablePlaceholder))
             {
                 text = text.Replace(tablePlaceholder, table.ToString());
+            }
+            foreach (var unwantedColumn in toBeRemoved ?? new List<string>())
+            {
+                if (IsValidProductPropertyForHide(unwantedColumn))
+                {
+                    text = text.Replace("[Hide" + unwantedColumn + "]", "false");
+                }
+
             }
         }
 

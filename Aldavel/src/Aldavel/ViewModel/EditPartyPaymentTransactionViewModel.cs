@@ -581,12 +581,13 @@ namespace Aldavel.ViewModel
         }
 
         private bool _isAdjustAmountInNextReceipt;
+        private Task<bool> _saving;
         /// <summary>
         /// Deposit-first flow: on a new payment it saves what it can, then opens the invoice
         /// search. A null argument means the call came from the deposit box, where the deposit must
         /// be positive.
         /// </summary>
-        void DoOpenInvoiceList(object obj)
+        async void DoOpenInvoiceList(object obj)
         {
             if (obj == null)
             {
@@ -625,8 +626,8 @@ namespace Aldavel.ViewModel
                             // advance payment below.
                             _isAdjustAmountInNextReceipt = true;
                             Save(_isAdjustAmountInNextReceipt);
-                            // Save finishes in the background, so Id and TotalPrice shown here may
-                            // be the values from before the save.
+                            // The save is awaited, so the head is reset below only once it is stored.
+                            await _saving;
                             NotificationProvider.Info("Transaction added", $"Id: {Item.Head.Id}\nDate: {Item.Head.Date.ToString("d")}\nAmount: {Item.Head.TotalPrice.ToString("#.##")}");
                         }
 
@@ -1798,7 +1799,7 @@ namespace Aldavel.ViewModel
         /// </summary>
         protected override bool Save(object isAdjustAmountInNextReceipt)
         {
-            var saving = SaveAsync(isAdjustAmountInNextReceipt);
+            var saving = _saving = SaveAsync(isAdjustAmountInNextReceipt);
             saving.ContinueWith((t) =>
             {
                 if (t.Exception != null)

@@ -57,9 +57,7 @@ namespace Aldavel.ViewModel
 
             // This preset shows the account type field; the medical preset hides it.
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowAccountType", true.ToString());
-            // This call passes "value" before the setting, while the medical preset passes it
-            // last, so the two presets do not send the same arguments.
-            _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowAccountType", "value", AccountType.GST.ToString());
+            _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowAccountType", AccountType.GST.ToString(), "value");
         }
 
         private void SetPartyPaymentOutEditForDynamic(XmlDocument xdDoc)
@@ -74,7 +72,7 @@ namespace Aldavel.ViewModel
 
             // Payment out gets the same account type setting as payment in.
             _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowAccountType", true.ToString());
-            _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowAccountType", "value", AccountType.GST.ToString());
+            _commonFuncDI.SetAttributeValue(xdDoc, nodeEditWindow, "ShowAccountType", AccountType.GST.ToString(), "value");
         }
 
         private void SetTransactionEditForDynamic(XmlDocument xdDoc)

@@ -161,9 +161,7 @@ namespace Aldavel.ViewModel
                 xdDoc.DocumentElement.AppendChild(nodePartyPaymentEdit);
             }
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowAccountType", false.ToString());
-            // This overload passes "value" and the account type in swapped positions compared with
-            // the call below. Both are kept, so either argument order leaves a Freelancer default.
-            _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowAccountType", "value", AccountType.GST.ToString());
+            _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowAccountType", AccountType.GST.ToString(), "value");
 
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowReceiptNumber", true.ToString());
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentEdit, "ShowDescriptionText", true.ToString());
@@ -195,7 +193,7 @@ namespace Aldavel.ViewModel
                 xdDoc.DocumentElement.AppendChild(nodePartyPaymentOutEdit);
             }
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowAccountType", false.ToString());
-            _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowAccountType", "value", AccountType.GST.ToString());
+            _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowAccountType", AccountType.GST.ToString(), "value");
 
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowReceiptNumber", true.ToString());
             _commonFuncDI.SetAttributeValue(xdDoc, nodePartyPaymentOutEdit, "ShowDescriptionText", true.ToString());

@@ -62,7 +62,7 @@ namespace Red_Inventory_Management.ViewModel
         private List<TransactionHeadListEntity> _transactionHeadList;
         private ICommand _filterTextChangedCommand;
 
-        public EditPaymentTransactionViewModel(TransactionHeadListEntity item, bool newRecord, string itemName, TransactionType transactionType, IManagePartners managePartner, IManageCompanyInformation manageCompanyInformation, IManageProducts manageProducts, IManageTransactions manageTransactions, IManageLogin manageLogin, IManageBatchNumbers manageBatchNumbers)
+        public EditPaymentTransactionViewModel(TransactionHeadListEntity item, bool newRecord, string itemName, TransactionType transactionType, IManagePartners managePartner, IManageCompanyInformation manageCompanyInformation, IManageProducts manageProducts, IManageTransactions manageTransactions, IManageLogin manageLogin, IManageBatchNumbers manageBatchNumbers, IServiceProvider serviceProvider)
            : base(item, newRecord, itemName, transactionType)
         {
             TransactionDate = Item.Head.Date;
@@ -73,6 +73,7 @@ namespace Red_Inventory_Management.ViewModel
             _manageTransactions = manageTransactions;
             _manageLogin = manageLogin;
             _manageBatchNumbers = manageBatchNumbers;
+            _serviceProvider = serviceProvider;
 
             if (IsEdit())
             {

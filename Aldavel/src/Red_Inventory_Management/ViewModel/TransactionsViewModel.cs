@@ -1532,7 +1532,7 @@ namespace Red_Inventory_Management.ViewModel
                 // The payment is linked to the source entry by its receipt number and type.
                 TempTransaction.Head.ReferenceReceiptNumber = SelectedItem.Head.ReceiptNumber;
 
-                var ETVM = new EditPaymentTransactionViewModel(TempTransaction, true, ItemName, TransactionType.Payment, _managePartner, _manageCompanyInformation, _manageProducts, _manageTransactions, _manageLogin, _manageBatchNumbers);
+                var ETVM = new EditPaymentTransactionViewModel(TempTransaction, true, ItemName, TransactionType.Payment, _managePartner, _manageCompanyInformation, _manageProducts, _manageTransactions, _manageLogin, _manageBatchNumbers, _serviceProvider);
                 PTVM = ETVM;
                 ETVM.WindowState = WindowState.Normal;
                 ETVM.OnSave += new EditItemModel<TransactionHeadListEntity>.SaveDlg(ETVM_OnSave);

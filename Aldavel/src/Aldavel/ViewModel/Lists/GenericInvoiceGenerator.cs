@@ -320,16 +320,16 @@ namespace Aldavel.ViewModel.Lists
                         props.Remove(propName);
                     }
                 }
+            }
 
-                foreach (var prop in props)
+            foreach (var prop in props ?? new List<string>())
+            {
+                if (IsValidProductPropertyForHide(prop))
                 {
-                    if (IsValidProductPropertyForHide(prop))
+                    var hideStringName1 = "visibility=\"[Hide" + prop + "]\"";
+                    if (text.Contains(hideStringName1))
                     {
-                        var hideStringName1 = "visibility=\"[Hide" + prop + "]\"";
-                        if (text.Contains(hideStringName1))
-                        {
-                            text = text.Replace(hideStringName1, "style=\"visibility:false;display:none;\"");
-                        }
+                        text = text.Replace(hideStringName1, "style=\"visibility:false;display:none;\"");
                     }
                 }
             }
@@ -375,14 +375,6 @@ namespace Aldavel.ViewModel.Lists
                     }
                 }
 
-                foreach (var prop in props)
-                {
-                    if (IsValidProductPropertyForHide(prop))
-                    {
-                        text = text.Replace("[Hide" + propInvoiceModel.Name + "]", "false");
-                    }
-                }
-
                 sbEachProduct.AppendLine(eachTR);
             }
 
@@ -395,6 +387,14 @@ namespace Aldavel.ViewModel.Lists
             if (text.Contains(lookFor))
             {
                text = text.Replace(lookFor, sbEachProduct.ToString());
+            }
+
+            foreach (var prop in props ?? new List<string>())
+            {
+                if (IsValidProductPropertyForHide(prop))
+                {
+                    text = text.Replace("[Hide" + prop + "]", "false");
+                }
             }
         }
 

@@ -342,7 +342,7 @@ namespace Aldavel.ViewModel.Tables.Search
                     _manageProducts,
                     _manageTransactions,
                     _manageLogin,
-                    _manageBatchNumbers);
+                    _manageBatchNumbers, _serviceProvider);
                     ETVM.WindowState = System.Windows.WindowState.Normal;
                 }
                 else
