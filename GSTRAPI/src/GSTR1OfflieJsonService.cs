@@ -377,7 +377,7 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
         var hsnRoot = new HSNDataComplete();
 
         // B2B summary: uncancelled registered sales. The B2C summary below is built from the same
-        // list without the cancellation filter.
+        // list without the cancellation filter, from the sales that are not registered.
         var transactionHeadListEntities = lst.Where(x => x.Head.IsCancelledInvoice.GetValueOrDefault() == false)
             .Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST &&
                 (!string.IsNullOrEmpty(x.Partner?.GSTNumber) || (x.Partner == null && !string.IsNullOrEmpty(x.Head.GSTNumber)))).ToList();
@@ -387,7 +387,7 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
 
         var transactionHeadListEntitiesB2C = lst
             .Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST &&
-                (string.IsNullOrEmpty(x.Partner?.GSTNumber) || (x.Partner == null && string.IsNullOrEmpty(x.Head.GSTNumber)))).ToList();
+                ((x.Partner != null && string.IsNullOrEmpty(x.Partner.GSTNumber)) || (x.Partner == null && string.IsNullOrEmpty(x.Head.GSTNumber)))).ToList();
 
         data = this.GetHSNDataPartial(transactionHeadListEntitiesB2C);
 
@@ -648,7 +648,7 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
     private List<CDNUR> GetCDNURListFor(TransactionType transactionType, List<TransactionHeadListEntity> lst)
     {
         var listDN = lst.Where(x => x.Head.TransactionType == transactionType &&
-                     x.Head.MarkForGST && (string.IsNullOrEmpty(x.Partner?.GSTNumber) || (x.Partner == null && string.IsNullOrEmpty(x.Head.GSTNumber))))
+                     x.Head.MarkForGST && ((x.Partner != null && string.IsNullOrEmpty(x.Partner.GSTNumber)) || (x.Partner == null && string.IsNullOrEmpty(x.Head.GSTNumber))))
              .ToList();
         listDN.ForEach(x => x.Head.PartnerId = x.Partner == null ? x.Head.PartyName : x.Partner.Id);
         // With a partner, the partner's state replaces the head's state before grouping.
@@ -757,7 +757,7 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
             .Where(x => x.Head.TransactionType == TransactionType.Sale
             && x.Head.MarkForGST
             && x.Head.StateCode != CommonInfo.StoreStateCode
-            && string.IsNullOrEmpty(x.Partner?.GSTNumber)
+            && string.IsNullOrEmpty(x.Partner?.GSTNumber) && (x.Partner != null || string.IsNullOrEmpty(x.Head.GSTNumber))
             && x.Head.TotalPrice > 250000).ToList()
         .GroupBy(p => p.Head.StateCode);
         var b2cLInvoices = new List<B2CLInvoiceOfflineJson>();

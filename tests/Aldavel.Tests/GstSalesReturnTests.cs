@@ -172,6 +172,19 @@ namespace Aldavel.Tests
         }
 
         [Fact]
+        public void A_sale_with_no_party_but_a_GSTIN_on_the_bill_is_summed_in_the_B2B_HSN_rows_alone()
+        {
+            Save(TransactionType.Sale, null, "29", "P1", "Rice", "10061010", "KGS", GSTTaxSlabEnum.Tax5, 10, 100, 5);
+            var list = ListForReport();
+            list.Single().Head.GSTNumber = "29AABCU9603R1ZJ";
+
+            var hsn = _services.GetRequiredService<IGSTR1OfflineJsonService>().GetHSNData(list);
+
+            Assert.Equal("Rice", Assert.Single(hsn.hsn_b2b).desc);
+            Assert.Empty(hsn.hsn_b2c);
+        }
+
+        [Fact]
         public void A_buyer_with_a_wrong_GSTIN_stops_the_GSTR1_file()
         {
             var buyer = TableProvider<PartnerEntity>.List(x => x.Id == "R1").Single();

@@ -164,6 +164,8 @@ namespace Aldavel.Tests
             var listed = await partners.ListPartners("ravi", 0, 10, new SortData());
             Assert.Equal(("Ravi Traders", "C1", 100m), (listed.Single().Name, listed.Single().CompanyId, listed.Single().OpeningBalance));
             Assert.Equal(listed.Single().Id, partners.GetParty(listed.Single().Id).Single().Id);
+            Assert.True(partners.NewPartner(new PartnerEntity { Name = "R&B Traders", Customer = true }));
+            Assert.Equal(new[] { "R&B Traders" }, partners.ListPartners("r&b").Select(x => x.Name));
         }
 
         [Fact]

@@ -271,7 +271,7 @@ namespace BusinessLayer.API
         {
             var companyId = Convert.ToString(_commonFuncDI.GetSelectedCompanyId());
             var url = (_fileConfig.BaseUrlAPI + _config.PartiesSearchText)
-                .Replace("{searchText}", searchText)
+                .Replace("{searchText}", Uri.EscapeDataString(searchText ?? string.Empty))
                 .Replace("{companyId}", companyId);
             return _httpClient.GetFromJsonAsync<List<PartnerEntity>>(url).Result
                    ?? new List<PartnerEntity>();

@@ -139,15 +139,14 @@ namespace EntityLayer
         public string Code { get; set; }
         public Guid Guid { get; set; }
         /// <summary>
-        /// Returns 1 only when every listed field matches, and 0 when any differs or other is null,
-        /// so this acts as an equality test rather than an ordering; sorting with it will not order
-        /// by name or price.
+        /// Returns 0 when every listed field matches; otherwise orders by name (null names as
+        /// empty), and a null other sorts first.
         /// </summary>
         public int CompareTo(ProductListEntity? other)
         {
             if (other == null)
             {
-                return 0;
+                return 1;
             }
             // Same field set as ProductEntity.Equals; keep the two lists in step.
             if (Name != other.Name || HSNCode != other.HSNCode || BatchNumber != other.BatchNumber ||
@@ -155,9 +154,9 @@ namespace EntityLayer
                   SellPriceC != other.SellPriceC || MRP != other.MRP ||
                   ExpiryDate != other.ExpiryDate)
             {
-                return 0;
+                return (Name ?? string.Empty).CompareTo(other.Name ?? string.Empty);
             }
-            return 1;
+            return 0;
         }
     }
 }

@@ -268,10 +268,8 @@ namespace Red_Inventory_Management.ViewModel
                 // The short await lets the count run asynchronously for the caller. The count
                 // query itself still runs synchronously.
                 await Task.Delay(1);
-                // The count is computed from GetSortData only. It does not apply the selected unit
-                // filter that GetRecordsBy uses, so the total can be larger than the filtered
-                // rows.
-                int count = ManageAlternateUnit.GetTotalAlternateUnitCount(GetSortData());
+                // The count applies the same unit filter as GetRecordsBy.
+                int count = ManageAlternateUnit.ListAlternateUnit(0, int.MaxValue, GetSortData(), _selectedUnit?.Value).Count;
                 return count;
             }
             catch (Exception ex)

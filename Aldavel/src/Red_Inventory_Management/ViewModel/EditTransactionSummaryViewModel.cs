@@ -254,8 +254,8 @@ namespace  Red_Inventory_Management.ViewModel
         }
 
         /// <summary>
-        /// Adds one grid row per B2B entry read from the chosen Excel file, with the row Index
-        /// starting at 1. Only IOException is caught and logged here.
+        /// Adds one grid row per B2B entry read from the chosen Excel file, after the rows already
+        /// there, with the row Index its place in the grid. Only IOException is caught and logged here.
         /// </summary>
         private void ImportFile(object obj)
         {
@@ -287,18 +287,18 @@ namespace  Red_Inventory_Management.ViewModel
 
                         TransactionBody.Add(transaction);
 
-                        TransactionBody[Index].Index = Index + 1;
+                        transaction.Index = TransactionBody.Count;
 
-                        TransactionBody[Index].GSTIN = b2BReader1.GSTIN;
-                        TransactionBody[Index].ReceiverName = b2BReader1.ReceiverName;
-                        TransactionBody[Index].InvoiceNumber = b2BReader1.InvoiceNumber;
+                        transaction.GSTIN = b2BReader1.GSTIN;
+                        transaction.ReceiverName = b2BReader1.ReceiverName;
+                        transaction.InvoiceNumber = b2BReader1.InvoiceNumber;
                         // A missing invoice date becomes DateTime.MinValue.
-                        TransactionBody[Index].InvoiceDate = b2BReader1.InvoiceDate.GetValueOrDefault();
-                        TransactionBody[Index].TotalPrice = b2BReader1.InvoiceValue;
-                        TransactionBody[Index].PlaceofSupply = b2BReader1.PlaceOfSupply;
-                        TransactionBody[Index].InvoiceType = b2BReader1.InvoiceType;
-                        TransactionBody[Index].SumPrice = b2BReader1.Rate;
-                        TransactionBody[Index].TaxableValue = b2BReader1.TaxableValue;
+                        transaction.InvoiceDate = b2BReader1.InvoiceDate.GetValueOrDefault();
+                        transaction.TotalPrice = b2BReader1.InvoiceValue;
+                        transaction.PlaceofSupply = b2BReader1.PlaceOfSupply;
+                        transaction.InvoiceType = b2BReader1.InvoiceType;
+                        transaction.SumPrice = b2BReader1.Rate;
+                        transaction.TaxableValue = b2BReader1.TaxableValue;
 
                     }
 
@@ -4922,11 +4922,11 @@ namespace  Red_Inventory_Management.ViewModel
 
             if (ShowDescription)
             {
-                WithDesciption = 0;
+                WithDesciption = AllWidth;
             }
             else
             {
-                WithDesciption = AllWidth;
+                WithDesciption = 0;
             }
 
         }

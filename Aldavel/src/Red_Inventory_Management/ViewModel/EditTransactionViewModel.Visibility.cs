@@ -338,11 +338,11 @@ namespace Red_Inventory_Management.ViewModel
             }
             if (ShowDescription)
             {
-                WithDesciption = 0;
+                WithDesciption = AllWidth;
             }
             else
             {
-                WithDesciption = AllWidth;
+                WithDesciption = 0;
             }
         }
 

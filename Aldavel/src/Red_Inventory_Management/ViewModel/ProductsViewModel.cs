@@ -198,9 +198,6 @@ namespace Red_Inventory_Management.ViewModel
                 {
                     SelectedItem = (ProductListEntity)parameter;
                 }
-                // This runs even when parameter is null, so a null parameter sets SelectedItem to
-                // null and the Name read below throws; the exception is only logged.
-                SelectedItem = (ProductListEntity)parameter;
                 string Name = SelectedItem.Name;
                 var result = System.Windows.MessageBox.Show("Do You Want to Delete " + Name + "?", "Confirm Delete", MessageBoxButton.YesNo, MessageBoxImage.Warning);
                 if (result == MessageBoxResult.Yes)

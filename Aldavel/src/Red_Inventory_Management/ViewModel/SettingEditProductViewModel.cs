@@ -461,6 +461,8 @@ namespace Red_Inventory_Management.ViewModel
             DefaultHSNCode = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "ShowHsnCode", "value");
             SelectGSTTaxSlab = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "DefaultTaxSlab", "value", GSTTaxSlabEnum.Tax0.ToString());
             ShowGSTTaxSlabField = ReadeAttr(xnProductEdit, "ShowGSTTaxSlabField", true);
+            ShowCostPrice = ReadeAttr(xnProductEdit, "ShowCostPrice", true);
+            ShowMRP = ReadeAttr(xnProductEdit, "ShowMRP", true);
             DefaultHSNCode = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "ShowHsnCode", "value");
             SelectedAllPriceAreSame = ReadeAttr(xnProductEdit, "AreAllPriceSame");
             DefaultUnit = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "DefaultUnit", "value", "PCS");

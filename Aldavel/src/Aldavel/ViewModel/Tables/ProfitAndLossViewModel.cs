@@ -855,9 +855,9 @@ namespace Aldavel.ViewModel.Tables
             // GetRecordsBy, so that value stays in place for later paging calls until GetRecordsBy
             // sets it again.
             _numberOfRecords = int.MaxValue;
-            // Filter must already hold the current SFromDate/SToDate range before this call;
-            // setting either date property calls RefreshList, and RefreshList rebuilds Filter from
-            // those dates.
+            // Filter is rebuilt from the current SFromDate/SToDate range, which the weekly and
+            // monthly windows set without a RefreshList.
+            Filter = GetSortData();
             List = _manageTransactions.ListHead(_startingIndex, _numberOfRecords, Filter, TransactionType);
 
             Sum = 0;

@@ -742,14 +742,16 @@ namespace Aldavel.ViewModel.Tables.Edit
             // head. Rows with no product name never reach this grouping.
             var groupedListbyPartnerId = RemoveBlankFromTransactionBody().GroupBy(x => x.PartnerId);
             int count = 0;
+            var firstItem = Item;
             foreach (IGrouping<string, BindableTransactionMandiBodyListEntity> item in groupedListbyPartnerId)
             {
                 List<TransactionMandiBodyListEntity> entity = new List<TransactionMandiBodyListEntity>();
                 // The first group reuses the head being edited, so it keeps its Id and the receipt
-                // number chosen in the constructor. Every later group gets a fresh head from
-                // GetObject with the number after the previous group's.
+                // number chosen in the constructor. Every later group reuses the head it was
+                // saved in before, else gets a fresh head from GetObject with the number after
+                // the previous group's.
                 if (count > 0)
-                    Item = GetObject();
+                    Item = count <= _partyHeads.Count ? _partyHeads[count - 1] : GetObject();
                 else
                 {
                     Item.Head.Date = TransactionDate;
@@ -782,7 +784,10 @@ namespace Aldavel.ViewModel.Tables.Edit
                 // isSaved is overwritten on each pass, so the value returned reflects the last
                 // group saved.
                 isSaved = BusinessLayer.ManageTransactionsMandi.AddOrModifyTransaction(Item.Head, entity);
+                if (count > 1 && _partyHeads.Count < count - 1)
+                    _partyHeads.Add(Item);
             }
+            Item = firstItem;
 
             if (!sta)
             {
@@ -792,6 +797,8 @@ namespace Aldavel.ViewModel.Tables.Edit
             SetIsEditedValue(false);
             return isSaved;
         }
+
+        private readonly List<TransactionHeadListEntity> _partyHeads = new List<TransactionHeadListEntity>();
 
         private TransactionHeadListEntity GetObject()
         {

@@ -497,9 +497,7 @@ namespace Aldavel.ViewModel.Tables.Search
             try
             {
                 var sortData = GetSortData();
-                // The count is taken from the product service with the same sort data, not from
-                // the partner service.
-                var count = _manageProducts.GetTotalProductsCount(sortData);
+                var count = _managePartner.ListPartnersCount();
                 return count;
             }
             catch (Exception ex)
