@@ -133,12 +133,12 @@ namespace BusinessLayer
         }
 
         /// <summary>
-        /// Returns false without saving when a unit with the same Id and name already exists for
-        /// this company.
+        /// Returns false without saving when a unit with the same name already exists for this
+        /// company.
         /// </summary>
         public static bool NewUnit(UnitEntity unitEntity)
         {
-            var existing = GetUnitByName(unitEntity.Id, unitEntity.Name);
+            var existing = GetUnitByName(unitEntity.Name);
             if (existing != null)
                 return false;
 

@@ -354,8 +354,8 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
         foreach (var item in GstWised)
         {
             var b2bInvoice = new B2BInvoiceOfflineJson();
-            // The counterparty GSTIN is taken from a head whose Partner.Id equals the group key.
-            b2bInvoice.ctin = lstSale.Where(x => x.Partner?.Id == item.Key).FirstOrDefault()?.Partner.GSTNumber;
+            // The counterparty GSTIN is the group's own, copied onto its heads above.
+            b2bInvoice.ctin = item.First().Head.GSTNumber;
             var invoices = new List<InvoiceOfflineJson>();
             foreach (var i in item)
             {

@@ -27,7 +27,7 @@ namespace GSTRAPI
             string baseUrl = _fileConfigGst.baseUrl;
             var fileReturnUrl = _fileConfigGst.GSTRStatus;
 
-            string url = baseUrl + fileReturnUrl;
+            string url = baseUrl + fileReturnUrl + $"?gstin={Uri.EscapeDataString(gstin ?? string.Empty)}&year={year}";
 
             // Default options; the client is created per call and not reused.
             var options = new RestClientOptions();

@@ -102,11 +102,11 @@ namespace GSTRAPI
                 (((x.Partner.StateCode != CommonInfo.StoreStateCode && x.Head.TotalPrice < 250000)) || (x.Partner.StateCode == CommonInfo.StoreStateCode)))))
                 .ToList();
             var b2CSInvoicesFinal = new List<B2CSInvoiceForOfflineJSON>();
-            var b2csInvoices = new List<B2CSInvoiceForOfflineJSON>();
             // Grouping by state means every line inside the group shares one place of supply and
             // one supply type.
             foreach (var stateWise in listInvoices.GroupBy(x => x.Partner.StateCode))
             {
+                var b2csInvoices = new List<B2CSInvoiceForOfflineJSON>();
                 string stateCode = stateWise.Key;
                 foreach (var item in stateWise)
                 {
@@ -133,10 +133,10 @@ namespace GSTRAPI
 
                         b2csInvoices.Add(invoice);
                     }
-                    GroupRateWise(b2CSInvoicesFinal, b2csInvoices, stateCode);
                 }
+                GroupRateWise(b2CSInvoicesFinal, b2csInvoices, stateCode);
             }
-            return b2csInvoices;
+            return b2CSInvoicesFinal;
         }
 
         private void GroupRateWise(List<B2CSInvoiceForOfflineJSON> b2CSInvoicesFinal, List<B2CSInvoiceForOfflineJSON> b2CSInvoices, string stateCode)

@@ -91,6 +91,9 @@ namespace Html2Pdf
                 chromeProcess.StartInfo.RedirectStandardError = true;
 
                 chromeProcess.Start();
+                // Both pipes are read while the browser runs, so a full pipe cannot block it.
+                var errorOutput = chromeProcess.StandardError.ReadToEndAsync();
+                chromeProcess.StandardOutput.ReadToEnd();
                 chromeProcess.WaitForExit();
 
                 if (chromeProcess.ExitCode == 0)
@@ -100,8 +103,8 @@ namespace Html2Pdf
                     return true;
                 }
                 log.Info("Failed to create PDF. Check the error output for more details.");
-                // Standard error is read only after the process has exited and only on failure.
-                log.Error(chromeProcess.StandardError.ReadToEnd());
+                // Standard error is logged only on failure.
+                log.Error(errorOutput.Result);
                 Console.WriteLine("Failed to create PDF. Check the error output for more details.");
                 return false;
             }

@@ -172,16 +172,26 @@ namespace Aldavel.Tests
         }
 
         [Fact]
-        public void A_sale_with_no_party_but_a_GSTIN_on_the_bill_is_summed_in_the_B2B_HSN_rows_alone()
+        public void A_sale_with_no_party_but_a_GSTIN_on_the_bill_is_reported_to_that_GSTIN_and_summed_in_the_B2B_HSN_rows_alone()
         {
             Save(TransactionType.Sale, null, "29", "P1", "Rice", "10061010", "KGS", GSTTaxSlabEnum.Tax5, 10, 100, 5);
             var list = ListForReport();
             list.Single().Head.GSTNumber = "29AABCU9603R1ZJ";
 
-            var hsn = _services.GetRequiredService<IGSTR1OfflineJsonService>().GetHSNData(list);
+            var service = _services.GetRequiredService<IGSTR1OfflineJsonService>();
+            var hsn = service.GetHSNData(list);
 
             Assert.Equal("Rice", Assert.Single(hsn.hsn_b2b).desc);
             Assert.Empty(hsn.hsn_b2c);
+            Assert.Equal("29AABCU9603R1ZJ", Assert.Single(service.GetB2BInvoices(list)).ctin);
+        }
+
+        [Fact]
+        public void A_B2B_buyer_block_without_invoices_keeps_the_other_GSTR1_file_messages()
+        {
+            var messages = _services.GetRequiredService<IValidationOfflineJson>().ValidationRuleForJson("{\"gstin\":\"27aapfu0939f1zv\",\"b2b\":[{\"ctin\":\"29AABCU9603R1ZJ\"}]}");
+
+            Assert.Contains("Invalid GSTIN format.", messages);
         }
 
         [Fact]

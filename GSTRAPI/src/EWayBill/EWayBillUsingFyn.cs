@@ -24,7 +24,7 @@ namespace GSTRAPI.EWayBill
         /// Always cancels with reason code 2 and a fixed remark; returns the raw response body, or
         /// null when the HTTP status is not success.
         /// </summary>
-        public async Task<string> CancelEwaybill(int eWayBillNumber)
+        public async Task<string> CancelEwaybill(long eWayBillNumber)
         {
             AuthenticationEWayBillModelFyn authenticationModel = await _authenticationAPI.Authenticate();
 

@@ -23,7 +23,7 @@ namespace GSTRAPI.EWayBill
         /// <summary>
         /// Cancels with fixed reason code 2; returns the body on success and null otherwise.
         /// </summary>
-        public async Task<string> CancelEwaybill(int eWayBillNumber)
+        public async Task<string> CancelEwaybill(long eWayBillNumber)
         {
             AuthenticationEWayBillModelSandbox authenticationModel = await _authenticationAPI.Authenticate();
 

@@ -383,7 +383,7 @@ namespace GSTRAPI.Validations
 
         /// <summary>
         /// Per invoice, 'val' must lie within 1.00 of the sum of txval, camt, iamt, samt and csamt over
-        /// its items. A ctin block without 'inv', or an invoice without 'itms', throws here.
+        /// its items. A ctin block without 'inv', or an invoice without 'itms', adds nothing here.
         /// </summary>
         public List<string> ValidateInvoiceTotals(string json)
         {
@@ -397,13 +397,13 @@ namespace GSTRAPI.Validations
                 {
                     string ctin = ctinBlock["ctin"]?.ToString();
 
-                    foreach (var invoice in ctinBlock["inv"])
+                    foreach (var invoice in ctinBlock["inv"] ?? new Newtonsoft.Json.Linq.JArray())
                     {
                         string invNum = invoice["inum"]?.ToString();
                         double declaredTotal = invoice["val"]?.ToObject<double>() ?? 0;
                         double calculatedTotal = 0;
 
-                        foreach (var item in invoice["itms"])
+                        foreach (var item in invoice["itms"] ?? new Newtonsoft.Json.Linq.JArray())
                         {
                             var det = item["itm_det"];
                             double txval = det["txval"]?.ToObject<double>() ?? 0;
@@ -477,7 +477,7 @@ namespace GSTRAPI.Validations
             {
                 foreach (var ctin in b2bArr)
                 {
-                    foreach (var inv in ctin["inv"])
+                    foreach (var inv in ctin["inv"] ?? new Newtonsoft.Json.Linq.JArray())
                     {
                         // INVOICE total
                         outValTotal += (decimal?)inv["val"] ?? 0;

@@ -521,6 +521,8 @@ namespace Aldavel.Utility
             {
                 case nameof(TransactionHeadEntity):
                     return "TransactionHeader";
+                case nameof(TransactionBodyEntity):
+                    return "TransactionBody";
                 case nameof(ProductEntity):
                     return "Products";
                 case nameof(PartnerEntity):
@@ -656,7 +658,7 @@ namespace Aldavel.Utility
                 var bodyEntityList = _manageTransactions.ListTransactionBodies(lastInsertedHeaderId);
                 foreach (var body in bodyEntityList)
                 {
-                    Insert(newDatabasePath, body);
+                    Insert(newDatabasePath, body.Body);
                 }
 
                 var oldHeaderId = Convert.ToString(values["Id"]);

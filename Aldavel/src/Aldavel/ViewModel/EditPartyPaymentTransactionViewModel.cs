@@ -1795,7 +1795,8 @@ namespace Aldavel.ViewModel
         /// <summary>
         /// Starts the save. Its checks run before its first wait, so a refusal has already ended it
         /// with false and Save returns false; otherwise Save returns true straight away, the OnSave
-        /// event comes later on the UI thread, and the edited flag is cleared even if the save then fails.
+        /// event comes later on the UI thread, and the edited flag is cleared even if the save then
+        /// fails; that failure is shown as an error.
         /// </summary>
         protected override bool Save(object isAdjustAmountInNextReceipt)
         {
@@ -1936,6 +1937,7 @@ namespace Aldavel.ViewModel
             catch (Exception ex)
             {
                 log.Error(ex);
+                NotificationProvider.Error(Common.CommonInfo.Caption, ex.Message);
                 return false;
             }
         }

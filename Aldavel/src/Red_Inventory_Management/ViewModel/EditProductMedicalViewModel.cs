@@ -2071,7 +2071,8 @@ namespace Red_Inventory_Management.ViewModel
             }
             set
             {
-                Item.Unit = value;
+                if (Enum.TryParse(value, out Unit secondUnit))
+                    Item.SecondUnit = secondUnit;
                 SetProperty(ref _selectSecondUnit, value);
 
             }

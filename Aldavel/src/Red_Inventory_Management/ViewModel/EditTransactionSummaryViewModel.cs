@@ -3745,7 +3745,12 @@ namespace  Red_Inventory_Management.ViewModel
                     return false;
                 }
                 TransactionBody.ForEach(x => x.IsReceiptNumberFocused = true);
-                ValidUQC();
+                var validationList = ValidUQC();
+                if (validationList.Count > 0)
+                {
+                    NotificationProvider.Error(CommonInfo.Caption, string.Join(',', validationList));
+                    return false;
+                }
 
                 log.Debug("Save " + this.ItemName);
 
@@ -4609,13 +4614,18 @@ namespace  Red_Inventory_Management.ViewModel
         {
             EWayBillResponse response = null;
             AuthenticationEWayBillModelMaster authentication = _authenticationAPI.Authenticate();
+            if (authentication == null)
+            {
+                NotificationProvider.Error(CommonInfo.Caption, "EWayBillAuthentication failed.");
+                return;
+            }
             if (authentication?.status_cd == "0")
             {
                 response = new EWayBillResponse();
                 response.Error = authentication.Error;
                 response.status_cd = "0";
                 new ErrorCodes().GetErrorDescription(response.Error.Message);
-                NotificationProvider.Error(CommonInfo.Caption, "EWayBillAuthentication successfull.");
+                NotificationProvider.Error(CommonInfo.Caption, "EWayBillAuthentication failed.");
                 return;
             }
             NotificationProvider.Info(CommonInfo.Caption, "EWayBillAuthentication successfull.");

@@ -101,14 +101,19 @@ namespace Red_Inventory_Management.ViewModel
             set { SetProperty<ICommand>(ref _testeWayBillAuthenticationCommand, value, () => TesteWayBillAuthenticationCommand); }
         }
         /// <summary>
-        /// Calls the e-way bill authentication once and reports the result. A status_cd of "0" is
-        /// the failure path: the error is copied into a local response and an error notification is
-        /// shown. Any other result shows success.
+        /// Calls the e-way bill authentication once and reports the result. No answer, or a
+        /// status_cd of "0", is the failure path: for "0" the error is copied into a local response,
+        /// and an error notification is shown. Any other result shows success.
         /// </summary>
         private void DoeWayBillAuthenticate(object obj)
         {
             GSTRAPI.Models.EWayBillResponse response = null;
             var resp = _authenticationAPI.Authenticate();
+            if (resp == null)
+            {
+                NotificationProvider.Error(CommonInfo.Caption, "EWayBillAuthentication failed.");
+                return;
+            }
             if (resp?.status_cd == "0")
             {
                 response = new GSTRAPI.Models.EWayBillResponse();

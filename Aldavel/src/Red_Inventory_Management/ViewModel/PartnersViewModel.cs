@@ -545,7 +545,8 @@ namespace Red_Inventory_Management.ViewModel
                         item.StateCode = GetVal("StateCode");
 
                         var openingStr = GetVal("OpeningBalance") ?? GetVal("Opening Balance");
-                        // OpeningBalance and ReceivePay are set only on this path.
+                        // ReceivePay is set only on this path; without it the OpeningBalance column
+                        // is read as it stands.
                         if (addClosingBalanceToOpBalance)
                         {
                             openingStr = GetVal("Closing Balance") ?? GetVal("ClosingBalance");
@@ -557,6 +558,11 @@ namespace Red_Inventory_Management.ViewModel
                             // An unreadable ReceivePayType leaves the enum's default value.
                             Enum.TryParse<ReceivePayType>(GetVal("ReceivePayType"), true, out ReceivePayType rpt);
                             item.ReceivePay = rpt;
+                        }
+                        else if (!string.IsNullOrEmpty(openingStr)
+                            && decimal.TryParse(openingStr, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out var opening))
+                        {
+                            item.OpeningBalance = Math.Round(opening, 2);
                         }
 
                         var id = GetVal("Id");

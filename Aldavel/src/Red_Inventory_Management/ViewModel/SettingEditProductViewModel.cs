@@ -363,6 +363,11 @@ namespace Red_Inventory_Management.ViewModel
             SelectedAllPriceAreSame = ReadeAttr(xnProductEdit, "AreAllPriceSame");
             DefaultUnit = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "DefaultUnit", "value", "PCS");
             ShowAveragePurchasePrice = ReadeAttr(xnProductEdit, "ShowAveragePrice");
+            ShowProductSubcategory = ReadeAttr(xnProductEdit, "ShowProductSubcategory");
+            ShowProductCode = ReadeAttr(xnProductEdit, "ShowProductCode");
+            DefaultHSNCode = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "ShowHsnCode", "value");
+            SelectGSTTaxSlab = _commonFuncDI.ReadeAttrAsStr(xnProductEdit, "DefaultTaxSlab", "value", GSTTaxSlabEnum.Tax0.ToString());
+            ShowGSTTaxSlabField = ReadeAttr(xnProductEdit, "ShowGSTTaxSlabField", true);
         }
 
         private void ReadVisibilityForOther()
@@ -455,6 +460,7 @@ namespace Red_Inventory_Management.ViewModel
             ShowBrandName = ReadeAttr(xnProductEdit, "ShowBrand");
             ShowWeight = ReadeAttr(xnProductEdit, "ShowWeight");
             ShowProductCategory = ReadeAttr(xnProductEdit, "ShowProductCategory");
+            ShowProductSubcategory = ReadeAttr(xnProductEdit, "ShowProductSubcategory");
             ShowProductCode = ReadeAttr(xnProductEdit, "ShowProductCode");
             ShowWholeSellPriceB = ReadeAttr(xnProductEdit, "ShowWholeSellPriceB", true);
             ShowWholeSellPriceC = ReadeAttr(xnProductEdit, "ShowWholeSellPriceC", true);

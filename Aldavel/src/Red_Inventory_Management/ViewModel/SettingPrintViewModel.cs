@@ -240,20 +240,23 @@ namespace Red_Inventory_Management.ViewModel
         }
         /// <summary>
         /// Loads the saved print options for this store type and transaction type from the local
-        /// settings file. If the file does not exist, it returns early and leaves every property at
-        /// its field default. In multi-user mode, the template, header font size and colour are
-        /// first taken from the shared per-company setting.
+        /// settings file. If the file does not exist, every option gets its default below. In
+        /// multi-user mode, the template, header font size and colour are first taken from the
+        /// shared per-company setting.
         /// </summary>
         void ReadVisibility()
         {
             string settingPath = SystemFilePath + "//" + _commonFuncDI.GetSettingFileName(StoreType);
 
+            XmlDocument doc = new XmlDocument();
             if (!File.Exists(settingPath))
             {
-                return;
+                doc.LoadXml("<Document></Document>");
             }
-            XmlDocument doc = new XmlDocument();
-            doc.Load(settingPath);
+            else
+            {
+                doc.Load(settingPath);
+            }
 
             // This is the fallback template folder name, used when nothing is saved. Medical
             // stores get their own default.
@@ -276,9 +279,9 @@ namespace Red_Inventory_Management.ViewModel
             {
                 //Get Sample Value From API.
                 var setting = _manageTransactionSetting.GetTransactionSetting(Common.CommonInfo.SelectedCompanyId, _transactionType);
-				SelectedSample = setting.Template;
-				HeaderFontSize = setting.HeaderFontSize.ToString();
-				HeaderColor = setting.HeaderColor;
+				SelectedSample = setting?.Template;
+				HeaderFontSize = setting?.HeaderFontSize.ToString();
+				HeaderColor = setting?.HeaderColor;
 				// A shared setting with no template falls back to the store-type default instead
 				// of to "sample4" below.
 				if (SelectedSample == null)
@@ -327,11 +330,11 @@ namespace Red_Inventory_Management.ViewModel
                 this.ShowReferenceNumber = Convert.ToBoolean(showRefNumber);
             SelectedHeaderPosition = _commonFuncDI.ReadeAttrAsStr(node, "headerPosition", "value", "Right");
 
-            // The parsed body font size is only a local variable and is never assigned to
-            // BodyFontSize. A value that fails to parse gives 0.
+            // A value that fails to parse gives 0.
             string bodyFontSizeStr = _commonFuncDI.ReadeAttrAsStr(node, "BodyFontSize", "value", "12");
             decimal bodyFontSize = 0;
             decimal.TryParse(bodyFontSizeStr, out bodyFontSize);
+            BodyFontSize = bodyFontSize;
            
             ShowAmountInQRCode = _commonFuncDI.ReadAttr(node, "ShowAmountInQRCode", "value",true);;
             ShowBottomAD = _commonFuncDI.ReadAttr(node, "ShowBottomAD", "value",true);
@@ -565,8 +568,8 @@ namespace Red_Inventory_Management.ViewModel
             _commonFuncDI.SetAttributeValue(doc, node, transactionTypeName, _newFormat.ToString(), "NewFormat");
             _commonFuncDI.SetAttributeValue(doc, node, transactionTypeName, _showGSTTaxSlabOnReceipt.ToString(), "ShowGSTTaxSlabColumnOnReceipt");
             // The string fields are dereferenced here with ToString(), so each one must be
-            // non-null before saving. ReadVisibility fills them with defaults, but only when the
-            // settings file exists.
+            // non-null before saving. ReadVisibility fills them, with defaults when the settings
+            // file or an option is missing.
             _commonFuncDI.SetAttributeValue(doc, node, "PageWidth", _pageWidth.ToString(), "value");
             _commonFuncDI.SetAttributeValue(doc, node, "PageWidth", _pageWidth.ToString(), "value");
             _commonFuncDI.SetAttributeValue(doc, node, "UnitPriceColumn", _selectedUnitPrice.ToString(), "value");

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Xml;
@@ -42,7 +43,7 @@ namespace Aldavel.ViewModel.Lists
                     value = "";
                 }
 
-                text = text.Replace("[" + propInvoiceModel.Name + "]", value.ToString());
+                text = text.Replace("[" + propInvoiceModel.Name + "]", WebUtility.HtmlEncode(value.ToString()));
             }
 
 
@@ -286,7 +287,7 @@ namespace Aldavel.ViewModel.Lists
                     var propName = prop.Name;
                     var propValue = Convert.ToString(prop.GetValue(product, null));
 
-                    eachTR = eachTR.Replace("[" + propName + "]", propValue);
+                    eachTR = eachTR.Replace("[" + propName + "]", WebUtility.HtmlEncode(propValue));
                 }
                 sbAllProducts.AppendLine(eachTR);
             }
@@ -367,7 +368,7 @@ namespace Aldavel.ViewModel.Lists
                 {
                     var propName = prop.Name;
                     var propValue = Convert.ToString(prop.GetValue(product, null));
-                    eachTR = eachTR.Replace("[" + propName + "]", propValue);
+                    eachTR = eachTR.Replace("[" + propName + "]", WebUtility.HtmlEncode(propValue));
 
                     if (IsValidProductPropertyForHide(prop.Name) && !IsEqualToZero(propValue) && props.Contains(prop.Name))
                     {

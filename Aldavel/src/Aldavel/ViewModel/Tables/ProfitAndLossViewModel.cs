@@ -649,17 +649,16 @@ namespace Aldavel.ViewModel.Tables
             // Find year and month name
 
             int yearnow = SelectYear;
-            // SelectMonth is parsed with the invariant culture, but AllMonth fills the list using
-            // the current culture. On a non-English culture, a selected month name may not parse.
-            int monthnow = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.InvariantCulture).Month;
+            // SelectMonth is parsed with the current culture, the one AllMonth fills the list with.
+            int monthnow = DateTime.ParseExact(SelectMonth, "MMMM", CultureInfo.CurrentCulture).Month;
             int days_in_this_month = DateTime.DaysInMonth(yearnow, monthnow);
             // Each assignment to SFromDate or SToDate calls RefreshList, but only while ReportType
             // is Daily or Custom. In Monthly mode these lines just move the window that
             // GetSumAndTotal reads through Filter.
             SFromDate = new DateTime(yearnow, monthnow, 1);
-            // The first window starts two days before the 1st. Both date setters move the value to
+            // The first window starts the day before the 1st. Both date setters move the value to
             // 11:59 PM, so each window opens at the end of its start day.
-            SFromDate = SFromDate.AddDays(-2);
+            SFromDate = SFromDate.AddDays(-1);
             // The week windows share their boundary days (7, 14, 21). Since both ends are moved to
             // 11:59 PM, this looks like a half-open range from the end of one day to the end of
             // the next boundary day, assuming ListHead filters by date range.
@@ -726,7 +725,7 @@ namespace Aldavel.ViewModel.Tables
             intiZero();
 
             int yearnow = year;
-            DateTime monthTime = DateTime.ParseExact(monthName, "MMMM", CultureInfo.InvariantCulture);
+            DateTime monthTime = DateTime.ParseExact(monthName, "MMMM", CultureInfo.CurrentCulture);
             int monthnow = monthTime.Month;
             int days_in_this_month = DateTime.DaysInMonth(yearnow, monthnow);
 
@@ -745,13 +744,13 @@ namespace Aldavel.ViewModel.Tables
 
                     SFromDate = new DateTime(yearnow, monthnow, i);
                     SToDate = new DateTime(yearnow, monthnow, i + 1);
-                    // On day 1 the window is moved back two days, and i is reset to 0, so the loop
-                    // then runs 1, 2, ... as usual. The isFirst flag stops this from happening
-                    // more than once. Week 1 therefore gets one extra bar before the 1st.
+                    // On day 1 the window is moved back one day, so it ends on the 1st, and i is
+                    // reset to 0, so the loop then runs 1, 2, ... as usual. The isFirst flag stops
+                    // this from happening more than once. Week 1 therefore gets a bar for the 1st.
                     if (i == 1 && !isFirst)
                     {
-                        SFromDate = SFromDate.AddDays(-2);
-                        SToDate = SToDate.AddDays(-2);
+                        SFromDate = SFromDate.AddDays(-1);
+                        SToDate = SToDate.AddDays(-1);
                         isFirst = true;
                         i = 0;
                     }
@@ -1360,7 +1359,7 @@ namespace Aldavel.ViewModel.Tables
                 ints = List.Select(x => x.Head.Id);
                 foreach (var item in ints)
                 {
-                    var prodIds = _manageTransactions.ListBody(item).Select(x => x.Body.Id).ToList();
+                    var prodIds = _manageTransactions.ListBody(item).Select(x => x.Body.ProductId).ToList();
 
                     foreach (var prodId in prodIds)
                     {
