@@ -50,10 +50,9 @@ namespace BusinessLayer
         {
             CommonFuncDI CommFunc = new CommonFuncDI();
             string companyId = Convert.ToString(CommFunc.GetSelectedCompanyId());
-            // A null searchText throws. The result has no company filter, so it covers
-            // sub-categories of every company.
+            // A null searchText throws. Shared rows with an empty CompanyId are included.
             searchText = searchText.ToLower();
-            return ProductSubCategoryProvider.List(p => p.Name.ToLower().Contains(searchText));
+            return ProductSubCategoryProvider.List(p => p.Name.ToLower().Contains(searchText) && (p.CompanyId == companyId || string.IsNullOrEmpty(p.CompanyId)));
         }
         public List<ProductSubCategoryEntity> ListProductCategoriesByCategoryId(string categoryId, int startingIndex, int numberOfRecords, object sortData)
         {
@@ -79,9 +78,8 @@ namespace BusinessLayer
                 categoryId = ((PagingControlProject.SortData)sortData).CategoryId;
             // With null sortData or a null SearchText, searchText falls back to "".
             string searchText = ((PagingControlProject.SortData)sortData)?.SearchText?.ToLower() ?? "";
-            // Requires an exact company match, so shared rows with an empty CompanyId are left
-            // out, unlike the other lookups.
-            return ProductSubCategoryProvider.List(p => (p.Name.ToLower().Contains(searchText) && (categoryId == null || p.CategoryId == categoryId) && companyId == p.CompanyId), startingIndex, numberOfRecords, sortData);
+            // Shared rows with an empty CompanyId are included, as in the other lookups.
+            return ProductSubCategoryProvider.List(p => (p.Name.ToLower().Contains(searchText) && (categoryId == null || p.CategoryId == categoryId) && (p.CompanyId == companyId || string.IsNullOrEmpty(p.CompanyId))), startingIndex, numberOfRecords, sortData);
         }
         public bool NewProductSubCategory(ProductSubCategoryEntity subcategoryEntity)
         {

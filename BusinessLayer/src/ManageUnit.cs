@@ -72,7 +72,8 @@ namespace BusinessLayer
         }
 
         /// <summary>
-        /// Filters by name only, across all companies; a null searchText throws on ToLower.
+        /// Filters by name within the selected company, shared units included; a null searchText
+        /// throws on ToLower.
         /// </summary>
         public static List<UnitEntity> ListUnit(string searchText)
         {
@@ -80,7 +81,8 @@ namespace BusinessLayer
             string companyId = Convert.ToString(commonFun.GetSelectedCompanyId());
 
             searchText = searchText.ToLower();
-            List<UnitEntity> getList = UnitProvider.List(p => p.Name.ToLower().Contains(searchText));
+            List<UnitEntity> getList = UnitProvider.List(p => p.Name.ToLower().Contains(searchText)
+                   && (p.CompanyId == companyId || p.CompanyId == null || p.CompanyId == string.Empty));
             return getList;
         }
 

@@ -129,7 +129,7 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
     {
 
         // Keeps unregistered, uncancelled sales marked for GST: interstate ones only when
-        // TotalPrice is under 250000, intrastate ones at any amount. With no partner, the head's
+        // TotalPrice is at most 250000, intrastate ones at any amount. With no partner, the head's
         // own state code decides.
         var transactionHeads = list.Where(x => x.Head.IsCancelledInvoice.GetValueOrDefault() == false)
             .Where(x => x.Head.TransactionType == TransactionType.Sale
@@ -137,7 +137,7 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
                     && string.IsNullOrEmpty(x.Head.GSTNumber)
                     && x.Head.MarkForGST
                     && ((x.Partner?.StateCode != CommonInfo.StoreStateCode || x.Partner == null && x.Head.StateCode != CommonInfo.StoreStateCode)
-                    && x.Head.TotalPrice < 250000
+                    && x.Head.TotalPrice <= 250000
                         || (x.Partner?.StateCode == CommonInfo.StoreStateCode || x.Partner == null && x.Head.StateCode == CommonInfo.StoreStateCode))).ToList();
         // Overwrites Head.StateCode with the resolved place of supply, so grouping below and later
         // readers of the same heads see the shipped-to or fallback state.
@@ -522,7 +522,7 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
                 }
             }
         }
-        HSNDescription = response.Data.hsnDesc.Trim();
+        HSNDescription = response?.Data?.hsnDesc?.Trim() ?? string.Empty;
         _hsnDescriptions.Add(hsnCode, HSNDescription);
         return HSNDescription;
     }
@@ -833,7 +833,7 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
         var listB2C = lst.Where(x => x.Head.TransactionType == TransactionType.Sale &&
             string.IsNullOrEmpty(x.Partner?.GSTNumber) && string.IsNullOrEmpty(x.Head.GSTNumber)
                 && x.Head.MarkForGST && ((x.Partner?.StateCode != CommonInfo.StoreStateCode ||
-                (x.Partner == null && x.Head.StateCode != CommonInfo.StoreStateCode)) && x.Head.TotalPrice < 250000
+                (x.Partner == null && x.Head.StateCode != CommonInfo.StoreStateCode)) && x.Head.TotalPrice <= 250000
             || x.Head.StateCode == CommonInfo.StoreStateCode))
                             .ToList();
 

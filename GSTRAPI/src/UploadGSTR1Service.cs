@@ -61,9 +61,9 @@ namespace GSTRAPI
         {
             // Small unregistered sales are invoices with no buyer GSTIN that are marked for GST.
             // Every same-state sale qualifies; an out-of-state sale qualifies only when its total
-            // is under 250000. Larger out-of-state sales are reported by GetB2CLInvoices.
+            // is at most 250000. Larger out-of-state sales are reported by GetB2CLInvoices.
             var listInvoices = list.Where(x => string.IsNullOrEmpty(x.Partner.GSTNumber) && ((x.Head.MarkForGST &&
-                (((x.Partner.StateCode != CommonInfo.StoreStateCode && x.Head.TotalPrice < 250000)) || (x.Partner.StateCode == CommonInfo.StoreStateCode)))))
+                (((x.Partner.StateCode != CommonInfo.StoreStateCode && x.Head.TotalPrice <= 250000)) || (x.Partner.StateCode == CommonInfo.StoreStateCode)))))
                 .ToList();
             var b2csInvoices = new List<B2CSInvoice>();
             foreach (var item in listInvoices)
@@ -99,7 +99,7 @@ namespace GSTRAPI
             // This variant uses the same state and amount rule as GetB2CSInvoices but selects
             // invoices not marked for GST.
             var listInvoices = list.Where(x => string.IsNullOrEmpty(x.Partner.GSTNumber) && ((!x.Head.MarkForGST &&
-                (((x.Partner.StateCode != CommonInfo.StoreStateCode && x.Head.TotalPrice < 250000)) || (x.Partner.StateCode == CommonInfo.StoreStateCode)))))
+                (((x.Partner.StateCode != CommonInfo.StoreStateCode && x.Head.TotalPrice <= 250000)) || (x.Partner.StateCode == CommonInfo.StoreStateCode)))))
                 .ToList();
             var b2CSInvoicesFinal = new List<B2CSInvoiceForOfflineJSON>();
             // Grouping by state means every line inside the group shares one place of supply and
@@ -253,6 +253,7 @@ namespace GSTRAPI
             var allBodyItems = list.SelectMany(x => _manageTransactions.ListBody(x.Head.Id));
 
             var hsnDataGroup = allBodyItems.GroupBy(p => p.Product.HSNCode);
+            var partnerStateCodes = list.ToDictionary(x => x.Head.Id, x => x.Partner.StateCode);
             var hsnDatas = new List<HSNData>();
 
             foreach (var item in hsnDataGroup)
@@ -263,12 +264,11 @@ namespace GSTRAPI
                 // The unit is the same constant for every product code.
                 hsnData.uqc = "NOS";
                 hsnData.qty = item.Sum(x => x.Body.Quantity);
-                // Every summary line is computed as if the buyer were in the store's state. iamt
-                // is therefore always zero here, and the tax shows up as state and central halves.
-                hsnData.txval = item.Sum(x => GetItemDetail(x, CommonInfo.StoreStateCode)?.txval ?? 0);
-                hsnData.iamt = item.Sum(x => GetItemDetail(x, CommonInfo.StoreStateCode)?.iamt ?? 0);
-                hsnData.camt = item.Sum(x => GetItemDetail(x, CommonInfo.StoreStateCode)?.camt ?? 0);
-                hsnData.samt = item.Sum(x => GetItemDetail(x, CommonInfo.StoreStateCode)?.samt ?? 0);
+                // Each line's tax is split by its own buyer's state, as in the invoices.
+                hsnData.txval = item.Sum(x => GetItemDetail(x, partnerStateCodes[x.Body.TransactionId])?.txval ?? 0);
+                hsnData.iamt = item.Sum(x => GetItemDetail(x, partnerStateCodes[x.Body.TransactionId])?.iamt ?? 0);
+                hsnData.camt = item.Sum(x => GetItemDetail(x, partnerStateCodes[x.Body.TransactionId])?.camt ?? 0);
+                hsnData.samt = item.Sum(x => GetItemDetail(x, partnerStateCodes[x.Body.TransactionId])?.samt ?? 0);
                 hsnData.csamt = 0;
 
                 hsnDatas.Add(hsnData);

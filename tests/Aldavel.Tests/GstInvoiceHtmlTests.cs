@@ -54,6 +54,12 @@ namespace Aldavel.Tests
                 page.Load(output);
                 Assert.Equal(new[] { "2", "Sugar", "1701", "10", "KGS", "50.00", "5", "500.00" },
                     page.SelectNodes("//table[@name='products']/tbody/tr[td]")[1].SelectNodes("td").Cast<XmlNode>().Select(x => x.InnerText));
+
+                // A Word template names each row's fields with "index", and the products fill its rows in turn.
+                string word = Path.Combine(Path.GetDirectoryName(output), "invoice.xml");
+                File.WriteAllText(word, "<document><row>SNumberindex Nameindex</row><row>SNumberindex Nameindex</row></document>");
+                new InvoiceGenerator().GenerateInvoice(word, output, model);
+                Assert.Contains("<row>1 Rice</row><row>2 Sugar</row>", File.ReadAllText(output));
             }
             finally
             {

@@ -187,6 +187,17 @@ namespace Aldavel.Tests
         }
 
         [Fact]
+        public void An_interstate_walk_in_sale_of_exactly_2_5_lakh_is_reported_in_B2CS_and_not_B2CL()
+        {
+            Save(TransactionType.Sale, "R2", "07", "P2", "Laptop", "84713010", "NOS", GSTTaxSlabEnum.Tax28, 1, 195312.5m, 28);
+            var list = ListForReport();
+
+            var service = _services.GetRequiredService<IGSTR1OfflineJsonService>();
+            Assert.Empty(service.GetB2CLInvoices(list));
+            Assert.Equal("07", Assert.Single(service.GetB2CSInvoicesForOfflineJson(list)).pos);
+        }
+
+        [Fact]
         public void A_B2B_buyer_block_without_invoices_keeps_the_other_GSTR1_file_messages()
         {
             var messages = _services.GetRequiredService<IValidationOfflineJson>().ValidationRuleForJson("{\"gstin\":\"27aapfu0939f1zv\",\"b2b\":[{\"ctin\":\"29AABCU9603R1ZJ\"}]}");

@@ -75,6 +75,10 @@ namespace Aldavel.Tests
             Assert.Equal(new[] { "Hammers", "Saws" }, subCategories.ListProductSubCategories(0, 10, byName).Select(x => x.Name));
             Assert.Equal(new[] { "S3" }, subCategories.ListProductCategoriesByCategoryId("K2", 0, 10, byName).Select(x => x.Id));
             Assert.Equal(2, subCategories.GetTotalProductsCategoryCount(new SortData("Name", ListSortDirection.Ascending, "HAM")));
+            Assert.True(ProductSubCategoryProvider.Add(new ProductSubCategoryEntity { Id = "S5", Name = "Files", CategoryId = "K1", CompanyId = "" }));
+            Assert.True(ProductSubCategoryProvider.Add(new ProductSubCategoryEntity { Id = "S6", Name = "Hammer drills", CategoryId = "K1", CompanyId = "C2" }));
+            Assert.Equal(new[] { "Files", "Hammers", "Saws" }, subCategories.ListProductSubCategories(0, 10, byName).Select(x => x.Name));
+            Assert.Equal(new[] { "S1", "S3" }, subCategories.ListProductSubCategories("HAM").Select(x => x.Id).Order());
 
             var saws = subCategories.GetProductSubCategoryById("S2");
             saws.Name = "Saws and blades";

@@ -689,7 +689,7 @@ namespace Aldavel.GenerateHtml
 
         /// <summary>
         /// Word markup is filled by replacing "Nameindex" tokens; each product replaces the first
-        /// matching tokens everywhere, so rows must already carry distinct text per product.
+        /// token of each name that is left, so the products fill the rows in turn.
         /// </summary>
         private string AddProductsInWordML(string text, PropertyInfo propInvoiceModel, List<Product> products)
         {
@@ -701,7 +701,7 @@ namespace Aldavel.GenerateHtml
                 {
                     var propName = propProduct.Name;
                     var value = Convert.ToString(propProduct.GetValue(product, null));
-                    text = text.Replace(propName + "index", WebUtility.HtmlEncode(value));
+                    text = new Regex(Regex.Escape(propName + "index")).Replace(text, _ => WebUtility.HtmlEncode(value), 1);
                 }
             }
             return text;

@@ -77,8 +77,7 @@ namespace TelveVex.Tables
                 if (_allReports || _jsonReport)
                 {           
                     var gstr1ErrorMessages = await DownloadGSTR1(parameter, list, transactionType, month, year);
-                    // GSTR-3B is produced only when GSTR-1 returned an empty error list. A null
-                    // list, meaning an unexpected failure, skips it without setting an error.
+                    // GSTR-3B is produced only when GSTR-1 returned an empty error list.
                     if (gstr1ErrorMessages != null && gstr1ErrorMessages.Count == 0)
                     {
                         DownloadGSTR3(parameter, list, transactionType, month, year);
@@ -189,8 +188,7 @@ namespace TelveVex.Tables
             catch (Exception ex)
             {
                 // Connection failures are matched by message text and reported as an offline
-                // error. Every other exception returns null, which DownloadReport treats as
-                // neither success nor failure.
+                // error. Every other exception is returned as its message.
                 if (ex.Message.Contains("SSL") || ex.Message.Contains("No such host is known"))
                 {
                     ErrorMessages.Add($"{ex.Message} : Internet is not connected.");
@@ -199,7 +197,8 @@ namespace TelveVex.Tables
                 }
                 else
                 {
-                    return null;
+                    ErrorMessages.Add(ex.Message);
+                    return ErrorMessages;
                 }
             }
 

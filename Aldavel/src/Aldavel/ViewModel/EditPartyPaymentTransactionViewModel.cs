@@ -597,6 +597,12 @@ namespace Aldavel.ViewModel
                 }
             }
 
+            if (SelectedPartner == null)
+            {
+                NotificationProvider.Error(Common.CommonInfo.Caption, $@"Please select Party first.");
+                return;
+            }
+
             if (!IsEdit())
             {
                 // Choosing "None" means there is no invoice to settle. The payment is saved as-is
@@ -644,8 +650,7 @@ namespace Aldavel.ViewModel
             var foundItem = new InvoiceListEntity();
             var invoiceTypes = SelRefReceiptType == "Sale" ? TransactionType.Sale : TransactionType.Purchase;
 
-            // SelectedPartner must be non-null here. Unlike OpenInvoiceList, this path never
-            // checks for it, so a null partner throws.
+            // SelectedPartner was checked above, as in OpenInvoiceList.
             InvoiceSearchViewModel vm = ActivatorUtilities.CreateInstance<InvoiceSearchViewModel>(_serviceProvider, SelectedPartner.Id, SelRefReceiptType, SelAccountType == AccountType.GST.ToString());
 
             SearchableItemWindow win = new SearchableItemWindow();
@@ -2429,17 +2434,17 @@ namespace Aldavel.ViewModel
                 {
                     return;
                 }
-                TransactionSettingDetail transactionSetting = _manageTransactionSetting.GetTransactionSetting(Common.CommonInfo.SelectedCompanyId, _transactionType, null);
+                TransactionSettingDetail transactionSetting = _manageTransactionSetting.GetTransactionSetting(Common.CommonInfo.SelectedCompanyId, _transactionTypes, null);
                 if (transactionSetting == null || transactionSetting.Id == Guid.Empty)
                 {
-                    TransactionSettingPost transactionSettingPost = _commonFuncDI.Map<TransactionSettingPost>(transactionSetting);
+                    TransactionSettingPost transactionSettingPost = transactionSetting == null ? new TransactionSettingPost() : _commonFuncDI.Map<TransactionSettingPost>(transactionSetting);
                     transactionSettingPost.ClientId = Common.CommonInfo.ClientId;
                     transactionSettingPost.CompanyId = Common.CommonInfo.SelectedCompanyId;
-                    transactionSettingPost.Template = templateName == null ? transactionSetting.Template : templateName;
-                    transactionSettingPost.TransactionType = _transactionType;
+                    transactionSettingPost.Template = templateName == null ? transactionSetting?.Template : templateName;
+                    transactionSettingPost.TransactionType = _transactionTypes;
                     // This sets the vehicle flag on the fetched entity after it has already been
                     // mapped, so the flag is not part of what gets posted.
-                    transactionSetting.ShowVehicleNumber = _showVehicleNumber;
+                    if (transactionSetting != null) transactionSetting.ShowVehicleNumber = _showVehicleNumber;
                     _manageTransactionSetting.AddTransactionSetting(transactionSettingPost);
 
                 }
@@ -2450,7 +2455,7 @@ namespace Aldavel.ViewModel
                     transactionSettingUpdate.ClientId = Common.CommonInfo.ClientId;
                     transactionSettingUpdate.CompanyId = Common.CommonInfo.SelectedCompanyId;
                     transactionSettingUpdate.Template = templateName == null ? transactionSetting.Template : templateName;
-                    transactionSettingUpdate.TransactionType = _transactionType;
+                    transactionSettingUpdate.TransactionType = _transactionTypes;
                     transactionSetting.ShowVehicleNumber = _showVehicleNumber;
                     _manageTransactionSetting.UpdateTransactionSetting(transactionSettingUpdate);
                 }

@@ -301,8 +301,8 @@ namespace Red_Inventory_Management.ViewModel
             {
                 await Task.Delay(1);
                 SortData sortData = GetSortData();
-                // The total comes from the products count, not from barcodes.
-                int count = _manageProducts.GetTotalProductsCount(sortData);
+                // The total counts the barcodes that GetRecordsBy lists.
+                int count = ManageBarcodes.ListBarcodes(_searchText).Count;
                 return count;
             }
             catch (Exception ex)

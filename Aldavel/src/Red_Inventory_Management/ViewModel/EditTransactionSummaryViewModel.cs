@@ -93,6 +93,7 @@ namespace  Red_Inventory_Management.ViewModel
                 _manageTrasactionSetting = manageTransactionSetting;
                 _manageBatchNumbers = manageBatchNumbers;
                 _serviceProvider = serviceProvider;
+                _authenticationAPI = (IAuthenticationAPIMaster)serviceProvider.GetService(typeof(IAuthenticationAPIMaster));
                 _manageProductCodes = manageProductCodes;
                 _manageProductCategory = manageProductCategory;
                 OrderDate = Item.Head.Date;

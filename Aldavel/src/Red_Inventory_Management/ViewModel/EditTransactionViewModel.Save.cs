@@ -244,14 +244,16 @@ namespace Red_Inventory_Management.ViewModel
                 if (isIGSTVisble)
                 {
                     Item.Head.IGST = _isMarkNShowGST ? Item.Head.GST : 0.00M;
+                    Item.Head.CGST = Item.Head.SGST = 0.00M;
                 }
                 else
                 {
-                    // Intrastate tax is split evenly, so a GST of 18 gives CGST 9 and SGST 9. Only
-                    // the fields of the chosen branch are written, and the other pair keeps
-                    // whatever it held before.
+                    // Intrastate tax is split evenly, so a GST of 18 gives CGST 9 and SGST 9. The
+                    // other branch's fields are cleared, so a party that changes state keeps no
+                    // stale tax.
                     Item.Head.CGST = _isMarkNShowGST ? Item.Head.GST / 2 : 0.00M;
                     Item.Head.SGST = _isMarkNShowGST ? Item.Head.GST / 2 : 0.00M;
+                    Item.Head.IGST = 0.00M;
                 }
 
                 Item.Head.Date = TransactionDate;

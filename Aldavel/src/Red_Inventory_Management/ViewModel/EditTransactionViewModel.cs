@@ -399,6 +399,7 @@ namespace Red_Inventory_Management.ViewModel
                 _manageTrasactionSetting = manageTransactionSetting;
                 _manageBatchNumbers = manageBatchNumbers;
                 _serviceProvider = serviceProvider;
+                _authenticationAPI = (IAuthenticationAPIMaster)serviceProvider.GetService(typeof(IAuthenticationAPIMaster));
                 _manageProductCodes = manageProductCodes;
                 _manageProductCategory = manageProductCategory;
                 _manageInvoiceAPI = manageInvoiceAPI;

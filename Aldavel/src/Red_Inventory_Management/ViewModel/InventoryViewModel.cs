@@ -518,14 +518,16 @@ namespace Red_Inventory_Management.ViewModel
 			}
 		}
         /// <summary>
-        /// The count is filtered only by search text, not by category or group-by, so the page
-        /// count may not match the rows shown. It returns 0 on error.
+        /// The count is filtered by search text and by the selected category and subcategory, as
+        /// GetInventoryList lists them, but not by group-by. It returns 0 on error.
         /// </summary>
         public async Task<int> GetTotalCount()
         {
             try
             {
-                int count = await _manageTransactions.ListInventoryCountAsync(_searchText);
+                int count = _selectedCategory?.Value != null
+                    ? _manageTransactions.ListInventoryByCategory(_searchText, 0, int.MaxValue, null, _selectedCategory.Value, _selectedSubcategory?.Value).Count
+                    : await _manageTransactions.ListInventoryCountAsync(_searchText);
 
                 return count;
             }

@@ -961,9 +961,10 @@ namespace Aldavel.ViewModel.Tables
 
         public void SetGraphDaily()
         {
-            // Daily mode covers the two days before SToDate. Setting SFromDate here does not
-            // refresh again, because in Daily mode only the SToDate setter calls RefreshList.
-            SFromDate = SToDate.AddDays(-2);
+            // Daily mode covers the day of SToDate alone: the window opens at the end of the day
+            // before. Setting SFromDate here does not refresh again, because in Daily mode only
+            // the SToDate setter calls RefreshList.
+            SFromDate = SToDate.AddDays(-1);
 
 
             GetSumAndTotal();
@@ -1353,9 +1354,9 @@ namespace Aldavel.ViewModel.Tables
                 _startingIndex = startingIndex;
                 _numberOfRecords = numberOfRecords;
                 List = _manageTransactions.ListHead(startingIndex, numberOfRecords, sortData, TransactionType);
-                // Here Sum is built only from the current page, and Cost is added to without being
-                // reset first.
+                // Here Sum and Cost are built only from the current page.
                 Sum = CaluclateSum();
+                Cost = 0;
                 ints = List.Select(x => x.Head.Id);
                 foreach (var item in ints)
                 {

@@ -293,6 +293,8 @@ namespace Aldavel.ViewModel.Tables.Edit
 
             IsEntryDateFocused = true;
             this._serviceProvider = serviceProvider;
+            // The keyboard mode is read before the rows are made, as each row takes it.
+            ReadVisibilityForApplication();
 
             // The receipt number is fixed before existing rows load. A head whose Id is "0" or
             // empty gets the next number after the stored maximum; an existing head keeps its own
@@ -308,8 +310,6 @@ namespace Aldavel.ViewModel.Tables.Edit
             ChangeTransactionBody();
             this.SettingVisibility = Visibility.Collapsed;
             this._manageTransactions = manageTransactions;
-
-            ReadVisibilityForApplication();
         }
 
         private void ChangeTransactionBody()

@@ -539,7 +539,9 @@ namespace Aldavel.ViewModel.Tables.Search
             try
             {
                 SortData sortData = GetSortData();
-                return _manageProducts.GetTotalProductsCount(sortData);
+                // The chosen product's batches, as GetRecordsBy lists them.
+                string[] words = (_productParam ?? "").Split('|');
+                return _manageTransactions.ListProductsWithRemainingQuantityForBatchNumber(words.Length > 1 ? words[1] : null, words[0], _searchText, 0, int.MaxValue, sortData).Count;
             }
             catch (Exception exp)
             {
