@@ -106,8 +106,12 @@ namespace BusinessLayer
         }
         public bool ModifyProductSubCategory(ProductSubCategoryEntity subcategoryEntity)
         {
-            // Modify also reassigns the row to the currently selected company.
+            // Modify also reassigns the row to the currently selected company; a shared row stays
+            // shared.
+            var companyId = subcategoryEntity.CompanyId;
             UpdateCommonProperties(subcategoryEntity);
+            if (string.IsNullOrEmpty(companyId))
+                subcategoryEntity.CompanyId = companyId;
             return ProductSubCategoryProvider.Modify(subcategoryEntity);
         }
     }

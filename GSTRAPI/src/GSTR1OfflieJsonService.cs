@@ -376,8 +376,8 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
     {
         var hsnRoot = new HSNDataComplete();
 
-        // B2B summary: uncancelled registered sales. The B2C summary below is built from the same
-        // list without the cancellation filter, from the sales that are not registered.
+        // B2B summary: uncancelled registered sales. The B2C summary below is built from the
+        // uncancelled sales that are not registered.
         var transactionHeadListEntities = lst.Where(x => x.Head.IsCancelledInvoice.GetValueOrDefault() == false)
             .Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST &&
                 (!string.IsNullOrEmpty(x.Partner?.GSTNumber) || (x.Partner == null && !string.IsNullOrEmpty(x.Head.GSTNumber)))).ToList();
@@ -385,7 +385,7 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
 
         hsnRoot.hsn_b2b = data.ToArray();
 
-        var transactionHeadListEntitiesB2C = lst
+        var transactionHeadListEntitiesB2C = lst.Where(x => x.Head.IsCancelledInvoice.GetValueOrDefault() == false)
             .Where(x => x.Head.TransactionType == TransactionType.Sale && x.Head.MarkForGST &&
                 ((x.Partner != null && string.IsNullOrEmpty(x.Partner.GSTNumber)) || (x.Partner == null && string.IsNullOrEmpty(x.Head.GSTNumber)))).ToList();
 
@@ -397,9 +397,9 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
 
 
     /// <summary>
-    /// Emits one row per body line, then aggregates those rows by HSN code. Rows with a null or
-    /// blank code merge into one group, and the description lookup reports that group as "Missing
-    /// HSN".
+    /// Emits one row per body line, then aggregates those rows by HSN code and rate. Rows with a
+    /// null or blank code merge into one group per rate, and the description lookup reports that
+    /// group as "Missing HSN".
     /// </summary>
     public IEnumerable<HSNData> GetHSNDataPartial(List<TransactionHeadListEntity> list)
     {
@@ -440,9 +440,9 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
                 hsnData.Add(hSNData);
             }
         }
-        // Aggregated rows are renumbered from 1 in group order.
+        // Rows are aggregated by HSN code and rate, and renumbered from 1 in group order.
         num = 1;
-        var gstWiseList = hsnData.GroupBy(x => x.hsn_sc);
+        var gstWiseList = hsnData.GroupBy(x => (x.hsn_sc, x.rt));
         var hsnDataAgg = new List<HSNData>();
         foreach (var item in gstWiseList)
         {
@@ -450,18 +450,18 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
             hsnRowItem.num = num++;
             // Every source row has csamt 0, so the average is 0.
             hsnRowItem.csamt = item.Average(x => x.csamt);
-            hsnRowItem.hsn_sc = item.Key;
+            hsnRowItem.hsn_sc = item.Key.hsn_sc;
             hsnRowItem.user_desc = item.FirstOrDefault()?.user_desc.Trim();
             // The description lookup uses the first row's receipt number only for the error
             // message.
-            hsnRowItem.desc = GetHSNDescription(item.Key, item.FirstOrDefault().ReceiptNumber);
+            hsnRowItem.desc = GetHSNDescription(item.Key.hsn_sc, item.FirstOrDefault().ReceiptNumber);
             hsnRowItem.uqc = item.FirstOrDefault()?.uqc;
             hsnRowItem.qty = item.Sum(x => x.qty);
-            // The rate, unit and user description come from the first row of the code's group.
+            // The unit and user description come from the first row of the group.
             hsnRowItem.rt = item.FirstOrDefault().rt;
             hsnRowItem.txval = Math.Round(item.Sum(x => x.txval), 2);
 
-            // Tax is recomputed per code from the taxable value of rows that carried a positive
+            // Tax is recomputed per group from the taxable value of rows that carried a positive
             // tax, at the group's rate.
             var totalIGST = Math.Round(item.Where(x => (x.iamt ?? 0) > 0).Sum(x => x.txval), 2);
             var totalSGSTOrCGST = Math.Round(item.Where(x => (x.camt ?? 0) > 0).Sum(x => x.txval), 2);
@@ -815,12 +815,13 @@ public class GSTR1OfflieJsonService : IGSTR1OfflineJsonService
     }
 
     /// <summary>
-    /// Sums taxable value of NIL_RATED lines into four buckets: intrastate and interstate, for
-    /// registered and unregistered sales. The unregistered list always uses SALE, whatever
-    /// transactionType is passed.
+    /// Sums taxable value of the NIL_RATED lines of uncancelled invoices into four buckets:
+    /// intrastate and interstate, for registered and unregistered sales. The unregistered list
+    /// always uses SALE, whatever transactionType is passed.
     /// </summary>
     public Gstr1Nil GetNilRatedInvoice(List<TransactionHeadListEntity> lst, TransactionType transactionType)
     {
+        lst = lst.Where(x => x.Head.IsCancelledInvoice.GetValueOrDefault() == false).ToList();
         var listB2B = lst.Where(x => x.Head.TransactionType == transactionType &&
             x.Head.MarkForGST && (!string.IsNullOrEmpty(x.Partner?.GSTNumber) || (x.Partner == null && !string.IsNullOrEmpty(x.Head.GSTNumber))))
             .ToList();

@@ -187,6 +187,24 @@ namespace Aldavel.Tests
         }
 
         [Fact]
+        public void Cancelled_sales_stay_out_of_the_nil_rated_and_B2C_HSN_sums_and_each_rate_of_a_code_has_its_own_HSN_row()
+        {
+            Save(TransactionType.Sale, "R3", "27", "P3", "Sugar", "17011490", "KGS", GSTTaxSlabEnum.Tax5, 5, 40, 5);
+            Save(TransactionType.Sale, "R3", "27", "P3", "Sugar", "17011490", "KGS", GSTTaxSlabEnum.Tax18, 1, 100, 18);
+            Save(TransactionType.Sale, "R3", "27", "P3", "Sugar", "17011490", "KGS", GSTTaxSlabEnum.Tax5, 50, 40, 5);
+            Save(TransactionType.Sale, "R3", "27", "P1", "Rice", "10061010", "KGS", GSTTaxSlabEnum.Tax0, 10, 30, 0);
+            var list = ListForReport();
+            foreach (var head in list.Where(x => x.Head.TotalPrice == 2100 || x.Head.TotalPrice == 300))
+                head.Head.IsCancelledInvoice = true;
+
+            var service = _services.GetRequiredService<IGSTR1OfflineJsonService>();
+
+            Assert.Equal(0m, service.GetNilRatedInvoice(list, TransactionType.Sale).inv.Sum(x => x.nil_amt));
+            var rows = service.GetHSNData(list).hsn_b2c.OrderBy(x => x.rt).ToList();
+            Assert.Equal(new[] { (5m, 5m, 200m, 5m), (18m, 1m, 100m, 9m) }, rows.Select(x => (x.rt, x.qty, x.txval, x.camt.Value)));
+        }
+
+        [Fact]
         public void An_interstate_walk_in_sale_of_exactly_2_5_lakh_is_reported_in_B2CS_and_not_B2CL()
         {
             Save(TransactionType.Sale, "R2", "07", "P2", "Laptop", "84713010", "NOS", GSTTaxSlabEnum.Tax28, 1, 195312.5m, 28);

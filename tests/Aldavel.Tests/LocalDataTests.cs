@@ -79,6 +79,10 @@ namespace Aldavel.Tests
             Assert.True(ProductSubCategoryProvider.Add(new ProductSubCategoryEntity { Id = "S6", Name = "Hammer drills", CategoryId = "K1", CompanyId = "C2" }));
             Assert.Equal(new[] { "Files", "Hammers", "Saws" }, subCategories.ListProductSubCategories(0, 10, byName).Select(x => x.Name));
             Assert.Equal(new[] { "S1", "S3" }, subCategories.ListProductSubCategories("HAM").Select(x => x.Id).Order());
+            var files = subCategories.GetProductSubCategoryById("S5");
+            files.Name = "Files and rasps";
+            Assert.True(subCategories.ModifyProductSubCategory(files));
+            Assert.Equal("", ProductSubCategoryProvider.List(p => p.Id == "S5").Single().CompanyId);
 
             var saws = subCategories.GetProductSubCategoryById("S2");
             saws.Name = "Saws and blades";

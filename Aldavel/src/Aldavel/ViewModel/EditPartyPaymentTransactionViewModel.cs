@@ -1732,8 +1732,8 @@ namespace Aldavel.ViewModel
 
         /// <summary>
         /// Turns the current head into a new, unsaved advance payment. A null Id makes the next
-        /// save insert a record, and the receipt number is always taken from the local maximum even
-        /// in multi-user mode.
+        /// save insert a record. The receipt number is taken from the local maximum in single-user
+        /// mode and issued by the data layer otherwise, as in the constructor.
         /// </summary>
         private void InitPaymnetScreen(object parameter)
         {
@@ -1745,7 +1745,7 @@ namespace Aldavel.ViewModel
             Item.Head.InvoiceDate = DateTime.Now;
             bool isSale = Item.Head.ReferenceTransactionType == TransactionType.Sale;
             string maxReceiptNumber = _manageTransactions.MaxPaymentNumber(isSale);
-            ReceiptNumber = CommonLib.CommonFunc.IncreamentReceiptNumberForPayment(maxReceiptNumber, isSale);
+            ReceiptNumber = _fileConfig.IsMultiUser == "false" ? CommonLib.CommonFunc.IncreamentReceiptNumberForPayment(maxReceiptNumber, isSale) : _manageTransactions.NextPaymentNumber(isSale);
             CommonLib.CommonFunc.SetCurrentReceiptNumberForPayment(_receiptNumber);
 
         }

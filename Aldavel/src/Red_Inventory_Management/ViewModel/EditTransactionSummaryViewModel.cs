@@ -1535,10 +1535,10 @@ namespace  Red_Inventory_Management.ViewModel
                     IsClientHasSameStateAsCompany(PartyStatecode);
                 }
                 bool isSamePrefix = IsSamePrefix();
-                // Sale invoices with separate GST and non-GST prefixes need a new receipt number
-                // when the choice changes. The number is fetched in the background, and
-                // ReceiptNumber is set when it arrives.
-                if (Item.Head.TransactionType == TransactionSummaryType.B2B && !isSamePrefix)
+                // In multi-user mode, sale invoices with separate GST and non-GST prefixes need a
+                // new receipt number when the choice changes. The number is fetched in the
+                // background, and ReceiptNumber is set when it arrives.
+                if (Item.Head.TransactionType == TransactionSummaryType.B2B && !isSamePrefix && _fileConfig.IsMultiUser == "true")
                 {
                     Task.Run(async () =>
                     {
@@ -3665,7 +3665,7 @@ namespace  Red_Inventory_Management.ViewModel
         public void Print(string filePath)
         {
 
-            Process.Start(filePath);
+            Process.Start(new ProcessStartInfo(filePath) { UseShellExecute = true });
 
 
         }
@@ -3860,6 +3860,7 @@ namespace  Red_Inventory_Management.ViewModel
             this.Transporter = "";
             this.Address = "";
             this.PartyText = "";
+            _partyTextPreFilled = false;
             this.TransactionDate = DateTime.Now;
             _ = Task.Run(async () =>
             {

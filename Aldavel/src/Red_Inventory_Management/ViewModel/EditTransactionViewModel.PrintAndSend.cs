@@ -753,7 +753,7 @@ namespace Red_Inventory_Management.ViewModel
         }
         public void Print(string filePath)
         {
-            Process.Start(filePath);
+            Process.Start(new ProcessStartInfo(filePath) { UseShellExecute = true });
         }
         public override void SendInvoice(object parameter)
         {
